@@ -1,0 +1,9 @@
+namespace Syncfusion.Maui.ProgressBar
+{
+    /// <summary>
+    /// Represents the design of the steps of one <see cref="StepStatus"/>.
+    /// </summary>
+    public class StepSettings
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Syncfusion.Maui.ProgressBar
+{
+    /// <summary>
+    /// Provides data for the tap of a step.
+    /// </summary>
+    public class StepTappedEventArgs : EventArgs
+    {
+    }
+}
