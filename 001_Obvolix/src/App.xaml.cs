@@ -29,7 +29,7 @@ namespace Obvolix
 		TokenKey = "auth_token";
 
 		public const string UrlPrefix = "";
-		public const string BaseUrl = "https://notes-server.example/";		public static string USERID = "00000000-0000-0000-0000-000000000000";
+		public static readonly string BaseUrl = Environment.GetEnvironmentVariable("OBVOLIX_SERVER") ?? "https://notes-server.example/";		public static string USERID = "00000000-0000-0000-0000-000000000000";
 
 		public const string GeminiApiKey = "YOUR_GEMINI_API_KEY";
 

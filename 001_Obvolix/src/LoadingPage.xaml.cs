@@ -44,7 +44,7 @@ public partial class LoadingPage : ContentPage
             // This ten-minute timeout applies to every request sent through the shared client.
             App.Client = new HttpClient
             {
-                BaseAddress = new Uri("https://api.notes-sync.example/"),
+                BaseAddress = new Uri(Environment.GetEnvironmentVariable("OBVOLIX_SERVER") ?? "https://api.notes-sync.example/"),
                 Timeout = TimeSpan.FromMinutes(10)
             };
 

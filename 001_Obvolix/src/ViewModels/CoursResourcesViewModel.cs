@@ -180,7 +180,7 @@ public class CoursResourcesViewModel : BaseViewModel
             {
                 // A relative path is joined to the API base address with exactly one slash between
                 // them: "docs/a.pdf" becomes base + "/docs/a.pdf".
-                var baseUrl = App.Client?.BaseAddress?.ToString()?.TrimEnd('/') ?? "https://notes-server.example/".TrimEnd('/');
+                var baseUrl = App.Client?.BaseAddress?.ToString()?.TrimEnd('/') ?? (Environment.GetEnvironmentVariable("OBVOLIX_SERVER") ?? "https://notes-server.example/").TrimEnd('/');
                 if (!targetUrl.StartsWith("/"))
                     targetUrl = "/" + targetUrl;
                 targetUrl = baseUrl + targetUrl;
