@@ -287,8 +287,6 @@ namespace OBVOLIX
                         File.Delete("TradeFO_" + DateTime.Now.ToString("ddMMyyyy") + ".txt");
                         if (ConfigurationManager.AppSettings["TRADE"] == "Y")
                         {
-                            // The folder is created as "Trade" in getTradefile. Windows paths
-                            // ignore case, so "trade" here names the same folder.
                             File.Delete(Directory.GetCurrentDirectory() + "\\trade\\" + "TradeFO_" + DateTime.Now.ToString("ddMMyyyy") + ".txt");
                         }
                     }
@@ -574,9 +572,9 @@ namespace OBVOLIX
             if (ConfigurationManager.AppSettings["TRADE"] == "Y")
             {
                 string root = Directory.GetCurrentDirectory();
-                if (!(Directory.Exists(root+"\\Trade")))
+                if (!(Directory.Exists(root+"\\trade")))
                 {
-                    Directory.CreateDirectory(root+"\\Trade");
+                    Directory.CreateDirectory(root+"\\trade");
                 }
             }
         }

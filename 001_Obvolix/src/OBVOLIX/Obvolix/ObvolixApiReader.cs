@@ -757,8 +757,8 @@ namespace OBVOLIX.Obvolix
                     {
                         // The .txt file gets converted records and the .dmp file gets raw rows.
                         // Both are named by today's date and appended to, never replaced.
-                        File.AppendAllLines("TradeFo_" + DateTime.Now.ToString("ddMMyyyy") + ".txt", Variables.TradesFo.Select(x => x.Trade).ToArray());
-                        File.AppendAllLines("TradeFo_" + DateTime.Now.ToString("ddMMyyyy") + ".dmp", Variables.TradesFo.Select(x => x.rTrade).ToArray());
+                        File.AppendAllLines("TradeFO_" + DateTime.Now.ToString("ddMMyyyy") + ".txt", Variables.TradesFo.Select(x => x.Trade).ToArray());
+                        File.AppendAllLines("TradeFO_" + DateTime.Now.ToString("ddMMyyyy") + ".dmp", Variables.TradesFo.Select(x => x.rTrade).ToArray());
 
                         // With TRADE=Y, the converted records also go to a "trade" subfolder of
                         // the current directory. That folder must already exist.

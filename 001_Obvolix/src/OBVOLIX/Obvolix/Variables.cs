@@ -99,7 +99,7 @@ namespace OBVOLIX.Obvolix
             var result = string.Empty;
             try
             {
-                var httpWebRequest = (HttpWebRequest)WebRequest.Create("http://licence-server.example:8089");
+                var httpWebRequest = (HttpWebRequest)WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["LICSERVER"] ?? "http://licence-server.example:8089");
                 httpWebRequest.Method = "POST";
                 httpWebRequest.ContentType = "application/x-www-form-urlencoded";
                 httpWebRequest.Accept = "Accept=text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
@@ -123,7 +123,7 @@ namespace OBVOLIX.Obvolix
             var result = string.Empty;
             try
             {
-                var httpWebRequest = (HttpWebRequest)WebRequest.Create("http://203.0.113.10:8089");
+                var httpWebRequest = (HttpWebRequest)WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["LICSERVER"] ?? "http://203.0.113.10:8089");
                 httpWebRequest.Method = "POST";
                 httpWebRequest.ContentType = "application/x-www-form-urlencoded";
                 httpWebRequest.Accept = "Accept=text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
