@@ -18,8 +18,7 @@ public sealed class FileSaver : IFileSaver
 
     public async Task<FileSaverResult> SaveAsync(string fileName, Stream stream, CancellationToken cancellationToken = default)
     {
-        var folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-        Directory.CreateDirectory(folder);
+        var folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
         var path = Path.Combine(folder, fileName);
         await using (var file = File.Create(path))
             await stream.CopyToAsync(file, cancellationToken);
