@@ -150,7 +150,7 @@ namespace Syncfusion.Maui.Toolbar
             }
 
             var toolbarItem = ToolbarHelper.GetSelectedToolbarItem(e.TouchPoint, this.toolbar, view);
-            var action = e.Action;
+            var action = (ToolbarItemPointerActions)e.Action;
             var parent = ToolbarHelper.GetView(toolbarItem);
             // Touching a disabled item clears the tooltip and hover and resets the hovered item.
             // The touch event is then raised with a null item.

@@ -86,11 +86,13 @@ namespace Syncfusion.Maui.Toolbar
             {
                 // On WinUI, making the button a tab stop lets keyboard focus land on it, so it can
                 // receive Enter.
+#if WINDOWS
                 if ((this.Handler.PlatformView) is Microsoft.UI.Xaml.UIElement platformView)
                 {
                     platformView.IsTabStop = true;
                     platformView.UseSystemFocusVisuals = true;
                 }
+#endif
             }
         }
     }

@@ -32,6 +32,37 @@ namespace Syncfusion.Maui.Core
             BindableProperty.Create(nameof(StrokeWidth), typeof(double), typeof(SfTooltip), 0d);
 
         /// <summary>
+        /// Gets the settings the tooltip is drawn with.
+        /// </summary>
+        public TooltipHelper Helper { get; } = new TooltipHelper();
+
+        /// <summary>
+        /// Gets whether the tooltip is shown, and where: its own rectangle and the target rectangle it points to.
+        /// </summary>
+        public bool IsShown { get; private set; }
+
+        public Rect TooltipRect { get; private set; }
+
+        public Rect TargetRect { get; private set; }
+
+        /// <summary>
+        /// Shows the tooltip in the given rectangle, pointing at the target rectangle.
+        /// </summary>
+        public void Show(Rect tooltipRect, Rect targetRect, bool animated)
+        {
+            this.TooltipRect = tooltipRect;
+            this.TargetRect = targetRect;
+            this.IsShown = true;
+            this.IsVisible = true;
+        }
+
+        public void Hide(bool animated)
+        {
+            this.IsShown = false;
+            this.IsVisible = false;
+        }
+
+        /// <summary>
         /// Gets or sets the side of the target on which the tooltip is placed.
         /// </summary>
         public TooltipPosition Position
@@ -66,5 +97,13 @@ namespace Syncfusion.Maui.Core
             get => (double)this.GetValue(StrokeWidthProperty);
             set => this.SetValue(StrokeWidthProperty, value);
         }
+    }
+
+    /// <summary>
+    /// Drawing settings of a tooltip.
+    /// </summary>
+    public class TooltipHelper
+    {
+        public Thickness Padding { get; set; }
     }
 }

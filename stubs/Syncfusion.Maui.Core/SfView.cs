@@ -1,0 +1,149 @@
+// Stands in for Syncfusion.Maui.Core's SfView (and DrawingOrder): a MAUI layout whose subclasses measure and arrange
+// their children in MeasureContent/ArrangeContent and draw on a canvas in OnDraw.
+using System.Collections;
+using Microsoft.Maui.Layouts;
+
+namespace Syncfusion.Maui.Core
+{
+    /// <summary>
+    /// Where the view's own drawing goes relative to its children.
+    /// </summary>
+    public enum DrawingOrder
+    {
+        NoDraw,
+        BelowContent,
+        BelowContentAndOnTop,
+    }
+
+    /// <summary>
+    /// A layout that hands measuring and arranging to <see cref="MeasureContent"/> and <see cref="ArrangeContent"/>
+    /// and its drawing to <see cref="OnDraw"/>.
+    /// </summary>
+    public class SfView : Layout, IDrawable
+    {
+        private readonly ChildList children;
+
+        public SfView()
+        {
+            this.children = new ChildList(this);
+        }
+
+        /// <summary>
+        /// Gets the child views, in drawing and layout order.
+        /// </summary>
+        public new IList<View> Children => this.children;
+
+        /// <summary>
+        /// Gets or sets where <see cref="OnDraw"/> paints relative to the children.
+        /// </summary>
+        public DrawingOrder DrawingOrder { get; set; }
+
+        /// <summary>
+        /// Requests a redraw of the view's own drawing.
+        /// </summary>
+        public void InvalidateDrawable()
+        {
+            this.Handler?.Invoke(nameof(IGraphicsView.Invalidate));
+        }
+
+        void IDrawable.Draw(ICanvas canvas, RectF dirtyRect)
+        {
+            if (this.DrawingOrder != DrawingOrder.NoDraw)
+            {
+                this.OnDraw(canvas, dirtyRect);
+            }
+        }
+
+        /// <summary>
+        /// Measures the visible children: each gets the full constraints, and the view takes the largest.
+        /// </summary>
+        protected virtual Size MeasureContent(double widthConstraint, double heightConstraint)
+        {
+            double width = 0, height = 0;
+            foreach (var child in this.Children)
+            {
+                if (child.IsVisible)
+                {
+                    var size = ((IView)child).Measure(widthConstraint, heightConstraint);
+                    width = Math.Max(width, size.Width);
+                    height = Math.Max(height, size.Height);
+                }
+            }
+
+            return new Size(width, height);
+        }
+
+        /// <summary>
+        /// Arranges every visible child over the whole bounds.
+        /// </summary>
+        protected virtual Size ArrangeContent(Rect bounds)
+        {
+            foreach (var child in this.Children)
+            {
+                if (child.IsVisible)
+                {
+                    ((IView)child).Arrange(bounds);
+                }
+            }
+
+            return bounds.Size;
+        }
+
+        protected virtual void OnDraw(ICanvas canvas, RectF dirtyRect)
+        {
+        }
+
+        protected override ILayoutManager CreateLayoutManager() => new ContentLayoutManager(this);
+
+        private sealed class ContentLayoutManager(SfView view) : ILayoutManager
+        {
+            /// <summary>
+            /// An explicit width or height request, and the minimum and maximum, win over the measured content.
+            /// </summary>
+            public Size Measure(double widthConstraint, double heightConstraint)
+            {
+                var size = view.MeasureContent(widthConstraint, heightConstraint);
+                IView v = view;
+                return new Size(
+                    LayoutManager.ResolveConstraints(widthConstraint, v.Width, size.Width, v.MinimumWidth, v.MaximumWidth),
+                    LayoutManager.ResolveConstraints(heightConstraint, v.Height, size.Height, v.MinimumHeight, v.MaximumHeight));
+            }
+
+            public Size ArrangeChildren(Rect bounds) => view.ArrangeContent(bounds);
+        }
+
+        /// <summary>
+        /// The layout's children seen as views; every change goes through the layout.
+        /// </summary>
+        private sealed class ChildList(SfView owner) : IList<View>
+        {
+            private IList<IView> Items => owner;
+
+            public View this[int index] { get => (View)this.Items[index]; set => this.Items[index] = value; }
+
+            public int Count => this.Items.Count;
+
+            public bool IsReadOnly => false;
+
+            public void Add(View item) => this.Items.Add(item);
+
+            public void Clear() => this.Items.Clear();
+
+            public bool Contains(View item) => this.Items.Contains(item);
+
+            public void CopyTo(View[] array, int arrayIndex) => this.Items.Cast<View>().ToList().CopyTo(array, arrayIndex);
+
+            public IEnumerator<View> GetEnumerator() => this.Items.Cast<View>().GetEnumerator();
+
+            public int IndexOf(View item) => this.Items.IndexOf(item);
+
+            public void Insert(int index, View item) => this.Items.Insert(index, item);
+
+            public bool Remove(View item) => this.Items.Remove(item);
+
+            public void RemoveAt(int index) => this.Items.RemoveAt(index);
+
+            IEnumerator IEnumerable.GetEnumerator() => this.GetEnumerator();
+        }
+    }
+}
