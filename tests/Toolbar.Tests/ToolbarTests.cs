@@ -51,4 +51,95 @@ public class ToolbarTests
         Layout(toolbar, 400, 56);
         Assert.Equal(new[] { 310d, 300, 135, 10 }, new[] { X(a), X(separator), X(b), X(c) });
     }
+
+    static SfToolbarItem[] FourItems() => [Item("a", 100), Item("b", 100), Item("c", 60), Item("d", 60)];
+
+    [Fact]
+    public void More_button_lists_the_items_that_do_not_fit_and_picking_one_taps_it()
+    {
+        // The worked figures of AddRemoveChildren: available 300, widths 100, 100, 60, 60 give totals 120, 220,
+        // 280, 340 from the 20 of padding; the third fails beside the more button, and the fourth follows it.
+        var items = FourItems();
+        var toolbar = Toolbar(ToolbarItemOverflowMode.MoreButton, items);
+        SfToolbarItem? tapped = null;
+        toolbar.Tapped += (s, e) => tapped = e.NewToolbarItem;
+        Layout(toolbar, 300, 56);
+        Assert.Equal(new BaseToolbarItem[] { items[2], items[3] }, toolbar.MoreItems);
+        Assert.Null(items[2].View!.Parent);
+        Assert.Same(toolbar.ToolbarLayout, items[1].View!.Parent);
+
+        Enter(toolbar, "MoreItems");
+        Assert.Null(items[1].MoreItemView);
+        ((MoreItemView)items[3].MoreItemView!).OnTapped();
+        Assert.Same(items[3], tapped);
+        Assert.Same(items[3], toolbar.SelectedItem);
+
+        // Room again brings the items back into the row.
+        Layout(toolbar, 500, 56);
+        Assert.Empty(toolbar.MoreItems!);
+        Assert.Same(toolbar.ToolbarLayout, items[3].View!.Parent);
+    }
+
+    [Fact]
+    public void Extended_button_opens_a_row_with_the_items_that_do_not_fit()
+    {
+        var items = FourItems();
+        var toolbar = Toolbar(ToolbarItemOverflowMode.Extended, items);
+        Layout(toolbar, 300, double.PositiveInfinity);
+        Assert.Same(toolbar.MultiRowLayout, items[2].View!.Parent);
+        Assert.Equal(56, toolbar.DesiredSize.Height);
+        Assert.True(((Syncfusion.Maui.Toolbar.IToolbar)toolbar).IsExtendedIconVisible);
+
+        Enter(toolbar, "ExtendedItems");
+        Layout(toolbar, 300, double.PositiveInfinity);
+        Assert.Equal(56 + 48, toolbar.DesiredSize.Height);
+        Assert.Equal(new[] { 10d, 70 }, new[] { X(items[2]), X(items[3]) });
+        Assert.Equal(56, toolbar.MultiRowLayout!.Frame.Y);
+    }
+
+    [Fact]
+    public void Multi_row_wraps_the_items_into_rows()
+    {
+        var items = FourItems();
+        var toolbar = Toolbar(ToolbarItemOverflowMode.MultiRow, items);
+        Layout(toolbar, 200, double.PositiveInfinity);
+        Assert.Equal(3 * 48, toolbar.DesiredSize.Height);
+        Assert.Equal(new[] { 10d, 10, 110, 10 }, items.Select(X));
+        Assert.Equal(96 + 4, items[3].View!.Frame.Y); // third row, the 40 high view centred in 48
+    }
+
+    [Fact]
+    public void Scroll_and_none_keep_every_item_in_the_row()
+    {
+        var items = FourItems();
+        var toolbar = Toolbar(ToolbarItemOverflowMode.Scroll, items);
+        Layout(toolbar, 200, 56);
+        Assert.Equal(340, toolbar.ScrollView.ContentSize.Width);
+        toolbar.ScrollView.ScrollTo(1000, 0);
+        Layout(toolbar, 200, 56);
+        Assert.Equal(140, toolbar.ScrollView.ScrollX);
+        Assert.Equal(-140, toolbar.ToolbarLayout.Frame.X);
+
+        items = FourItems();
+        toolbar = Toolbar(ToolbarItemOverflowMode.None, items);
+        Layout(toolbar, 200, 56);
+        Assert.Equal(new[] { 10d, 110, 210, 270 }, items.Select(X));
+    }
+
+    [Fact]
+    public void Enter_on_the_navigation_buttons_scrolls_a_page_and_updates_the_buttons()
+    {
+        var toolbar = Toolbar(ToolbarItemOverflowMode.NavigationButtons, FourItems());
+        Layout(toolbar, 200, 56);
+        var buttons = toolbar.Children.OfType<ToolbarIconButton>().ToList();
+        Assert.Equal(new[] { false, true }, buttons.Select(b => b.IsVisible));
+
+        Enter(toolbar, "ForwardButton");
+        Assert.Equal(140, toolbar.ScrollView.ScrollX);
+        Assert.Equal(new[] { true, false }, buttons.Select(b => b.IsVisible));
+
+        Enter(toolbar, "BackwardButton");
+        Assert.Equal(0, toolbar.ScrollView.ScrollX);
+        Assert.Equal(new[] { false, true }, buttons.Select(b => b.IsVisible));
+    }
 }
