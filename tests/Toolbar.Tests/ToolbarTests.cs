@@ -142,4 +142,138 @@ public class ToolbarTests
         Assert.Equal(0, toolbar.ScrollView.ScrollX);
         Assert.Equal(new[] { false, true }, buttons.Select(b => b.IsVisible));
     }
+
+    static (SfToolbar Toolbar, SfToolbarItem[] Items) Row(ToolbarSelectionMode mode)
+    {
+        SfToolbarItem[] items = [Item("a", 100), Item("b", 100), Item("c", 100)];
+        var toolbar = Toolbar(ToolbarItemOverflowMode.None, items);
+        toolbar.SelectionMode = mode;
+        Layout(toolbar, 400, 56); // a at 10, b at 110, c at 210
+        return (toolbar, items);
+    }
+
+    [Fact]
+    public void Taps_select_in_each_mode_and_raise_tapped_and_selection_changed()
+    {
+        var (toolbar, items) = Row(ToolbarSelectionMode.Single);
+        var taps = new List<(SfToolbarItem?, SfToolbarItem?)>();
+        var changes = new List<(IList<SfToolbarItem>?, IList<SfToolbarItem>?)>();
+        toolbar.Tapped += (s, e) => taps.Add((e.NewToolbarItem, e.PreviousToolbarItem));
+        toolbar.SelectionChanged += (s, e) => changes.Add((e.OldToolbarItems, e.NewToolbarItems));
+        Tap(toolbar, 50);
+        Tap(toolbar, 150);
+        Tap(toolbar, 150); // tapping the selected item keeps it
+        Tap(toolbar, 390); // no item there
+        Assert.Equal(new (SfToolbarItem?, SfToolbarItem?)[] { (items[0], null), (items[1], items[0]), (items[1], items[1]) }, taps);
+        Assert.Same(items[1], toolbar.SelectedItem);
+        Assert.Equal(3, changes.Count);
+        Assert.Equal(new[] { items[0] }, changes[1].Item1);
+        Assert.Equal(new[] { items[1] }, changes[1].Item2);
+
+        (toolbar, items) = Row(ToolbarSelectionMode.SingleDeselect);
+        Tap(toolbar, 50);
+        Assert.Same(items[0], toolbar.SelectedItem);
+        Tap(toolbar, 50);
+        Assert.Null(toolbar.SelectedItem);
+
+        // Commands run when no event handler is set.
+        (toolbar, items) = Row(ToolbarSelectionMode.Multiple);
+        object? tappedArgs = null;
+        var selections = new List<int>();
+        toolbar.TappedCommand = new Command(p => tappedArgs = p);
+        toolbar.SelectionChangedCommand = new Command(p => selections.Add(((ToolbarSelectionChangedEventArgs)p!).NewToolbarItems!.Count));
+        Tap(toolbar, 50);
+        Tap(toolbar, 250);
+        Tap(toolbar, 50);
+        Assert.Equal(new[] { items[2] }, toolbar.SelectedItems);
+        Assert.Equal(new[] { 1, 2, 1 }, selections);
+        Assert.Same(items[0], ((ToolbarTappedEventArgs)tappedArgs!).NewToolbarItem);
+    }
+
+    [Fact]
+    public void Touch_reports_pointer_actions_and_long_press_reports_the_item_except_when_disabled()
+    {
+        var (toolbar, items) = Row(ToolbarSelectionMode.Single);
+        var actions = new List<(string?, ToolbarItemPointerActions)>();
+        var longPressed = new List<string?>();
+        toolbar.ItemTouchInteraction += (s, e) => actions.Add((e.ToolbarItem?.Name, e.PointerActions));
+        toolbar.ItemLongPressed += (s, e) => longPressed.Add(e.ToolbarItem?.Name);
+        var layout = toolbar.ToolbarLayout;
+        Touch(layout, PointerActions.Moved, 50, PointerDeviceType.Mouse);
+        Touch(layout, PointerActions.Pressed, 50);
+        Touch(layout, PointerActions.Released, 50);
+        Touch(layout, PointerActions.Moved, 150, PointerDeviceType.Mouse);
+        Touch(layout, PointerActions.Moved, 390, PointerDeviceType.Mouse);
+        layout.RaiseLongPress(new LongPressEventArgs(new Point(250, 20)));
+
+        items[1].IsEnabled = false;
+        Touch(layout, PointerActions.Pressed, 150);
+        Touch(layout, PointerActions.Released, 150);
+        layout.RaiseLongPress(new LongPressEventArgs(new Point(150, 20)));
+        Assert.Equal(new (string?, ToolbarItemPointerActions)[]
+        {
+            ("a", ToolbarItemPointerActions.Entered), ("a", ToolbarItemPointerActions.Pressed), ("a", ToolbarItemPointerActions.Released),
+            ("b", ToolbarItemPointerActions.Entered), (null, ToolbarItemPointerActions.Exited),
+            (null, ToolbarItemPointerActions.Pressed), (null, ToolbarItemPointerActions.Released),
+        }, actions);
+        Assert.Equal(new[] { "c" }, longPressed);
+        Assert.Same(items[0], toolbar.SelectedItem);
+    }
+
+    [Fact]
+    public void Mouse_over_an_item_shows_its_tooltip_centred_below_it()
+    {
+        var (toolbar, items) = Row(ToolbarSelectionMode.Single);
+        items[0].ToolTipText = "Alpha";
+        var tooltip = (ToolbarTooltip)typeof(SfToolbarLayout).GetField("toolbarTooltip", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(toolbar.ToolbarLayout)!;
+        Attach(tooltip.Tooltip);
+        Touch(toolbar.ToolbarLayout, PointerActions.Moved, 50, PointerDeviceType.Mouse);
+        var popup = tooltip.Popup!;
+        Assert.True(popup.IsOpen);
+        Assert.Equal("Alpha", tooltip.TooltipView!.Text);
+        Assert.Same(items[0].View, popup.RelativeView);
+        // The label is 8 * 5 + 16 = 56 wide, centred on the 100 wide item; 7 above it leaves room for the arrow.
+        Assert.Equal(new Point(22, 0), popup.Offset);
+        Assert.Equal(new Size(56, 31), new Size(popup.WidthRequest, popup.HeightRequest));
+
+        Touch(toolbar.ToolbarLayout, PointerActions.Moved, 150, PointerDeviceType.Mouse);
+        Assert.False(popup.IsOpen);
+    }
+
+    [Fact]
+    public void Tapping_an_item_with_an_overlay_toolbar_shows_it_with_a_back_button_that_returns()
+    {
+        var overlay = new SfOverlayToolbar { BackIconToolTipText = "Back" };
+        overlay.Items.Add(Item("x", 100));
+        var (toolbar, items) = Row(ToolbarSelectionMode.Single);
+        items[0].OverlayToolbar = overlay;
+        Tap(toolbar, 50);
+        Layout(toolbar, 400, 56);
+        Assert.True(overlay.IsVisible);
+        Assert.False(toolbar.ToolbarLayout.IsVisible);
+        var back = (ToolbarIconButton)toolbar.BackIcon;
+        Assert.True(back.IsVisible);
+        // ToolBarBase's figures: the overlay starts past the 56 of the back button and the divider of 1.
+        Assert.Equal(57, overlay.Frame.X);
+        Assert.InRange(back.Frame.Right, 40, 56);
+
+        ((ILongPressGestureListener)back).OnLongPress(new LongPressEventArgs(Point.Zero));
+        Assert.True(overlay.IsTooltipOpen);
+
+        // A press on the back button that leaves it is a tap.
+        var point = back.Frame.Center.X;
+        Touch(toolbar, PointerActions.Pressed, point);
+        Touch(toolbar, PointerActions.Exited, point);
+        Assert.False(overlay.IsVisible);
+        Assert.False(back.IsVisible);
+        Assert.False(overlay.IsTooltipOpen);
+        Assert.True(toolbar.ToolbarLayout.IsVisible);
+
+        // Enter on the back button returns too.
+        Tap(toolbar, 50);
+        Assert.True(overlay.IsVisible);
+        back.RaiseKeyDown(new KeyEventArgs(KeyboardKey.Enter));
+        Assert.False(overlay.IsVisible);
+        Assert.True(toolbar.ToolbarLayout.IsVisible);
+    }
 }
