@@ -16,7 +16,8 @@ namespace Syncfusion.Maui.Core.Internals
     }
 
     /// <summary>
-    /// Shows its content at its natural length along the scroll axis, shifted by the scroll offset.
+    /// Shows its content at its natural length along the scroll axis, shifted by the scroll offset (from the right end
+    /// in right-to-left).
     /// </summary>
     public class SfInteractiveScrollView : SfView
     {
@@ -88,7 +89,11 @@ namespace Syncfusion.Maui.Core.Internals
             if (this.content != null)
             {
                 bool horizontal = this.Orientation == ScrollOrientation.Horizontal;
-                ((IView)this.content).Arrange(new Rect(bounds.X - this.ScrollX, bounds.Y - this.ScrollY, horizontal ? Math.Max(this.ContentSize.Width, bounds.Width) : bounds.Width, horizontal ? bounds.Height : Math.Max(this.ContentSize.Height, bounds.Height)));
+                // Right-to-left, a horizontal offset counts from the right end, where the content starts.
+                double x = horizontal && ((IVisualElementController)this).EffectiveFlowDirection.HasFlag(EffectiveFlowDirection.RightToLeft)
+                    ? bounds.X - Math.Max(0, this.ContentSize.Width - bounds.Width) + this.ScrollX
+                    : bounds.X - this.ScrollX;
+                ((IView)this.content).Arrange(new Rect(x, bounds.Y - this.ScrollY, horizontal ? Math.Max(this.ContentSize.Width, bounds.Width) : bounds.Width, horizontal ? bounds.Height : Math.Max(this.ContentSize.Height, bounds.Height)));
             }
 
             return bounds.Size;

@@ -119,6 +119,9 @@ public class ToolbarTests
         Layout(toolbar, 200, 56);
         Assert.Equal(140, toolbar.ScrollView.ScrollX);
         Assert.Equal(-140, toolbar.ToolbarLayout.Frame.X);
+        toolbar.FlowDirection = FlowDirection.RightToLeft; // the offset now counts from the right, where items start
+        Layout(toolbar, 200, 56);
+        Assert.Equal(0, toolbar.ToolbarLayout.Frame.X);
 
         items = FourItems();
         toolbar = Toolbar(ToolbarItemOverflowMode.None, items);
