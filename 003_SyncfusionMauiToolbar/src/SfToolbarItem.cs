@@ -88,7 +88,7 @@ namespace Syncfusion.Maui.Toolbar
         {
             base.OnPropertyChanged(propertyName);
             var view = ToolbarHelper.GetView(this);
-            if (propertyName == nameof(this.IsEnabled) && view != null)
+            if ((propertyName == nameof(this.IsEnabled) || propertyName == nameof(this.View)) && view != null)
             {
                 view.IsEnabled = this.IsEnabled;
             }

@@ -5,7 +5,7 @@ namespace Syncfusion.Maui.Toolbar
     /// <summary>
     /// Look and place of the tooltips of a toolbar's items.
     /// </summary>
-    public class ToolbarToolTipSettings : BindableObject
+    public class ToolbarToolTipSettings
     {
         public Brush Background { get; set; } = new SolidColorBrush(Color.FromArgb("#1C1B1F"));
 

@@ -279,4 +279,26 @@ public class ToolbarTests
         Assert.False(overlay.IsVisible);
         Assert.True(toolbar.ToolbarLayout.IsVisible);
     }
+
+    [Fact]
+    public void Selection_set_in_code_is_mirrored_duplicates_kept_and_replayed_once_the_layout_exists()
+    {
+        var (toolbar, items) = Row(ToolbarSelectionMode.Multiple);
+        var changes = new List<string>();
+        toolbar.SelectionChanged += (s, e) => changes.Add(string.Join(",", e.OldToolbarItems!.Select(i => i.Name)) + ">" + string.Join(",", e.NewToolbarItems!.Select(i => i.Name)));
+        toolbar.SelectedItems.Add(items[0]);
+        toolbar.SelectedItems.Add(items[0]);
+        toolbar.SelectedItems.Remove(items[0]); // a copy remains, so a stays selected
+        Assert.Equal(new[] { items[0] }, toolbar.InternalSelectedItems);
+        toolbar.SelectedItems[0] = items[1];
+        toolbar.SelectedItems = null!;
+        Assert.Equal(new[] { ">a", "a>b", "b>" }, changes);
+
+        // A built-in item view made after SelectedItem was set shows the selection.
+        var item = new SfToolbarItem { Text = "Bold" };
+        var single = new SfToolbar { SelectedItem = item };
+        single.Items.Add(item);
+        Attach(single);
+        Assert.True(((DefaultToolbarItemView)item.DefaultView!).IsSelected);
+    }
 }
