@@ -4,3 +4,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build Obvolix.slnx
 dotnet test Obvolix.slnx --no-build
+# OBVOLIX (net48 Windows Forms): its tests run under Mono in a virtual X display, registry in a temp folder.
+MONO_IOMAP=all MONO_REGISTRY_PATH="$(mktemp -d)" xvfb-run -a mono \
+  "$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+  tests/OBVOLIX.Tests/bin/Debug/net48/OBVOLIX.Tests.dll
