@@ -22,7 +22,7 @@ namespace Syncfusion.Maui.Toolbar
             BindableProperty.Create(nameof(CornerRadius), typeof(double), typeof(SfToolbar), 0d);
 
         public static readonly BindableProperty EnableLiquidGlassEffectProperty =
-            BindableProperty.Create(nameof(EnableLiquidGlassEffect), typeof(bool), typeof(SfToolbar), false, propertyChanged: (b, o, n) => (b as SfToolbar)?.ToolbarLayout?.UpdateLayout());
+            BindableProperty.Create(nameof(EnableLiquidGlassEffect), typeof(bool), typeof(SfToolbar), false);
 
         /// <summary>
         /// Length of the navigation, more and extended buttons along the main axis.
