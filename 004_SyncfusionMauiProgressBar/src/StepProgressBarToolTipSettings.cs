@@ -1,3 +1,5 @@
+using Syncfusion.Maui.Graphics.Internals;
+
 namespace Syncfusion.Maui.ProgressBar
 {
     /// <summary>
@@ -23,32 +25,6 @@ namespace Syncfusion.Maui.ProgressBar
         /// <summary>
         /// Gets or sets the style of the tooltip text.
         /// </summary>
-        public StepProgressBarTextStyle TextStyle { get; set; } = new StepProgressBarTextStyle();
-    }
-
-    /// <summary>
-    /// Represents the style of a text in the step progress bar.
-    /// </summary>
-    public class StepProgressBarTextStyle
-    {
-        /// <summary>
-        /// Gets or sets the font size of the text.
-        /// </summary>
-        public double FontSize { get; set; } = 14;
-
-        /// <summary>
-        /// Gets or sets the font attributes of the text.
-        /// </summary>
-        public FontAttributes FontAttributes { get; set; }
-
-        /// <summary>
-        /// Gets or sets the font family of the text.
-        /// </summary>
-        public string? FontFamily { get; set; }
-
-        /// <summary>
-        /// Gets or sets the color of the text.
-        /// </summary>
-        public Color? TextColor { get; set; }
+        public TextStyle TextStyle { get; set; } = new TextStyle();
     }
 }
