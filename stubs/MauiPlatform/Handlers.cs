@@ -1,0 +1,81 @@
+// Stands in for the MAUI platform (the host this machine lacks): the handlers that join the app's elements to a
+// platform. There are no native views here, so one fallback handler serves every view; it measures cross-platform
+// layouts themselves and other views by an estimate of their text. The services the window's handlers see answer
+// the alert hooks and hand out these handlers.
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Controls.Internals;
+using Microsoft.Maui.Handlers;
+using Microsoft.Maui.Hosting;
+
+namespace MauiPlatform;
+
+sealed class FallbackHandler : ViewHandler<IView, object>
+{
+    static readonly CommandMapper<IView, FallbackHandler> Commands = new(ViewCommandMapper)
+    {
+        // A navigation page waits for the platform to finish each push and pop.
+        ["RequestNavigation"] = (handler, view, request) =>
+            ((IStackNavigation)view).NavigationFinished(((NavigationRequest)request!).NavigationStack),
+    };
+
+    public FallbackHandler() : base(ViewMapper, Commands) { }
+
+    protected override object CreatePlatformView() => new();
+
+    public override Size GetDesiredSize(double widthConstraint, double heightConstraint)
+    {
+        if (VirtualView is ICrossPlatformLayout layout)
+            return layout.CrossPlatformMeasure(widthConstraint, heightConstraint);
+        var text = (VirtualView as IText)?.Text ?? "";
+        var width = VirtualView.Width >= 0 ? VirtualView.Width : Math.Min(widthConstraint, 8 * text.Length + 16);
+        var height = VirtualView.Height >= 0 ? VirtualView.Height : 24;
+        return new Size(width, height);
+    }
+
+    public override void PlatformArrange(Rect frame)
+    {
+        if (VirtualView is ICrossPlatformLayout layout)
+            layout.CrossPlatformArrange(new Rect(Point.Zero, frame.Size));
+    }
+}
+
+sealed class PlainElementHandler<T>() : ElementHandler<T, object>(ElementMapper) where T : class, IElement
+{
+    protected override object CreatePlatformElement() => new();
+}
+
+sealed class HandlersFactory : IMauiHandlersFactory
+{
+    public IElementHandler? GetHandler(Type type) =>
+        typeof(IWindow).IsAssignableFrom(type) ? new PlainElementHandler<IWindow>()
+        : typeof(IApplication).IsAssignableFrom(type) ? new PlainElementHandler<IApplication>()
+        : typeof(IView).IsAssignableFrom(type) ? new FallbackHandler() : null;
+
+    public IElementHandler? GetHandler<T>() where T : IElement => GetHandler(typeof(T));
+
+    public Type? GetHandlerType(Type iview) => GetHandler(iview)?.GetType();
+
+    public IMauiHandlersCollection GetCollection() => throw new NotSupportedException();
+
+    public object? GetService(Type serviceType) => GetHandler(serviceType);
+}
+
+/// <summary>The app's services, with the platform's handlers and its alert, action sheet and prompt hooks.</summary>
+sealed class PlatformServices(IServiceProvider app, PlatformHost host) : IServiceProvider, IKeyedServiceProvider
+{
+    readonly HandlersFactory handlers = new();
+
+    public object? GetService(Type serviceType) =>
+        serviceType == typeof(IMauiHandlersFactory) ? handlers : app.GetService(serviceType);
+
+    public object? GetKeyedService(Type serviceType, object? serviceKey) => serviceKey switch
+    {
+        "Microsoft.Maui.Controls.DisplayAlert" => new Func<Page, AlertArguments, Task<bool>>(host.Alert),
+        "Microsoft.Maui.Controls.DisplayActionSheet" => new Func<Page, ActionSheetArguments, Task<string>>(host.ActionSheet),
+        "Microsoft.Maui.Controls.DisplayPrompt" => new Func<Page, PromptArguments, Task<string>>(host.Prompt),
+        _ => (app as IKeyedServiceProvider)?.GetKeyedService(serviceType, serviceKey),
+    };
+
+    public object GetRequiredKeyedService(Type serviceType, object? serviceKey) =>
+        GetKeyedService(serviceType, serviceKey) ?? throw new InvalidOperationException("No service " + serviceType);
+}

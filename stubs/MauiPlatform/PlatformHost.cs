@@ -1,0 +1,440 @@
+// Stands in for the MAUI platform (the host this machine lacks): builds the app through its MauiApp, creates its
+// Application and Window, drives the window's lifecycle, shows the current page as indented text and carries out
+// typed commands (tap, fill, answer, back, go). Usable in-process (tests) and from the console program.
+using System.Globalization;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Controls.Internals;
+using Microsoft.Maui.Dispatching;
+using Microsoft.Maui.Platform;
+
+namespace MauiPlatform;
+
+public sealed class PlatformHost : IDisposable
+{
+    sealed record Question(string Text, bool FreeText, string?[] Choices, TaskCompletionSource<string?> Answer);
+
+    readonly QueueContext context = new();
+    readonly List<Question> questions = [];
+    readonly List<string> notices = [];
+    readonly ConditionalWeakTable<ItemsView, List<(object? Item, View View)>> itemViews = new();
+    readonly TextWriter output = Console.Out;
+    readonly Dictionary<string, string?> environment = [];
+    Thread? thread;
+    MauiContext? mauiContext;
+    Window? window;
+    string lastScreen = "";
+
+    /// <summary>The folder that holds all the app's files: HOME, Documents, local app data, preferences.</summary>
+    public string DataDir { get; }
+
+    /// <summary>Exceptions that reached the main thread's queue (a device would have closed the app).</summary>
+    public List<Exception> Errors { get; } = [];
+
+    /// <summary>Raised on the main thread with the screen text each time it changes.</summary>
+    public event Action<string>? Changed;
+
+    public PlatformHost(string dataDir)
+    {
+        DataDir = Directory.CreateDirectory(dataDir).FullName;
+    }
+
+    public void Start(Func<MauiApp> createApp)
+    {
+        // Environment.GetFolderPath reads these (and gives "" for a missing folder): the app's database
+        // (LocalApplicationData) and its backups (MyDocuments) land in the data folder.
+        foreach (var (name, folder) in new[] { ("HOME", ""), ("XDG_DATA_HOME", ".local/share"), ("XDG_CONFIG_HOME", ".config") })
+        {
+            environment[name] = Environment.GetEnvironmentVariable(name);
+            Environment.SetEnvironmentVariable(name, Directory.CreateDirectory(Path.Combine(DataDir, folder)).FullName);
+        }
+        Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
+        Console.SetOut(new NoticeWriter(this, output));
+        context.Idle = OnIdle;
+        context.Error = ex => { Errors.Add(ex); output.WriteLine("error: " + ex); };
+        thread = new Thread(context.Run) { IsBackground = true, Name = "main" };
+        thread.Start();
+        Invoke(() =>
+        {
+            Essentials.Install(this);
+            DispatcherProvider.SetCurrent(new QueueDispatcherProvider(new QueueDispatcher(context), context));
+            var mauiApp = createApp();
+            mauiContext = new MauiContext(new PlatformServices(mauiApp.Services, this));
+            var app = mauiApp.Services.GetRequiredService<IApplication>();
+            ElementExtensions.SetApplicationHandler(new object(), app, mauiContext);
+            window = (Window)app.CreateWindow(new ActivationState(mauiContext));
+            ElementExtensions.SetWindowHandler(new object(), window, mauiContext);
+            window.DescendantAdded += (_, e) => AttachHandlers(e.Element);
+            AttachHandlers(window.Page);
+            ((IWindow)window).Created();
+            ((IWindow)window).Activated();
+            return 0;
+        });
+    }
+
+    public void Dispose()
+    {
+        if (window != null)
+            Invoke(() => { ((IWindow)window).Destroying(); return 0; });
+        context.Stop();
+        thread?.Join(TimeSpan.FromSeconds(5));
+        Console.SetOut(output);
+        foreach (var (name, value) in environment)
+            Environment.SetEnvironmentVariable(name, value);
+    }
+
+    /// <summary>Runs on the main thread and waits for the result.</summary>
+    public T Invoke<T>(Func<T> func)
+    {
+        if (Environment.CurrentManagedThreadId == context.ThreadId)
+            return func();
+        T result = default!;
+        Exception? error = null;
+        context.Send(_ => { try { result = func(); } catch (Exception ex) { error = ex; } }, null);
+        if (error != null)
+            throw new InvalidOperationException(error.Message, error);
+        return result;
+    }
+
+    /// <summary>Waits (pumping goes on on the main thread) until the condition, checked there, holds.</summary>
+    public bool WaitFor(Func<bool> condition, int seconds = 30)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!Invoke(condition))
+        {
+            if (DateTime.UtcNow > end) return false;
+            Thread.Sleep(50);
+        }
+        return true;
+    }
+
+    /// <summary>The page on screen: the top modal page, else the shell's, navigation page's or tab's current page.</summary>
+    public Page? CurrentPage => Invoke(() =>
+    {
+        var page = window?.Page;
+        if (page?.Navigation.ModalStack.LastOrDefault() is { } modal) page = modal;
+        while (true)
+        {
+            switch (page)
+            {
+                case Shell shell: page = shell.CurrentPage; break;
+                case NavigationPage navigation: page = navigation.CurrentPage; break;
+                case TabbedPage tabs: page = tabs.CurrentPage; break;
+                case FlyoutPage flyout: page = flyout.Detail; break;
+                default: return page;
+            }
+            if (page == null) return null;
+        }
+    });
+
+    public string Dump() => Invoke(DumpScreen);
+
+    /// <summary>Carries out one typed command; returns null, or what went wrong.</summary>
+    public string? Execute(string command) => Invoke(() =>
+    {
+        var space = command.Trim().IndexOf(' ');
+        var verb = space < 0 ? command.Trim() : command.Trim()[..space];
+        var rest = space < 0 ? "" : command.Trim()[(space + 1)..].Trim();
+        notices.Clear();
+        switch (verb)
+        {
+            case "tap": return Tap(rest);
+            case "fill":
+                var equals = rest.IndexOf('=');
+                return equals < 0 ? "fill NAME=VALUE" : Fill(rest[..equals].Trim(), rest[(equals + 1)..].Trim());
+            case "answer":
+                if (questions.Count == 0) return "nothing to answer";
+                var question = questions[^1];
+                if (!question.FreeText && !question.Choices.Contains(rest))
+                    return "answer one of:" + string.Concat(question.Choices.Where(c => c != null).Select(c => " " + c));
+                questions.Remove(question);
+                question.Answer.SetResult(rest.Length == 0 ? null : rest);
+                return null;
+            case "back":
+                ((IWindow)window!).BackButtonClicked();
+                return null;
+            case "go":
+                _ = GoAsync(rest);
+                return null;
+            case "":
+                lastScreen = "";
+                return null;
+            default: return "commands: tap TEXT | fill NAME=VALUE | answer [TEXT] | back | go ROUTE | quit";
+        }
+    });
+
+    async Task GoAsync(string route)
+    {
+        try { await Shell.Current.GoToAsync(route); }
+        catch (Exception ex) { Notice("error: " + ex.Message); }
+    }
+
+    internal void Notice(string line)
+    {
+        lock (notices) notices.Add(line);
+        context.Post(_ => { }, null);
+    }
+
+    internal Task<string?> Ask(string text, bool freeText, params string?[] choices)
+    {
+        var question = new Question(text, freeText, choices, new TaskCompletionSource<string?>(TaskCreationOptions.RunContinuationsAsynchronously));
+        context.Post(_ => questions.Add(question), null);
+        return question.Answer.Task;
+    }
+
+    internal async Task<bool> Alert(Page page, AlertArguments args) =>
+        await Ask($"alert \"{args.Title}\" \"{args.Message}\"", false, args.Accept, args.Cancel) is { } answer && answer == args.Accept;
+
+    internal async Task<string> ActionSheet(Page page, ActionSheetArguments args) =>
+        await Ask($"choose \"{args.Title}\"", false, [args.Destruction, .. args.Buttons, args.Cancel]) ?? args.Cancel;
+
+    internal async Task<string> Prompt(Page page, PromptArguments args) =>
+        (await Ask($"prompt \"{args.Title}\" \"{args.Message}\" ({args.Placeholder}): answer with the text", true, args.Accept, args.Cancel))!;
+
+    void AttachHandlers(Element? element)
+    {
+        if (element is IView view and not BaseShellItem && view.Handler == null)
+            view.ToHandler(mauiContext!);
+        foreach (var child in (element as IVisualTreeElement)?.GetVisualChildren() ?? [])
+            AttachHandlers(child as Element);
+    }
+
+    void OnIdle()
+    {
+        // The platform creates a shell's root page from its ContentTemplate when the section is shown.
+        if (window?.Page is Shell { CurrentPage: null, CurrentItem.CurrentItem.CurrentItem: IShellContentController content })
+            content.GetOrCreateContent();
+        if (window?.Page is IView page)
+        {
+            page.Measure(480, 800);
+            page.Arrange(new Rect(0, 0, 480, 800));
+        }
+        var screen = DumpScreen();
+        if (screen == lastScreen) return;
+        lastScreen = screen;
+        Changed?.Invoke(screen);
+    }
+
+    // ---- screen text ----
+
+    string DumpScreen()
+    {
+        var text = new StringBuilder();
+        foreach (var (element, depth) in Screen())
+            if (Describe(element) is { } line)
+                text.Append(' ', 2 * depth).AppendLine(line);
+        foreach (var question in questions)
+            text.AppendLine("? " + question.Text + string.Concat(question.Choices.Where(c => c != null).Select(c => " [" + c + "]")));
+        lock (notices)
+            foreach (var notice in notices)
+                text.AppendLine(notice);
+        return text.ToString();
+    }
+
+    /// <summary>What the screen shows, in order, with each element's depth.</summary>
+    IEnumerable<(Element, int)> Screen()
+    {
+        var page = CurrentPage;
+        if (page == null) yield break;
+        var section = page.Parent as ShellSection ?? page.Parent?.Parent as ShellSection;
+        if (section?.Parent is ShellItem tabs && Shell.GetTabBarIsVisible(page))
+            foreach (var tab in tabs.Items)
+                yield return (tab, 0);
+        for (Element? e = page; section != null && e != null; e = e.Parent)
+            if (Shell.GetTitleView(e) is { } titleView)
+            {
+                foreach (var shown in Walk(titleView, 0)) yield return shown;
+                break;
+            }
+        yield return (page, 0);
+        foreach (var item in page.ToolbarItems)
+            yield return (item, 1);
+        foreach (var child in ((IVisualTreeElement)page).GetVisualChildren())
+            foreach (var e in Walk((Element)child, 1)) yield return e;
+    }
+
+    IEnumerable<(Element, int)> Walk(Element element, int depth)
+    {
+        if (element is VisualElement { IsVisible: false }) yield break;
+        var shown = Describe(element) != null;
+        yield return (element, depth);
+        var inner = shown ? depth + 1 : depth;
+        IEnumerable<Element> children = element is ItemsView items
+            ? Items(items)
+            : ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>();
+        foreach (var child in children.ToList())
+            foreach (var e in Walk(child, inner)) yield return e;
+    }
+
+    /// <summary>A collection view's items made from its template (the platform realizes them).</summary>
+    IEnumerable<Element> Items(ItemsView view)
+    {
+        var source = view.ItemsSource?.Cast<object?>().ToList() ?? [];
+        var made = itemViews.GetOrCreateValue(view);
+        if (!made.Select(m => m.Item).SequenceEqual(source))
+        {
+            foreach (var (_, old) in made) view.RemoveLogicalChild(old);
+            made.Clear();
+            foreach (var item in source)
+            {
+                var template = view.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, view) : view.ItemTemplate;
+                var content = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
+                content.BindingContext = item;
+                view.AddLogicalChild(content);
+                made.Add((item, content));
+            }
+        }
+        if (made.Count == 0 && view.EmptyView is View empty)
+        {
+            if (empty.Parent == null) view.AddLogicalChild(empty);
+            return [empty];
+        }
+        if (made.Count == 0 && view.EmptyView is string emptyText)
+            return [new Label { Text = emptyText }];
+        return made.Select(m => m.View);
+    }
+
+    static string? Describe(Element element)
+    {
+        string? text = element switch
+        {
+            Label label => label.FormattedText?.ToString() ?? label.Text,
+            RadioButton radio => radio.Content?.ToString(),
+            ImageButton button => Glyph(button.Source),
+            _ => Property(element, "Text") as string,
+        };
+        var title = Property(element, "Title") as string;
+        var placeholder = Property(element, "Placeholder") as string;
+        string? value = element switch
+        {
+            Switch s => s.IsToggled ? "on" : "off",
+            CheckBox box => box.IsChecked ? "checked" : "unchecked",
+            RadioButton radio => radio.IsChecked ? "checked" : "unchecked",
+            Picker picker => (picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "") + " {" + string.Join("|", picker.Items) + "}",
+            DatePicker date => date.Date?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
+            TimePicker time => time.Time?.ToString(@"hh\:mm", CultureInfo.InvariantCulture),
+            Slider slider => slider.Value.ToString(CultureInfo.InvariantCulture),
+            Stepper stepper => stepper.Value.ToString(CultureInfo.InvariantCulture),
+            ProgressBar bar => bar.Progress.ToString("P0", CultureInfo.InvariantCulture),
+            ActivityIndicator { IsRunning: true } => "running",
+            Image image => (image.Source as FileImageSource)?.File ?? Glyph(image.Source),
+            WebView web => web.Source switch { UrlWebViewSource url => url.Url, HtmlWebViewSource html => $"html, {html.Html?.Length} chars", _ => null },
+            _ => Property(element, "Date") is DateTime date ? date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : null,
+        };
+        var input = element is InputView or Button or ImageButton or Picker or DatePicker or TimePicker or ItemsView or Page or ToolbarItem or BaseShellItem;
+        if (!input && string.IsNullOrEmpty(text) && string.IsNullOrEmpty(title) && string.IsNullOrEmpty(placeholder) && value == null)
+            return null;
+        var line = new StringBuilder(element.GetType().Name);
+        if (!string.IsNullOrEmpty(text)) line.Append(" \"").Append(OneLine(text)).Append('"');
+        if (!string.IsNullOrEmpty(title)) line.Append(" [").Append(OneLine(title)).Append(']');
+        if (!string.IsNullOrEmpty(placeholder)) line.Append(" (").Append(OneLine(placeholder)).Append(')');
+        if (value != null) line.Append(" = ").Append(value);
+        if (element is VisualElement { IsEnabled: false }) line.Append(" (disabled)");
+        if (element is BaseShellItem { Parent: ShellItem tabs } tab && tabs.CurrentItem == tab) line.Append(" (current)");
+        return line.ToString();
+    }
+
+    static string? Glyph(ImageSource? source) => (source as FontImageSource)?.Glyph;
+
+    static string OneLine(string text) => text.ReplaceLineEndings(" / ");
+
+    static object? Property(object target, string name)
+    {
+        var property = target.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+        return property?.GetIndexParameters().Length == 0 ? property.GetValue(target) : null;
+    }
+
+    // ---- commands ----
+
+    /// <summary>Elements on screen whose text, title, placeholder or glyph is the given text (exactly, else containing it).</summary>
+    List<Element> Find(string text, Func<Element, string?[]> names)
+    {
+        var all = Screen().Select(e => e.Item1).Where(e => Describe(e) != null).ToList();
+        var exact = all.Where(e => names(e).Any(n => n?.Trim() == text)).ToList();
+        return exact.Count > 0 ? exact : all.Where(e => names(e).Any(n => n != null && n.Contains(text, StringComparison.OrdinalIgnoreCase))).ToList();
+    }
+
+    string? Tap(string text)
+    {
+        var found = Find(text, e => [e is Label l ? l.FormattedText?.ToString() ?? l.Text : e is RadioButton r ? r.Content?.ToString() : Property(e, "Text") as string,
+            Property(e, "Title") as string, e is ImageButton b ? Glyph(b.Source) : null]);
+        if (found.Count == 0) return $"nothing shows \"{text}\"";
+        for (Element? e = found[0]; e != null; e = e is Page ? null : e.Parent)
+        {
+            if (e is VisualElement { IsEnabled: false }) return $"\"{text}\" is disabled";
+            switch (e)
+            {
+                case Button button: ((IButtonController)button).SendClicked(); return null;
+                case ImageButton button: ((IButtonController)button).SendClicked(); return null;
+                case RadioButton radio: radio.IsChecked = true; return null;
+                case CheckBox box: box.IsChecked = !box.IsChecked; return null;
+                case Switch toggle: toggle.IsToggled = !toggle.IsToggled; return null;
+                case MenuItem item: ((IMenuItemController)item).Activate(); return null;
+                case ShellSection tab when tab.Parent is ShellItem tabs:
+                    tabs.CurrentItem = tab;
+                    return null;
+            }
+            if (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
+            {
+                typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(tap, [view, null]);
+                return null;
+            }
+            if (e.Parent is SelectableItemsView { SelectionMode: not SelectionMode.None } list && itemViews.TryGetValue(list, out var made)
+                && made.FindIndex(m => m.View == e) is var index and >= 0)
+            {
+                if (list.SelectionMode == SelectionMode.Single) list.SelectedItem = made[index].Item;
+                else if (!list.SelectedItems.Remove(made[index].Item!)) list.SelectedItems.Add(made[index].Item!);
+                return null;
+            }
+        }
+        return $"\"{text}\" does nothing when tapped";
+    }
+
+    string? Fill(string name, string value)
+    {
+        foreach (var e in Find(name, e => [Property(e, "Placeholder") as string, Property(e, "Title") as string]))
+        {
+            switch (e)
+            {
+                case Picker picker:
+                    var index = picker.Items.IndexOf(value);
+                    if (index < 0) index = picker.Items.ToList().FindIndex(i => i.Contains(value, StringComparison.OrdinalIgnoreCase));
+                    if (index < 0) return $"\"{name}\" has no choice \"{value}\"";
+                    picker.SelectedIndex = index;
+                    return null;
+                case DatePicker date: date.Date = DateTime.Parse(value, CultureInfo.InvariantCulture); return null;
+                case TimePicker time: time.Time = TimeSpan.Parse(value, CultureInfo.InvariantCulture); return null;
+                case Slider slider: slider.Value = double.Parse(value, CultureInfo.InvariantCulture); return null;
+                case Stepper stepper: stepper.Value = double.Parse(value, CultureInfo.InvariantCulture); return null;
+            }
+            foreach (var property in new[] { "Text", "Date" })
+                if (e.GetType().GetProperty(property) is { CanWrite: true } p)
+                {
+                    p.SetValue(e, property == "Text" ? value : DateTime.Parse(value, CultureInfo.InvariantCulture));
+                    return null;
+                }
+        }
+        return $"no entry \"{name}\"";
+    }
+
+    /// <summary>Lines the app writes that start with "toast: " (the toast stand-in's) are shown on the screen text.</summary>
+    sealed class NoticeWriter(PlatformHost host, TextWriter inner) : TextWriter
+    {
+        readonly StringBuilder line = new();
+        public override Encoding Encoding => inner.Encoding;
+
+        public override void Write(char value)
+        {
+            lock (line)
+            {
+                if (value != '\n') { line.Append(value); return; }
+                var text = line.ToString().TrimEnd('\r');
+                line.Clear();
+                if (text.StartsWith("toast: ")) host.Notice(text);
+                else inner.WriteLine(text);
+            }
+        }
+    }
+}
