@@ -119,7 +119,7 @@ public class Emploie : BaseModel<Emploie>
         var classe = await BaseModel<Classe>.GetAsync(idclace);
         var q = $"select Cours.* from cours where Cours.num>0 and" +
             $" Cours.niveau={classe.Niveau} and Cours.Id" +
-            $" not in (select CoursFini.Id from CoursFini" +
+            $" not in (select CoursFini.idcours from CoursFini" +
             $" where CoursFini.idclasse='{classe.Id}')" +
             $" order by Cours.num asc";
         var r = await Cours.QueryAsync(q);
@@ -144,7 +144,7 @@ public class Emploie : BaseModel<Emploie>
                 var q = $"select * from Cours where num>0 and" +
               $" niveau={classe.Niveau} and" +
               $" matiere='{matiereSql}' and Id" +
-              $" not in (select CoursFini.Id from CoursFini" +
+              $" not in (select CoursFini.idcours from CoursFini" +
               $" where CoursFini.idclasse='{classe.Id}'" +
               $" and (CoursFini.groupe={groupe} or CoursFini.groupe=0))" +
               $" order by Cours.num asc";

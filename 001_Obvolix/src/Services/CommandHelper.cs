@@ -242,7 +242,7 @@ namespace Obvolix.Services
 		{
 			if (item is Classe classe)
 			{
-				await Shell.Current.GoToAsync($"{nameof(Obvolix.Views.NewClassePage)}?{nameof(Obvolix.Views.NewClassePage.StrId)}={classe.Id.ToString()}");
+				await Shell.Current.GoToAsync($"{nameof(Obvolix.Views.NewClassePage)}?{nameof(Obvolix.ViewModels.NewClasseViewModel.StrId)}={classe.Id.ToString()}");
 			}
 		}
 

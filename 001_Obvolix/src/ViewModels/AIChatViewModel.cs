@@ -128,7 +128,7 @@ public class AIChatViewModel : BaseViewModel
             var translationResponse = await _apiRouterService.MakeAuthenticatedQueryAsync<TranslationResponse>(
                 "free_ask",
                 translationPayload,
-                strictJsonPrompt: "أجب عن سؤال الأستاذ باللغة العربية بأسلوب تربوي مباشر ومفيد معتمداً على البيانات المرفقة إن وجدت. لا تقترح روابط لفتح الشاشات إلا إذا طلب الأستاذ صراحةً فتح صفحة معينة.");
+                userPrompt: "أجب عن سؤال الأستاذ باللغة العربية بأسلوب تربوي مباشر ومفيد معتمداً على البيانات المرفقة إن وجدت. لا تقترح روابط لفتح الشاشات إلا إذا طلب الأستاذ صراحةً فتح صفحة معينة.");
 
             if (translationResponse != null && translationResponse.IsSuccess && translationResponse.Response != null)
             {
@@ -149,7 +149,7 @@ public class AIChatViewModel : BaseViewModel
                 var fallbackResp = await _apiRouterService.MakeAuthenticatedQueryAsync<TranslationResponse>(
                     "free_ask",
                     fallbackPayload,
-                    strictJsonPrompt: "أجب كأستاذ ومساعد تربوي ذكي عن السؤال التالي: " + userQuestion);
+                    userPrompt: "أجب كأستاذ ومساعد تربوي ذكي عن السؤال التالي: " + userQuestion);
 
                 if (fallbackResp != null && fallbackResp.IsSuccess && fallbackResp.Response != null)
                 {

@@ -121,7 +121,7 @@ namespace Obvolix.ViewModels
         private async void enCours(Emploie emploie)
         {
             // The lesson id and its group reach the class session page as query parameters.
-            await Shell.Current.GoToAsync($"{nameof(EnClassePage)}?{nameof(EnClassePage.idEmpStr)}={emploie.Id}&{nameof(EnClassePage.groupe)}={emploie.groupe}");
+            await Shell.Current.GoToAsync($"{nameof(EnClassePage)}?{nameof(EnClasseViewModel.idEmpStr)}={emploie.Id}&{nameof(EnClasseViewModel.groupe)}={emploie.groupe}");
 
         }
 

@@ -33,7 +33,7 @@ namespace Obvolix.ViewModels
         }
         private async void edit(Abscence abs)
         {
-            await Shell.Current.GoToAsync($"{nameof(EditAbscencePage)}?{nameof(EditAbscencePage.idAbscenceStr)}={abs.Id}");
+            await Shell.Current.GoToAsync($"{nameof(EditAbscencePage)}?{nameof(EditAbscenceViewModel.idAbscenceStr)}={abs.Id}");
         }
 
         public override async Task OnAppearing()

@@ -112,7 +112,7 @@ public class CoursViewModel : BaseViewModel
 
     private async void importCours()
     {
-        await Shell.Current.GoToAsync($"{nameof(ImportCoursPage)}?{nameof(ImportCoursPage.Niveau)}={niveau}");
+        await Shell.Current.GoToAsync($"{nameof(ImportCoursPage)}?{nameof(ImportCoursViewModel.Niveau)}={niveau}");
     }
 
     private async Task addCours()

@@ -8,7 +8,7 @@ using System.Timers;
 using CommunityToolkit.Maui.Alerts;
 using Microsoft.Maui.Controls;
 using Obvolix.Models;
-using Obvolix.Pages;
+using Obvolix.Views;
 using Obvolix.Services;
 
 namespace Obvolix.ViewModels
@@ -220,7 +220,7 @@ namespace Obvolix.ViewModels
             // Navigation needs both a course and a timetable entry, and otherwise does nothing.
             if (Cours != null && Emploie != null)
             {
-                await Shell.Current.GoToAsync($"{nameof(Pages.FiniCoursPage)}?{nameof(Pages.FiniCoursPage.idCoursStr)}={Cours.Id}&{nameof(Pages.FiniCoursPage.Groupe)}={groupe}&{nameof(Pages.FiniCoursPage.idEmpStr)}={Emploie.Id}");
+                await Shell.Current.GoToAsync($"{nameof(FiniCoursPage)}?{nameof(FiniCoursViewModel.idCoursStr)}={Cours.Id}&{nameof(FiniCoursViewModel.Groupe)}={groupe}&{nameof(FiniCoursViewModel.idEmpStr)}={Emploie.Id}");
             }
         }
 
@@ -593,7 +593,7 @@ namespace Obvolix.ViewModels
         private async void addObs()
         {
             if (Emploie == null) return;
-            await Shell.Current.GoToAsync($"{nameof(NewObsNotePage)}?{nameof(NewObsNotePage.idClaceStr)}={Emploie.idclace}&{nameof(NewObsNotePage.groupe)}={groupe}&{nameof(NewObsNotePage.matiere)}={Emploie.matiere}");
+            await Shell.Current.GoToAsync($"{nameof(NewObsNotePage)}?{nameof(NewObsNoteViewModel.idClaceStr)}={Emploie.idclace}&{nameof(NewObsNoteViewModel.groupe)}={groupe}&{nameof(NewObsNoteViewModel.matiere)}={Emploie.matiere}");
         }
 
         private async void actionEleve(Eleve elv)
@@ -603,11 +603,11 @@ namespace Obvolix.ViewModels
             string action = await Shell.Current.DisplayActionSheet("التلميذ: " + elv.Nom + " " + elv.Prenom, "إلغاء", null, buttons);
             if (action == buttons[0])
             {
-                await Shell.Current.GoToAsync($"{nameof(Pages.NotePage)}?{nameof(Pages.NotePage.idEleveStr)}={elv.Id}");
+                await Shell.Current.GoToAsync($"{nameof(NotePage)}?{nameof(NoteViewModel.idEleveStr)}={elv.Id}");
             }
             else if (action == buttons[1])
             {
-                await Shell.Current.GoToAsync($"{nameof(Pages.NewObsNotePage)}?{nameof(Pages.NewObsNotePage.idEleveStr)}={elv.Id}");
+                await Shell.Current.GoToAsync($"{nameof(NewObsNotePage)}?{nameof(NewObsNoteViewModel.idEleveStr)}={elv.Id}");
             }
             else if (action == buttons[2])
             {

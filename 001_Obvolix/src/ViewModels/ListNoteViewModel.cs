@@ -257,15 +257,15 @@ public class ListNoteViewModel : BaseViewModel
             eleveId = sel;
         }
 
-        await Shell.Current.GoToAsync($"{nameof(NotePage)}?{nameof(NotePage.idEleveStr)}={eleveId}");
+        await Shell.Current.GoToAsync($"{nameof(NotePage)}?{nameof(NoteViewModel.idEleveStr)}={eleveId}");
     }
     private async void showStats()
     {
-        await Shell.Current.GoToAsync($"{nameof(StatsPage)}?{nameof(StatsPage.idClaceStr)}={Classe?.Id}");
+        await Shell.Current.GoToAsync($"{nameof(StatsPage)}?{nameof(StatsViewModel.idClaceStr)}={Classe?.Id}");
     }
     private async void obsAll()
     {
-        await Shell.Current.GoToAsync($"{nameof(NewObsNotePage)}?{nameof(NewObsNotePage.idClaceStr)}={Classe?.Id}");
+        await Shell.Current.GoToAsync($"{nameof(NewObsNotePage)}?{nameof(NewObsNoteViewModel.idClaceStr)}={Classe?.Id}");
     }
     private async Task exportNoteNum()
     {
@@ -273,7 +273,7 @@ public class ListNoteViewModel : BaseViewModel
     }
     private async void addEleve()
     {
-        string URLEleve = $"{nameof(NewElevePage)}?{nameof(NewElevePage.idClaceStr)}={Classe.Id.ToString()}";
+        string URLEleve = $"{nameof(NewElevePage)}?{nameof(NewEleveViewModel.idClaceStr)}={Classe.Id.ToString()}";
         // The group is passed on only when the list is restricted to one group.
         if (groupe > 0)
         {

@@ -72,7 +72,7 @@ public class NoteViewModel : BaseViewModel
 
     private async void updateEleve()
     {
-		await Shell.Current.GoToAsync($"{nameof(NewElevePage)}?{nameof(NewElevePage.idEleveStr)}={ideleve}");
+		await Shell.Current.GoToAsync($"{nameof(NewElevePage)}?{nameof(NewEleveViewModel.idEleveStr)}={ideleve}");
 
 	}
 
@@ -105,7 +105,7 @@ public class NoteViewModel : BaseViewModel
 
     async void addNote()
     {
-        await Shell.Current.GoToAsync($"{nameof(NewObsNotePage)}?{nameof(NewObsNotePage.idEleveStr)}={ideleve}");
+        await Shell.Current.GoToAsync($"{nameof(NewObsNotePage)}?{nameof(NewObsNoteViewModel.idEleveStr)}={ideleve}");
     }
 
     /// <summary>

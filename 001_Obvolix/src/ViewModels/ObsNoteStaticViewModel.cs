@@ -53,7 +53,7 @@ namespace Obvolix.ViewModels
 
         async void EditObservation(ObsNoteStatic observation)
         {
-            await Shell.Current.GoToAsync($"{nameof(EditObsNoteStaticPage)}?{nameof(EditObsNoteStaticPage.IdObsStr)}={observation.Id}");
+            await Shell.Current.GoToAsync($"{nameof(EditObsNoteStaticPage)}?{nameof(EditObsNoteStaticViewModel.IdObsStr)}={observation.Id}");
         }
 
         public override async Task OnAppearing()

@@ -69,10 +69,10 @@ namespace Obvolix.ViewModels
         
             var trim = SelectedIndexTrim + 1;
 
-            var eleves = await Eleve.WhereAsync(d => d.idannee == Tools.AnneeEnCours.Id);
+            var eleves = await Tools.AnneeEnCours.getEleves();
 
             var elevesid = eleves.Select(e => e.Id).ToArray();
-            var notes = await Note.WhereAsync(n => elevesid.Contains(n.idEleve));
+            var notes = await Note.WhereAsync(n => elevesid.Contains(n.ideleve));
 
             int count = 0;
             foreach (var note in notes)
@@ -125,7 +125,7 @@ namespace Obvolix.ViewModels
 
         async void editObservation(ObservationPedago obs)
         {
-            await Shell.Current.GoToAsync($"{nameof(EditObservationPedagoPage)}?{nameof(EditObservationPedagoPage.idObsStr)}={obs.Id}");
+            await Shell.Current.GoToAsync($"{nameof(EditObservationPedagoPage)}?{nameof(EditObservationPedagoViewModel.idObsStr)}={obs.Id}");
         }
 
         public override async Task OnAppearing()

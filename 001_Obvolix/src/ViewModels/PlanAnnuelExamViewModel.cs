@@ -55,7 +55,7 @@ namespace Obvolix.ViewModels
         {
             // A null item from the list is ignored.
             if (plan == null) return;
-            await Shell.Current.GoToAsync($"{nameof(EditPlanAnnuelExamPage)}?{nameof(EditPlanAnnuelExamPage.PlanId)}={plan.Id}");
+            await Shell.Current.GoToAsync($"{nameof(EditPlanAnnuelExamPage)}?{nameof(EditPlanAnnuelExamViewModel.PlanId)}={plan.Id}");
         }
 
         public override async Task OnAppearing()

@@ -45,7 +45,7 @@ namespace Obvolix.ViewModels
                 return;
 
             // The editor receives the holiday's id as a query parameter.
-            await Shell.Current.GoToAsync($"{nameof(EditVacancePage)}?{nameof(EditVacancePage.VacanceId)}={vacance.Id}");
+            await Shell.Current.GoToAsync($"{nameof(EditVacancePage)}?{nameof(EditVacanceViewModel.VacanceId)}={vacance.Id}");
         }
 
         public async override Task OnAppearing()

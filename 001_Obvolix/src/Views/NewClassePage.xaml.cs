@@ -3,7 +3,7 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace Obvolix.Views
 {
-    [XamlCompilation(options: XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewClassePage : ContentPage
 	{
         public NewClassePage()
