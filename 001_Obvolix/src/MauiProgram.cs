@@ -70,6 +70,7 @@ namespace Obvolix
             builder.Services.AddSingleton<Obvolix.ViewModels.EmploieViewModel>();
             builder.Services.AddSingleton<ViewModels.CoursViewModel>();
             builder.Services.AddSingleton<Views.CoursPage>();
+            builder.Services.AddSingleton<UraniumUI.Dialogs.IDialogService, UraniumUI.Dialogs.DefaultDialogService>();
             Microsoft.Maui.Handlers.SearchBarHandler.Mapper.AppendToMapping("NoUnderline", (handler, view) =>
             {
             });
