@@ -26,6 +26,6 @@ public partial class ExamsPage : ContentView
     private async void OnExamTapped(object sender, TappedEventArgs e)
     {
         if ((sender as BindableObject)?.BindingContext is Exam exam)
-            await Shell.Current.GoToAsync($"{nameof(EditExamPage)}?{nameof(EditExamViewModel.ExamIdStr)}={exam.Id}");
+            await Shell.Current.GoToAsync($"{nameof(ExamViewPage)}?{nameof(ExamViewViewModel.ExamIdStr)}={exam.Id}");
     }
 }
