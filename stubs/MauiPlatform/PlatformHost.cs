@@ -361,6 +361,9 @@ public sealed class PlatformHost : IDisposable
         var found = Find(text, e => [e is Label l ? l.FormattedText?.ToString() ?? l.Text : e is RadioButton r ? r.Content?.ToString() : Property(e, "Text") as string,
             Property(e, "Title") as string, e is ImageButton b ? Glyph(b.Source) : null]);
         if (found.Count == 0) return $"nothing shows \"{text}\"";
+        // A label beside one check box or switch (a row of a list) stands for it.
+        if (found[0] is Label { Parent: Layout row } && row.Children.Where(c => c is CheckBox or Switch).ToList() is [Element beside])
+            found[0] = beside;
         for (Element? e = found[0]; e != null; e = e is Page ? null : e.Parent)
         {
             if (e is VisualElement { IsEnabled: false }) return $"\"{text}\" is disabled";
@@ -392,10 +395,13 @@ public sealed class PlatformHost : IDisposable
         return $"\"{text}\" does nothing when tapped";
     }
 
+    /// <summary>Fills the input whose placeholder or title is the name, or the first input after a label showing it.</summary>
     string? Fill(string name, string value)
     {
-        foreach (var e in Find(name, e => [Property(e, "Placeholder") as string, Property(e, "Title") as string]))
+        var screen = Screen().Select(e => e.Item1).Where(e => Describe(e) != null).ToList();
+        foreach (var found in Find(name, e => [Property(e, "Placeholder") as string, Property(e, "Title") as string, (e as Label)?.Text]))
         {
+            var e = found is Label ? screen.Skip(screen.IndexOf(found) + 1).FirstOrDefault(Fillable) : found;
             switch (e)
             {
                 case Picker picker:
@@ -409,15 +415,20 @@ public sealed class PlatformHost : IDisposable
                 case Slider slider: slider.Value = double.Parse(value, CultureInfo.InvariantCulture); return null;
                 case Stepper stepper: stepper.Value = double.Parse(value, CultureInfo.InvariantCulture); return null;
             }
-            foreach (var property in new[] { "Text", "Date" })
-                if (e.GetType().GetProperty(property) is { CanWrite: true } p)
-                {
-                    p.SetValue(e, property == "Text" ? value : DateTime.Parse(value, CultureInfo.InvariantCulture));
-                    return null;
-                }
+            if (e != null && Fillable(e))
+            {
+                var text = e.GetType().GetProperty("Text");
+                if (text?.CanWrite == true) text.SetValue(e, value);
+                else e.GetType().GetProperty("Date")!.SetValue(e, DateTime.Parse(value, CultureInfo.InvariantCulture));
+                return null;
+            }
         }
         return $"no entry \"{name}\"";
     }
+
+    /// <summary>Inputs, and other views (the UI libraries' fields) with a settable Text or Date, but no labels or buttons.</summary>
+    static bool Fillable(Element e) => e is InputView or Picker or DatePicker or TimePicker or Slider or Stepper
+        || e is View and not (Label or Button or ImageButton or RadioButton) && new[] { "Text", "Date" }.Any(n => e.GetType().GetProperty(n)?.CanWrite == true);
 
     /// <summary>Lines the app writes that start with "toast: " (the toast stand-in's) are shown on the screen text.</summary>
     sealed class NoticeWriter(PlatformHost host, TextWriter inner) : TextWriter
