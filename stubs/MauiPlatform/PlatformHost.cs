@@ -77,7 +77,13 @@ public sealed class PlatformHost : IDisposable
     public void Dispose()
     {
         if (window != null)
-            Invoke(() => { ((IWindow)window).Destroying(); return 0; });
+            Invoke(() =>
+            {
+                ((IWindow)window).Deactivated();
+                ((IWindow)window).Stopped();
+                ((IWindow)window).Destroying();
+                return 0;
+            });
         context.Stop();
         thread?.Join(TimeSpan.FromSeconds(5));
         Console.SetOut(output);
