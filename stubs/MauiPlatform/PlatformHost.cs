@@ -197,7 +197,7 @@ public sealed class PlatformHost : IDisposable
         await Ask($"choose \"{args.Title}\"", false, [args.Destruction, .. args.Buttons, args.Cancel]) ?? args.Cancel;
 
     internal async Task<string> Prompt(Page page, PromptArguments args) =>
-        (await Ask($"prompt \"{args.Title}\" \"{args.Message}\" ({args.Placeholder}): answer with the text", true, args.Accept, args.Cancel))!;
+        (await Ask($"prompt \"{args.Title}\" \"{args.Message}\" ({args.Placeholder}) = {args.InitialValue}: answer with the text, or nothing to cancel", true))!;
 
     void AttachHandlers(Element? element)
     {
