@@ -309,6 +309,7 @@ public sealed class PlatformHost : IDisposable
             Label label => label.FormattedText?.ToString() ?? label.Text,
             RadioButton radio => radio.Content?.ToString(),
             ImageButton button => Glyph(button.Source),
+            Entry { IsPassword: true } entry => new string('•', entry.Text?.Length ?? 0),
             _ => Property(element, "Text") as string,
         };
         var title = Property(element, "Title") as string;
