@@ -143,7 +143,7 @@ public sealed class PlatformHost : IDisposable
         var space = command.Trim().IndexOf(' ');
         var verb = space < 0 ? command.Trim() : command.Trim()[..space];
         var rest = space < 0 ? "" : command.Trim()[(space + 1)..].Trim();
-        notices.Clear();
+        lock (notices) notices.Clear();
         switch (verb)
         {
             case "tap": return Tap(rest);
@@ -279,7 +279,7 @@ public sealed class PlatformHost : IDisposable
     {
         var source = view.ItemsSource?.Cast<object?>().ToList() ?? [];
         var made = itemViews.GetOrCreateValue(view);
-        if (!made.Select(m => m.Item).SequenceEqual(source))
+        if (!made.Select(m => m.Item).SequenceEqual(source, ReferenceEqualityComparer.Instance))
         {
             foreach (var (_, old) in made) view.RemoveLogicalChild(old);
             made.Clear();
