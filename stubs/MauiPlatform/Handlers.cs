@@ -1,7 +1,8 @@
 // Stands in for the MAUI platform (the host this machine lacks): the handlers that join the app's elements to a
 // platform. There are no native views here, so one fallback handler serves every view; it measures cross-platform
-// layouts themselves and other views by an estimate of their text. The services the window's handlers see answer
+// layouts themselves and other views by an estimate of their text, and finishes navigation and script requests. The services the window's handlers see answer
 // the alert hooks and hand out these handlers.
+using System.Text.RegularExpressions;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Handlers;
@@ -16,6 +17,14 @@ sealed class FallbackHandler : ViewHandler<IView, object>
         // A navigation page waits for the platform to finish each push and pop.
         ["RequestNavigation"] = (handler, view, request) =>
             ((IStackNavigation)view).NavigationFinished(((NavigationRequest)request!).NavigationStack),
+        // There is no web engine: a web view's script (print() among them) is shown, and gives no result.
+        ["EvaluateJavaScriptAsync"] = (handler, view, request) =>
+        {
+            var script = (EvaluateJavaScriptAsyncRequest)request!;
+            var text = Regex.Match(script.Script, @"^try\{JSON\.stringify\(eval\('(.*)'\)\)\}") is { Success: true } wrapped ? wrapped.Groups[1].Value : script.Script;
+            (handler.MauiContext?.Services.GetService(typeof(PlatformHost)) as PlatformHost)?.Notice("webview: " + text);
+            script.TrySetResult(null!);
+        },
     };
 
     public FallbackHandler() : base(ViewMapper, Commands) { }
@@ -66,7 +75,7 @@ sealed class PlatformServices(IServiceProvider app, PlatformHost host) : IServic
     readonly HandlersFactory handlers = new();
 
     public object? GetService(Type serviceType) =>
-        serviceType == typeof(IMauiHandlersFactory) ? handlers : app.GetService(serviceType);
+        serviceType == typeof(IMauiHandlersFactory) ? handlers : serviceType == typeof(PlatformHost) ? host : app.GetService(serviceType);
 
     public object? GetKeyedService(Type serviceType, object? serviceKey) => serviceKey switch
     {

@@ -2,9 +2,11 @@
 // Application and Window, drives the window's lifecycle, shows the current page as indented text and carries out
 // typed commands (tap, fill, answer, back, go). Usable in-process (tests) and from the console program.
 using System.Globalization;
+using System.Net;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Dispatching;
@@ -327,7 +329,7 @@ public sealed class PlatformHost : IDisposable
             ProgressBar bar => bar.Progress.ToString("P0", CultureInfo.InvariantCulture),
             ActivityIndicator { IsRunning: true } => "running",
             Image image => (image.Source as FileImageSource)?.File ?? Glyph(image.Source),
-            WebView web => web.Source switch { UrlWebViewSource url => url.Url, HtmlWebViewSource html => $"html, {html.Html?.Length} chars", _ => null },
+            WebView web => web.Source switch { UrlWebViewSource url => url.Url, HtmlWebViewSource html => HtmlText(html.Html ?? ""), _ => null },
             _ => Property(element, "Date") is DateTime date ? date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : null,
         };
         var input = element is InputView or Button or ImageButton or Picker or DatePicker or TimePicker or ItemsView or Page or ToolbarItem or BaseShellItem;
@@ -341,6 +343,14 @@ public sealed class PlatformHost : IDisposable
         if (element is VisualElement { IsEnabled: false }) line.Append(" (disabled)");
         if (element is BaseShellItem { Parent: ShellItem tabs } tab && tabs.CurrentItem == tab) line.Append(" (current)");
         return line.ToString();
+    }
+
+    /// <summary>The text a web page shows (no scripts or styles), on one line, at most 1000 characters.</summary>
+    static string HtmlText(string html)
+    {
+        var text = Regex.Replace(html, @"<(script|style)\b.*?</\1>|<[^>]*>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+        text = Regex.Replace(WebUtility.HtmlDecode(text), @"\s+", " ").Trim();
+        return text.Length > 1000 ? text[..1000] + "…" : text;
     }
 
     static string? Glyph(ImageSource? source) => (source as FontImageSource)?.Glyph;
