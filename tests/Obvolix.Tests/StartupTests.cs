@@ -54,6 +54,21 @@ public class StartupTests
     }
 
     [Fact]
+    public void OfflineStartWithAStoredTokenStillShowsTheShell()
+    {
+        var dir = SetUpDataDir(() => SecureStorage.SetAsync("auth_token", "token").Wait());
+        Environment.SetEnvironmentVariable("OBVOLIX_SERVER", "http://127.0.0.1:9/"); // nothing listens there
+        try
+        {
+            using var host = Start(dir);
+            Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage && !SyncService.Instance.IsSyncing));
+            Assert.Equal("token", ApiRouterService.Instance.AuthToken);
+            Assert.Empty(host.Errors);
+        }
+        finally { Environment.SetEnvironmentVariable("OBVOLIX_SERVER", null); }
+    }
+
+    [Fact]
     public void AppLockShowsThePinPageFirst()
     {
         var dir = SetUpDataDir(() =>
