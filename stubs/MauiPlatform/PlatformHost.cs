@@ -161,8 +161,14 @@ public sealed class PlatformHost : IDisposable
                 question.Answer.SetResult(rest.Length == 0 ? null : rest);
                 return null;
             case "back":
-                ((IWindow)window!).BackButtonClicked();
-                return null;
+                // The device's back button: a modal page that does not handle it is closed.
+                var navigation = window!.Page!.Navigation;
+                if (navigation.ModalStack.LastOrDefault() is { } modal)
+                {
+                    if (!modal.SendBackButtonPressed()) _ = navigation.PopModalAsync();
+                    return null;
+                }
+                return ((IWindow)window).BackButtonClicked() ? null : "nothing to go back to";
             case "go":
                 _ = GoAsync(rest);
                 return null;
