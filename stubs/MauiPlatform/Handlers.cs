@@ -1,7 +1,7 @@
 // Stands in for the MAUI platform (the host this machine lacks): the handlers that join the app's elements to a
 // platform. There are no native views here, so one fallback handler serves every view; it measures cross-platform
-// layouts themselves and other views by an estimate of their text, and finishes navigation and script requests. The services the window's handlers see answer
-// the alert hooks and hand out these handlers.
+// layouts themselves and other views by an estimate of their text, and finishes navigation and script requests.
+// The services the window's handlers see answer the alert hooks and hand out these handlers.
 using System.Text.RegularExpressions;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls.Internals;
