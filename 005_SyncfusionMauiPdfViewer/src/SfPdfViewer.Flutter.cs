@@ -317,18 +317,11 @@ namespace Syncfusion.Maui.PdfViewer
 
         #region Bindable Properties
 
-        internal static readonly BindableProperty ToolbarBorderColorProperty =
-            BindableProperty.Create(nameof(ToolbarBorderColor), typeof(MauiColor), typeof(SfPdfViewer),
-                propertyChanged: OnToolbarBorderColorChanged);
-
         internal MauiColor ToolbarBorderColor
         {
             get { return (MauiColor)GetValue(ToolbarBorderColorProperty); }
             set { SetValue(ToolbarBorderColorProperty, value); }
         }
-
-        internal static readonly BindableProperty ControlBackgroundColorProperty = BindableProperty.Create(nameof(ControlBackgroundColor),
-            typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnControlBackgroundColorChanged);
 
         internal MauiColor ControlBackgroundColor
         {
@@ -342,9 +335,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty ToolbarDesktopBackgroundColorProperty = BindableProperty.Create(nameof(ToolbarDesktopBackgroundColor),
-           typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnToolbarDesktopBackgroundColorChanged);
-
         internal MauiColor ToolbarDesktopBackgroundColor
         {
             get
@@ -356,9 +346,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(ToolbarDesktopBackgroundColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty ToolbarDesktopTextColorProperty = BindableProperty.Create(nameof(ToolbarDesktopTextColor),
-           typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnToolbarDesktopTextColorChanged);
 
         internal MauiColor ToolbarDesktopTextColor
         {
@@ -372,9 +359,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty PrimaryToolbarViewDesktopEntryViewBackgroundColorProperty = BindableProperty.Create(nameof(PrimaryToolbarViewDesktopEntryViewBackgroundColor),
-          typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnPrimaryToolbarViewDesktopEntryViewBackgroundColorChanged);
-
         internal MauiColor PrimaryToolbarViewDesktopEntryViewBackgroundColor
         {
             get
@@ -386,9 +370,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(PrimaryToolbarViewDesktopEntryViewBackgroundColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty PrimaryToolbarViewDesktopEntryViewTextColorProperty = BindableProperty.Create(nameof(PrimaryToolbarViewDesktopEntryViewTextColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnPrimaryToolbarViewDesktopEntryViewTextColorChanged);
 
         internal MauiColor PrimaryToolbarViewDesktopEntryViewTextColor
         {
@@ -402,9 +383,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty PrimaryToolbarViewDesktopEntryViewFocusedColorProperty = BindableProperty.Create(nameof(PrimaryToolbarViewDesktopEntryViewFocusedColor),
-        typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnPrimaryToolbarViewDesktopEntryViewFocusedColorChanged);
-
         internal MauiColor PrimaryToolbarViewDesktopEntryViewFocusedColor
         {
             get
@@ -416,9 +394,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(PrimaryToolbarViewDesktopEntryViewFocusedColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty PrimaryToolbarViewDesktopEntryViewUnFocusedColorProperty = BindableProperty.Create(nameof(PrimaryToolbarViewDesktopEntryViewUnFocusedColor),
-        typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: null);
 
         internal MauiColor PrimaryToolbarViewDesktopEntryViewUnFocusedColor
         {
@@ -432,9 +407,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty PrimaryToolbarViewEntryViewStrokeColorProperty = BindableProperty.Create(nameof(PrimaryToolbarViewEntryViewStrokeColor),
-        typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnPrimaryToolbarViewEntryViewStrokeColorChanged);
-
         internal MauiColor PrimaryToolbarViewEntryViewStrokeColor
         {
             get
@@ -446,9 +418,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(PrimaryToolbarViewEntryViewStrokeColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty PrimaryToolbarViewDesktopSeparatorColorProperty = BindableProperty.Create(nameof(PrimaryToolbarViewDesktopSeparatorColor),
-        typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnPrimaryToolbarViewDesktopSeparatorColorChanged);
 
         internal MauiColor PrimaryToolbarViewDesktopSeparatorColor
         {
@@ -462,9 +431,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty StampContextMenuSeparatorColorProperty = BindableProperty.Create(nameof(StampContextMenuSeparatorColor),
-        typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnStampContextMenuSeparatorColorChanged);
-
         internal MauiColor StampContextMenuSeparatorColor
         {
             get
@@ -476,9 +442,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(StampContextMenuSeparatorColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty DesktopToolbarStrokeSliderActiveFillColorProperty = BindableProperty.Create(nameof(DesktopToolbarStrokeSliderActiveFillColor),
-        typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnDesktopToolbarStrokeSliderActiveFillColorChanged);
 
         internal MauiColor DesktopToolbarStrokeSliderActiveFillColor
         {
@@ -492,9 +455,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty DesktopToolbarStrokeSliderInActiveFillColorProperty = BindableProperty.Create(nameof(DesktopToolbarStrokeSliderInActiveFillColor),
-        typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnDesktopToolbarStrokeSliderInActiveFillColorChanged);
-
         internal MauiColor DesktopToolbarStrokeSliderInActiveFillColor
         {
             get
@@ -506,9 +466,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(DesktopToolbarStrokeSliderInActiveFillColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty DesktopToolbarStrokeSliderThumbStyleColorProperty = BindableProperty.Create(nameof(DesktopToolbarStrokeSliderThumbStyleColor),
-        typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnDesktopToolbarStrokeSliderThumbStyleColorChanged);
 
         internal MauiColor DesktopToolbarStrokeSliderThumbStyleColor
         {
@@ -522,9 +479,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty DesktopToolbarStrokeSliderThumbOverlayStyleColorProperty = BindableProperty.Create(nameof(DesktopToolbarStrokeSliderThumbOverlayStyleColor),
-        typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnDesktopToolbarStrokeSliderThumbOverlayStyleColorChanged);
-
         internal MauiColor DesktopToolbarStrokeSliderThumbOverlayStyleColor
         {
             get
@@ -536,9 +490,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(DesktopToolbarStrokeSliderThumbOverlayStyleColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty DesktopToolbarIconIsPressedColorProperty = BindableProperty.Create(nameof(DesktopToolbarIconIsPressedColor),
-           typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnDesktopToolbarIconIsPressedColorChanged);
 
         internal MauiColor DesktopToolbarIconIsPressedColor
         {
@@ -552,9 +503,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty DesktopToolbarIconIsHoveredColorProperty = BindableProperty.Create(nameof(DesktopToolbarIconIsHoveredColor),
-          typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnDesktopToolbarIconIsHoveredColorChanged);
-
         internal MauiColor DesktopToolbarIconIsHoveredColor
         {
             get
@@ -566,9 +514,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(DesktopToolbarIconIsHoveredColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty StampContextMenuBackgroundColorProperty = BindableProperty.Create(nameof(StampContextMenuBackgroundColor),
-          typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnStampContextMenuBackgroundColorChanged);
 
         internal MauiColor StampContextMenuBackgroundColor
         {
@@ -582,9 +527,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty StampContextMenuIsPressedColorProperty = BindableProperty.Create(nameof(StampContextMenuIsPressedColor),
-          typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnStampContextMenuIsPressedColorChanged);
-
         internal MauiColor StampContextMenuIsPressedColor
         {
             get
@@ -596,9 +538,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(StampContextMenuIsPressedColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty StampContextMenuIsHoveredColorProperty = BindableProperty.Create(nameof(StampContextMenuIsHoveredColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnStampContextMenuIsHoveredColorChanged);
 
         internal MauiColor StampContextMenuIsHoveredColor
         {
@@ -612,9 +551,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty PageSizeListViewBackgroundColorProperty = BindableProperty.Create(nameof(PageSizeListViewBackgroundColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnPageSizeListViewBackgroundColorChanged);
-
         internal MauiColor PageSizeListViewBackgroundColor
         {
             get
@@ -626,9 +562,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(PageSizeListViewBackgroundColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty PageSizeListViewTextColorProperty = BindableProperty.Create(nameof(PageSizeListViewTextColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnPageSizeListViewTextColorChanged);
 
         internal MauiColor PageSizeListViewTextColor
         {
@@ -642,9 +575,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty PageSizeListViewHoverColorProperty = BindableProperty.Create(nameof(PageSizeListViewHoverColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnPageSizeListViewHoverColorChanged);
-
         internal MauiColor PageSizeListViewHoverColor
         {
             get
@@ -656,9 +586,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(PageSizeListViewHoverColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty PageSizeListViewPressedColorProperty = BindableProperty.Create(nameof(PageSizeListViewPressedColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnPageSizeListViewPressedColorChanged);
 
         internal MauiColor PageSizeListViewPressedColor
         {
@@ -672,9 +599,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty StickyNoteIconListViewBackgroundColorProperty = BindableProperty.Create(nameof(StickyNoteIconListViewBackgroundColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnStickyNoteIconListViewBackgroundColorChanged);
-
         internal MauiColor StickyNoteIconListViewBackgroundColor
         {
             get
@@ -686,9 +610,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(StickyNoteIconListViewBackgroundColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty StickyNoteIconListViewTextColorProperty = BindableProperty.Create(nameof(StickyNoteIconListViewTextColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnStickyNoteIconListViewTextColorChanged);
 
         internal MauiColor StickyNoteIconListViewTextColor
         {
@@ -702,9 +623,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty StickyNoteIconListViewHoverColorProperty = BindableProperty.Create(nameof(StickyNoteIconListViewHoverColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnStickyNoteIconListViewHoverColorChanged);
-
         internal MauiColor StickyNoteIconListViewHoverColor
         {
             get
@@ -716,9 +634,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(StickyNoteIconListViewHoverColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty StickyNoteIconListViewPressedColorProperty = BindableProperty.Create(nameof(StickyNoteIconListViewPressedColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnStickyNoteIconListViewPressedColorChanged);
 
         internal MauiColor StickyNoteIconListViewPressedColor
         {
@@ -732,9 +647,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty ViewModeOptionBackgroundColorProperty = BindableProperty.Create(nameof(ViewModeOptionBackgroundColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnViewModeOptionsBackgroundColorChanged);
-
         internal MauiColor ViewModeOptionBackgroundColor
         {
             get
@@ -746,9 +658,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(ViewModeOptionBackgroundColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty ViewModeOptionTextColorProperty = BindableProperty.Create(nameof(ViewModeOptionTextColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnViewModeOptionsTextColorChanged);
 
         internal MauiColor ViewModeOptionTextColor
         {
@@ -762,9 +671,6 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal static readonly BindableProperty ViewModeOptionHoverColorProperty = BindableProperty.Create(nameof(ViewModeOptionHoverColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnViewModeOptionsHoverColorChanged);
-
         internal MauiColor ViewModeOptionHoverColor
         {
             get
@@ -776,9 +682,6 @@ namespace Syncfusion.Maui.PdfViewer
                 SetValue(ViewModeOptionHoverColorProperty, value);
             }
         }
-
-        internal static readonly BindableProperty ViewModeOptionPressedColorProperty = BindableProperty.Create(nameof(ViewModeOptionPressedColor),
-         typeof(MauiColor), typeof(SfPdfViewer), propertyChanged: OnViewModeOptionsPressedColorChanged);
 
         internal MauiColor ViewModeOptionPressedColor
         {

@@ -15,7 +15,7 @@ using Syncfusion.Maui.PdfViewer.Internal;
 using Microsoft.Maui.Graphics;
 using System.Collections.ObjectModel;
 using Syncfusion.Maui.GridCommon.ScrollAxis;
-using Syncfusion.PdfToImageConverter;
+using Syncfusion.Maui.PdfToImageConverter;
 using System.Linq;
 using Point = Microsoft.Maui.Graphics.Point;
 using Syncfusion.Pdf.Parsing;
@@ -34,7 +34,6 @@ using UIKit;
 #endif
 
 
-using ApplicationExtensions = Microsoft.Maui.Controls.ApplicationExtensions;
 using Microsoft.Maui.Dispatching;
 using Syncfusion.Maui.Core.Carousel;
 using Syncfusion.Maui.PdfViewer.Internal.ContextMenu;
@@ -136,470 +135,267 @@ namespace Syncfusion.Maui.PdfViewer
 
         private SignatureFormField m_selectedSignatureFormField;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ControlBackgroundColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ControlBackgroundColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: ControlBackgroundColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ControlBackgroundColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ToolbarDesktopBackgroundColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ToolbarDesktopBackgroundColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ToolbarDesktopBackgroundColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ToolbarDesktopTextColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ToolbarDesktopTextColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ToolbarDesktopTextColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ToolbarBorderColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ToolbarBorderColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: ToolbarBorderColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ToolbarBorderColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewDesktopEntryViewBackgroundColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PrimaryToolbarViewDesktopEntryViewBackgroundColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewDesktopEntryViewBackgroundColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewDesktopEntryViewTextColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PrimaryToolbarViewDesktopEntryViewTextColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewDesktopEntryViewTextColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewDesktopEntryViewFocusedColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PrimaryToolbarViewDesktopEntryViewFocusedColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewDesktopEntryViewFocusedColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewDesktopEntryViewUnFocusedColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PrimaryToolbarViewDesktopEntryViewUnFocusedColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewDesktopEntryViewUnFocusedColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewDesktopSeparatorColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PrimaryToolbarViewDesktopSeparatorColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewDesktopSeparatorColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty StampContextMenuSeparatorColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(StampContextMenuSeparatorColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
-        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewEntryViewStrokeColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PrimaryToolbarViewDesktopEntryViewStrokeColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty StampContextMenuSeparatorColorProperty;
+        private static readonly Microsoft.Maui.Controls.BindableProperty PrimaryToolbarViewEntryViewStrokeColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ViewModeOptionBackgroundColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ViewModeOptionBackgroundColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ViewModeOptionBackgroundColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ViewModeOptionTextColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ViewModeOptionTextColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ViewModeOptionTextColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ViewModeOptionHoverColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ViewModeOptionHoverColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ViewModeOptionHoverColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ViewModeOptionPressedColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ViewModeOptionPressedColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ViewModeOptionPressedColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty TextMarkupAnnotationListViewBackgroundColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(TextMarkupAnnotationListViewBackgroundColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty TextMarkupAnnotationListViewBackgroundColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty TextMarkupAnnotationListViewTextColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(TextMarkupAnnotationListViewTextColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty TextMarkupAnnotationListViewTextColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty TextMarkupAnnotationListViewHoverColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(TextMarkupAnnotationListViewHoverColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty TextMarkupAnnotationListViewHoverColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty TextMarkupAnnotationListViewPressedColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(TextMarkupAnnotationListViewPressedColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty TextMarkupAnnotationListViewPressedColorProperty;
 
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ShapeAnnotationListViewBackgroundColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ShapeAnnotationListViewBackgroundColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ShapeAnnotationListViewBackgroundColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ShapeAnnotationListViewTextColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ShapeAnnotationListViewTextColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ShapeAnnotationListViewTextColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ShapeAnnotationListViewHoverColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ShapeAnnotationListViewHoverColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ShapeAnnotationListViewHoverColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ShapeAnnotationListViewPressedColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ShapeAnnotationListViewPressedColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ShapeAnnotationListViewPressedColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarStrokeSliderActiveFillColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(DesktopToolbarStrokeSliderActiveFillColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarStrokeSliderActiveFillColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarStrokeSliderInActiveFillColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(DesktopToolbarStrokeSliderInActiveFillColor),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarStrokeSliderInActiveFillColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarStrokeSliderThumbStyleColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(DesktopToolbarStrokeSliderThumbStyleColor),
-                                                   typeof(Color),
-                                                   typeof(SfPdfViewer),
-                                                   propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarStrokeSliderThumbStyleColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarStrokeSliderThumbOverlayStyleColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(DesktopToolbarStrokeSliderThumbOverlayStyleColor),
-                                                   typeof(Color),
-                                                   typeof(SfPdfViewer),
-                                                   propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarStrokeSliderThumbOverlayStyleColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarIconIsPressedColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(DesktopToolbarIconIsPressedColor),
-                                                   typeof(Color),
-                                                   typeof(SfPdfViewer),
-                                                   propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarIconIsPressedColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarIconIsHoveredColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(DesktopToolbarIconIsHoveredColor),
-                                                   typeof(Color),
-                                                   typeof(SfPdfViewer),
-                                                   propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty DesktopToolbarIconIsHoveredColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty StampContextMenuBackgroundColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(StampContextMenuBackgroundColor),
-                                                   typeof(Color),
-                                                   typeof(SfPdfViewer),
-                                                   propertyChanged: PDFDesktopColorPropertyChanged);
-        private static readonly Microsoft.Maui.Controls.BindableProperty StampContextMenuIsPressedColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(StampContextMenuIsPressedColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
-        private static readonly Microsoft.Maui.Controls.BindableProperty StampContextMenuIsHoveredColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(StampContextMenuIsHoveredColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty StampContextMenuBackgroundColorProperty;
+        private static readonly Microsoft.Maui.Controls.BindableProperty StampContextMenuIsPressedColorProperty;
+        private static readonly Microsoft.Maui.Controls.BindableProperty StampContextMenuIsHoveredColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PageSizeListViewBackgroundColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PageSizeListViewBackgroundColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty PageSizeListViewBackgroundColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PageSizeListViewTextColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PageSizeListViewTextColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty PageSizeListViewTextColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PageSizeListViewHoverColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PageSizeListViewHoverColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty PageSizeListViewHoverColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PageSizeListViewPressedColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PageSizeListViewPressedColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty PageSizeListViewPressedColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty StickyNoteIconListViewBackgroundColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(StickyNoteIconListViewBackgroundColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty StickyNoteIconListViewBackgroundColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty StickyNoteIconListViewTextColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(StickyNoteIconListViewTextColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty StickyNoteIconListViewTextColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty StickyNoteIconListViewHoverColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(StickyNoteIconListViewHoverColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty StickyNoteIconListViewHoverColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty StickyNoteIconListViewPressedColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(StickyNoteIconListViewPressedColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty StickyNoteIconListViewPressedColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarIconIsPressedColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(MobileToolbarIconIsPressedColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarIconIsPressedColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarIconIsHoveredColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(MobileToolbarIconIsHoveredColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarIconIsHoveredColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarBackgroundColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(MobileToolbarBackgroundColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: ControlBackgroundColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarBackgroundColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty MobileSearchBusyIndicatorColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(MobileSearchBusyIndicatorColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: ControlBackgroundColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty MobileSearchBusyIndicatorColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty MobileSeparatorColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(MobileSeparatorColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: ControlBackgroundColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty MobileSeparatorColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ToastBackgroundColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ToastBackgroundColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               Color.FromArgb("#49454F"),
-                                               propertyChanged: ToastBackgroundColorChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ToastBackgroundColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ToastTextColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ToastTextColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               Color.FromArgb("#FFFFFF"),
-                                               propertyChanged: ToastTextColorChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ToastTextColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarTextColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(MobileToolbarTextColor),
-                                               typeof(Color),
-                                               typeof(SfPdfViewer),
-                                               propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarTextColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarSliderActiveFillColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(MobileToolbarSliderActiveFillColor),
-                                                   typeof(Color),
-                                                   typeof(SfPdfViewer),
-                                                   propertyChanged: ControlBackgroundColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarSliderActiveFillColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarSliderInActiveFillColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(MobileToolbarSliderInActiveFillColor),
-                                                   typeof(Color),
-                                                   typeof(SfPdfViewer),
-                                                   propertyChanged: ControlBackgroundColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarSliderInActiveFillColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarSliderThumbStyleColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(MobileToolbarSliderThumbStyleColor),
-                                                   typeof(Color),
-                                                   typeof(SfPdfViewer),
-                                                   propertyChanged: ControlBackgroundColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty MobileToolbarSliderThumbStyleColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PageLayoutModeSelectionColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PageLayoutModeSelectionColor),
-                                                   typeof(Color),
-                                                   typeof(SfPdfViewer),
-                                                   propertyChanged: PDFDesktopColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty PageLayoutModeSelectionColorProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty ScrollableIndicatorColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ScrollableIndicatorColor),
-                                                   typeof(Color),
-                                                   typeof(SfPdfViewer),
-                                                   propertyChanged: ControlBackgroundColorPropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty ScrollableIndicatorColorProperty;
 
-        internal static readonly Microsoft.Maui.Controls.BindableProperty TooltipBackgroundProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(TooltipBackground),
-                                                    typeof(Color),
-                                                    typeof(SfPdfViewer),
-                                                    defaultValue: Color.FromArgb("#1C1B1F"));
+        internal static readonly Microsoft.Maui.Controls.BindableProperty TooltipBackgroundProperty;
 
-        internal static readonly Microsoft.Maui.Controls.BindableProperty TooltipTextColorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(TooltipTextColor),
-                                                   typeof(Color),
-                                                   typeof(SfPdfViewer),
-                                                   defaultValue: Color.FromArgb("#FFFFFF"));
+        internal static readonly Microsoft.Maui.Controls.BindableProperty TooltipTextColorProperty;
 
-        internal static readonly Microsoft.Maui.Controls.BindableProperty TooltipTextSizeProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(TooltipTextSize),
-                                                   typeof(double),
-                                                   typeof(SfPdfViewer),
-                                                   defaultValue: 12d);
+        internal static readonly Microsoft.Maui.Controls.BindableProperty TooltipTextSizeProperty;
 
         /// <summary>
         /// Identifies the <see cref="EnableLiquidGlassEffect"/> bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty EnableLiquidGlassEffectProperty =
-            Microsoft.Maui.Controls.BindableProperty.Create(nameof(EnableLiquidGlassEffect),
-                typeof(bool),
-                typeof(SfPdfViewer),
-                defaultValue: AppHostEnvironmentResolver.IsIosSupport26OrHigher(),
-                propertyChanged: OnEnableLiquidGlassEffectChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty EnableLiquidGlassEffectProperty;
 
         /// <summary>
         /// Identifies the <see cref="IsOutlineViewVisible"/> bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty IsOutlineViewVisibleProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(IsOutlineViewVisible), typeof(bool), typeof(SfPdfViewer), defaultValue: false, defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: IsOutlineViewVisiblePropertyChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty IsOutlineViewVisibleProperty;
 
         /// <summary>
         /// Identifies the <see cref="IsThumbnailViewVisible"/> bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty IsThumbnailViewVisibleProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(IsThumbnailViewVisible), typeof(bool), typeof(SfPdfViewer), defaultValue: false, defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: IsThumbnailViewVisiblePropertyChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty IsThumbnailViewVisibleProperty;
 
         /// <summary>
         /// Identifies the <see cref="IsCommentsPanelVisible"/> bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty IsCommentsPanelVisibleProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(IsCommentsPanelVisible), typeof(bool), typeof(SfPdfViewer), defaultValue: false, defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: IsCommentsPanelVisiblePropertyChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty IsCommentsPanelVisibleProperty;
 
         /// <summary>
         /// Identifies the IsSignaturePanelVisible bindable property.
         /// </summary>
-        internal static readonly Microsoft.Maui.Controls.BindableProperty IsSignaturePanelVisibleProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(IsSignaturePanelVisible), typeof(bool), typeof(SfPdfViewer), defaultValue: false, defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: IsSignaturePanelVisibleChanged);
+        internal static readonly Microsoft.Maui.Controls.BindableProperty IsSignaturePanelVisibleProperty;
 
         /// <summary>
         /// Identifies the ShowToolbars bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty ShowToolbarsProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ShowToolbars), typeof(bool), typeof(SfPdfViewer), defaultValue: true, propertyChanged: ShowPDFToolbarsPropertyChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty ShowToolbarsProperty;
 
         /// <summary>
         /// Identifies the MinZoomFactor bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty MinZoomFactorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(MinZoomFactor), typeof(double), typeof(SfPdfViewer), defaultValue: 1d, propertyChanged: MinZoomFactorpPropertyChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty MinZoomFactorProperty;
 
         /// <summary>
         /// Identifies the MaxZoomFactor bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty MaxZoomFactorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(MaxZoomFactor), typeof(double), typeof(SfPdfViewer), defaultValue: 5d, propertyChanged: MaxZoomFactorPropertyChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty MaxZoomFactorProperty;
 
         /// <summary>
         /// Identifies the ZoomFactor bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty ZoomFactorProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ZoomFactor), typeof(double), typeof(SfPdfViewer), defaultValue: 1d, propertyChanged: OnZoomFactorChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty ZoomFactorProperty;
 
         /// <summary>
         /// Identifies the PageNumber bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty PageNumberProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PageNumber), typeof(int), typeof(SfPdfViewer), defaultValue: 0, defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: OnPageNumberChanged, coerceValue: OnCoercePageNumber);
+        public static readonly Microsoft.Maui.Controls.BindableProperty PageNumberProperty;
 
         /// <summary>
         /// Identifies the PageCount bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty PageCountProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PageCount), typeof(int), typeof(SfPdfViewer), defaultValue: 0, defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay);
+        public static readonly Microsoft.Maui.Controls.BindableProperty PageCountProperty;
 
         /// <summary>
         /// Identifies the DocumentSource bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty DocumentSourceProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(DocumentSource), typeof(object), typeof(SfPdfViewer), propertyChanged: OnSourcePropertyChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty DocumentSourceProperty;
 
         /// <summary>
         /// Identifies the AnnotationMode bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty AnnotationModeProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(AnnotationMode), typeof(AnnotationMode), typeof(SfPdfViewer), defaultValue: Syncfusion.Maui.PdfViewer.AnnotationMode.None, defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: AnnotationModeChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty AnnotationModeProperty;
 
         /// <summary>
         /// Identifies the VerticalOffset bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty VerticalOffsetProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(VerticalOffset), typeof(double), typeof(SfPdfViewer));
+        public static readonly Microsoft.Maui.Controls.BindableProperty VerticalOffsetProperty;
 
         /// <summary>
         /// Identifies the HorizontalOffset bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty HorizontalOffsetProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(HorizontalOffset), typeof(double), typeof(SfPdfViewer));
+        public static readonly Microsoft.Maui.Controls.BindableProperty HorizontalOffsetProperty;
 
         /// <summary>
         /// Identifies the ExtentHeight bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty ExtentHeightProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ExtentHeight), typeof(double), typeof(SfPdfViewer));
+        public static readonly Microsoft.Maui.Controls.BindableProperty ExtentHeightProperty;
 
         /// <summary>
         /// Identifies the ExtentWidth bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty ExtentWidthProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ExtentWidth), typeof(double), typeof(SfPdfViewer));
+        public static readonly Microsoft.Maui.Controls.BindableProperty ExtentWidthProperty;
 
         /// <summary>
         /// Identifies the ShowScrollHead bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty ShowScrollHeadProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(ShowScrollHead), typeof(bool), typeof(SfPdfViewer), defaultValue: true, defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnShowScrollHeadChanged, coerceValue: CoerceShowScrollHeadValue);
+        public static readonly Microsoft.Maui.Controls.BindableProperty ShowScrollHeadProperty;
 
         /// <summary>
         /// Identifies the EnableDocumentLinkNavigation bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty EnableDocumentLinkNavigationProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(EnableDocumentLinkNavigation), typeof(bool), typeof(SfPdfViewer), defaultValue: true, defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnEnableDocumentLinkNavigationChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty EnableDocumentLinkNavigationProperty;
 
         /// <summary>
         /// Identifies the EnableHyperlinkNavigation bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty EnableHyperlinkNavigationProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(EnableHyperlinkNavigation), typeof(bool), typeof(SfPdfViewer), defaultValue: true, defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnEnableHyperlinkNavigationChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty EnableHyperlinkNavigationProperty;
 
         /// <summary>
         /// Identifies the TextSearchSettings bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty TextSearchSettingsProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(TextSearchSettings), typeof(TextSearchSettings), typeof(SfPdfViewer), defaultValue: new TextSearchSettings());
+        public static readonly Microsoft.Maui.Controls.BindableProperty TextSearchSettingsProperty;
 
         /// <summary>
         /// Identifies the TextSelectionSettings bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty TextSelectionSettingsProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(TextSelectionSettings), typeof(TextSelectionSettings), typeof(SfPdfViewer), defaultValue: new TextSelectionSettings());
+        public static readonly Microsoft.Maui.Controls.BindableProperty TextSelectionSettingsProperty;
 
         /// <summary>
         /// Identifies the EnableTextSelection bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty EnableTextSelectionProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(EnableTextSelection), typeof(bool), typeof(SfPdfViewer), defaultValue: false, propertyChanged: OnEnableTextSelectionChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty EnableTextSelectionProperty;
         
         /// <summary>
         /// Identifies the AllowDoubleTapZoom bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty AllowDoubleTapZoomProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(AllowDoubleTapZoom), typeof(bool), typeof(SfPdfViewer), defaultValue: true, propertyChanged: OnAllowDoubleTapZoomChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty AllowDoubleTapZoomProperty;
 
 
         /// <summary>
         /// Identifies the PageLayoutMode bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty PageLayoutModeProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PageLayoutMode),
-                                            typeof(PageLayoutMode),
-                                            typeof(SfPdfViewer),
-                                            propertyChanged: OnPageLayoutModePropertyChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty PageLayoutModeProperty;
 
         /// <summary>
         /// Identifies the ZoomMode bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty ZoomModeProperty = Microsoft.Maui.Controls.BindableProperty.Create(
-            nameof(ZoomMode),
-            typeof(ZoomMode),
-            typeof(SfPdfViewer),
-            propertyChanged: ZoomModePropertyChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty ZoomModeProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PrintSettingsProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(PrintSettings), typeof(PrintSettings), typeof(SfPdfViewer), defaultValue: new PrintSettings());
+        private static readonly Microsoft.Maui.Controls.BindableProperty PrintSettingsProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty RedactionModeProperty = Microsoft.Maui.Controls.BindableProperty.Create(
-                              nameof(RedactionMode),
-                              typeof(bool),
-                              typeof(SfPdfViewer),
-                              defaultValue: false,
-                              defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay,
-                              propertyChanged: RedactionModePropertyChanged);
+        private static readonly Microsoft.Maui.Controls.BindableProperty RedactionModeProperty;
 
         /// <summary>
         /// Identifies the OverscanCount bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty OverscanCountProperty = Microsoft.Maui.Controls.BindableProperty.Create(
-            nameof(OverscanCount),
-            typeof(int),
-            typeof(SfPdfViewer),
-            defaultValue: 1,
-            propertyChanged: OnOverscanCountChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty OverscanCountProperty;
 
-        private static readonly Microsoft.Maui.Controls.BindableProperty PersistZoomOnPageChangeProperty = Microsoft.Maui.Controls.BindableProperty.Create(
-            nameof(PersistZoomOnPageChange),
-            typeof(bool),
-            typeof(SfPdfViewer),
-            defaultValue: true,
-            propertyChanged: PdfViewerPersistZoomOnPageChangePropertyChanged
-        );
+        private static readonly Microsoft.Maui.Controls.BindableProperty PersistZoomOnPageChangeProperty;
 
         /// <summary>
         /// Identifies the <see cref="AllowEditFormFields"/> bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty AllowEditFormFieldsProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(AllowEditFormFields), typeof(bool), typeof(SfPdfViewer), defaultValue: true, defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: AllowEditFormFieldsPropertyChanged, coerceValue: OnCoerceAllowEditFormFields);
+        public static readonly Microsoft.Maui.Controls.BindableProperty AllowEditFormFieldsProperty;
 
         /// <summary>
         /// Identifies the <see cref="IsDocumentModified"/> bindable property.
         /// </summary>
-        public static readonly Microsoft.Maui.Controls.BindableProperty IsDocumentModifiedProperty = Microsoft.Maui.Controls.BindableProperty.Create(nameof(IsDocumentModified),
-        typeof(bool),
-        typeof(SfPdfViewer),
-        defaultValue: false,
-        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWayToSource, propertyChanged: IsDocumentModifiedPropertyChanged);
+        public static readonly Microsoft.Maui.Controls.BindableProperty IsDocumentModifiedProperty;
 
         #endregion
 

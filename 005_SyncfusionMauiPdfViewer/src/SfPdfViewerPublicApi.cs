@@ -17,14 +17,14 @@ using Colors = Microsoft.Maui.Graphics.Colors;
 using Font = Microsoft.Maui.Graphics.Font;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
-using Alignment = Microsoft.Maui.Controls.TextAlignment;
+using Alignment = Microsoft.Maui.TextAlignment;
 using Path = Microsoft.Maui.Controls.Shapes.Path;
 using Syncfusion.Maui.Buttons;
 using Syncfusion.Maui.Core.Carousel;
 using System.Threading.Tasks;
 using Syncfusion.Maui.Themes;
 using Syncfusion.Maui.Toolbar;
-using Syncfusion.PdfToImageConverter;
+using Syncfusion.Maui.PdfToImageConverter;
 using System.Net.Mail;
 using Syncfusion.Pdf;
 using Syncfusion.Pdf.Color;
@@ -51,8 +51,6 @@ namespace Syncfusion.Maui.PdfViewer
     /// </summary>
     public partial class SfPdfViewer : SfView, ITouchListener, IThemeElement
     {
-        private SignatureFormField m_selectedSignatureFormField;
-
         /// <summary>
         /// Returns without changes until a document with a page collection is loaded. On desktop
         /// and tablet the pane sits in the side panel column. On other idioms it is added as a

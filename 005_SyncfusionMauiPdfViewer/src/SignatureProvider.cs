@@ -5,17 +5,6 @@ using Syncfusion.Pdf.Security;
 namespace Syncfusion.Maui.PdfViewer
 {
     /// <summary>
-    /// External signature provider interface for cloud/HSM signing.
-    /// </summary>
-    public interface ISignatureProvider
-    {
-        /// <summary>
-        /// Signs the specified hash asynchronously.
-        /// </summary>
-        Task<byte[]> SignHashAsync(byte[] hashValue, CancellationToken cancellationToken = default);
-    }
-
-    /// <summary>
     /// Adapts the asynchronous ISignatureProvider to the synchronous IPdfExternalSigner interface.
     /// </summary>
     internal sealed class ExternalSignerAdapter : IPdfExternalSigner
