@@ -13,6 +13,7 @@ using Syncfusion.Maui.Graphics.Internals;
 using Point = Microsoft.Maui.Graphics.Point;
 using Rect = Microsoft.Maui.Graphics.Rect;
 using SystemFonts = Microsoft.Maui.Font;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 
 namespace Syncfusion.Maui.PdfViewer
 {

@@ -8,6 +8,7 @@ using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
 using Syncfusion.Pdf.Interactive;
 using Syncfusion.Pdf.Parsing;
+using Syncfusion.Maui.PdfViewer.Annotations;
 using Point = Microsoft.Maui.Graphics.Point;
 using PointF = Microsoft.Maui.Graphics.PointF;
 

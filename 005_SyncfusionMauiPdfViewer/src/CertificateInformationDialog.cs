@@ -1,6 +1,7 @@
 namespace Syncfusion.Maui.PdfViewer
 {
     using System.ComponentModel;
+    using Syncfusion.Maui.Core.Dialogs;
     using System.Security.Cryptography.X509Certificates;
 
     using Microsoft.Maui.Controls.Shapes;

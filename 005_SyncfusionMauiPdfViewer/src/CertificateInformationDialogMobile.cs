@@ -10,6 +10,7 @@ using Syncfusion.Drawing;
 using Syncfusion.Pdf.Security;
 #if NET10_0_OR_GREATER
 using Window = Microsoft.Maui.Controls.Window;
+using Color = Microsoft.Maui.Graphics.Color;
 #endif
 
 namespace Syncfusion.Maui.PdfViewer

@@ -9,6 +9,7 @@ using UIKit;
 #endif
 
 using Syncfusion.Maui.Themes;
+using ItemTappedEventArgs = Syncfusion.Maui.ListView.ItemTappedEventArgs;
 
 namespace Syncfusion.Maui.PdfViewer
 {

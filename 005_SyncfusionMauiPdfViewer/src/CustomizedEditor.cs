@@ -3,9 +3,11 @@ namespace Syncfusion.Maui.PdfViewer
     using Microsoft.Maui.Controls;
     using Microsoft.Maui.Handlers;
     using Microsoft.Maui.Platform;
+#if WINDOWS
     using Microsoft.UI.Xaml;
     using Microsoft.UI.Xaml.Input;
     using WinRT.Interop;
+#endif
 
     /// <summary>
     /// A custom text box control which does not allow text predictions.
@@ -27,6 +29,7 @@ namespace Syncfusion.Maui.PdfViewer
             IsTextPredictionEnabled = false;
         }
         
+#if WINDOWS
         /// <summary>
         /// Occurs when the handler for this CustomizedEditor changes.
         /// </summary>
@@ -58,6 +61,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             base.OnHandlerChanged();
         }
+#endif
 
     }
 }

@@ -1,8 +1,10 @@
 namespace Syncfusion.Maui.PdfViewer
 {
     using Microsoft.Maui.Handlers;
+#if WINDOWS
     using Microsoft.UI.Xaml;
     using Microsoft.UI.Xaml.Input;
+#endif
 
     /// <summary>
     /// A custom text box control which does not allow text predictions.
@@ -24,6 +26,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal int KeyboardHeight { get; set; }
 
+#if WINDOWS
         /// <summary>
         /// Occurs when the handler for this CustomizedEntry changes.
         /// </summary>
@@ -62,5 +65,6 @@ namespace Syncfusion.Maui.PdfViewer
                 e.Handled = true;
             }
         }
+#endif
     }
 }

@@ -10,6 +10,7 @@ using Syncfusion.Drawing;
 using Syncfusion.Pdf.Graphics;
 using Syncfusion.Pdf.Parsing;
 using Syncfusion.Pdf.Security;
+using SizeF = Syncfusion.Drawing.SizeF;
 
 namespace Syncfusion.Maui.PdfViewer
 {

@@ -1,6 +1,7 @@
 #if NET10_0
 using Syncfusion.Maui.Core.Annotations;
 using Syncfusion.Maui.Core.Internals;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 namespace Syncfusion.Maui.PdfViewer
 {
     /// <summary>

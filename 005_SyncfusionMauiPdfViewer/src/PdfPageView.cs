@@ -11,6 +11,8 @@ using Point = Microsoft.Maui.Graphics.Point;
 using PointF = Microsoft.Maui.Graphics.PointF;
 using Microsoft.Maui.Layouts;
 using Syncfusion.Pdf;
+using Syncfusion.Maui.Core;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 
 namespace Syncfusion.Maui.PdfViewer
 {

@@ -1,6 +1,8 @@
 using System.Runtime.CompilerServices;
 using Microsoft.Maui.Platform;
 using Syncfusion.Maui.Themes;
+using Microsoft.Maui.Controls.Shapes;
+using Syncfusion.Maui.Core;
 using Color = Microsoft.Maui.Graphics.Color;
 
 namespace Syncfusion.Maui.PdfViewer

@@ -1,4 +1,5 @@
 using System;
+using Syncfusion.Maui.PdfViewer.Annotations;
 
 namespace Syncfusion.Maui.PdfViewer
 {

@@ -35,17 +35,11 @@ using Syncfusion.Maui.Core.Internals;
 using PlatformThickness = Microsoft.Maui.Thickness;
 using Microsoft.Maui.Devices;
 using Syncfusion.Maui.Buttons;
-using Syncfusion.Maui.PdfViewer.Core.BasicTools;
 using Syncfusion.Maui.TabView;
 using Microsoft.Maui.Media;
 using Microsoft.Maui.Controls;
-using Syncfusion.Maui.PdfViewer.Core.DigitalSignature;
-using Syncfusion.Maui.PdfViewer.Core.Impl.Shapes;
-using Syncfusion.Maui.PdfViewer.Core.FreeTextAnnotation;
 using Syncfusion.Maui.SignaturePad;
-using Syncfusion.Maui.PdfViewer.Core.FreeTextAnnotation.Impl;
 using Path = System.IO.Path;
-using Syncfusion.Maui.PdfViewer.Core.PdfFormField;
 
 namespace Syncfusion.Maui.PdfViewer
 {

@@ -1,6 +1,8 @@
 using Microsoft.Maui.Graphics;
 using Syncfusion.Maui.Core.Annotations;
 using Syncfusion.Maui.Core.Internals;
+using Syncfusion.Maui.PdfViewer.Annotations;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 
 namespace Syncfusion.Maui.PdfViewer
 {

@@ -27,6 +27,7 @@ namespace Syncfusion.Maui.PdfViewer
     using Syncfusion.Maui.Core.Internals;
     using Syncfusion.Maui.Toolbar;
     using Syncfusion.Maui.Themes;
+    using Syncfusion.Maui.PdfViewer.Annotations;
 
     using DialogBase = Syncfusion.Maui.Core.Dialogs.DialogBase;
     using PointerDeviceType = Syncfusion.Maui.Core.Internals.PointerDeviceType;
@@ -466,7 +467,7 @@ namespace Syncfusion.Maui.PdfViewer
             if (e.PointerType != PointerDeviceType.Touch)
             {
                 // In this layout mode the scroll view handles panning; otherwise the single page view enables or disables panning.
-                if (this.PageLayoutMode == PageLayoutMode.Paging)
+                if (this.PageLayoutMode == PageLayoutMode.Continuous)
                 {
                     if (this.ScrollView != null && this.ScrollView.m_panZoomListener != null)
                     {
@@ -595,7 +596,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
 
             // Return if ZoomMode is None. Because it does not require viewport adjustment on dimensions change.
-            if (ZoomMode == ZoomMode.None)
+            if (ZoomMode == ZoomMode.Default)
             {
                 return;
             }

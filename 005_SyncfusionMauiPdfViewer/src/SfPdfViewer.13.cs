@@ -15,7 +15,6 @@ using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.Themes;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using Microsoft.Maui.Input;
 
 
 namespace Syncfusion.Maui.PdfViewer

@@ -7,6 +7,7 @@ using Syncfusion.Maui.Core;
 using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.Themes;
 using Syncfusion.Pdf.Interactive;
+using Syncfusion.Maui.Core.Dialogs;
 using static Syncfusion.Maui.PdfViewer.PdfViewerExtensions;
 namespace Syncfusion.Maui.PdfViewer
 {

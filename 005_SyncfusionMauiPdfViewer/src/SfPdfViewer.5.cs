@@ -101,7 +101,7 @@ namespace Syncfusion.Maui.PdfViewer
         private async void RedactionApplyWarningDialog_RedactRequested(object? sender, EventArgs e)
         {
             await this.RedactAsync(CancellationToken.None);
-            if (this.RedactionMode == RedactionMode.Area)
+            if (this.RedactionMode == RedactionMode.Rect)
             {
                 if (this.RedactionToolbarViewDesktop != null)
                 {

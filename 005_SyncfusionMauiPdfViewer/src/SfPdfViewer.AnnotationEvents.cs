@@ -12,6 +12,7 @@ using Syncfusion.Maui.Themes;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
+using Syncfusion.Maui.PdfViewer.Annotations;
 using RectF = Microsoft.Maui.Graphics.RectF;
 
 namespace Syncfusion.Maui.PdfViewer
@@ -900,7 +901,7 @@ namespace Syncfusion.Maui.PdfViewer
                     this.DocumentView?.SetFlowDirection(this.FlowDirection);
                     // The context menu is shown only while the redaction manager is in Create
                     // mode.
-                    if (this.RedactionManager != null && this.RedactionManager.RedactionMode == RedactionMode.Create)
+                    if (this.RedactionManager != null && this.RedactionManager.RedactionMode == RedactionMode.None)
                     {
                         this.DocumentView?.ShowContextMenu(args);
                     }
@@ -908,7 +909,7 @@ namespace Syncfusion.Maui.PdfViewer
                 else
                 {
                     this.SinglePageViewContainer?.SetFlowDirection(this.FlowDirection);
-                    if (this.RedactionManager != null && this.RedactionManager.RedactionMode == RedactionMode.Create)
+                    if (this.RedactionManager != null && this.RedactionManager.RedactionMode == RedactionMode.None)
                     {
                         this.SinglePageViewContainer?.ShowContextMenu(args);
                     }

@@ -11,7 +11,6 @@ using Syncfusion.Maui.Core.Helpers;
 using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.PdfViewer.Automation.Constants;
 using Syncfusion.Maui.PdfViewer.Automation.AutomationPeers;
-using Syncfusion.Maui.Shadow;
 using Syncfusion.Maui.ListView;
 using Syncfusion.Maui.ListView.Helpers;
 using Syncfusion.Maui.Themes;

@@ -1,6 +1,8 @@
 #if NET10_0
 using Syncfusion.Maui.Core.Annotations;
 using Syncfusion.Maui.Core.Internals;
+using Syncfusion.Maui.PdfViewer.Annotations;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 namespace Syncfusion.Maui.PdfViewer
 {
     /// <summary>

@@ -21,6 +21,7 @@ using Syncfusion.Pdf.Graphics;
 using Syncfusion.Pdf.Parsing;
 using Syncfusion.Pdf.Interactive;
 using Syncfusion.Pdf.Security;
+using ItemTappedEventArgs = Syncfusion.Maui.ListView.ItemTappedEventArgs;
 
 namespace Syncfusion.Maui.PdfViewer
 {

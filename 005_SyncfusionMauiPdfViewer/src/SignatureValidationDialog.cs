@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Security.Cryptography.X509Certificates;
+using Syncfusion.Maui.Core.Dialogs;
 
 namespace Syncfusion.Maui.PdfViewer
 {

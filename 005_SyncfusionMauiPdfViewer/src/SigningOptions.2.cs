@@ -14,6 +14,11 @@ namespace Syncfusion.Maui.PdfViewer
         /// An electronic signature is applied.
         /// </summary>
         ESignature,
+
+        /// <summary>
+        /// The document is signed digitally, whether or not it is already signed.
+        /// </summary>
+        Sign,
     }
 
     /// <summary>

@@ -11,6 +11,7 @@ using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.ListView;
 using Syncfusion.Maui.TabView;
 using Syncfusion.Maui.Themes;
+using ItemTappedEventArgs = Syncfusion.Maui.ListView.ItemTappedEventArgs;
 
 
 namespace Syncfusion.Maui.PdfViewer

@@ -103,7 +103,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
             else
             {
-                foreach (PdfLoadedTexBoxItem item in loadedTextBoxField.Items)
+                foreach (PdfLoadedTextBoxItem item in loadedTextBoxField.Items)
                 {
                     if (cancellationToken.IsCancellationRequested)
                     {

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using Microsoft.Maui.Controls.Shapes;
+using Syncfusion.Maui.PdfViewer.Annotations;
+using Syncfusion.Maui.Core.Annotations;
 using Path = Microsoft.Maui.Controls.Shapes.Path;
 
 namespace Syncfusion.Maui.PdfViewer

@@ -2,6 +2,7 @@ using Syncfusion.Maui.Core.Annotations;
 using Syncfusion.Maui.Core.Internals;
 using Microsoft.Maui.Graphics;
 using System;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 
 namespace Syncfusion.Maui.PdfViewer.Annotations
 {
