@@ -17,11 +17,11 @@ namespace Syncfusion.Pdf
             this.Index = index;
             lock (document.SyncRoot)
             {
-                var page = document.Reader.GetPage(index + 1);
-                this.CropBox = page.CropBox.Bounds;
-                this.Rotation = (PdfPageRotateAngle)(((page.Rotation.Value / 90) % 4 + 4) % 4);
+                this.Source = document.Reader.GetPage(index + 1);
             }
 
+            this.CropBox = this.Source.CropBox.Bounds;
+            this.Rotation = (PdfPageRotateAngle)(((this.Source.Rotation.Value / 90) % 4 + 4) % 4);
             this.Size = new SizeF((float)this.CropBox.Width, (float)this.CropBox.Height);
         }
 
@@ -34,6 +34,11 @@ namespace Syncfusion.Pdf
         internal int Index { get; }
 
         internal PdfRectangle CropBox { get; }
+
+        /// <summary>
+        /// The page as PdfPig read it.
+        /// </summary>
+        internal UglyToad.PdfPig.Content.Page Source { get; }
 
         /// <summary>
         /// The page's text in reading order, as lines of words of glyphs, and as a string of lines.
@@ -50,7 +55,7 @@ namespace Syncfusion.Pdf
         {
             lock (this.Document.SyncRoot)
             {
-                return this.m_lines ??= PdfTextReader.ReadLines(this.Document.Reader.GetPage(this.Index + 1), this);
+                return this.m_lines ??= PdfTextReader.ReadLines(this.Source, this);
             }
         }
 

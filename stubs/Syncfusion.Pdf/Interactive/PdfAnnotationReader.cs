@@ -15,9 +15,10 @@ namespace Syncfusion.Pdf.Interactive
     {
         internal static List<PdfAnnotation> Read(PdfLoadedPage page)
         {
-            var source = page.Document.Reader.GetPage(page.Index + 1);
+            var source = page.Source;
             List<(long? Number, DictionaryToken? Dictionary)> entries = GetEntries(page, source.Dictionary);
             var annotations = new List<PdfAnnotation>();
+            var models = new List<PdfAnnotation>();
             var byNumber = new Dictionary<long, PdfAnnotation>();
             var replies = new List<(PdfAnnotation Reply, long Answered)>();
             int position = 0;
@@ -33,6 +34,7 @@ namespace Syncfusion.Pdf.Interactive
 
                 PdfAnnotation model = Create(page, annotation);
                 model.AnnotsIndex = index;
+                models.Add(model);
                 if (index < entries.Count && entries[index].Number is long number)
                 {
                     byNumber[number] = model;
@@ -60,7 +62,7 @@ namespace Syncfusion.Pdf.Interactive
                 }
             }
 
-            foreach (PdfAnnotation annotation in byNumber.Values.Concat(annotations))
+            foreach (PdfAnnotation annotation in models)
             {
                 annotation.MarkLoaded();
             }
@@ -126,7 +128,7 @@ namespace Syncfusion.Pdf.Interactive
                     ReadIcon(model, dictionary);
                     break;
                 case AnnotationType.FreeText:
-                    model = new PdfLoadedFreeTextAnnotation(bounds) { MarkupTextValue = annotation.Content };
+                    model = new PdfLoadedFreeTextAnnotation(bounds);
                     ReadAppearanceString(model, dictionary);
                     break;
                 case AnnotationType.Stamp:

@@ -201,7 +201,8 @@ namespace Syncfusion.Pdf.Interactive
                     entries.Remove("/CA");
                 }
 
-                entries.SetInteger("/F", (int)annotation.AnnotationFlags);
+                // Replies are read with the annotation they answer, not shown as notes of their own.
+                entries.SetInteger("/F", (int)(answered != null ? annotation.AnnotationFlags | PdfAnnotationFlags.Hidden : annotation.AnnotationFlags));
                 float width = annotation.Border.Width;
                 entries["/Border"] = PdfContentBuilder.NumberArray(this.m_document, 0, 0, width);
                 var style = new PdfDictionary(this.m_document);

@@ -187,7 +187,10 @@ namespace Syncfusion.Pdf.Interactive
             set => this.Set(ref this.FontValue, value);
         }
 
-        public string? MarkupText => this.MarkupTextValue;
+        /// <summary>
+        /// The text shown in the box: the annotation's text.
+        /// </summary>
+        public string? MarkupText => this.Text;
 
         public PdfColor TextMarkupColor
         {
