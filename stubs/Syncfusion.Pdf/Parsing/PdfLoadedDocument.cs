@@ -179,8 +179,8 @@ namespace Syncfusion.Pdf.Parsing
 
         /// <summary>
         /// The original document, opened by PDFsharp to be changed. PDFsharp changes an encrypted document only when
-        /// opened with its owner password; opened with the user password, its pages are copied into a new document
-        /// that the same password protects.
+        /// opened with its owner password; opened with the user password (or none, when only an owner password
+        /// restricts it), its pages are copied into a new document that the same password protects.
         /// </summary>
         private PdfSharp.Pdf.PdfDocument OpenForWriting()
         {
@@ -188,7 +188,7 @@ namespace Syncfusion.Pdf.Parsing
             {
                 return PdfReader.Open(new MemoryStream(this.Bytes, false), this.Password, PdfDocumentOpenMode.Modify);
             }
-            catch (PdfReaderException) when (!string.IsNullOrEmpty(this.Password))
+            catch (PdfReaderException) when (this.Reader.IsEncrypted)
             {
                 using var source = PdfReader.Open(new MemoryStream(this.Bytes, false), this.Password, PdfDocumentOpenMode.Import);
                 var copy = new PdfSharp.Pdf.PdfDocument();
@@ -197,7 +197,11 @@ namespace Syncfusion.Pdf.Parsing
                     copy.AddPage(page);
                 }
 
-                copy.SecuritySettings.UserPassword = this.Password;
+                if (!string.IsNullOrEmpty(this.Password))
+                {
+                    copy.SecuritySettings.UserPassword = this.Password;
+                }
+
                 return copy;
             }
         }
