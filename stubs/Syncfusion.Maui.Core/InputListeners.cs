@@ -1,7 +1,7 @@
 // Stands in for Syncfusion.Maui.Core.Internals' input listeners (ITouchListener, IGestureListener,
-// ILongPressGestureListener, IKeyboardListener) and the extension methods that attach them to views. Pointer input
-// reaches the touch listeners through a MAUI PointerGestureRecognizer; the platform delivers long presses and keys
-// through the Raise* methods.
+// ILongPressGestureListener, IDoubleTapGestureListener, IKeyboardListener) and the extension methods that attach them
+// to views (InputListenerExtensions, KeyboardListenerExtension). Pointer input reaches the touch listeners through a
+// MAUI PointerGestureRecognizer; the platform delivers long presses, double taps and keys through the Raise* methods.
 using System.Runtime.CompilerServices;
 
 namespace Syncfusion.Maui.Core.Internals
@@ -20,8 +20,20 @@ namespace Syncfusion.Maui.Core.Internals
         void OnLongPress(LongPressEventArgs e);
     }
 
+    public interface IDoubleTapGestureListener : IGestureListener
+    {
+        void OnDoubleTap(TapEventArgs e);
+    }
+
     public interface IKeyboardListener
     {
+        /// <summary>
+        /// Sees a key before <see cref="OnKeyDown"/>; marking it handled there keeps it from OnKeyDown.
+        /// </summary>
+        void OnPreviewKeyDown(KeyEventArgs args)
+        {
+        }
+
         void OnKeyDown(KeyEventArgs args);
 
         void OnKeyUp(KeyEventArgs args);
@@ -54,10 +66,6 @@ namespace Syncfusion.Maui.Core.Internals
 
         public static void RemoveGestureListener(this IView view, IGestureListener listener) => Remove(view, listener);
 
-        public static void AddKeyboardListener(this IView view, IKeyboardListener listener) => Add(view, listener);
-
-        public static void RemoveKeyboardListener(this IView view, IKeyboardListener listener) => Remove(view, listener);
-
         /// <summary>
         /// Hands a pointer event to the view's touch listeners.
         /// </summary>
@@ -77,19 +85,11 @@ namespace Syncfusion.Maui.Core.Internals
             }
         }
 
-        public static void RaiseKeyDown(this IView view, KeyEventArgs e)
+        public static void RaiseDoubleTap(this IView view, TapEventArgs e)
         {
-            foreach (var listener in Get<IKeyboardListener>(view))
+            foreach (var listener in Get<IDoubleTapGestureListener>(view))
             {
-                listener.OnKeyDown(e);
-            }
-        }
-
-        public static void RaiseKeyUp(this IView view, KeyEventArgs e)
-        {
-            foreach (var listener in Get<IKeyboardListener>(view))
-            {
-                listener.OnKeyUp(e);
+                listener.OnDoubleTap(e);
             }
         }
 
@@ -99,7 +99,7 @@ namespace Syncfusion.Maui.Core.Internals
             view.RaiseTouch(new PointerEventArgs(action, point, deviceType));
         }
 
-        private static bool Add(IView view, object listener)
+        internal static bool Add(IView view, object listener)
         {
             var list = Listeners.GetOrCreateValue(view);
             if (list.Contains(listener))
@@ -111,7 +111,7 @@ namespace Syncfusion.Maui.Core.Internals
             return true;
         }
 
-        private static void Remove(IView view, object listener)
+        internal static void Remove(IView view, object listener)
         {
             if (Listeners.TryGetValue(view, out var list))
             {
@@ -119,9 +119,48 @@ namespace Syncfusion.Maui.Core.Internals
             }
         }
 
-        private static List<T> Get<T>(IView view)
+        internal static List<T> Get<T>(IView view)
         {
             return Listeners.TryGetValue(view, out var list) ? list.OfType<T>().ToList() : new List<T>();
+        }
+    }
+
+    /// <summary>
+    /// Attaches keyboard listeners to views and hands them the keys the platform delivers.
+    /// </summary>
+    public static class KeyboardListenerExtension
+    {
+        public static void AddKeyboardListener(this IView view, IKeyboardListener listener) => InputListenerExtensions.Add(view, listener);
+
+        public static void RemoveKeyboardListener(this IView view, IKeyboardListener listener) => InputListenerExtensions.Remove(view, listener);
+
+        /// <summary>
+        /// Hands a key going down to the view's listeners: each previews it, then those it is not yet handled for
+        /// get it.
+        /// </summary>
+        public static void RaiseKeyDown(this IView view, KeyEventArgs e)
+        {
+            var listeners = InputListenerExtensions.Get<IKeyboardListener>(view);
+            foreach (var listener in listeners)
+            {
+                listener.OnPreviewKeyDown(e);
+            }
+
+            foreach (var listener in listeners)
+            {
+                if (!e.Handled)
+                {
+                    listener.OnKeyDown(e);
+                }
+            }
+        }
+
+        public static void RaiseKeyUp(this IView view, KeyEventArgs e)
+        {
+            foreach (var listener in InputListenerExtensions.Get<IKeyboardListener>(view))
+            {
+                listener.OnKeyUp(e);
+            }
         }
     }
 }

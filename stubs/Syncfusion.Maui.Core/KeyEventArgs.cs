@@ -7,10 +7,26 @@ namespace Syncfusion.Maui.Core.Internals
         Enter,
         Escape,
         Tab,
+        Plus,
+        Minus,
+        PageUp,
+        PageDown,
+        Home,
+        End,
+        Up,
+        Down,
+        Delete,
+        Ctrl,
+        Shift,
+        Command,
+        C,
+        Y,
+        Z,
     }
 
     /// <summary>
-    /// A key going down or up in a focused view.
+    /// A key going down or up in a focused view, with the modifiers held; a listener that acts on it marks it
+    /// handled.
     /// </summary>
     public class KeyEventArgs : EventArgs
     {
@@ -20,5 +36,11 @@ namespace Syncfusion.Maui.Core.Internals
         }
 
         public KeyboardKey Key { get; }
+
+        public bool IsCtrlKeyPressed { get; init; }
+
+        public bool IsShiftKeyPressed { get; init; }
+
+        public bool Handled { get; set; }
     }
 }

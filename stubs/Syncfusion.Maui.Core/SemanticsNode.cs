@@ -13,6 +13,11 @@ namespace Syncfusion.Maui.Core
         public bool IsTouchEnabled { get; set; }
 
         /// <summary>
+        /// Gets or sets where the node lies in the view.
+        /// </summary>
+        public Rect Bounds { get; set; }
+
+        /// <summary>
         /// Runs when assistive technology clicks the node.
         /// </summary>
         public Action<SemanticsNode>? OnClick { get; set; }

@@ -13,6 +13,7 @@ namespace Syncfusion.Maui.Core
         NoDraw,
         BelowContent,
         BelowContentAndOnTop,
+        AboveContent,
     }
 
     /// <summary>
@@ -92,6 +93,12 @@ namespace Syncfusion.Maui.Core
         protected virtual void OnDraw(ICanvas canvas, RectF dirtyRect)
         {
         }
+
+        /// <summary>
+        /// Gets the accessibility nodes of what the view draws at the given size: a plain view draws no elements of
+        /// its own, so it has none.
+        /// </summary>
+        protected virtual List<SemanticsNode> GetSemanticsNodesCore(double width, double height) => new();
 
         protected override ILayoutManager CreateLayoutManager() => new ContentLayoutManager(this);
 
