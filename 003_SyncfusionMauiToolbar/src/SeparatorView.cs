@@ -4,7 +4,8 @@ namespace Syncfusion.Maui.Toolbar
 {
     /// <summary>
     /// The view of a <see cref="SeparatorToolbarItem"/>: a 10 long gap across the main axis with a line of the
-    /// toolbar's divider colour in its middle.
+    /// toolbar's divider colour in its middle. Made on its own, as a view in a toolbar item, it draws a vertical line of
+    /// its <see cref="Color"/>.
     /// </summary>
     internal class SeparatorView : SfView
     {
@@ -19,7 +20,18 @@ namespace Syncfusion.Maui.Toolbar
             this.DrawingOrder = DrawingOrder.BelowContent;
         }
 
+        internal SeparatorView(bool showLine)
+        {
+            this.showLine = showLine;
+            this.DrawingOrder = DrawingOrder.BelowContent;
+        }
+
         internal IToolbarView? Toolbar { get; private set; }
+
+        /// <summary>
+        /// Gets or sets the colour of the line of a separator made on its own; one in a toolbar takes the toolbar's.
+        /// </summary>
+        internal Color? Color { get; set; }
 
         internal void Dispose()
         {
@@ -34,14 +46,15 @@ namespace Syncfusion.Maui.Toolbar
 
         protected override void OnDraw(ICanvas canvas, RectF dirtyRect)
         {
-            if (!this.showLine || this.Toolbar is not ToolBarBase toolbar)
+            if (!this.showLine || (this.Toolbar is not ToolBarBase && this.Color == null))
             {
                 return;
             }
 
-            canvas.FillColor = toolbar.DividedLineStroke;
-            float thickness = (float)toolbar.DividedLineStrokeThickness;
-            if (this.Toolbar.Orientation == ToolbarOrientation.Horizontal)
+            var toolbar = this.Toolbar as ToolBarBase;
+            canvas.FillColor = toolbar?.DividedLineStroke ?? this.Color;
+            float thickness = (float)(toolbar?.DividedLineStrokeThickness ?? 1);
+            if (this.Toolbar == null || this.Toolbar.Orientation == ToolbarOrientation.Horizontal)
             {
                 canvas.FillRectangle(dirtyRect.Center.X - (thickness / 2), dirtyRect.Y + (dirtyRect.Height / 4), thickness, dirtyRect.Height / 2);
             }

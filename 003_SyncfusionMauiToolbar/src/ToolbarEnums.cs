@@ -1,13 +1,20 @@
 namespace Syncfusion.Maui.Toolbar
 {
     /// <summary>
-    /// Where an item sits in the toolbar: with the leading, centre or trailing items.
+    /// Where an item sits in the toolbar: with the leading, centre or trailing items. Leading and Left name the start,
+    /// Middle and Stretch the centre, Trailing and Right the end.
     /// </summary>
     public enum ToolbarItemAlignment
     {
         Start,
         Center,
         End,
+        Leading = Start,
+        Left = Start,
+        Middle = Center,
+        Stretch = Center,
+        Trailing = End,
+        Right = End,
     }
 
     public enum ToolbarOrientation
@@ -81,5 +88,7 @@ namespace Syncfusion.Maui.Toolbar
         Released = 2,
         Entered = 4,
         Exited = 5,
+        Over = 6,
+        PointerPressed = Pressed,
     }
 }

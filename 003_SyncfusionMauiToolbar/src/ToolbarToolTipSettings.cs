@@ -13,4 +13,11 @@ namespace Syncfusion.Maui.Toolbar
 
         public ToolbarRelativePosition ToolTipPosition { get; set; } = ToolbarRelativePosition.Auto;
     }
+
+    /// <summary>
+    /// The font and colour of a toolbar's tooltip text.
+    /// </summary>
+    public class ToolbarTextStyle : TextStyle
+    {
+    }
 }
