@@ -85,7 +85,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         void ApplyDynamicStyles()
         {
-            this.InitializeThemeResources("SfPdfViewerTheme");
+            ThemeElement.InitializeThemeResources(this, "SfPdfViewerTheme");
         }
 
         public void OnControlThemeChanged(string oldTheme, string newTheme)

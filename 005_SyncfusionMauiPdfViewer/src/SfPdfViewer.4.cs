@@ -8,7 +8,7 @@ using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.Themes;
 using Syncfusion.Pdf.Interactive;
 using Syncfusion.Maui.Core.Dialogs;
-using static Syncfusion.Maui.PdfViewer.PdfViewerExtensions;
+using static Syncfusion.Maui.PdfViewer.SfPdfViewerExtensions;
 namespace Syncfusion.Maui.PdfViewer
 {
     /// <summary>

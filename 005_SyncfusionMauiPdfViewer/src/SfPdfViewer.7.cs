@@ -16,6 +16,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography.X509Certificates;
+using DialogBase = Syncfusion.Maui.Core.Dialogs.DialogBase;
 #if IOS || MACOS || MACCATALYST
 using Foundation;
 using UIKit;

@@ -91,7 +91,7 @@ namespace Syncfusion.Maui.PdfViewer
             };
         }
 
-        internal void RenderToolbarView(Toolbar pdfViewerToolbar, bool IsVisible)
+        internal void RenderToolbarView(Toolbar pdfViewerToolbar, bool IsVisible = true)
         {
             if (pdfViewerToolbar != null && !pdfViewerToolbar.IsVisible || !ShowToolbars)
             {
@@ -267,7 +267,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (e.PropertyName == "IsStylusModeWithStylusTouch" || e.PropertyName == "TouchScreenInputMode")
                 {
-                    bool isEnableZoom = !AnnotationSettings.Ink.IsStylusModeWithStylusTouch && AnnotationSettings.Ink.TouchScreenInputMode != AnnotationInputMode.None;
+                    bool isEnableZoom = !AnnotationSettings.Ink.IsStylusModeWithStylusTouch && AnnotationSettings.Ink.TouchScreenInputMode == TouchScreenInputMode.Stylus;
                     if (this.PageLayoutMode == PageLayoutMode.Single)
                     {
                         if (this.SinglePageViewContainer?.Pages != null)

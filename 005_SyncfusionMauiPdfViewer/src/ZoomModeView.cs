@@ -51,7 +51,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         private void ApplyDynamicStyles()
         {
-            this.InitializeThemeResources("SfPdfViewerTheme");
+            ThemeElement.InitializeThemeResources(this, "SfPdfViewerTheme");
         }
 
         public void OnControlThemeChanged(string oldTheme, string newTheme)
