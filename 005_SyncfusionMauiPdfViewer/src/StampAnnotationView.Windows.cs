@@ -3,12 +3,16 @@ using Microsoft.Maui.Controls;
 namespace Syncfusion.Maui.PdfViewer
 {
     using System.Threading.Tasks;
+#if WINDOWS
     using Microsoft.UI.Xaml;
     using Microsoft.UI.Xaml.Media;
     using Microsoft.UI.Xaml.Media.Imaging;
+#endif
     using Syncfusion.Maui.Core.Annotations;
+#if WINDOWS
     using Windows.Graphics.Imaging;
     using Windows.Storage.Streams;
+#endif
     using Color = Microsoft.Maui.Graphics.Color;
 
     internal class StampAnnotationView : StampView, IAnnotationView
@@ -217,6 +221,7 @@ namespace Syncfusion.Maui.PdfViewer
             await Task.Delay(200);
             Annotation annotation = this.Annotation;
 
+#if WINDOWS
             // Capture needs a loaded view with positive size and a WinUI element. Otherwise the
             // stamp keeps its previous Stream.
             if (annotation is StampAnnotation stamp && stamp.View is not null && stamp.View.IsLoaded && stamp.View.Width > 0 && stamp.View.Height > 0 && (stamp.View.Handler?.PlatformView is UIElement element))
@@ -259,6 +264,14 @@ namespace Syncfusion.Maui.PdfViewer
                 // stream.
                 stamp.Stream = (await Resize(memoryStream, width, height, 0)).AsStream();
             }
+#else
+            // Capture needs a loaded view with positive size; the platform's screenshot of the view
+            // gives the image. Otherwise the stamp keeps its previous Stream.
+            if (annotation is StampAnnotation stamp && stamp.View is not null && stamp.View.IsLoaded && stamp.View.Width > 0 && stamp.View.Height > 0)
+            {
+                stamp.Stream = await CaptureStream(stamp.View) ?? stamp.Stream;
+            }
+#endif
         }
 
         internal async void CaptureImage()
@@ -272,6 +285,7 @@ namespace Syncfusion.Maui.PdfViewer
                 if (stamp.View is Border border && border.Content is Label label)
                 {
                     await Task.Delay(200);
+#if WINDOWS
                     int width = (int)label.Width;
                     int height = (int)label.Height;
 
@@ -310,10 +324,34 @@ namespace Syncfusion.Maui.PdfViewer
                     await encoder.FlushAsync();
 
                     stamp.Stream = (await Resize(memoryStream, width, height, 0)).AsStream();
+#else
+                    stamp.Stream = await CaptureStream(border) ?? stamp.Stream;
+#endif
                 }
             }
         }
 
+#if !WINDOWS
+        /// <summary>
+        /// Renders a view to a PNG stream through the platform's screenshot of the view; null where the
+        /// platform gives none.
+        /// </summary>
+        private static async Task<System.IO.Stream?> CaptureStream(View view)
+        {
+            var screenshot = await view.CaptureAsync();
+            if (screenshot == null)
+            {
+                return null;
+            }
+
+            var stream = new System.IO.MemoryStream();
+            await screenshot.CopyToAsync(stream, ScreenshotFormat.Png);
+            stream.Position = 0;
+            return stream;
+        }
+#endif
+
+#if WINDOWS
         /// <summary>
         /// Scales the image to fit inside reqWidth x reqHeight and keeps the aspect ratio. A zero
         /// request on one side scales by the other side alone. Example: 300x150 into 100x100 gives
@@ -358,6 +396,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             return newStream;
         }
+#endif
 
         #endregion
     }
