@@ -104,11 +104,14 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
-        /// Gives the dialog the translucent background of the liquid glass look, or its own.
+        /// Gives the dialog's card the translucent background of the liquid glass look, or its own.
         /// </summary>
         internal void SetLiquidGlassEffect(bool enableLiquidGlassEffect)
         {
-            BackgroundColor = enableLiquidGlassEffect ? LiquidGlassConstants.GlassViewColor : normalBackground;
+            if (BackgroundContent != null)
+            {
+                BackgroundContent.BackgroundColor = enableLiquidGlassEffect ? LiquidGlassConstants.GlassViewColor : normalBackground;
+            }
         }
 
         /// <summary>
