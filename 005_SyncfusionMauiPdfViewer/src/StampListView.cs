@@ -31,7 +31,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// <summary>
         /// Makes a list of stamps, each drawn as its caption in its colours.
         /// </summary>
-        internal static SfListView CreateStampList(object items, Color background)
+        internal static SfListView CreateStampList(System.Collections.IEnumerable items, Color background)
         {
             return new SfListView
             {
