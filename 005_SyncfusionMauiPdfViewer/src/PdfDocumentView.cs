@@ -1632,7 +1632,7 @@ namespace Syncfusion.Maui.PdfViewer
                         // The warm-up zoom factor is never below 1.0, so zooming out does not
                         // schedule renders smaller than the page's base size.
                         double zoomFactor = Math.Max(1.0, m_viewportManager.ZoomFactor);
-                        m_pageCacheManager.ScheduleWarmupDeferred(currentPageIndexes, warmupMin, warmupMax, pageIndex => m_viewportManager.PagesBoundsInfo[pageIndex].Size, zoomFactor, requestedScale: 2, pageIndex => m_viewportManager?.IsViewportRenderingRequired(pageIndex)==true, m_viewportManager.ScrollVelocityPixelsPerMs);
+                        m_pageCacheManager.ScheduleWarmupDeferred(currentPageIndexes, warmupMin, warmupMax, pageIndex => m_viewportManager.PagesBoundsInfo[pageIndex].Size, zoomFactor, nearWindow: 2, pageIndex => m_viewportManager?.IsViewportRenderingRequired(pageIndex)==true, m_viewportManager.ScrollVelocityPixelsPerMs);
                         // The cache is trimmed to the same range it was just asked to warm up, so
                         // cached pages outside the buffer are released.
                         m_pageCacheManager.TrimOutsideRange(warmupMin, warmupMax);
