@@ -7,6 +7,19 @@ namespace Syncfusion.Maui.PdfViewer
     {
         #region Public Methods        
         /// <summary>
+        /// A current page gets the highlight colour of the app's theme, any other page none.
+        /// </summary>
+        public object Convert(object? value, Type targetType, object? parameter, System.Globalization.CultureInfo culture)
+        {
+            if (value is true)
+            {
+                return Application.Current?.RequestedTheme == AppTheme.Dark ? ThumbnailConstants.DarkThemeHighlightColor : ThumbnailConstants.LightThemeHighlightColor;
+            }
+
+            return Colors.Transparent;
+        }
+
+        /// <summary>
         /// Converting a highlight color back to a Boolean value is not supported.
         /// </summary>
         /// <param name="value">The value to convert back.</param>

@@ -6,7 +6,20 @@ namespace Syncfusion.Maui.PdfViewer
     internal partial class BoolToThumbnailBorderThicknessConverter : IValueConverter
     {
         #region Public Methods
-        
+
+        /// <summary>
+        /// A current page gets the selected border thickness (thicker in the dark theme), any other page the normal one.
+        /// </summary>
+        public object Convert(object? value, Type targetType, object? parameter, System.Globalization.CultureInfo culture)
+        {
+            if (value is true)
+            {
+                return Application.Current?.RequestedTheme == AppTheme.Dark ? ThumbnailConstants.DarkThemeSelectedThumbnailBorderThickness : ThumbnailConstants.SelectedThumbnailBorderThickness;
+            }
+
+            return ThumbnailConstants.NormalThumbnailBorderThickness;
+        }
+
         /// <summary>
         /// Converting a border thickness back to a Boolean value is not supported.
         /// </summary>

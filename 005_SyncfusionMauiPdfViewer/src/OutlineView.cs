@@ -2173,7 +2173,7 @@ namespace Syncfusion.Maui.PdfViewer
             titleLabel.SetAccessibility("", "");
             // The indentation from LeftMargin, 12 per level, is turned into the row's margin here.
             itemGrid.SetBinding(View.MarginProperty, BindingHelper.CreateBinding<BookmarkPaneBindingContext, int>("LeftMargin", item => item.LeftMargin, converter: outlineElementMarginConverter));
-            itemGrid.SetBinding(Layout.PaddingProperty, BindingHelper.CreateBinding<BookmarkPaneBindingContext, bool>("HasChildren", item => item.HasChildren, converter: outlineElementPaddingConverter));
+            itemGrid.SetBinding(Microsoft.Maui.Controls.Layout.PaddingProperty, BindingHelper.CreateBinding<BookmarkPaneBindingContext, bool>("HasChildren", item => item.HasChildren, converter: outlineElementPaddingConverter));
             Grid.SetColumn(titleLabel, 1);
             itemGrid.Children.Add(titleLabel);
             return itemGrid;
