@@ -92,5 +92,16 @@ namespace Syncfusion.Maui.PdfViewer
                 this.m_items.Children.Add(button);
             }
         }
+
+        /// <summary>
+        /// Puts every item back to its normal look (no hover or press left over) before the menu is hidden.
+        /// </summary>
+        internal void Clear()
+        {
+            foreach (var item in this.m_items.Children.OfType<VisualElement>())
+            {
+                VisualStateManager.GoToState(item, VisualStateManager.CommonStates.Normal);
+            }
+        }
     }
 }
