@@ -24,7 +24,6 @@ namespace Syncfusion.Maui.PdfViewer
 
         double m_pageSizeMultiplier = 1;
         int m_pageCount;
-        FlattenOptions? m_flattenOptions;
         Task? m_annotationsLoadingTask;
         Task? m_formFieldLoadingTask;
         CancellationTokenSource? m_annotationsLoadingCancellation;
@@ -163,7 +162,8 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
-        /// Loads the current document's bytes again (after its content changed), with the same password.
+        /// After the document's content changed (redaction applied): saves it, opens the saved bytes again and renders
+        /// pages from them, dropping the cached page images; the viewer then reloads its pages.
         /// </summary>
         internal void ReloadDocument()
         {
@@ -172,9 +172,23 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
             }
 
-            var bytes = new MemoryStream();
-            this.LoadedDocument.Save(bytes);
-            this.Load(bytes.ToArray(), bytes.ToArray(), this.Password, this.m_flattenOptions);
+            this.CancelAnnotationsLoadingTask(true);
+            byte[] bytes;
+            using (var saved = new MemoryStream())
+            {
+                this.LoadedDocument.Save(saved);
+                bytes = saved.ToArray();
+            }
+
+            var document = new PdfLoadedDocument(new MemoryStream(bytes, false), this.Password);
+            this.LoadedDocument.Dispose();
+            this.LoadedDocument = document;
+            this.PdfPageCacheManager?.Unload();
+            this.PageContentManager.Reload(new MemoryStream(bytes, false), this.Password);
+            this.PdfPageCacheManager?.SetContentManager(this.PageContentManager);
+            this.UpdatePagesBounds(document);
+            this.PageCount = document.PageCount;
+            this.StartAnnotationsLoading(document);
         }
 
         /// <summary>
@@ -326,7 +340,6 @@ namespace Syncfusion.Maui.PdfViewer
             this.LoadedDocument?.Dispose();
             this.LoadedDocument = document;
             this.Password = password;
-            this.m_flattenOptions = flattenOptions;
             try
             {
                 this.PageContentManager.CreateNewPageContentProvider(this, new MemoryStream(bytes, false), password);
@@ -338,6 +351,7 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
             }
 
+            this.PdfPageCacheManager?.SetContentManager(this.PageContentManager);
             this.UpdatePagesBounds(document);
             this.PageCount = document.PageCount;
             var size = this.GetDocumentSize();
