@@ -140,7 +140,8 @@ namespace Syncfusion.Maui.Core.Annotations
         /// </summary>
         internal Rect GetAnnotationBounds(InteractiveGraphicsView view)
         {
-            return view is StickyNoteView ? this.GetUnscalableStickyAnnotationBounds(view.Bounds) : view.Bounds;
+            var bounds = GetPlacedBounds(view);
+            return view is StickyNoteView ? this.GetUnscalableStickyAnnotationBounds(bounds) : bounds;
         }
 
         /// <summary>
@@ -259,8 +260,8 @@ namespace Syncfusion.Maui.Core.Annotations
                     this.resizeCorner = -1;
                     if (this.SelectedAnnotationView is { } selected && !this.IsZooming)
                     {
-                        this.pressedBounds = selected.Bounds;
-                        this.resizeCorner = this.CanResizeSelectedAnnotation ? this.HitCorner(selected.Bounds, point) : -1;
+                        this.pressedBounds = GetPlacedBounds(selected);
+                        this.resizeCorner = this.CanResizeSelectedAnnotation ? this.HitCorner(this.pressedBounds, point) : -1;
                     }
 
                     break;
@@ -377,6 +378,14 @@ namespace Syncfusion.Maui.Core.Annotations
             left = (this.resizeCorner == 0 || this.resizeCorner == 3) ? b.Right - width : b.Left;
             top = (this.resizeCorner == 0 || this.resizeCorner == 1) ? b.Bottom - height : b.Top;
             return new Rect(Math.Max(0, left), Math.Max(0, top), width, height);
+        }
+
+        /// <summary>
+        /// Where the container placed the view (its layout bounds), or its laid-out bounds if it was not placed.
+        /// </summary>
+        private static Rect GetPlacedBounds(View view)
+        {
+            return view.IsSet(LayoutBoundsProperty) ? GetLayoutBounds((BindableObject)view) : view.Bounds;
         }
 
         private static List<List<float>> ToPageUnits(List<List<float>> strokes, double multiplier)
