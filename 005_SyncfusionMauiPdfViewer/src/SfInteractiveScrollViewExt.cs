@@ -206,7 +206,12 @@ namespace Syncfusion.Maui.PdfViewer
                 this.ZoomFactor = newZoom;
                 this.m_viewportManager?.UpdateZoomData(newZoom);
                 this.UpdateExtent();
-                this.ScrollTo(origin.X * newZoom / oldZoom, origin.Y * newZoom / oldZoom);
+                if (!this.ScrollTo(origin.X * newZoom / oldZoom, origin.Y * newZoom / oldZoom))
+                {
+                    // The offset stayed, but other pages may show at the new zoom.
+                    this.OnScrollChanged(this, new ScrollChangedEventArgs(this.ScrollX, this.ScrollY));
+                }
+
                 this.m_viewportManager?.InvokeZoomChanged();
                 this.m_viewportManager?.InvokeZoomEnded();
             }
@@ -299,7 +304,10 @@ namespace Syncfusion.Maui.PdfViewer
                 : this is not SinglePageScrollView;
         }
 
-        void ScrollTo(double scrollX, double scrollY)
+        /// <summary>
+        /// Scrolls to the offset kept within the extent; tells whether it changed.
+        /// </summary>
+        bool ScrollTo(double scrollX, double scrollY)
         {
             var extent = this.ExtentSize ?? Size.Zero;
             double x = Math.Clamp(scrollX, 0, Math.Max(0, extent.Width - this.ViewportWidth));
@@ -307,12 +315,13 @@ namespace Syncfusion.Maui.PdfViewer
             this.m_presenter.InvalidateLayout();
             if (x == this.ScrollX && y == this.ScrollY)
             {
-                return;
+                return false;
             }
 
             this.ScrollX = x;
             this.ScrollY = y;
             this.ScrollChanged?.Invoke(this, new ScrollChangedEventArgs(x, y));
+            return true;
         }
 
         void UpdateExtent()

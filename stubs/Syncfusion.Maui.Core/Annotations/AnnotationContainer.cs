@@ -238,15 +238,15 @@ namespace Syncfusion.Maui.Core.Annotations
         }
 
         /// <summary>
-        /// Hands the pointer to a drawing canvas if one is a child; otherwise drags or resizes the selected view, and
-        /// turns a short press-release into a tap.
+        /// Hands the pointer to a drawing canvas if one is a child (in drawing mode nothing is selected or dragged);
+        /// otherwise drags or resizes the selected view, and turns a short press-release into a tap.
         /// </summary>
         public virtual void OnTouch(PointerEventArgs e)
         {
             var canvas = this.Children.OfType<AnnotationCanvas>().LastOrDefault();
-            if (canvas != null)
+            if (canvas != null || this.IsDrawingModeOn)
             {
-                canvas.OnTouch(e);
+                canvas?.OnTouch(e);
                 this.EndEraseGesture(e);
                 return;
             }
