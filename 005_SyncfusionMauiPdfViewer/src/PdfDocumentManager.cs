@@ -323,6 +323,13 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
             }
 
+            if (flattenOptions == FlattenOptions.Unsupported && FlattenUnsupportedAnnotations(document) is byte[] flattened)
+            {
+                document.Dispose();
+                bytes = flattened;
+                document = new PdfLoadedDocument(new MemoryStream(bytes, false), password);
+            }
+
             if (this.CancellationTokenSource?.IsCancellationRequested == true)
             {
                 document.Dispose();
@@ -411,6 +418,37 @@ namespace Syncfusion.Maui.PdfViewer
                     this.AnnotationsLoadingCompleted?.Invoke(this, EventArgs.Empty);
                 }
             }, token);
+        }
+
+        /// <summary>
+        /// Flattens into their pages the annotations the viewer does not show as its own (those of no kind it reads,
+        /// except form fields and links), so that their appearance is rendered with the page.
+        /// </summary>
+        /// <returns>The saved document, or null when it has none of them.</returns>
+        static byte[]? FlattenUnsupportedAnnotations(PdfLoadedDocument document)
+        {
+            bool flattened = false;
+            for (int i = 0; i < document.PageCount; i++)
+            {
+                foreach (var annotation in ((PdfLoadedPage)document.Pages[i]).Annotations)
+                {
+                    string? subtype = annotation.Dictionary["Subtype"]?.ToString()?.TrimStart('/');
+                    if (annotation.GetType() == typeof(Syncfusion.Pdf.Interactive.PdfLoadedAnnotation) && subtype != "Widget" && subtype != "Link")
+                    {
+                        annotation.Flatten = true;
+                        flattened = true;
+                    }
+                }
+            }
+
+            if (!flattened)
+            {
+                return null;
+            }
+
+            using var saved = new MemoryStream();
+            document.Save(saved);
+            return saved.ToArray();
         }
 
         static void Wait(Task? task)
