@@ -305,6 +305,12 @@ namespace Syncfusion.Maui.PdfViewer
             try
             {
                 document = new PdfLoadedDocument(new MemoryStream(bytes, false), password);
+                if (flattenOptions == FlattenOptions.Unsupported && FlattenUnsupportedAnnotations(document) is byte[] flattened)
+                {
+                    document.Dispose();
+                    bytes = flattened;
+                    document = new PdfLoadedDocument(new MemoryStream(bytes, false), password);
+                }
             }
             catch (UnauthorizedAccessException exception) when (string.IsNullOrEmpty(password))
             {
@@ -321,13 +327,6 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 this.InvokeDocumentLoadFailed(exception, exception.Message);
                 return;
-            }
-
-            if (flattenOptions == FlattenOptions.Unsupported && FlattenUnsupportedAnnotations(document) is byte[] flattened)
-            {
-                document.Dispose();
-                bytes = flattened;
-                document = new PdfLoadedDocument(new MemoryStream(bytes, false), password);
             }
 
             if (this.CancellationTokenSource?.IsCancellationRequested == true)
