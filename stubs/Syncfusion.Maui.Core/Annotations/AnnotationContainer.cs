@@ -45,9 +45,9 @@ namespace Syncfusion.Maui.Core.Annotations
         public InteractiveGraphicsView? SelectedAnnotationView { get; private set; }
 
         /// <summary>
-        /// Gets or sets the eraser cursor shown over the page while erasing ink.
+        /// Gets the eraser shown over the page while ink is erased in it.
         /// </summary>
-        internal InkEraserView? InkEraserView { get; set; }
+        internal InkEraserView? InkEraserView { get; private set; }
 
         /// <summary>
         /// Gets or sets whether a drawing canvas takes the pointer input (no selection meanwhile).
@@ -222,6 +222,7 @@ namespace Syncfusion.Maui.Core.Annotations
                 }
             }
 
+            this.ShowEraser(point, thickness);
             if (changed)
             {
                 if (!this.erasedViews.Contains(inkView))
@@ -317,7 +318,18 @@ namespace Syncfusion.Maui.Core.Annotations
         /// </summary>
         private void EndEraseGesture(PointerEventArgs e)
         {
-            if ((e.Action != PointerActions.Released && e.Action != PointerActions.Cancelled) || this.erasedViews.Count == 0)
+            if (e.Action != PointerActions.Released && e.Action != PointerActions.Cancelled)
+            {
+                return;
+            }
+
+            if (this.InkEraserView != null)
+            {
+                this.Children.Remove(this.InkEraserView);
+                this.InkEraserView = null;
+            }
+
+            if (this.erasedViews.Count == 0)
             {
                 return;
             }
@@ -327,6 +339,22 @@ namespace Syncfusion.Maui.Core.Annotations
             this.erasedViews.Clear();
             this.erasedOldPoints.Clear();
             this.InkErased?.Invoke(this, args);
+        }
+
+        /// <summary>
+        /// Shows the eraser, a circle of its thickness, centred where it erases (until the gesture ends).
+        /// </summary>
+        private void ShowEraser(PointF point, float thickness)
+        {
+            if (this.InkEraserView == null)
+            {
+                this.InkEraserView = new InkEraserView(thickness);
+                this.Children.Add(this.InkEraserView);
+            }
+
+            this.InkEraserView.Thickness = thickness;
+            SetLayoutBounds((IView)this.InkEraserView, new Rect(point.X - (thickness / 2), point.Y - (thickness / 2), thickness, thickness));
+            this.InkEraserView.InvalidateDrawable();
         }
 
         /// <summary>
