@@ -309,6 +309,19 @@ namespace Syncfusion.Maui.Core.Annotations
             }
         }
 
+        /// <summary>
+        /// A drawing canvas spans the whole container, so shapes can be drawn anywhere on the page.
+        /// </summary>
+        protected override void OnChildAdded(Element child)
+        {
+            base.OnChildAdded(child);
+            if (child is AnnotationCanvas canvas)
+            {
+                SetLayoutFlags((IView)canvas, Microsoft.Maui.Layouts.AbsoluteLayoutFlags.All);
+                SetLayoutBounds((IView)canvas, new Rect(0, 0, 1, 1));
+            }
+        }
+
         internal void RaiseDragBegan(PointerEventArgs e) => this.AnnotationDragBegan?.Invoke(this, e);
 
         internal void RaiseDragEnded(PointerEventArgs e) => this.AnnotationDragEnded?.Invoke(this, e);
