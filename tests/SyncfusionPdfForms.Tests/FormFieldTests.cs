@@ -51,5 +51,39 @@ namespace SyncfusionPdfForms.Tests
             Assert.Equal(("Bob", true, true, 0, "One"), (((PdfLoadedTextBoxField)fields["name"]).Text, fields["name"].ReadOnly, ((PdfLoadedCheckBoxField)fields["agree"]).Checked, ((PdfLoadedRadioButtonListField)fields["choice"]).SelectedIndex, ((PdfLoadedComboBoxField)fields["combo"]).SelectedValue));
             Assert.Equal(new[] { 2 }, ((PdfLoadedListBoxField)fields["list"]).SelectedIndex);
         }
+    
+        /// <summary>
+        /// Form data exported in each format is imported into the form again; a file of another format is refused
+        /// unless the import continues on errors.
+        /// </summary>
+        [Fact]
+        public void FormDataComesBackInEachFormat()
+        {
+            var pdf = new FormPdf();
+            pdf.Field("name", "/Tx", new double[] { 50, 700, 250, 720 });
+            pdf.Field("choice", "/Btn", null, pdf.Widget(new double[] { 50, 600, 65, 615 }, "A"), pdf.Widget(new double[] { 80, 600, 95, 615 }, "B"))
+                .Elements.SetInteger("/Ff", 1 << 15);
+            using var document = new PdfLoadedDocument(pdf.Save());
+            var text = document.Form!.Fields.OfType<PdfLoadedTextBoxField>().Single();
+            var radio = document.Form.Fields.OfType<PdfLoadedRadioButtonListField>().Single();
+            foreach (DataFormat format in Enum.GetValues<DataFormat>())
+            {
+                text.Text = "Ann (\\) " + format;
+                radio.SelectedIndex = 1;
+                var data = new MemoryStream();
+                document.Form.ExportData(data, format, "form.pdf");
+                text.Text = string.Empty;
+                radio.SelectedIndex = -1;
+                data.Position = 0;
+                document.Form.ImportData(data, format, false);
+                Assert.Equal(("Ann (\\) " + format, 1), (text.Text, radio.SelectedIndex));
+            }
+
+            var json = new MemoryStream(System.Text.Encoding.UTF8.GetBytes("{\"choice\":\"C\"}"));
+            Assert.Throws<FormatException>(() => document.Form.ImportData(new MemoryStream(json.ToArray()), DataFormat.Xfdf, true));
+            Assert.Throws<FormatException>(() => document.Form.ImportData(new MemoryStream(json.ToArray()), DataFormat.Json, false));
+            document.Form.ImportData(json, DataFormat.Json, true);
+            Assert.Equal(-1, radio.SelectedIndex);
+        }
     }
 }
