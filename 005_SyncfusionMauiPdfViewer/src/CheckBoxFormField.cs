@@ -79,7 +79,7 @@ namespace Syncfusion.Maui.PdfViewer
             // The backing field is set directly, so loading raises no change notification and
             // ignores ReadOnly.
             isChecked = loadedCheckBox.Checked;
-            Style = loadedCheckBox.Style;
+            Style = (CheckBoxStyle)loadedCheckBox.Style;
 
             var visibility = loadedCheckBox.Visibility == PdfFormFieldVisibility.Hidden || !loadedCheckBox.Visible;
             this.SetHidden(visibility);

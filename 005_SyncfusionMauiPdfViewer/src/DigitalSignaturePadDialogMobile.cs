@@ -1,4 +1,3 @@
-#if ANDROID || IOS || MACCATALYST || WINDOWS
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
@@ -369,4 +368,3 @@ namespace Syncfusion.Maui.PdfViewer
         #endregion
     }
 }
-#endif

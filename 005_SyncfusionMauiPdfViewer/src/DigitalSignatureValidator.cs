@@ -27,7 +27,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="trustedCertificateCollection">Optional user-configured trusted certificate collection.</param>
         /// <param name="cancellationToken">Optional cancellation token.</param>
         /// <returns>List of validation tuples for the provided fields.</returns>
-        internal async Task<List<(SignatureFormField, PdfSignatureValidationResult)>> ValidateAllSignaturesAsync(
+        internal async Task<List<(SignatureFormField Field, PdfSignatureValidationResult Result)>> ValidateAllSignaturesAsync(
             PdfLoadedDocument document,
             IList<SignatureFormField> signatureFields,
             IList<X509Certificate2> trustedCertificateCollection,

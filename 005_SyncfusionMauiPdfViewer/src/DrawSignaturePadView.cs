@@ -13,7 +13,7 @@ namespace Syncfusion.Maui.PdfViewer
     /// <summary>
     /// Draw Signature pad view with a title, signature canvas, and footer action buttons.
     /// </summary>
-    internal sealed class DrawSignaturePadView : Grid
+    internal sealed class DrawSignaturePadView : Grid, ISignatureCreateView
     {
         private readonly SfSignaturePad m_signaturePad;
         private MaterialIconButton? m_backButton;
@@ -69,9 +69,9 @@ namespace Syncfusion.Maui.PdfViewer
                 MinimumStrokeThickness = AnnotationConstants.SignatureInkStrokeSize
             };
 
-            Add(BuildHeader(), row: 0);
-            Add(BuildPadArea(), row: 1);
-            Add(BuildClearRow(), row: 2);
+            this.Add(BuildHeader(), row: 0);
+            this.Add(BuildPadArea(), row: 1);
+            this.Add(BuildClearRow(), row: 2);
 
             SetActionButtonsEnabled(false);
             m_signaturePad.DrawCompleted += OnDrawCompletedEnableActions;
@@ -316,6 +316,22 @@ namespace Syncfusion.Maui.PdfViewer
             CapturedPoints = null!;
             CapturedImageSource = null!;
             SetActionButtonsEnabled(false);
+        }
+
+        void ISignatureCreateView.Reset() => Reset();
+
+        /// <summary>
+        /// The applied strokes as a signature: an ink in the pad's coordinates, of the pad's colour and thickness, on no
+        /// page yet.
+        /// </summary>
+        SignatureItem ISignatureCreateView.GetSignatureItem()
+        {
+            var ink = new InkAnnotation(CapturedPoints, 0)
+            {
+                Color = m_signaturePad.StrokeColor,
+                BorderWidth = (float)m_signaturePad.MaximumStrokeThickness,
+            };
+            return new InkSignatureItem(ink);
         }
 
         internal void DisposeItem()

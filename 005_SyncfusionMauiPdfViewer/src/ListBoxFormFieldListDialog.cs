@@ -692,7 +692,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
             // SetRow only sets the attached row value. It takes effect once buttonStack is inside
             // dialog, whose second row is the 40-high button row.
-            SetRow(buttonStack, 1);
+            SetRow((IView)buttonStack, 1);
 
             Grid content = new Grid();
             // This uses the ItemSize of 40 set above, not listItemHeight, so 10 items give 400.
@@ -715,7 +715,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
 
             // Row 0 is the star row, which takes whatever remains after the 40 button row.
-            SetRow(content, 0);
+            SetRow((IView)content, 0);
             dialog = new CustomGrid();
             // The same 24 is subtracted twice in the available height and added back twice in
             // dialog.HeightRequest. Changing it in one place without the others breaks the sizing.

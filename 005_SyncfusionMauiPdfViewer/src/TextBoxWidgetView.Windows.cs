@@ -79,6 +79,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         private void WireTapForwarder()
         {
+#if WINDOWS
             // Native listener implementation
             void WireWindowsHandlers(Microsoft.UI.Xaml.Controls.TextBox native)
             {
@@ -196,6 +197,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             // Set whether or not an EntryHandler was found, so no later attempt is made.
             tapForwarderWired = true;
+#endif
         }
 
         /// <summary>

@@ -83,6 +83,7 @@ namespace Syncfusion.Maui.PdfViewer
             base.OnHandlerChanged();
             if (this.Handler != null)
             {
+#if WINDOWS
                 if (this.Handler is Microsoft.Maui.Handlers.EntryHandler platformEntry)
                 {
                     if (this.textField != null && this.textField.IsMultiLine)
@@ -95,6 +96,7 @@ namespace Syncfusion.Maui.PdfViewer
                     platformEntry.PlatformView.Background = new Microsoft.UI.Xaml.Media.SolidColorBrush(Windows.UI.Color.FromArgb(0, 0, 0, 0));
                     platformEntry.PlatformView.CornerRadius = new Microsoft.UI.Xaml.CornerRadius(0);
                 }
+#endif
 
                 if (this.textField != null)
                 {
