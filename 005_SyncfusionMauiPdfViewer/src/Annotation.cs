@@ -186,6 +186,29 @@ namespace Syncfusion.Maui.PdfViewer
         }
         
         /// <summary>
+        /// Gets or sets the bounds of the annotation on its page, in page points from the page's top left.
+        /// Setting them moves or resizes the annotation: the bounding box changes (refused while the
+        /// annotation cannot be edited) and the change is reported as "Bounds" with the old and new bounds.
+        /// </summary>
+        public virtual Microsoft.Maui.Graphics.RectF Bounds
+        {
+            get
+            {
+                return this.BoundingBox;
+            }
+
+            set
+            {
+                Microsoft.Maui.Graphics.RectF oldValue = this.boundingBox;
+                this.BoundingBox = value;
+                if (this.boundingBox != oldValue)
+                {
+                    this.OnPropertyChanged(nameof(this.Bounds), oldValue, this.boundingBox);
+                }
+            }
+        }
+
+        /// <summary>
         /// Gets or Sets the intermediate bounds of a Pdf page annotation.
         /// </summary>
         internal Microsoft.Maui.Graphics.RectF IntermediateBounds

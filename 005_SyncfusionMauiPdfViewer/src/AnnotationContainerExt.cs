@@ -14,6 +14,7 @@ using Point = Microsoft.Maui.Graphics.Point;
 using Rect = Microsoft.Maui.Graphics.Rect;
 using SystemFonts = Microsoft.Maui.Font;
 using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
+using DialogBase = Syncfusion.Maui.Core.Dialogs.DialogBase;
 
 namespace Syncfusion.Maui.PdfViewer
 {
@@ -1541,9 +1542,9 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                     else if (propertyToUpdate == "BorderStyle")
                     {
-                        if (annotationView is ShapeDrawableView shapeView)
+                        if (annotationView is ShapeAnnotationView shapeView)
                         {
-                            shapeView.BorderStyle = polygon.BorderStyle;
+                            shapeView.BorderStyle = shapeView.ConvertBorderStyle(polygon.BorderStyle);
                         }
 
                         annotationView.InvalidateDrawable();
@@ -1570,9 +1571,9 @@ namespace Syncfusion.Maui.PdfViewer
                 }
                 else if (annotation is SquareAnnotation square && propertyToUpdate == "BorderStyle")
                 {
-                    if (annotationView is ShapeDrawableView shapeView)
+                    if (annotationView is ShapeAnnotationView shapeView)
                     {
-                        shapeView.BorderStyle = square.BorderStyle;
+                        shapeView.BorderStyle = shapeView.ConvertBorderStyle(square.BorderStyle);
                     }
 
                     annotationView.InvalidateDrawable();

@@ -164,7 +164,8 @@ namespace Syncfusion.Maui.PdfViewer
             if (this.Width > 0 && this.Height > 0)
             {
                 InkAnnotation? ink = this.Annotation as InkAnnotation;
-                if (ink != null && ink.State == InkAnnotationState.Custom)
+                // Only a finished ink is fitted to its view; one still being drawn follows its strokes.
+                if (ink != null && ink.State == InkState.Dry)
                 {
                     // Change the ink range/bounds based on its point update
                     if (ink.CanTransformPoints)

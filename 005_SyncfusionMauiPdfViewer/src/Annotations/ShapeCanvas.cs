@@ -14,7 +14,7 @@ namespace Syncfusion.Maui.PdfViewer.Annotations
         #region Fields
 
         // Stores the annotation settings for the shape canvas.
-        private AnnotationSettings settings;
+        private AnnotationSettings? settings;
 
         // Gets or sets the annotation mode for the shape.
         new ShapeType annotationMode { get; set; }
@@ -37,6 +37,19 @@ namespace Syncfusion.Maui.PdfViewer.Annotations
             this.settings = settings;
         }
 
+        /// <summary>
+        /// Initializes a canvas whose subclass gives the style of the shape and builds the annotation when
+        /// the drawing engine completes the shape.
+        /// </summary>
+        internal ShapeCanvas()
+        {
+        }
+
+        /// <summary>
+        /// Gets the border style of the shape being drawn.
+        /// </summary>
+        protected new virtual BorderStyle BorderStyle => AnnotationConstants.DefaultBorderStyle;
+
         #endregion
 
         #region Methods
@@ -44,6 +57,14 @@ namespace Syncfusion.Maui.PdfViewer.Annotations
         /// <inheritdoc/>
         public override void OnTouch(PointerEventArgs e)
         {
+            // A canvas made without settings leaves the drawing to the engine, which hands the finished
+            // shape to OnShapeCompleted.
+            if (settings == null)
+            {
+                base.OnTouch(e);
+                return;
+            }
+
             float scaledFactor = (float)settings.PageSizeMultiplier;
             switch (e.Action)
             {
