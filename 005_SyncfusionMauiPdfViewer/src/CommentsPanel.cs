@@ -30,6 +30,11 @@ namespace Syncfusion.Maui.PdfViewer
         // References to other components
         readonly SfPdfViewer m_pdfViewer;
 
+        /// <summary>
+        /// Gets the viewer whose annotations the panel lists.
+        /// </summary>
+        internal SfPdfViewer PdfViewer => m_pdfViewer;
+
         // UI elements for layout and resizing
         BoxView topSeparator;
         BoxView resizeHandler;

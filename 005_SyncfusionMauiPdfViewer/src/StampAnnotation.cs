@@ -71,6 +71,20 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
+        /// Initializes a custom stamp showing the given view on the given page: with the given bounds, or, when
+        /// they are empty, centred on the position with the size its view measures.
+        /// </summary>
+        internal StampAnnotation(View view, int pageNumber, RectF bounds, PointF position)
+        {
+            this.IsCustomStamp = true;
+            this.PageNumber = pageNumber;
+            this.SetBounds(bounds);
+            this.Position = position;
+            this.customStampView = view;
+            this.View = view;
+        }
+
+        /// <summary>
         /// Gets the standard stamp shown; a custom stamp has none of its own.
         /// </summary>
         public StampType StampType { get; }
