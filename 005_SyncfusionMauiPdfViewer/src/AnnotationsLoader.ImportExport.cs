@@ -327,6 +327,14 @@ namespace Syncfusion.Maui.PdfViewer
             return color.Alpha == 0 ? null : color.ToArgbHex(true);
         }
 
+        /// <summary>
+        /// A colour of XFDF, #RRGGBB: its alpha goes to the opacity.
+        /// </summary>
+        private static string? ToRgbHex(string? argbHex)
+        {
+            return argbHex?.Length == 9 ? "#" + argbHex.Substring(3) : argbHex;
+        }
+
         private static Color FromHex(string? hex)
         {
             return string.IsNullOrEmpty(hex) ? Colors.Transparent : Color.FromArgb(hex);
@@ -356,9 +364,9 @@ namespace Syncfusion.Maui.PdfViewer
                     element.Add(new XAttribute("rect", Join(page.ToPdf(new RectF(item.Bounds[0], item.Bounds[1], item.Bounds[2], item.Bounds[3])))));
                 }
 
-                AddAttribute(element, "color", item.Color);
-                AddAttribute(element, "interior-color", item.FillColor);
-                AddAttribute(element, "border-color", item.BorderColor);
+                AddAttribute(element, "color", ToRgbHex(item.Color));
+                AddAttribute(element, "interior-color", ToRgbHex(item.FillColor));
+                AddAttribute(element, "border-color", ToRgbHex(item.BorderColor));
                 AddAttribute(element, "opacity", item.Opacity.ToString(CultureInfo.InvariantCulture));
                 AddAttribute(element, "width", item.BorderWidth.ToString(CultureInfo.InvariantCulture));
                 AddAttribute(element, "style", item.BorderStyle);
