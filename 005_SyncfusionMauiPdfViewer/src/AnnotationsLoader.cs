@@ -166,7 +166,8 @@ namespace Syncfusion.Maui.PdfViewer
         internal List<Annotation>? BackupAnnotation { get; set; }
 
         /// <summary>
-        /// Gets or sets the annotation mode; the page views follow it.
+        /// Gets or sets the annotation mode; the page views follow it. Leaving ink mode ends the ink session, so
+        /// that the inks drawn in it dry.
         /// </summary>
         internal AnnotationMode AnnotationMode
         {
@@ -179,6 +180,11 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (this.annotationMode != value)
                 {
+                    if (this.annotationMode == AnnotationMode.Ink)
+                    {
+                        this.EndInkSession(-1);
+                    }
+
                     this.annotationMode = value;
                     this.OnPropertyChanged(nameof(this.AnnotationMode));
                 }
