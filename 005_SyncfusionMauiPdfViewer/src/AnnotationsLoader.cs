@@ -588,22 +588,33 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
-        /// Places the signature the user chose on the tapped point of the page: a stamp showing the signature,
-        /// centred on the point and sized by its view.
+        /// Places the signature the user chose on the tapped point of the page, centred on it: a drawn signature
+        /// as a copy of its ink, any other as a stamp showing its view, sized by the view.
         /// </summary>
         internal void OnTapToAddSignature(int pageNumber, Syncfusion.Drawing.PointF point, double zoomFactor)
         {
             SignatureItem? signature = SignatureHelper.CurrentSignatureItem;
-            if (signature?.View == null)
+            Annotation? annotation = null;
+            if (signature is InkSignatureItem inkItem && inkItem.Ink.PointsCollection.Count > 0)
             {
-                return;
+                RectF box = InkAnnotation.GetInkBounds(inkItem.Ink.PointsCollection, 0);
+                float offsetX = point.X - box.Center.X, offsetY = point.Y - box.Center.Y;
+                var strokes = inkItem.Ink.PointsCollection.Select(stroke => stroke.Select((value, i) => value + (i % 2 == 0 ? offsetX : offsetY)).ToList()).ToList();
+                var ink = new InkAnnotation(strokes, pageNumber) { IsSignature = true };
+                ink.SetColor(inkItem.Ink.Color);
+                ink.SetThickness(inkItem.Ink.BorderWidth);
+                ink.SetOpacity(inkItem.Ink.Opacity);
+                annotation = ink;
+            }
+            else if (signature?.View != null)
+            {
+                annotation = new StampAnnotation(signature.View, pageNumber, RectF.Zero, new PointF(point.X, point.Y)) { IsSignature = true };
             }
 
-            var stamp = new StampAnnotation(signature.View, pageNumber, RectF.Zero, new PointF(point.X, point.Y))
+            if (annotation != null)
             {
-                IsSignature = true,
-            };
-            this.PageTappedToAddSignature?.Invoke(this, new AnnotationEventArgs(stamp));
+                this.PageTappedToAddSignature?.Invoke(this, new AnnotationEventArgs(annotation));
+            }
         }
 
         internal void RequestPanModeChange(bool enablePan, PointerDeviceType pointerType)
