@@ -1,7 +1,7 @@
 // Stands in for the MAUI platform (the host this machine lacks): the device services of Microsoft.Maui.Essentials
 // that the app calls. Preferences and secure storage are kept in files of the data folder, pickers are answered
 // with a path typed on the input, the launcher and speech show what they would open or say, the network is up,
-// and the built-in permissions are granted as a desktop grants them.
+// the built-in permissions are granted as a desktop grants them, and picked files open from their paths.
 using System.Reflection;
 using System.Text.Json;
 using HarmonyLib;
@@ -36,6 +36,8 @@ static class Essentials
             harmony.Patch(AccessTools.Method(type, "CheckStatusAsync"), new HarmonyMethod(typeof(Essentials), nameof(Granted)));
             harmony.Patch(AccessTools.Method(type, "RequestAsync"), new HarmonyMethod(typeof(Essentials), nameof(Granted)));
             harmony.Patch(AccessTools.Method(type, "EnsureDeclared"), new HarmonyMethod(typeof(Essentials), nameof(Declared)));
+            // A picked file is opened as the platform opens it: the file at its path.
+            harmony.Patch(AccessTools.Method(typeof(FileBase), "PlatformOpenReadAsync"), new HarmonyMethod(typeof(Essentials), nameof(OpenRead)));
             permissionsPatched = true;
         }
     }
@@ -47,6 +49,12 @@ static class Essentials
     }
 
     static bool Declared() => false;
+
+    static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
+    {
+        __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
+        return false;
+    }
 
     static void Set(Type type, string method, object implementation) =>
         type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, [implementation]);

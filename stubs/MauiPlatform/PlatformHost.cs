@@ -168,7 +168,10 @@ public sealed class PlatformHost : IDisposable
                     if (!modal.SendBackButtonPressed()) _ = navigation.PopModalAsync();
                     return null;
                 }
-                return ((IWindow)window).BackButtonClicked() ? null : "nothing to go back to";
+                // A back with nothing to pop starts no navigation (a device would close the app).
+                if (CurrentPage is { } page && page.SendBackButtonPressed()) return null;
+                var stack = (window.Page as Shell)?.CurrentItem?.CurrentItem?.Stack ?? (window.Page as NavigationPage)?.Navigation.NavigationStack;
+                return stack?.Count > 1 && ((IWindow)window).BackButtonClicked() ? null : "nothing to go back to";
             case "go":
                 _ = GoAsync(rest);
                 return null;
@@ -300,14 +303,29 @@ public sealed class PlatformHost : IDisposable
                 made.Add((item, content));
             }
         }
+        var header = Extra(view, (view as StructuredItemsView)?.Header, (view as StructuredItemsView)?.HeaderTemplate);
+        var footer = Extra(view, (view as StructuredItemsView)?.Footer, (view as StructuredItemsView)?.FooterTemplate);
         if (made.Count == 0 && view.EmptyView is View empty)
         {
             if (empty.Parent == null) view.AddLogicalChild(empty);
-            return [empty];
+            return [.. header, empty, .. footer];
         }
         if (made.Count == 0 && view.EmptyView is string emptyText)
-            return [new Label { Text = emptyText }];
-        return made.Select(m => m.View);
+            return [.. header, new Label { Text = emptyText }, .. footer];
+        return [.. header, .. made.Select(m => m.View), .. footer];
+    }
+
+    /// <summary>A list's header or footer: a view, a text, or made from its template.</summary>
+    static Element[] Extra(ItemsView view, object? content, DataTemplate? template)
+    {
+        if (content == null && template == null) return [];
+        if (content is not View shown)
+        {
+            shown = template?.CreateContent() as View ?? new Label { Text = content?.ToString() };
+            shown.BindingContext = content ?? view.BindingContext;
+        }
+        if (shown.Parent == null) view.AddLogicalChild(shown);
+        return [shown];
     }
 
     static string? Describe(Element element)
@@ -317,6 +335,7 @@ public sealed class PlatformHost : IDisposable
             Label label => label.FormattedText?.ToString() ?? label.Text,
             RadioButton radio => radio.Content?.ToString(),
             ImageButton button => Glyph(button.Source),
+            Button { Text: null or "" } button => Glyph(button.ImageSource),
             Entry { IsPassword: true } entry => new string('•', entry.Text?.Length ?? 0),
             _ => Property(element, "Text") as string,
         };
@@ -372,17 +391,22 @@ public sealed class PlatformHost : IDisposable
     // ---- commands ----
 
     /// <summary>Elements on screen whose text, title, placeholder or glyph is the given text (exactly, else containing it).</summary>
+    /// A text ending in " #N" picks the N-th of the elements showing it; an element with no name is named by its type.
     List<Element> Find(string text, Func<Element, string?[]> names)
     {
+        var nth = Regex.Match(text, @"^(.*\S)\s+#(\d+)$");
+        if (nth.Success) text = nth.Groups[1].Value;
         var all = Screen().Select(e => e.Item1).Where(e => Describe(e) != null).ToList();
         var exact = all.Where(e => names(e).Any(n => n?.Trim() == text)).ToList();
-        return exact.Count > 0 ? exact : all.Where(e => names(e).Any(n => n != null && n.Contains(text, StringComparison.OrdinalIgnoreCase))).ToList();
+        if (exact.Count == 0) exact = all.Where(e => names(e).Any(n => n != null && n.Contains(text, StringComparison.OrdinalIgnoreCase))).ToList();
+        if (exact.Count == 0) exact = all.Where(e => e.GetType().Name == text).ToList();
+        return !nth.Success ? exact : int.Parse(nth.Groups[2].Value) is var n && n >= 1 && n <= exact.Count ? [exact[n - 1]] : [];
     }
 
     string? Tap(string text)
     {
         var found = Find(text, e => [e is Label l ? l.FormattedText?.ToString() ?? l.Text : e is RadioButton r ? r.Content?.ToString() : Property(e, "Text") as string,
-            Property(e, "Title") as string, e is ImageButton b ? Glyph(b.Source) : null]);
+            Property(e, "Title") as string, e is ImageButton b ? Glyph(b.Source) : e is Button { Text: null or "" } g ? Glyph(g.ImageSource) : null]);
         if (found.Count == 0) return $"nothing shows \"{text}\"";
         // A label beside one check box or switch (a row of a list) stands for it.
         if (found[0] is Label { Parent: Layout row } && row.Children.Where(c => c is CheckBox or Switch).ToList() is [Element beside])
@@ -443,6 +467,8 @@ public sealed class PlatformHost : IDisposable
                 var text = e.GetType().GetProperty("Text");
                 if (text?.CanWrite == true) text.SetValue(e, value);
                 else e.GetType().GetProperty("Date")!.SetValue(e, DateTime.Parse(value, CultureInfo.InvariantCulture));
+                // A search bar's text is searched for as its search key is pressed.
+                (e as ISearchBarController)?.OnSearchButtonPressed();
                 return null;
             }
         }
