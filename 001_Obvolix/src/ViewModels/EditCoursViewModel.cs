@@ -412,7 +412,7 @@ public class EditCoursViewModel : BaseViewModel
                 ActualCours.materiel = lastCours.materiel;
                 ActualCours.objectif = lastCours.objectif;
             }
-            ActualCours.OnPropertyChanged(nameof(refreshNum));
+            ActualCours.OnPropertyChanged(string.Empty);
         }
     }
 

@@ -18,4 +18,18 @@ public partial class CoursViewPage : ContentPage
         get => ((EditCoursViewModel)BindingContext).idCoursStr;
         set => ((EditCoursViewModel)BindingContext).idCoursStr = value;
     }
+
+    /// <summary>
+    /// Reloads the lesson when coming back from its edit page.
+    /// </summary>
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        idCoursStr = idCoursStr;
+    }
+
+    private async void OnEditClicked(object sender, EventArgs e)
+    {
+        await Shell.Current.GoToAsync($"{nameof(EditCoursPage)}?{nameof(idCoursStr)}={idCoursStr}");
+    }
 }

@@ -9,4 +9,10 @@ public partial class ImportCoursPage : ContentPage
         InitializeComponent();
         BindingContext = new ImportCoursViewModel();
     }
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        ((ImportCoursViewModel)BindingContext).Loaded();
+    }
 }

@@ -1,0 +1,117 @@
+using MauiPlatform;
+using Obvolix.Models;
+using Obvolix.Services;
+using Obvolix.ViewModels;
+using Obvolix.Views;
+using Xunit;
+
+namespace Obvolix.Tests;
+
+/// <summary>Lessons, teaching a lesson, pupil absences, daily journal, annual plan and exams (jobs 23-28).</summary>
+public class LessonsTests
+{
+    static readonly Lazy<string> SetUp = new(() =>
+    {
+        var dir = NewDataDir();
+        using var host = new PlatformHost(dir);
+        host.Start(MauiProgram.CreateMauiApp);
+        Assert.True(host.WaitFor(() => host.CurrentPage is FirstLunchWizard));
+        var year = host.Invoke(Tools.EnsureAnneeAsync);
+        Assert.True(host.WaitFor(() => year.IsCompleted));
+        Preferences.Set("IsFirstLaunchDone", true);
+        return dir;
+    });
+
+    static string NewDataDir() => Path.Combine(Path.GetTempPath(), "obvolix-tests", Guid.NewGuid().ToString("N"));
+
+    /// <summary>A copy of an app set up (a school year, wizard done), started and showing its home page.</summary>
+    static PlatformHost Start()
+    {
+        var dir = NewDataDir();
+        foreach (var file in Directory.GetFiles(SetUp.Value, "*", SearchOption.AllDirectories))
+        {
+            var copy = Path.Combine(dir, Path.GetRelativePath(SetUp.Value, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy)!);
+            File.Copy(file, copy);
+        }
+        var host = new PlatformHost(dir);
+        host.Start(MauiProgram.CreateMauiApp);
+        // The shell takes no navigation until the home page has loaded.
+        Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage { BindingContext: AboutViewModel { IsBusy: false } home } && home.LastLoad > DateTime.MinValue));
+        Thread.Sleep(200);
+        return host;
+    }
+
+    /// <summary>Carries out a command once what it names is on screen; fails on its complaint.</summary>
+    static void Do(PlatformHost host, string command)
+    {
+        string? complaint = null;
+        Assert.True(host.WaitFor(() => (complaint = host.Execute(command)) == null, 10), complaint);
+        Thread.Sleep(200);
+    }
+
+    static T Run<T>(PlatformHost host, Func<Task<T>> work)
+    {
+        var task = host.Invoke(work);
+        Assert.True(host.WaitFor(() => task.IsCompleted));
+        return task.Result;
+    }
+
+    static bool Shows(PlatformHost host, string text) => host.WaitFor(() => host.Dump().Contains(text), 10);
+
+    [Fact]
+    public void LessonsAreListedByLevelOpenedAndEdited()
+    {
+        using var host = Start();
+        Do(host, "tap الدروس");
+        Do(host, "tap إضافة درس");
+        Do(host, "fill العنوان=الأعداد الطبيعية");
+        Do(host, "tap إضافة مرحلة");
+        Do(host, "fill المرحلة=وضعية انطلاقية");
+        Do(host, "tap حفظ");
+        Do(host, "tap إضافة درس");
+        // The number field shows the next number of the level.
+        Assert.True(Shows(host, "Entry \"2\" (الرقم)"));
+        Do(host, "fill العنوان=الكسور");
+        Do(host, "tap حفظ");
+        Assert.True(Shows(host, "الكسور"));
+        Do(host, "tap الأعداد الطبيعية");
+        Assert.True(Shows(host, "وضعية انطلاقية"));
+        Do(host, "tap تعديل");
+        Assert.True(Shows(host, "Entry \"1\" (الرقم)"));
+        Do(host, "fill العنوان=الأعداد الطبيعية والعشرية");
+        Do(host, "tap حفظ");
+        Assert.True(Shows(host, "Label \"الأعداد الطبيعية والعشرية\""));
+        Do(host, "back");
+        Assert.True(host.WaitFor(() => host.CurrentPage is CoursPage && host.Dump().Contains("الأعداد الطبيعية والعشرية")));
+        Assert.Equal(2, Run(host, Cours.GetDataAsync).Count);
+        Do(host, "fill المستوى=السنة الثانية");
+        Assert.True(Shows(host, "لا توجد دروس"));
+        Assert.Empty(host.Errors);
+    }
+
+    [Fact]
+    public void LessonsAreImportedFromAnotherYearOnceChosen()
+    {
+        using var host = Start();
+        var before = new Annee { trim1 = new DateTime(2020, 9, 1), trim2 = new DateTime(2021, 1, 2), trim3 = new DateTime(2021, 4, 1), datef = new DateTime(2021, 7, 1) };
+        Run(host, before.InsertAsync);
+        var old = new Cours { titre = "المجموعات", num = 1, idannee = before.Id };
+        Run(host, old.InsertAsync);
+        Run(host, new Cours { titre = "الزوايا", num = 2, idannee = before.Id }.InsertAsync);
+        Run(host, new DetailCours { idcours = old.Id, titre = "تمرين" }.InsertAsync);
+        Do(host, "tap الدروس");
+        Do(host, "tap استيراد");
+        Assert.True(Shows(host, "الزوايا"));
+        Do(host, "tap استيراد");
+        Assert.True(Shows(host, "يرجى اختيار دروس للاستيراد"));
+        Do(host, "answer حسنا");
+        Do(host, "tap المجموعات");
+        Do(host, "tap استيراد");
+        Assert.True(host.WaitFor(() => host.CurrentPage is CoursPage && host.Dump().Contains("المجموعات")));
+        var copy = Run(host, () => Cours.FindAsync(c => c.idannee == Tools.AnneeEnCours.Id));
+        Assert.Equal("المجموعات", copy.titre);
+        Assert.Equal("تمرين", Assert.Single(Run(host, copy.GetDetailAsync)).titre);
+        Assert.Empty(host.Errors);
+    }
+}
