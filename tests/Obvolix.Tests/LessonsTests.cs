@@ -59,6 +59,32 @@ public class LessonsTests
 
     static bool Shows(PlatformHost host, string text) => host.WaitFor(() => host.Dump().Contains(text), 10);
 
+    /// <summary>
+    /// A class of two seated pupils, a session of it today and two lessons of its level (the first with a step),
+    /// stored as the classes, timetable and lessons pages would; the home page is then shown again.
+    /// </summary>
+    static (Classe Classe, Eleve Samir, Eleve Leila, Cours First, Cours Second) School(PlatformHost host)
+    {
+        var classe = new Classe { Niveau = 1, Num = 1 };
+        Run(host, classe.InsertAsync);
+        var samir = new Eleve { Nom = "بوعلام", Prenom = "سمير", idClasse = classe.Id, rightsit = 1 };
+        var leila = new Eleve { Nom = "زروقي", Prenom = "ليلى", idClasse = classe.Id, column = 1 };
+        Run(host, samir.InsertAsync);
+        Run(host, leila.InsertAsync);
+        // The timetable numbers the days from Sunday = 1 to Thursday = 5; the home page looks up 0 on the weekend.
+        var today = DateTime.Today.DayOfWeek;
+        Run(host, new Emploie { idclace = classe.Id, jour = today > DayOfWeek.Thursday ? 0 : (int)today + 1, heure = 1 }.InsertAsync);
+        var first = new Cours { titre = "الأعداد الطبيعية", num = 1 };
+        var second = new Cours { titre = "الكسور", num = 2 };
+        Run(host, first.InsertAsync);
+        Run(host, second.InsertAsync);
+        Run(host, new DetailCours { idcours = first.Id, titre = "وضعية انطلاقية", duree = 10 }.InsertAsync);
+        Do(host, "tap الدروس");
+        Do(host, "back");
+        Assert.True(Shows(host, classe.LongText));
+        return (classe, samir, leila, first, second);
+    }
+
     [Fact]
     public void LessonsAreListedByLevelOpenedAndEdited()
     {
@@ -112,6 +138,62 @@ public class LessonsTests
         var copy = Run(host, () => Cours.FindAsync(c => c.idannee == Tools.AnneeEnCours.Id));
         Assert.Equal("المجموعات", copy.titre);
         Assert.Equal("تمرين", Assert.Single(Run(host, copy.GetDetailAsync)).titre);
+        Assert.Empty(host.Errors);
+    }
+
+    [Fact]
+    public void TodaysSessionIsTaughtAbsencesAreKeptAndTheLessonFinished()
+    {
+        using var host = Start();
+        var school = School(host);
+        Do(host, "tap " + school.Classe.LongText);
+        Assert.True(host.WaitFor(() => host.CurrentPage is EnClassePage && host.Dump().Contains("وضعية انطلاقية")));
+        var screen = host.Dump();
+        Assert.Contains("في القسم " + school.Classe.Text, screen);
+        Assert.Contains("Label \"الأعداد الطبيعية\"", screen);
+        Assert.Contains("Button \"زروقي ليلى\"", screen);
+        Do(host, "tap زروقي ليلى");
+        Do(host, "answer تسجيل غياب");
+        Assert.True(Shows(host, "غائب"));
+        // A pupil already absent in this session is not marked twice.
+        Do(host, "tap زروقي ليلى");
+        Do(host, "answer تسجيل غياب");
+        Assert.True(Shows(host, "مسجل غائب بالفعل"));
+        Do(host, "answer موافق");
+        Assert.Equal(school.Leila.Id, Assert.Single(Run(host, AbsenceEleve.GetDataAsync)).idEleve);
+        Do(host, "tap إنهاء الدرس");
+        Assert.True(host.WaitFor(() => host.CurrentPage is FiniCoursPage));
+        Do(host, "fill الملاحظة=تم");
+        Do(host, "tap حفظ");
+        Assert.True(host.WaitFor(() => host.CurrentPage is EnClassePage));
+        var done = Assert.Single(Run(host, CoursFini.GetDataAsync));
+        Assert.Equal((school.First.Id, school.Classe.Id, "تم"), (done.idcours, done.idclasse, done.obs));
+        Assert.Empty(host.Errors);
+    }
+
+    [Fact]
+    public void PupilAbsencesAreListedAddedAndEdited()
+    {
+        using var host = Start();
+        var school = School(host);
+        Run(host, new AbsenceEleve { idEleve = school.Samir.Id }.InsertAsync);
+        Do(host, "tap غيابات التلاميذ");
+        Do(host, "tap بوعلام سمير");
+        Assert.True(host.WaitFor(() => host.Dump().Contains("Picker = بوعلام سمير")));
+        Do(host, "fill ملاحظات / سبب الغياب=مرض");
+        Do(host, "tap حفظ الغياب");
+        Assert.True(host.WaitFor(() => host.CurrentPage is EleveAbsencesPage));
+        Do(host, "tap إضافة غياب");
+        Do(host, "tap حفظ الغياب");
+        Assert.True(Shows(host, "يرجى اختيار التلميذ أولاً"));
+        Do(host, "answer موافق");
+        Do(host, "fill القسم *=" + school.Classe.Text);
+        Do(host, "fill التلميذ *=زروقي ليلى");
+        Do(host, "tap حفظ الغياب");
+        Assert.True(host.WaitFor(() => host.CurrentPage is EleveAbsencesPage && host.Dump().Contains("زروقي ليلى")));
+        var absences = Run(host, AbsenceEleve.GetDataAsync);
+        Assert.Equal(2, absences.Count);
+        Assert.Equal("مرض", absences.Single(a => a.idEleve == school.Samir.Id).observations);
         Assert.Empty(host.Errors);
     }
 }

@@ -12,4 +12,10 @@ public partial class EnClassePage : ContentPage
         InitializeComponent();
         BindingContext = new EnClasseViewModel();
     }
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        ((EnClasseViewModel)BindingContext).Apear();
+    }
 }
