@@ -18,6 +18,7 @@ public class LessonsTests
         Assert.True(host.WaitFor(() => host.CurrentPage is FirstLunchWizard));
         var year = host.Invoke(Tools.EnsureAnneeAsync);
         Assert.True(host.WaitFor(() => year.IsCompleted));
+        host.Invoke(() => Settings.SetInfoAsync(Settings.InfoType.Matiere, "الرياضيات")).Wait();
         Preferences.Set("IsFirstLaunchDone", true);
         return dir;
     });
@@ -194,6 +195,43 @@ public class LessonsTests
         var absences = Run(host, AbsenceEleve.GetDataAsync);
         Assert.Equal(2, absences.Count);
         Assert.Equal("مرض", absences.Single(a => a.idEleve == school.Samir.Id).observations);
+        Assert.Empty(host.Errors);
+    }
+
+    [Fact]
+    public void JournalItemsAreAddedEditedAndPrintedEachSessionOnItsWeekday()
+    {
+        using var host = Start();
+        var school = School(host);
+        // Sunday's second hour and Tuesday's third (the timetable's days: Sunday = 1).
+        Run(host, new Emploie { idclace = school.Classe.Id, jour = 1, heure = 2 }.InsertAsync);
+        Run(host, new Emploie { idclace = school.Classe.Id, jour = 3, heure = 3 }.InsertAsync);
+        Do(host, "tap الدفتر اليومي");
+        Do(host, "tap إضافة نشاط");
+        Do(host, "tap 💾 حفظ النشاط");
+        Assert.True(Shows(host, "يرجى كتابة عنوان النشاط"));
+        Do(host, "answer موافق");
+        Do(host, "fill أدخل عنوان النشاط=ندوة تربوية");
+        Do(host, "tap 💾 حفظ النشاط");
+        Assert.True(Shows(host, "نشاط: ندوة تربوية"));
+        Do(host, "tap إضافة نشاط");
+        Do(host, "fill أدخل عنوان النشاط=استدراك");
+        Do(host, "tap 💾 حفظ النشاط");
+        Assert.True(Shows(host, "نشاط: استدراك"));
+        Do(host, "tap نشاط: ندوة تربوية");
+        Do(host, "answer تعديل");
+        Assert.True(Shows(host, "Entry \"ندوة تربوية\""));
+        Do(host, "fill أدخل عنوان النشاط=ندوة جهوية");
+        Do(host, "tap 💾 حفظ النشاط");
+        Assert.True(host.WaitFor(() => host.Dump() is var list && list.Contains("نشاط: ندوة جهوية") && list.Contains("نشاط: استدراك")));
+        Assert.Equal(2, Run(host, CahierJournalItem.GetDataAsync).Count);
+        Do(host, "tap طباعة");
+        Do(host, "answer الأسبوع القادم");
+        Assert.True(host.WaitFor(() => host.CurrentPage is PrintPage));
+        var printed = host.Dump();
+        Assert.Contains("السنة الأولى - القسم 1", printed);
+        Assert.Matches("📅 الأحد[^📅]*09:00 - 10:00", printed);
+        Assert.Matches("📅 الثلاثاء[^📅]*10:00 - 11:00", printed);
         Assert.Empty(host.Errors);
     }
 }

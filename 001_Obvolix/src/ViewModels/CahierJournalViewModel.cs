@@ -160,15 +160,15 @@ namespace Obvolix.ViewModels
                         }
                         else
                         {
-                            // Day indexes 0 to 4 run Sunday to Thursday. This must match
+                            // Day indexes 1 to 5 run Sunday to Thursday. This must match
                             // Emploie.jour and the row order in BuildWeeklyScheduleHtml.
                             int jourIndex = date.DayOfWeek switch
                             {
-                                DayOfWeek.Sunday => 0,
-                                DayOfWeek.Monday => 1,
-                                DayOfWeek.Tuesday => 2,
-                                DayOfWeek.Wednesday => 3,
-                                DayOfWeek.Thursday => 4,
+                                DayOfWeek.Sunday => 1,
+                                DayOfWeek.Monday => 2,
+                                DayOfWeek.Tuesday => 3,
+                                DayOfWeek.Wednesday => 4,
+                                DayOfWeek.Thursday => 5,
                                 _ => -1
                             };
 
@@ -407,7 +407,7 @@ namespace Obvolix.ViewModels
                 {
                     // Several sessions in the same slot, such as two groups, share one cell
                     // separated by line breaks.
-                    var sess = emplois.Where(e => e.jour == jour && e.heure == h).ToList();
+                    var sess = emplois.Where(e => e.jour == jour + 1 && e.heure == h).ToList();
                     if (sess.Count == 0)
                     {
                         sb.AppendLine("<td></td>");
