@@ -234,4 +234,39 @@ public class LessonsTests
         Assert.Matches("📅 الثلاثاء[^📅]*10:00 - 11:00", printed);
         Assert.Empty(host.Errors);
     }
+
+    [Fact]
+    public void AnnualPlanWeeksAreAddedEditedPrintedAndKeptBySavingTheGeneratedPlan()
+    {
+        using var host = Start();
+        Do(host, "tap التوزيع السنوي");
+        Do(host, "tap طباعة");
+        Assert.True(Shows(host, "لا توجد بيانات للتوزيع السنوي لطباعتها"));
+        Do(host, "answer موافق");
+        Do(host, "tap إضافة");
+        Do(host, "fill الميدان=الأعداد والحساب");
+        Do(host, "fill المقطع=المقطع 1");
+        Do(host, "tap حفظ");
+        Assert.True(Shows(host, "الميدان: الأعداد والحساب"));
+        Do(host, "tap إضافة");
+        Assert.True(Shows(host, "Entry \"2\" (الأسبوع)"));
+        Do(host, "fill الميدان=الهندسة");
+        Do(host, "tap حفظ");
+        Assert.True(Shows(host, "الميدان: الهندسة"));
+        Do(host, "tap الأسبوع 1");
+        Do(host, "fill المقطع=المقطع الأول");
+        Do(host, "tap حفظ");
+        Assert.True(Shows(host, "المقطع: المقطع الأول"));
+        // The generation page shows the stored weeks; saving them (no answer asked of the assistant) keeps both.
+        Do(host, "tap توليد");
+        Assert.True(host.WaitFor(() => host.CurrentPage is GeneratePlanAnnuelPage && host.Dump().Contains("الميدان: الهندسة")));
+        Do(host, "tap حفظ");
+        Assert.True(host.WaitFor(() => host.CurrentPage is not GeneratePlanAnnuelPage));
+        Assert.True(Shows(host, "الميدان: الهندسة"));
+        Assert.Equal([1, 2], Run(host, PlanAnnuel.GetDataAsync).Select(p => p.semaine).Order());
+        Do(host, "tap طباعة");
+        Assert.True(host.WaitFor(() => host.CurrentPage is PrintPage));
+        Assert.Matches("الأسبوع 1 الميدان: الأعداد والحساب المقطع: المقطع الأول.*الأسبوع 2 الميدان: الهندسة", host.Dump());
+        Assert.Empty(host.Errors);
+    }
 }

@@ -10,4 +10,6 @@ public class NameValuePair
     }
     public string name { get; set; }
     public string value { get; set; }
+
+    public override string ToString() => $"{name}: {value}";
 }

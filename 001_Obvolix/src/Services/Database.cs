@@ -61,22 +61,14 @@ public class Database
     }
 
     /// <summary>
-    /// A row the server has never had is removed at once; any other is kept as deleted until the
-    /// deletion is pushed.
+    /// A row is kept as deleted until the deletion is pushed, also one the server never had: a later
+    /// update of the same row (a generated annual plan saved over the stored weeks) brings it back.
     /// </summary>
     public async Task<int> DeleteItemAsync<T>(T item) where T : BaseModel<T>, new()
     {
-        int res;
-        if (item.SyncStatus == SyncStatus.Created)
-        {
-            res = await _database.DeleteAsync(item);
-        }
-        else
-        {
-            item.IsDeleted = true;
-            item.SyncStatus = SyncStatus.Deleted;
-            res = await _database.UpdateAsync(item);
-        }
+        item.IsDeleted = true;
+        item.SyncStatus = SyncStatus.Deleted;
+        var res = await _database.UpdateAsync(item);
         BaseModel<T>.LastUpdate = DateTime.Now;
         return res;
     }
