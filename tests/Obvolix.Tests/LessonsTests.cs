@@ -269,4 +269,56 @@ public class LessonsTests
         Assert.Matches("الأسبوع 1 الميدان: الأعداد والحساب المقطع: المقطع الأول.*الأسبوع 2 الميدان: الهندسة", host.Dump());
         Assert.Empty(host.Errors);
     }
+
+    [Fact]
+    public void ExamsAreSavedViewedEditedPrintedAndDeleted()
+    {
+        using var host = Start();
+        Do(host, "tap التقويمات");
+        Do(host, "tap إضافة تقويم");
+        Do(host, "fill الموضوع=احسب 2+3");
+        Do(host, "tap حفظ");
+        Assert.True(Shows(host, "الرياضيات"));
+        Do(host, "tap إضافة تقويم");
+        Do(host, $"fill التاريخ={DateTime.Today.AddDays(7):yyyy-MM-dd}");
+        Do(host, "fill الموضوع=فرض الكسور");
+        Do(host, "tap حفظ");
+        Assert.True(host.WaitFor(() => host.Dump().Split("الرياضيات").Length == 3));
+        // Newest first: the second row is the exam of today.
+        Do(host, "tap الرياضيات #2");
+        Assert.True(Shows(host, "احسب 2+3"));
+        Do(host, "tap تعديل التقويم");
+        Assert.True(host.WaitFor(() => host.CurrentPage is EditExamPage && host.Dump().Contains("احسب 2+3")));
+        Do(host, "fill المدة=45");
+        Do(host, "tap حفظ");
+        Assert.True(host.WaitFor(() => host.CurrentPage is ExamViewPage && host.Dump().Contains("45 دقيقة")));
+        Do(host, "tap طباعة التقويم");
+        Assert.True(host.WaitFor(() => host.CurrentPage is PrintPage && host.Dump().Contains("احسب 2+3")));
+        Do(host, "back");
+        Do(host, "tap حذف التقويم");
+        Do(host, "answer حذف");
+        Assert.True(host.WaitFor(() => host.CurrentPage is not ExamViewPage && host.Dump().Split("الرياضيات").Length == 2));
+        Assert.Equal("فرض الكسور", Assert.Single(Run(host, Exam.GetDataAsync)).examContent);
+        Assert.Empty(host.Errors);
+    }
+
+    [Fact]
+    public void ExamGenerationPreselectsTheLessonsFinishedThisTerm()
+    {
+        using var host = Start();
+        var school = School(host);
+        Run(host, new CoursFini { idcours = school.First.Id, idclasse = school.Classe.Id, date = DateTime.Now }.InsertAsync);
+        Run(host, new CoursFini { idcours = school.Second.Id, idclasse = school.Classe.Id, date = Tools.AnneeEnCours.ActualStartTrim.AddDays(-1) }.InsertAsync);
+        Do(host, "tap التقويمات");
+        Do(host, "tap إضافة تقويم");
+        Do(host, "tap توليد بالذكاء الاصطناعي");
+        Assert.True(host.WaitFor(() => host.CurrentPage is GenerateExamPage && host.Dump().Contains("الكسور")));
+        var screen = host.Dump();
+        Assert.Contains("CheckBox = checked\n    Label \"الأعداد الطبيعية\"", screen.ReplaceLineEndings("\n"));
+        Assert.Contains("CheckBox = unchecked\n    Label \"الكسور\"", screen.ReplaceLineEndings("\n"));
+        Do(host, "tap الأعداد الطبيعية");
+        Do(host, "tap توليد");
+        Assert.True(Shows(host, "الرجاء اختيار درس واحد على الأقل"));
+        Assert.Empty(host.Errors);
+    }
 }

@@ -310,9 +310,9 @@ namespace Obvolix.ViewModels
             var allCourses = await Cours.WhereAsync(c => c.idannee == Tools.AnneeEnCours.Id && c.niveau == _actualExam.niveau && c.matiere == _actualExam.matiere && (string.IsNullOrEmpty(_actualExam.filiere) || c.filiere == _actualExam.filiere));
 
             var allCoursFiniFull = await CoursFini.WhereAsync(cf => cf.date >= date1 && cf.date <= date2);
-            var allCoursFini = allCoursFiniFull.Select(cf => cf.Id).Distinct();
-            // A lesson starts selected when its Id is among the Ids of CoursFini rows dated inside
-            // the window, bounds included. The list is ordered by num, highest first.
+            var allCoursFini = allCoursFiniFull.Select(cf => cf.idcours).Distinct();
+            // A lesson starts selected when it is the lesson of a CoursFini row dated inside the
+            // window, bounds included. The list is ordered by num, highest first.
             Courses = allCourses.Select((c) => new SelectableCours(c) { IsSelected = allCoursFini.Contains(c.Id) }).OrderByDescending(c => c.Item.num).ToList();
             OnPropertyChanged(nameof(Courses));
 

@@ -11,10 +11,22 @@ public partial class ExamsPage : ContentView
     {
         InitializeComponent();
     }
-    protected override async void OnParentSet()
+    /// <summary>
+    /// In a page of its own (CommandHelper.openView) the list is loaded each time the page shows, so it
+    /// follows the exams added, edited or deleted meanwhile.
+    /// </summary>
+    protected override void OnParentSet()
     {
         base.OnParentSet();
-        if (Parent != null && Tools.AnneeEnCours != null)
+        if (Parent is Page page)
+            page.Appearing += (s, e) => Load();
+        else if (Parent != null)
+            Load();
+    }
+
+    private async void Load()
+    {
+        if (Tools.AnneeEnCours != null)
             examsList.ItemsSource = (await Exam.WhereAsync(e => e.idannee == Tools.AnneeEnCours.Id)).OrderByDescending(e => e.date).ToList();
     }
 
