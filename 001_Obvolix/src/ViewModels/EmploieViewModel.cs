@@ -77,7 +77,7 @@ namespace Obvolix.ViewModels
 
         private async Task printEmpAsync()
         {
-            var slots = new[] { "08:00 - 09:00", "09:00 - 10:00", "10:00 - 11:00", "11:00 - 12:00", "13:00 - 14:00", "14:00 - 15:00", "15:00 - 16:00" };
+            var slots = new[] { "08:00 - 09:00", "09:00 - 10:00", "10:00 - 11:00", "11:00 - 12:00", "13:00 - 14:00", "14:00 - 15:00", "15:00 - 16:00", "16:00 - 17:00" };
             var days = new[] { "الأحد", "الاثنين", "الثلاثاء", "الأربعاء", "الخميس" };
 
             // Build a 2D dictionary mapping from slot to day mapping to class name
