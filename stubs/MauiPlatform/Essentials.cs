@@ -38,6 +38,7 @@ static class Essentials
             harmony.Patch(AccessTools.Method(type, "EnsureDeclared"), new HarmonyMethod(typeof(Essentials), nameof(Declared)));
             // A picked file is opened as the platform opens it: the file at its path.
             harmony.Patch(AccessTools.Method(typeof(FileBase), "PlatformOpenReadAsync"), new HarmonyMethod(typeof(Essentials), nameof(OpenRead)));
+            Images.Patch(harmony);
             permissionsPatched = true;
         }
     }
