@@ -1,4 +1,5 @@
 using Microsoft.Maui.Controls;
+using Obvolix.ViewModels;
 
 namespace Obvolix.Views
 {
@@ -8,6 +9,7 @@ namespace Obvolix.Views
         {
             // Loads the markup layout; collectionView stays null until this runs.
             InitializeComponent();
+            BindingContext = new AbscencesViewModel();
         }
     }
 }

@@ -9,4 +9,13 @@ public partial class EditVacancePage : ContentPage
         InitializeComponent();
         BindingContext = new EditVacanceViewModel();
     }
+
+    /// <summary>
+    /// Loads the holiday named by the query (or starts a new one) each time the page shows.
+    /// </summary>
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        ((EditVacanceViewModel)BindingContext).LoadData();
+    }
 }

@@ -29,8 +29,6 @@ public partial class EmploiePageTab : ContentPage
         ObvolixTabView tabView = (ObvolixTabView)Content;
         // Only the visible tab's model refreshes; SelectedIndex must fall inside Items.
         SfTabItem sfTabItem = tabView.Items[(int)tabView.SelectedIndex];
-        // The holidays tab has no content, so selecting it leaves contentView null and nothing
-        // refreshes.
         var contentView = sfTabItem.Content as ContentView;
         var page = contentView?.BindingContext as BaseViewModel;
         // Content without a BaseViewModel binding context is skipped silently.
