@@ -54,7 +54,8 @@ namespace Obvolix.ViewModels
 
             foreach (var modelType in models)
             {
-                if (modelType.IsAbstract) continue;
+                // An open generic type (BaseModel<T>) has no static value to set.
+                if (modelType.IsAbstract || modelType.ContainsGenericParameters) continue;
                 var staticProp = FindStaticProperty(modelType, "LastUpdate");
                 if (staticProp != null && staticProp.CanWrite)
                 {
@@ -114,6 +115,12 @@ namespace Obvolix.ViewModels
         public void apear()
         {
             RefreshCommand.Execute(null);
+        }
+
+        public override Task OnAppearing()
+        {
+            apear();
+            return Task.CompletedTask;
         }
     }
 }

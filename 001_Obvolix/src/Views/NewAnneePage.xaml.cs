@@ -23,6 +23,8 @@ public partial class NewAnneePage : ContentPage
 
     private async void Button_Clicked(object sender, EventArgs e)
     {
+        // The page has no end date: the year ends on 1 July after the first term's year.
+        annee.datef = new DateTime(annee.trim1.Year + 1, 7, 1);
         // The page closes only after the insert has completed.
         await annee.InsertAsync();
         // Without a Shell, the modal is popped from the main page's navigation stack instead.
