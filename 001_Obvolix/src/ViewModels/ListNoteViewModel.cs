@@ -269,7 +269,7 @@ public class ListNoteViewModel : BaseViewModel
     }
     private async Task exportNoteNum()
     {
-        await Shell.Current.GoToAsync($"{nameof(ExportNotePage)}");
+        CommandHelper.OpenExportNoteCommand.Execute(null);
     }
     private async void addEleve()
     {
@@ -309,8 +309,11 @@ public class ListNoteViewModel : BaseViewModel
             note.OnPropertyChanged(nameof(note.Order));
         }
     }
+    private int loads;
     private async Task refresh()
     {
+        // A later load supersedes this one (OnAppearing may run twice on opening): it stops adding rows.
+        var load = ++loads;
         if (Classe == null || Classe?.Id == Guid.Empty || Matiere == string.Empty || Trimestre <= 0)
         {
             IsBusy = false;
@@ -347,6 +350,7 @@ public class ListNoteViewModel : BaseViewModel
             Title += " ف" + groupe.ToString();
         foreach (var note in result)
         {
+            if (load != loads) return;
             Notes.Add(note);
             // Awaiting between adds yields after each row, so N rows take at least N short delays.
             await Task.Delay(1);
