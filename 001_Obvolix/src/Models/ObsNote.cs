@@ -35,15 +35,16 @@ namespace Obvolix.Models
         public Task<Eleve> GetEleve() { return BaseModel<Eleve>.GetAsync(idEleve); }
 
         /// <summary>
-        /// Recomputes the stored total for this student and subject as the sum of all their signed
-        /// observation marks, e.g. 3 + 2 + (-1) = 4. The total is written to the property named
-        /// "NoteST" plus the trimester of Date, so trimester 2 writes NoteST2.
+        /// Recomputes the stored total for this student and subject as the sum of their signed
+        /// observation marks of the trimester of Date, e.g. 3 + 2 + (-1) = 4. The total is written
+        /// to the property named "NoteST" plus that trimester, so trimester 2 writes NoteST2.
         /// </summary>
         async Task updateNoteSS()
         {
             var trim = AnneeEnCours.TrimestreOfDate(Date);
             // take the observations of eleve and matiere
             var obsnotes = await BaseModel<ObsNote>.WhereAsync(o => o.idEleve == idEleve && o.matiere == matiere);
+            obsnotes = obsnotes.Where(o => o.Trim == trim).ToList();
             // check if note exist 
             Note? note = await BaseModel<Note>.FindAsync(n => n.ideleve == idEleve && n.matiere == matiere);
             // if exist just update it else insert a new one

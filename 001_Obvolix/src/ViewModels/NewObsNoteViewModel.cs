@@ -121,7 +121,7 @@ namespace Obvolix.ViewModels
                 // When no pupil matches, nothing is inserted, but the page still navigates back.
                 if (L.Count > 0)
                 {
-                    await App.Database._database.RunInTransactionAsync(async SQLiteConnection =>
+                    // Awaited one by one: a transaction's action cannot await, its inserts ran after the page closed.
                     {
                         foreach (var e in L)
                         {
@@ -138,7 +138,7 @@ namespace Obvolix.ViewModels
                             await O.InsertAsync();
                             lastObs = ObsNote.Observation;
                         }
-                    });
+                    }
                 }
                 await Shell.Current.GoToAsync("..");
             }
