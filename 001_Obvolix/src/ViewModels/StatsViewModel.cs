@@ -169,7 +169,7 @@ namespace Obvolix.ViewModels
                 PoursD = (float)ObtD / NBEleve * 100;
                 PoursEx = (float)ObtEx / NBEleve * 100;
 
-                PoursM = (float)ObtM / NBEleve;
+                PoursM = (float)ObtM / NBEleve * 100;
             }
             else
             {
