@@ -71,7 +71,7 @@ namespace Obvolix.ViewModels
 
             var eleves = await Tools.AnneeEnCours.getEleves();
 
-            var elevesid = eleves.Select(e => e.Id).ToArray();
+            var elevesid = eleves.Select(e => e.Id).ToList();
             var notes = await Note.WhereAsync(n => elevesid.Contains(n.ideleve));
 
             int count = 0;
