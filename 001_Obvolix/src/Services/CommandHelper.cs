@@ -238,7 +238,7 @@ namespace Obvolix.Services
 			}
 		}
 
-		private static async Task updateClasse(object item)
+		public static async Task updateClasse(object item)
 		{
 			if (item is Classe classe)
 			{

@@ -23,6 +23,11 @@ namespace Obvolix.ViewModels
         public Command RefreshCommand { get; }
         public Command AddClasseCommand { get; }
         public Command ImportElevesCommand { get; }
+        public Command OpenClasseCommand => CommandHelper.OpenClasseActionsCommand;
+        public Command EditClasseCommand { get; } = new Command<object>(async c => await CommandHelper.updateClasse(c));
+        public Command OpenStudentsCommand => CommandHelper.OpenClasseCommand;
+        public Command OpenGroup1Command => CommandHelper.OpenClasseGroup1Command;
+        public Command OpenGroup2Command => CommandHelper.OpenClasseGroup2Command;
 
         private bool _isLoading = false;
 

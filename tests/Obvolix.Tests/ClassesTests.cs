@@ -1,0 +1,170 @@
+using ClosedXML.Excel;
+using MauiPlatform;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Obvolix.Models;
+using Obvolix.Services;
+using Obvolix.ViewModels;
+using Obvolix.Views;
+using Xunit;
+
+namespace Obvolix.Tests;
+
+/// <summary>Home, classes, pupils, groups, import and seating plan (jobs 5-10), driven through the screens.</summary>
+public class ClassesTests : IDisposable
+{
+    readonly WebApplication server = ObvolixServer.Server.Create("http://127.0.0.1:0");
+    /// <summary>"METHOD path length" of each request the server got.</summary>
+    readonly List<string> requests = [];
+    PlatformHost host = null!;
+
+    public ClassesTests()
+    {
+        server.Use(async (context, next) =>
+        {
+            lock (requests) requests.Add($"{context.Request.Method} {context.Request.Path} {context.Request.ContentLength}");
+            await next(context);
+        });
+        server.StartAsync().Wait();
+        Environment.SetEnvironmentVariable("OBVOLIX_SERVER", server.Urls.First() + "/");
+    }
+
+    public void Dispose()
+    {
+        // The sync service is one per process: no sync is left running, nor any user signed in, for the next test.
+        host?.WaitFor(() => !SyncService.Instance.IsSyncing);
+        host?.Dispose();
+        ApiRouterService.Instance.AuthToken = string.Empty;
+        Environment.SetEnvironmentVariable("OBVOLIX_SERVER", null);
+        server.StopAsync().Wait();
+    }
+
+    /// <summary>
+    /// Starts the app in a new data folder set up as the wizard leaves it (a school year, mathematics), with
+    /// what <paramref name="data"/> stores, and waits for the home page.
+    /// </summary>
+    void Start(Func<Task>? data = null)
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "obvolix-tests", Guid.NewGuid().ToString("N"));
+        using (var first = new PlatformHost(dir))
+        {
+            first.Start(MauiProgram.CreateMauiApp);
+            Assert.True(first.WaitFor(() => first.CurrentPage is FirstLunchWizard));
+            var done = first.Invoke(async () =>
+            {
+                await Tools.EnsureAnneeAsync();
+                await Settings.SetInfoAsync(Settings.InfoType.Matiere, "الرياضيات");
+                if (data != null) await data();
+            });
+            Assert.True(first.WaitFor(() => done.IsCompleted));
+            Assert.True(done.IsCompletedSuccessfully, done.Exception?.ToString());
+            Preferences.Set("IsFirstLaunchDone", true);
+        }
+        host = new PlatformHost(dir);
+        host.Start(MauiProgram.CreateMauiApp);
+        Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage && !SyncService.Instance.IsSyncing));
+        host.Invoke(() => { SyncService.Instance.ResetLastSync(); return 0; });
+    }
+
+    /// <summary>Shell drops a navigation asked for while another one is still going on (AppShell.OnNavigating).</summary>
+    static readonly System.Reflection.FieldInfo navigating = typeof(AppShell).GetField("isNavigating", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!;
+
+    /// <summary>Waits for the shell to finish navigating, carries out a command, then waits until the screen shows the text.</summary>
+    void Do(string command, string shows = "")
+    {
+        Assert.True(host.WaitFor(() => !(bool)navigating.GetValue(Shell.Current)!));
+        Assert.Null(host.Execute(command));
+        Assert.True(host.WaitFor(() => host.Dump().Contains(shows), 15), $"after \"{command}\" no \"{shows}\" in:\n{host.Dump()}");
+    }
+
+    T Run<T>(Func<Task<T>> work)
+    {
+        var task = host.Invoke(work);
+        Assert.True(host.WaitFor(() => task.IsCompleted));
+        return task.Result;
+    }
+
+    static async Task<Classe> NewClasse(int niveau, int num, params (string Nom, Sexe Sexe, int Groupe)[] eleves)
+    {
+        var classe = new Classe { Niveau = niveau, Num = num };
+        await classe.InsertAsync();
+        foreach (var (nom, sexe, groupe) in eleves)
+            await new Eleve { Nom = nom, Prenom = "x", Sexe = sexe, Groupe = groupe, idClasse = classe.Id }.InsertAsync();
+        return classe;
+    }
+
+    List<Eleve> Eleves() => Run(BaseModel<Eleve>.GetDataAsync).OrderBy(e => e.Nom).ToList();
+
+    /// <summary>The ministry platform's pupil list: one sheet per class, a title row, then the header and the pupils.</summary>
+    static string MinistryFile(params (string Classe, string[][] Eleves)[] sheets)
+    {
+        var path = Path.Combine(Path.GetTempPath(), "obvolix-tests", Guid.NewGuid().ToString("N") + ".xlsx");
+        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+        using var book = new XLWorkbook();
+        foreach (var (classe, eleves) in sheets)
+        {
+            var sheet = book.AddWorksheet(classe);
+            sheet.Cell(1, 1).Value = "قائمة التلاميذ";
+            string[][] rows = [["رقم التعريف", "اللقب", "الاسم", "تاريخ الميلاد", "الجنس"], .. eleves];
+            for (int r = 0; r < rows.Length; r++)
+                for (int c = 0; c < rows[r].Length; c++)
+                    sheet.Cell(r + 3, c + 1).Value = rows[r][c];
+        }
+        book.SaveAs(path);
+        return path;
+    }
+
+    [Fact]
+    public void HomeOpensEachPageOfItsButtons()
+    {
+        Start();
+        var buttons = host.Dump().Split('\n').Where(l => l.StartsWith("  Button \"")).Select(l => l.Split('"')[1]).ToList();
+        Assert.True(buttons.Count > 20);
+        var opened = new HashSet<Type>();
+        foreach (var button in buttons)
+        {
+            Do("tap " + button);
+            Assert.True(host.WaitFor(() => host.CurrentPage is not AboutPage, 15), $"\"{button}\" opens nothing");
+            opened.Add(host.CurrentPage!.GetType() == typeof(ContentPage) ? ((ContentPage)host.CurrentPage).Content.GetType() : host.CurrentPage.GetType());
+            Do("back");
+            Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage, 15), $"no way back from \"{button}\"");
+        }
+        Assert.Equal(buttons.Count - 1, opened.Count); // two buttons open the pupil lists, with other titles
+        Assert.Contains(typeof(EnClassePage), opened);
+    }
+
+    [Fact]
+    public void ClassesAreAddedEditedAndOpenTheirPupilsAndGroups()
+    {
+        Start();
+        Do("tap الأقسام", "ClassesPage");
+        Do("tap Ajouter", "NewClassePage");
+        Do("fill إختر المستوى=الأولى", "= السنة الأولى");
+        Do("fill رقم القسم=1");
+        Do("tap حفظ", "1م1");
+        Do("tap Ajouter", "NewClassePage");
+        Do("fill إختر المستوى=الثانية", "= السنة الثانية");
+        Do("fill رقم القسم=3");
+        Do("tap حفظ", "2م3");
+        // The same class twice is refused.
+        Do("tap Ajouter", "NewClassePage");
+        Do("fill رقم القسم=1");
+        Do("tap حفظ", "هذا القسم موجود مسبقاً");
+        Do("answer موافق");
+        Do("tap إلغاء", "ClassesPage");
+        Assert.Equal(2, Run(BaseModel<Classe>.GetDataAsync).Count);
+
+        // The card offers the class's actions; its rows open the pupils of the class or of a group.
+        Do("tap 1م1", "اختر إجراء");
+        Do("answer تلاميذ الفوج 2", "ClasseElevePage [1م1 - الفوج 2]");
+        Do("back", "ClassesPage");
+        Do("tap Élèves : 0 #2", "ClasseElevePage [2م3]");
+        Do("back", "ClassesPage");
+        Do("tap Groupe 1 : 0 #2", "ClasseElevePage [2م3 - الفوج 1]");
+        Do("back", "ClassesPage");
+        Do("tap Modifier #2", "= السنة الثانية");
+        Do("fill رقم القسم=4");
+        Do("tap حفظ", "2م4");
+        Assert.Equal(["1م1", "2م4"], Run(BaseModel<Classe>.GetDataAsync).Select(c => c.Text).Order());
+    }
+}
