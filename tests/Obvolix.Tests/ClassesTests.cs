@@ -167,4 +167,87 @@ public class ClassesTests : IDisposable
         Do("tap حفظ", "2م4");
         Assert.Equal(["1م1", "2م4"], Run(BaseModel<Classe>.GetDataAsync).Select(c => c.Text).Order());
     }
+
+    [Fact]
+    public void PupilListsByClassAndGroupMoveBetweenGroupsAndOpenThePupil()
+    {
+        Start(async () =>
+        {
+            await NewClasse(1, 1, ("سعدي", Sexe.Male, 1), ("عمراني", Sexe.Femelle, 2), ("بوزيد", Sexe.Male, 2));
+            await NewClasse(2, 1, ("حداد", Sexe.Femelle, 1));
+        });
+        Do("tap قوائم التلاميذ", "ClasseElevePage");
+        Do("fill القسم=2م1", "حداد");
+        Do("fill القسم=1م1", "عمراني");
+        Assert.Matches("بوزيد.*\\n.*\\n.*سعدي.*\\n.*\\n.*عمراني", host.Dump()); // in name order
+        Do("tap عمراني", "NotePage [نقاط التلميذ : عمراني x]");
+        Do("back", "ClasseElevePage");
+        Do("back", "AboutPage");
+
+        // A tap moves a pupil to the other group; the group's list shows the move.
+        Do("tap تجميع التلاميذ", "GrouperElevesPage");
+        Do("fill القسم=1م1", "سعدي");
+        Do("tap سعدي");
+        Assert.True(host.WaitFor(() => Eleves().Single(e => e.Nom == "سعدي").Groupe == 2));
+        Do("tap عمراني");
+        Assert.True(host.WaitFor(() => Eleves().Single(e => e.Nom == "عمراني").Groupe == 1));
+        Do("back", "AboutPage");
+        Do("tap الأقسام", "Groupe 2 : 2");
+        Do("tap Groupe 2 : 2", "[1م1 - الفوج 2]");
+        Assert.Contains("سعدي", host.Dump());
+        Assert.DoesNotContain("عمراني", host.Dump());
+    }
+
+    [Fact]
+    public void PupilsFromAPhotoNeedSigningInThenSendThePhotoToTheServer()
+    {
+        Start(async () => await NewClasse(1, 1));
+        var photo = Path.Combine(host.DataDir, "list.png");
+        File.WriteAllBytes(photo, new byte[300]);
+        Do("tap قوائم التلاميذ", "1م1");
+        Do("tap من صورة القائمة", "تسجيل الدخول");
+        Do("back", "ClasseElevePage");
+
+        Assert.True(Run(() => ApiRouterService.Instance.LoginAsync("amina", "secret")));
+        Do("tap من صورة القائمة", "photo picker");
+        Do("answer " + photo, "? alert");
+        lock (requests) Assert.Contains("POST /api/ai/ask-image-eleves/", string.Join("\n", requests));
+    }
+
+    [Fact]
+    public void PupilsAreAddedToEitherGroupAndEditedInTheirClass()
+    {
+        Start(async () => { await NewClasse(1, 1); await NewClasse(1, 2); });
+        Do("tap قوائم التلاميذ", "1م1");
+        Do("fill القسم=1م2", "ClasseElevePage [1م2]");
+        foreach (var (nom, choices) in new[] { ("بلقاسم", new[] { "ذكر", "الفوج 1" }), ("زروقي", new[] { "أنثى", "الفوج 2" }) })
+        {
+            Do("tap إضافة تلميذ", "NewElevePage");
+            Do("fill اللقب=" + nom);
+            Do("fill الاسم=سارة");
+            Do("fill تاريخ الميلاد=2013-04-02");
+            foreach (var choice in choices) Do("tap " + choice);
+            Do("tap حفظ", "ClasseElevePage");
+        }
+        var eleves = Eleves();
+        Assert.Equal([("بلقاسم", Sexe.Male, 1), ("زروقي", Sexe.Femelle, 2)], eleves.Select(e => (e.Nom, e.Sexe, e.Groupe)));
+        Assert.All(eleves, e => Assert.Equal((new DateTime(2013, 4, 2), "1م2"), (e.DateNais, e.Classe.Text)));
+
+        // Editing shows the pupil's class and saves the change.
+        Do("tap زروقي", "NotePage");
+        Do("tap Enregistrer", "= 1م2 {");
+        Do("tap الفوج 1");
+        Do("fill الاسم=مريم");
+        Do("tap حفظ", "زروقي مريم");
+        Assert.Equal(("مريم", 1), Eleves().Select(e => (e.Prenom, e.Groupe)).Last());
+    }
+
+    /// <summary>Settings, "تحميل المعلومات", the file picked (none: cancelled), then the alert that tells the count.</summary>
+    void Import(string? file, string alert)
+    {
+        if (host.CurrentPage is not NewSettingsPage) Do("tap ⚙", "تحميل المعلومات");
+        Do("tap تحميل المعلومات", "file picker");
+        Do("answer " + file, alert);
+        Do("answer موافق");
+    }
 }

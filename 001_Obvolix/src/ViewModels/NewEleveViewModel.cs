@@ -90,6 +90,7 @@ namespace Obvolix.ViewModels
             {
                 Title = "تعديل تلميذ";
                 Eleve = BaseModel<Eleve>.GetDataAsync().Result.Where(e => e.Id == ideleve).FirstOrDefault();
+                idclace = Eleve.idClasse;
                 OnPropertyChanged("Title");
                 OnPropertyChanged("Eleve");
                 OnPropertyChanged(nameof(Row));

@@ -45,4 +45,10 @@ public partial class NewElevePage : ContentPage
         else
             ((ViewModels.NewEleveViewModel)BindingContext).Eleve.Groupe = 2;
     }
+
+    private void radioG2_CheckedChanged(object sender, CheckedChangedEventArgs e)
+    {
+        if (e.Value)
+            ((ViewModels.NewEleveViewModel)BindingContext).Eleve.Groupe = 2;
+    }
 }
