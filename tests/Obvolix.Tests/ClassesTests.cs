@@ -250,4 +250,34 @@ public class ClassesTests : IDisposable
         Do("answer " + file, alert);
         Do("answer موافق");
     }
+
+    [Fact]
+    public void SeatingPlanShowsTheClassSeatsAndMovesPupilsByTaps()
+    {
+        Start(async () =>
+        {
+            await NewClasse(1, 1, ("أمين", Sexe.Male, 1), ("بشرى", Sexe.Femelle, 1), ("جمال", Sexe.Male, 2));
+            await NewClasse(1, 2, ("دليلة", Sexe.Femelle, 1));
+            await ImportElevesServices.UpdateStudentDisplayPositions();
+        });
+        Do("tap مخطط القسم", "SiteElevesPage");
+        Do("fill القسم=1م1", "جمال");
+        Assert.DoesNotContain("دليلة", host.Dump());
+        var colours = host.Invoke(() => host.CurrentPage!.GetVisualTreeDescendants().OfType<Border>()
+            .Where(b => b.BindingContext is Seat { Student: not null }).ToDictionary(b => ((Seat)b.BindingContext).Student.Nom, b => b.BackgroundColor));
+        Assert.Equal([Colors.LightBlue, Colors.LightPink, Colors.LightBlue], new[] { "أمين", "بشرى", "جمال" }.Select(n => colours[n]));
+        (int, int, int) Seat(string nom) => Eleves().Where(e => e.Nom == nom).Select(e => (e.row, e.column, e.rightsit)).Single();
+        Assert.Equal([(0, 0, 0), (0, 0, 1), (0, 1, 0)], new[] { "أمين", "بشرى", "جمال" }.Select(Seat));
+
+        // An empty seat tapped first selects nothing; then two pupils swap seats, and one moves to an empty seat.
+        Do("tap — #1");
+        Assert.DoesNotContain("= checked", host.Dump());
+        Do("tap أمين", "= checked");
+        Do("tap جمال");
+        Assert.True(host.WaitFor(() => Seat("أمين") == (0, 1, 0) && Seat("جمال") == (0, 0, 0)));
+        Do("tap بشرى", "= checked");
+        Do("tap — #1");
+        Assert.True(host.WaitFor(() => Seat("بشرى") == (1, 0, 1)));
+        Assert.Equal([(0, 1, 0), (0, 0, 0)], new[] { "أمين", "جمال" }.Select(Seat));
+    }
 }
