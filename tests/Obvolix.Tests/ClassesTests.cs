@@ -17,12 +17,15 @@ public class ClassesTests : IDisposable
     /// <summary>"METHOD path length" of each request the server got.</summary>
     readonly List<string> requests = [];
     PlatformHost host = null!;
+    /// <summary>While set, the server holds each push until it is completed.</summary>
+    TaskCompletionSource? pushGate;
 
     public ClassesTests()
     {
         server.Use(async (context, next) =>
         {
             lock (requests) requests.Add($"{context.Request.Method} {context.Request.Path} {context.Request.ContentLength}");
+            if (context.Request.Path == "/api/sync/push/" && pushGate is { } gate) await gate.Task;
             await next(context);
         });
         server.StartAsync().Wait();
@@ -249,6 +252,80 @@ public class ClassesTests : IDisposable
         Do("tap تحميل المعلومات", "file picker");
         Do("answer " + file, alert);
         Do("answer موافق");
+    }
+
+    [Fact]
+    public void ImportFromTheMinistryFileAddsClassesPupilsAndSeatsThenUpdatesThem()
+    {
+        Start();
+        Import(null, "لم يتم تحميل أي تلميذ");
+        string[][] first = [["100", "سعدي", "علي", "2013-05-01", "ذكر"], ["101", "عمراني", "ليلى", "02/03/2012", "أنثى"]];
+        var file = MinistryFile(("1م1", first), ("2م2", [["200", "حداد", "سليم", "", "ذكر"]]), ("ملاحظات", []));
+        Import(file, "تم تحميل 3 تلميذ");
+        var eleves = Eleves();
+        Assert.Equal(["2م2", "1م1", "1م1"], eleves.Select(e => e.Classe.Text));
+        Assert.Equal([("100", Sexe.Male, new DateTime(2013, 5, 1)), ("101", Sexe.Femelle, new DateTime(2012, 3, 2))],
+            eleves.Skip(1).Select(e => (e.NumInsNat, e.Sexe, e.DateNais)));
+        // Two to a desk, in name order.
+        Assert.Equal([(0, 0, 0), (0, 0, 0), (0, 0, 1)], eleves.Select(e => (e.row, e.column, e.rightsit)));
+
+        // A pupil already in the class (same number) is updated, not added twice.
+        first[1][2] = "ليلى أمينة";
+        Import(MinistryFile(("1م1", first)), "تم تحميل 2 تلميذ");
+        Assert.Equal(["حداد سليم", "سعدي علي", "عمراني ليلى أمينة"], Eleves().Select(e => e.NomPrenom));
+        Assert.Equal(2, Run(BaseModel<Classe>.GetDataAsync).Count);
+    }
+
+    [Fact]
+    public void ImportWhileSignedInKeepsEveryPupilAndSeatThroughTheSyncs()
+    {
+        Start();
+        Assert.True(Run(() => ApiRouterService.Instance.LoginAsync("amina", "secret")));
+        Assert.True(host.WaitFor(() => !SyncService.Instance.IsSyncing));
+        var rows = Enumerable.Range(0, 15).Select(i => new[] { $"{300 + i}", $"لقب{i:D2}", "اسم", "2013-01-01", i % 2 == 0 ? "ذكر" : "أنثى" }).ToArray();
+        Import(MinistryFile(("3م1", rows[..8]), ("3م2", rows[8..])), "تم تحميل 15 تلميذ");
+        Assert.True(host.WaitFor(() => !SyncService.Instance.IsSyncing));
+        Assert.True(Run(() => SyncService.Instance.SyncDataAsync()));
+        var eleves = Eleves();
+        Assert.Equal(15, eleves.Count);
+        Assert.All(eleves, e => Assert.Equal(SyncStatus.Synced, e.SyncStatus));
+        foreach (var classe in eleves.GroupBy(e => e.idClasse))
+            Assert.Equal(classe.Select((_, i) => (i / 2 / 3, i / 2 % 3, i % 2)), classe.Select(e => (e.row, e.column, e.rightsit)));
+    }
+
+    [Fact]
+    public void ASyncKeepsALocalChangeItHasNotPushed()
+    {
+        Start();
+        var eleve = new Eleve { Nom = "سعدي" };
+        Assert.True(Run(() => ApiRouterService.Instance.LoginAsync("amina", "secret")));
+        Assert.True(host.WaitFor(() => !SyncService.Instance.IsSyncing));
+        Run(() => App.Database.InsertItemAsync(eleve)); // with no mark row, which would start a sync
+
+        // The pupil moves while its row is on the way: the pull that follows brings back the row as sent.
+        lock (requests) requests.Clear();
+        pushGate = new();
+        var sync = host.Invoke(() => SyncService.Instance.SyncDataAsync());
+        Assert.True(host.WaitFor(() => { lock (requests) return requests.Any(r => r.StartsWith("POST /api/sync/push/")); }));
+        eleve.row = 2;
+        Run(eleve.UpdateItemAsync);
+        pushGate.SetResult();
+        Assert.True(host.WaitFor(() => sync.IsCompleted && !SyncService.Instance.IsSyncing));
+        Assert.Equal((2, SyncStatus.Created), Eleves().Select(e => (e.row, e.SyncStatus)).Single());
+        Assert.True(Run(() => SyncService.Instance.SyncDataAsync()));
+        Assert.Equal((2, SyncStatus.Synced), Eleves().Select(e => (e.row, e.SyncStatus)).Single());
+
+        // Marking rows as pushed leaves a row changed since it was read; a pulled row replaces a synced one only.
+        var (read, changed) = (Eleves().Single(), Eleves().Single());
+        changed.column = 1;
+        Run(changed.UpdateItemAsync);
+        host.Invoke(() => App.Database.MarkItemsAsSyncedAsync([read])).Wait();
+        Assert.Equal((1, SyncStatus.Updated), Eleves().Select(e => (e.column, e.SyncStatus)).Single());
+        host.Invoke(() => App.Database.SaveServerDataAsync([read])).Wait();
+        Assert.Equal(1, Eleves().Single().column);
+        Assert.True(Run(() => SyncService.Instance.SyncDataAsync()));
+        host.Invoke(() => App.Database.SaveServerDataAsync([read])).Wait();
+        Assert.Equal((0, SyncStatus.Synced), Eleves().Select(e => (e.column, e.SyncStatus)).Single());
     }
 
     [Fact]

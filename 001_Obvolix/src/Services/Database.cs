@@ -87,14 +87,17 @@ public class Database
     }
 
     /// <summary>
-    /// Pushed deletions leave the table; the other rows become Synced.
+    /// Pushed deletions leave the table; the other rows become Synced, unless changed since they were read.
     /// </summary>
     public async Task MarkItemsAsSyncedAsync<T>(List<T> items) where T : BaseModel<T>, new()
     {
         await _database.RunInTransactionAsync(conn =>
         {
+            var columns = conn.GetMapping<T>().Columns.Where(c => c.Name != nameof(SyncStatus)).ToList();
             foreach (var item in items)
             {
+                if (conn.Find<T>(item.Id) is { } current && columns.Any(c => !Equals(c.GetValue(current), c.GetValue(item))))
+                    continue;
                 if (item.IsDeleted)
                 {
                     conn.Delete<T>(item.Id);
@@ -109,7 +112,8 @@ public class Database
     }
 
     /// <summary>
-    /// Rows from the server replace the local ones with the same Id; deleted ones are removed.
+    /// Rows from the server replace the local ones with the same Id; deleted ones are removed. A local
+    /// row changed since it was last pushed is kept: the next push sends it.
     /// </summary>
     public async Task SaveServerDataAsync<T>(List<T> items) where T : BaseModel<T>, new()
     {
@@ -117,6 +121,8 @@ public class Database
         {
             foreach (var item in items)
             {
+                if (conn.Find<T>(item.Id) is { SyncStatus: not SyncStatus.Synced })
+                    continue;
                 if (item.IsDeleted)
                 {
                     conn.Delete<T>(item.Id);

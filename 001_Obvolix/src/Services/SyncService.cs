@@ -20,6 +20,10 @@ namespace Obvolix.Services
         public event PropertyChangedEventHandler PropertyChanged;
         public void OnPropertyChanged([CallerMemberName] string name = "") => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         private bool _isSyncing;
+        private static readonly System.Text.Json.JsonSerializerOptions jsonOptions = new System.Text.Json.JsonSerializerOptions
+        {
+            Encoder = System.Text.Encodings.Web.JavaScriptEncoder.Create(System.Text.Unicode.UnicodeRanges.All)
+        };
         public bool IsSyncing
         {
             get => _isSyncing;
@@ -245,11 +249,6 @@ namespace Obvolix.Services
                         var id = (Guid)idProp.GetValue(item);
                         var isDeleted = (bool)deletedProp.GetValue(item);
 
-                        var jsonOptions = new System.Text.Json.JsonSerializerOptions
-                        {
-                            Encoder = System.Text.Encodings.Web.JavaScriptEncoder.Create(System.Text.Unicode.UnicodeRanges.All)
-                        };
-
                         var jsonElement = System.Text.Json.JsonSerializer.SerializeToElement(item, type, jsonOptions);
 
                         var dto = new SyncEntityDto
@@ -349,6 +348,11 @@ namespace Obvolix.Services
                     {
                         dummy = null;
                     }
+
+                    // A row changed while its batch was sent stays to be pushed: the server has not seen the change.
+                    if (dummy != null && dto.Data is System.Text.Json.JsonElement pushed
+                        && System.Text.Json.JsonSerializer.Serialize(dummy, type, jsonOptions) != pushed.GetRawText())
+                        continue;
 
                     if (dummy == null)
                     {
