@@ -61,22 +61,14 @@ public class Database
     }
 
     /// <summary>
-    /// A row the server has never had is removed at once; any other is kept as deleted until the
-    /// deletion is pushed.
+    /// A row is kept as deleted until the deletion is pushed, also one the server never had: a later
+    /// update of the same row (a generated annual plan saved over the stored weeks) brings it back.
     /// </summary>
     public async Task<int> DeleteItemAsync<T>(T item) where T : BaseModel<T>, new()
     {
-        int res;
-        if (item.SyncStatus == SyncStatus.Created)
-        {
-            res = await _database.DeleteAsync(item);
-        }
-        else
-        {
-            item.IsDeleted = true;
-            item.SyncStatus = SyncStatus.Deleted;
-            res = await _database.UpdateAsync(item);
-        }
+        item.IsDeleted = true;
+        item.SyncStatus = SyncStatus.Deleted;
+        var res = await _database.UpdateAsync(item);
         BaseModel<T>.LastUpdate = DateTime.Now;
         return res;
     }
@@ -87,14 +79,17 @@ public class Database
     }
 
     /// <summary>
-    /// Pushed deletions leave the table; the other rows become Synced.
+    /// Pushed deletions leave the table; the other rows become Synced, unless changed since they were read.
     /// </summary>
     public async Task MarkItemsAsSyncedAsync<T>(List<T> items) where T : BaseModel<T>, new()
     {
         await _database.RunInTransactionAsync(conn =>
         {
+            var columns = conn.GetMapping<T>().Columns.Where(c => c.Name != nameof(SyncStatus)).ToList();
             foreach (var item in items)
             {
+                if (conn.Find<T>(item.Id) is { } current && columns.Any(c => !Equals(c.GetValue(current), c.GetValue(item))))
+                    continue;
                 if (item.IsDeleted)
                 {
                     conn.Delete<T>(item.Id);
@@ -109,7 +104,8 @@ public class Database
     }
 
     /// <summary>
-    /// Rows from the server replace the local ones with the same Id; deleted ones are removed.
+    /// Rows from the server replace the local ones with the same Id; deleted ones are removed. A local
+    /// row changed since it was last pushed is kept: the next push sends it.
     /// </summary>
     public async Task SaveServerDataAsync<T>(List<T> items) where T : BaseModel<T>, new()
     {
@@ -117,6 +113,8 @@ public class Database
         {
             foreach (var item in items)
             {
+                if (conn.Find<T>(item.Id) is { SyncStatus: not SyncStatus.Synced })
+                    continue;
                 if (item.IsDeleted)
                 {
                     conn.Delete<T>(item.Id);
