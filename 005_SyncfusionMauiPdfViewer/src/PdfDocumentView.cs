@@ -307,7 +307,7 @@ namespace Syncfusion.Maui.PdfViewer
 
                 // The context menu is shown only when the app has not handled the selection change
                 // and redaction is in View mode.
-                if (_selectionChangedEventArgs != null && !_selectionChangedEventArgs.Handled && m_redactionManager != null && m_redactionManager.RedactionMode == RedactionMode.None)
+                if (_selectionChangedEventArgs != null && !_selectionChangedEventArgs.Handled && m_redactionManager != null && m_redactionManager.RedactionMode == RedactionMode.View)
                 {
                     page?.ShowContextMenu();
                 }
@@ -362,7 +362,7 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
 
             PdfPageView? page = GetPage(_textInfoManager.CurrentSelectionPageNumber - 1);
-            if (page != null && !e.Handled && m_documentManager != null && m_redactionManager != null && m_redactionManager.RedactionMode == RedactionMode.None)
+            if (page != null && !e.Handled && m_documentManager != null && m_redactionManager != null && m_redactionManager.RedactionMode == RedactionMode.View)
             {
                 page?.ShowContextMenu();
             }
@@ -1734,7 +1734,7 @@ namespace Syncfusion.Maui.PdfViewer
                         zoomedPage?.AddSelectionEnds(_selectionEndHelper);
                 }
 
-                if (_textInfoManager.CurrentSelectionPageNumber == zoomedPage?.PageNumber && _textInfoManager.SelectedTextLineBoundsInPixels.Count > 0 && m_redactionManager != null && m_redactionManager.RedactionMode == RedactionMode.None)
+                if (_textInfoManager.CurrentSelectionPageNumber == zoomedPage?.PageNumber && _textInfoManager.SelectedTextLineBoundsInPixels.Count > 0 && m_redactionManager != null && m_redactionManager.RedactionMode == RedactionMode.View)
                 {
                     zoomedPage?.ShowContextMenu();
                 }
@@ -1769,7 +1769,7 @@ namespace Syncfusion.Maui.PdfViewer
                     // scrolling.
                     child?.ClearContextMenu();
 
-                    if (m_documentManager != null && m_redactionManager != null && m_redactionManager.RedactionMode == RedactionMode.None)
+                    if (m_documentManager != null && m_redactionManager != null && m_redactionManager.RedactionMode == RedactionMode.View)
                     {
                         child?.ShowContextMenu();
                     }

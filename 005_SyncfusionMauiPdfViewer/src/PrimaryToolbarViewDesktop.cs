@@ -1331,7 +1331,7 @@ namespace Syncfusion.Maui.PdfViewer
                         }
 
                         pdfViewer.ResetRedactionManager();
-                        if (pdfViewer.RedactionMode == RedactionMode.Rect)
+                        if (pdfViewer.RedactionMode == RedactionMode.ToolItem)
                         {
                             if (pdfViewer.RedactionToolbarViewDesktop.AreaMarkButton != null)
                             {
@@ -1495,7 +1495,7 @@ namespace Syncfusion.Maui.PdfViewer
                         if (pdfViewer.RedactionToolbarViewDesktop != null && pdfViewer.RedactionToolbarViewDesktop.ScrollableToolbar != null && pdfViewer.RedactionToolbarViewDesktop.ScrollableToolbar.IsVisible)
                         {
                             pdfViewer.ResetRedactionManager();
-                            if (pdfViewer.RedactionMode == RedactionMode.Rect)
+                            if (pdfViewer.RedactionMode == RedactionMode.ToolItem)
                             {
                                 if (pdfViewer.RedactionToolbarViewDesktop.AreaMarkButton != null)
                                 {

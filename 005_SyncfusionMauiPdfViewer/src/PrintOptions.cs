@@ -45,5 +45,10 @@ namespace Syncfusion.Maui.PdfViewer
         /// The printing was cancelled.
         /// </summary>
         Cancelled,
+
+        /// <summary>
+        /// The state <see cref="Success"/>: the document was printed.
+        /// </summary>
+        Printed = Success,
     }
 }

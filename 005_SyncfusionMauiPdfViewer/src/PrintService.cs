@@ -345,7 +345,7 @@ namespace Syncfusion.Maui.PdfViewer
         private void PrintTask_Completed(PrintTask sender, PrintTaskCompletedEventArgs args)
         {
             // Only Submitted counts as Printed; every other completion is reported as Cancelled.
-            PrintStatus printStatus = args.Completion == PrintTaskCompletion.Submitted ? PrintStatus.Success : PrintStatus.Cancelled;
+            PrintStatus printStatus = args.Completion == PrintTaskCompletion.Submitted ? PrintStatus.Printed : PrintStatus.Cancelled;
 
             // Dispose the print task
             if (printTask != null && printManager != null)

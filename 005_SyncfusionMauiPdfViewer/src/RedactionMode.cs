@@ -19,5 +19,25 @@ namespace Syncfusion.Maui.PdfViewer
         /// Specifies that the redact option in the draw rectangle toolbar is selected in the PdfViewer.
         /// </summary>
         Rect,
+
+        /// <summary>
+        /// The state <see cref="None"/>: redaction is not activated, the viewer only views.
+        /// </summary>
+        View = None,
+
+        /// <summary>
+        /// The state <see cref="None"/>: no redaction tool is selected, so taps create annotations or selections.
+        /// </summary>
+        Create = None,
+
+        /// <summary>
+        /// The state <see cref="Rect"/>: the area (draw rectangle) tool is selected.
+        /// </summary>
+        Area = Rect,
+
+        /// <summary>
+        /// The state <see cref="Rect"/>: the draw rectangle tool item is selected.
+        /// </summary>
+        ToolItem = Rect,
     }
 }

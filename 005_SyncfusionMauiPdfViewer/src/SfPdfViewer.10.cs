@@ -467,7 +467,7 @@ namespace Syncfusion.Maui.PdfViewer
             if (e.PointerType != PointerDeviceType.Touch)
             {
                 // In this layout mode the scroll view handles panning; otherwise the single page view enables or disables panning.
-                if (this.PageLayoutMode == PageLayoutMode.Continuous)
+                if (this.PageLayoutMode == PageLayoutMode.Paging)
                 {
                     if (this.ScrollView != null && this.ScrollView.m_panZoomListener != null)
                     {
@@ -596,7 +596,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
 
             // Return if ZoomMode is None. Because it does not require viewport adjustment on dimensions change.
-            if (ZoomMode == ZoomMode.Default)
+            if (ZoomMode == ZoomMode.None)
             {
                 return;
             }

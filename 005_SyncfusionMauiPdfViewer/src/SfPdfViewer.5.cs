@@ -4,7 +4,7 @@ using Syncfusion.Maui.Core;
 using Syncfusion.Maui.Core.Carousel;
 using Syncfusion.Maui.Core.Internals;
 using PdfLoadedDocument = Syncfusion.Pdf.Parsing.PdfLoadedDocument;
-using KeyboardEventArgs = Syncfusion.Maui.Core.Internals.KeyboardEventArgs;
+using KeyboardEventArgs = Syncfusion.Maui.Core.Internals.KeyEventArgs;
 using Syncfusion.Maui.Presentation;
 #if IOS
 using UIKit;
@@ -101,7 +101,7 @@ namespace Syncfusion.Maui.PdfViewer
         private async void RedactionApplyWarningDialog_RedactRequested(object? sender, EventArgs e)
         {
             await this.RedactAsync(CancellationToken.None);
-            if (this.RedactionMode == RedactionMode.Rect)
+            if (this.RedactionMode == RedactionMode.Area)
             {
                 if (this.RedactionToolbarViewDesktop != null)
                 {

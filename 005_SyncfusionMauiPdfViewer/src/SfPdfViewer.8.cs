@@ -628,6 +628,7 @@ namespace Syncfusion.Maui.PdfViewer
                 annotationsLoader.FormFieldTapped += AnnotationsLoader_FormFieldTapped;
                 annotationsLoader.StickyNoteDoubleTapped += AnnotationsLoader_StickyNoteDoubleTapped;
                 annotationsLoader.StickyNoteSelected += AnnotationsLoader_StickyNoteSelected;
+                annotationsLoader.FreeTextDoubleTapped += AnnotationsLoader_FreeTextAnnotationDoubleTapped;
                 annotationsLoader.StickyNotePointerEntered += AnnotationsLoader_StickyNotePointerEntered;
                 annotationsLoader.StickyNotePointerExited += AnnotationsLoader_StickyNotePointerExited;
                 annotationsLoader.AnnotationContainerTapped += AnnotationsLoader_AnnotationContainerTapped;

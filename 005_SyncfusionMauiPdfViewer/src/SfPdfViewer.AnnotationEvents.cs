@@ -901,7 +901,7 @@ namespace Syncfusion.Maui.PdfViewer
                     this.DocumentView?.SetFlowDirection(this.FlowDirection);
                     // The context menu is shown only while the redaction manager is in Create
                     // mode.
-                    if (this.RedactionManager != null && this.RedactionManager.RedactionMode == RedactionMode.None)
+                    if (this.RedactionManager != null && this.RedactionManager.RedactionMode == RedactionMode.Create)
                     {
                         this.DocumentView?.ShowContextMenu(args);
                     }
@@ -909,7 +909,7 @@ namespace Syncfusion.Maui.PdfViewer
                 else
                 {
                     this.SinglePageViewContainer?.SetFlowDirection(this.FlowDirection);
-                    if (this.RedactionManager != null && this.RedactionManager.RedactionMode == RedactionMode.None)
+                    if (this.RedactionManager != null && this.RedactionManager.RedactionMode == RedactionMode.Create)
                     {
                         this.SinglePageViewContainer?.ShowContextMenu(args);
                     }

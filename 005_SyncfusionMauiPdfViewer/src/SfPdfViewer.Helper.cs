@@ -60,7 +60,7 @@ namespace Syncfusion.Maui.PdfViewer
                 annotationsLoader.PageTappedToAddSignature -= AnnotationsLoader_PageTappedToAddSignature;
                 annotationsLoader.InkSessionEnded -= AnnotationsLoader_InkSessionEnded;
 
-                // These seven handlers are detached only while m_documentManager is still set.
+                // These eight handlers are detached only while m_documentManager is still set.
                 // CleanupManagers and CleanupChildrenAndVariables both null it, so this method
                 // must run before either of them, or these subscriptions stay attached.
                 if (m_documentManager != null)
@@ -69,6 +69,7 @@ namespace Syncfusion.Maui.PdfViewer
                     annotationsLoader.FormFieldTapped -= AnnotationsLoader_FormFieldTapped;
                     annotationsLoader.StickyNoteDoubleTapped -= AnnotationsLoader_StickyNoteDoubleTapped;
                     annotationsLoader.StickyNoteSelected -= AnnotationsLoader_StickyNoteSelected;
+                    annotationsLoader.FreeTextDoubleTapped -= AnnotationsLoader_FreeTextAnnotationDoubleTapped;
                     annotationsLoader.StickyNotePointerEntered -= AnnotationsLoader_StickyNotePointerEntered;
                     annotationsLoader.StickyNotePointerExited -= AnnotationsLoader_StickyNotePointerExited;
                     annotationsLoader.AnnotationContainerTapped -= AnnotationsLoader_AnnotationContainerTapped;

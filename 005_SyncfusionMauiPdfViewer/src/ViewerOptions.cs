@@ -14,6 +14,11 @@ namespace Syncfusion.Maui.PdfViewer
         /// One page is shown at a time.
         /// </summary>
         Single,
+
+        /// <summary>
+        /// The state <see cref="Continuous"/>: pages are paged through by scrolling.
+        /// </summary>
+        Paging = Continuous,
     }
 
     /// <summary>
@@ -35,6 +40,11 @@ namespace Syncfusion.Maui.PdfViewer
         /// Whole pages are fitted in the viewer.
         /// </summary>
         FitToPage,
+
+        /// <summary>
+        /// The state <see cref="Default"/>: no zoom mode adjusts the viewport.
+        /// </summary>
+        None = Default,
     }
 
     /// <summary>

@@ -99,7 +99,7 @@ namespace Syncfusion.Maui.Core
 
         public ContainerType ContainerType { get => this.Get<ContainerType>(); set => this.Set(value); }
 
-        public Color ContainerBackground { get => this.Get<Color>() ?? Color.FromRgba(231, 224, 236, 255); set => this.Set(value); }
+        public Brush ContainerBackground { get => this.Get<Brush>() ?? Color.FromRgba(231, 224, 236, 255); set => this.Set(value); }
 
         public double FocusedStrokeThickness { get => this.Get<double?>() ?? 2; set => this.Set<double?>(value); }
 
@@ -160,7 +160,7 @@ namespace Syncfusion.Maui.Core
             this.frame.Stroke = filled ? Colors.Transparent : stroke;
             this.frame.StrokeThickness = filled ? 0 : thickness;
             ((RoundRectangle)this.frame.StrokeShape!).CornerRadius = filled ? new CornerRadius(this.OutlineCornerRadius, this.OutlineCornerRadius, 0, 0) : this.OutlineCornerRadius;
-            this.frame.BackgroundColor = filled ? this.ContainerBackground : Colors.Transparent;
+            this.frame.Background = filled ? this.ContainerBackground : Brush.Transparent;
             this.frame.Padding = this.InputViewPadding;
             this.underline.IsVisible = filled && thickness > 0;
             this.underline.HeightRequest = thickness;

@@ -56,7 +56,8 @@ namespace Syncfusion.Maui.Core
         }
 
         /// <summary>
-        /// Measures the visible children: each gets the full constraints, and the view takes the largest.
+        /// Measures the visible children: each gets the full constraints (a child with absolute layout bounds, their
+        /// size), and the view takes the largest extent.
         /// </summary>
         protected virtual Size MeasureContent(double widthConstraint, double heightConstraint)
         {
@@ -65,9 +66,10 @@ namespace Syncfusion.Maui.Core
             {
                 if (child.IsVisible)
                 {
-                    var size = ((IView)child).Measure(widthConstraint, heightConstraint);
-                    width = Math.Max(width, size.Width);
-                    height = Math.Max(height, size.Height);
+                    Rect? placed = Placed(child, new Rect(0, 0, widthConstraint, heightConstraint));
+                    var size = ((IView)child).Measure(placed?.Width ?? widthConstraint, placed?.Height ?? heightConstraint);
+                    width = Math.Max(width, (placed is { } p && double.IsFinite(p.Right) ? p.X : 0) + size.Width);
+                    height = Math.Max(height, (placed is { } q && double.IsFinite(q.Bottom) ? q.Y : 0) + size.Height);
                 }
             }
 
@@ -75,7 +77,8 @@ namespace Syncfusion.Maui.Core
         }
 
         /// <summary>
-        /// Arranges every visible child over the whole bounds.
+        /// Arranges every visible child over the whole bounds, or at its absolute layout bounds where they are set
+        /// (with their proportional flags and automatic sizes, as an AbsoluteLayout places them).
         /// </summary>
         protected virtual Size ArrangeContent(Rect bounds)
         {
@@ -83,11 +86,33 @@ namespace Syncfusion.Maui.Core
             {
                 if (child.IsVisible)
                 {
-                    ((IView)child).Arrange(bounds);
+                    ((IView)child).Arrange(Placed(child, bounds) ?? bounds);
                 }
             }
 
             return bounds.Size;
+        }
+
+        /// <summary>
+        /// The place of a child whose absolute layout bounds are set, inside the given bounds; null for any other.
+        /// </summary>
+        private static Rect? Placed(View child, Rect bounds)
+        {
+            if (!child.IsSet(AbsoluteLayout.LayoutBoundsProperty))
+            {
+                return null;
+            }
+
+            Rect placed = AbsoluteLayout.GetLayoutBounds(child);
+            AbsoluteLayoutFlags flags = AbsoluteLayout.GetLayoutFlags(child);
+            IView view = child;
+            double width = placed.Width == AbsoluteLayout.AutoSize ? view.DesiredSize.Width
+                : flags.HasFlag(AbsoluteLayoutFlags.WidthProportional) ? placed.Width * bounds.Width : placed.Width;
+            double height = placed.Height == AbsoluteLayout.AutoSize ? view.DesiredSize.Height
+                : flags.HasFlag(AbsoluteLayoutFlags.HeightProportional) ? placed.Height * bounds.Height : placed.Height;
+            double x = flags.HasFlag(AbsoluteLayoutFlags.XProportional) ? (bounds.Width - width) * placed.X : placed.X;
+            double y = flags.HasFlag(AbsoluteLayoutFlags.YProportional) ? (bounds.Height - height) * placed.Y : placed.Y;
+            return new Rect(bounds.X + x, bounds.Y + y, width, height);
         }
 
         protected virtual void OnDraw(ICanvas canvas, RectF dirtyRect)

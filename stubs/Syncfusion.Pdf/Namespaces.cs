@@ -111,3 +111,31 @@ namespace Syncfusion.PdfViewer.Base.Searching
     {
     }
 }
+
+namespace Syncfusion.Pdf.Security.Cryptography
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Syncfusion.Pdf.Security.DataSign
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Syncfusion.Pdf.Security.DataSign.Pkcs
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Syncfusion.Pdf.Interactive.DigitalSignature
+{
+    internal static class NamespaceMarker
+    {
+    }
+}

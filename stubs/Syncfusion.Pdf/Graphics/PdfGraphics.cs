@@ -35,6 +35,14 @@ namespace Syncfusion.Pdf.Graphics
         }
 
         /// <summary>
+        /// Draws the text in the rectangle, from its top, left aligned.
+        /// </summary>
+        public void DrawString(string s, PdfFont font, PdfBrush brush, RectangleF layoutRectangle)
+        {
+            this.DrawString(s, font, brush, layoutRectangle, null!);
+        }
+
+        /// <summary>
         /// Draws the text in the rectangle, from its top, each line aligned as the format says; what leaves the
         /// rectangle is clipped.
         /// </summary>

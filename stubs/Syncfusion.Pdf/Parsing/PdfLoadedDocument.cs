@@ -164,6 +164,7 @@ namespace Syncfusion.Pdf.Parsing
                 PdfAnnotationWriter.Write(this, document);
                 this.OnSaving(document);
                 document.Save(stream, false);
+                this.OnSaved(stream);
             }
         }
 
