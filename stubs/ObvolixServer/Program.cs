@@ -1,7 +1,9 @@
 // Stands in for the Obvolix app's server (the base address written in LoadingPage.xaml.cs and App.BaseUrl).
 // Sign-in (/api-token-auth/) is a plain stand-in: it signs in any user name with any password and gives
 // that user one token. /api/sync/push/ and /api/sync/pull/ keep each user's pushed rows in memory and give
-// back the rows changed since a time. Start: dotnet run --project stubs/ObvolixServer [-- --urls URL]
+// back the rows changed since a time. Lessons, lesson resources and print templates are served from the files of
+// the data folder (Content.cs).
+// Start: dotnet run --project stubs/ObvolixServer [-- --urls URL] [--data FOLDER]
 using System.Collections.Concurrent;
 using System.Text.Json;
 
@@ -27,6 +29,7 @@ public static class Server
         var builder = WebApplication.CreateBuilder(args ?? []);
         if (builder.Configuration["urls"] == null)
             builder.WebHost.UseUrls(url);
+        builder.Services.AddSingleton<Subscribers>();
         var app = builder.Build();
 
         var tokens = new ConcurrentDictionary<string, string>();          // user name -> token
@@ -87,6 +90,8 @@ public static class Server
             return Results.Ok(new { count = changed.Count, next, previous = (string?)null, results });
         });
 
+        var data = builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "data");
+        Content.Map(app, UserOf, data);
         return app;
     }
 }
