@@ -2,7 +2,7 @@
 // Sign-in (/api-token-auth/) is a plain stand-in: it signs in any user name with any password and gives
 // that user one token. /api/sync/push/ and /api/sync/pull/ keep each user's pushed rows in memory and give
 // back the rows changed since a time. Lessons, lesson resources and print templates are served from the files of
-// the data folder (Content.cs).
+// the data folder (Content.cs); the AI service is a plain stand-in (Assistant.cs).
 // Start: dotnet run --project stubs/ObvolixServer [-- --urls URL] [--data FOLDER]
 using System.Collections.Concurrent;
 using System.Text.Json;
@@ -92,6 +92,7 @@ public static class Server
 
         var data = builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "data");
         Content.Map(app, UserOf, data);
+        Assistant.Map(app, UserOf, data);
         return app;
     }
 }
