@@ -27,6 +27,7 @@ static class Essentials
         Set(typeof(TextToSpeech), "SetDefault", new NoticeTextToSpeech(host));
         Set(typeof(Connectivity), "SetCurrent", new LoopbackConnectivity());
         Set(typeof(FileSystem), "SetCurrent", new DataFileSystem(host.DataDir));
+        Images.Install();
         if (!permissionsPatched)
         {
             // Permissions.CheckStatusAsync<T>() is `new T().CheckStatusAsync()`: no setter exists, so the platform
