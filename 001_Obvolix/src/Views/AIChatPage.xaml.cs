@@ -9,11 +9,9 @@ namespace Obvolix.Views;
 /// </summary>
 public partial class AIChatPage : ContentPage
 {
-    /// <summary>
-    /// Sets no BindingContext; the XAML bindings expect an AIChatViewModel.
-    /// </summary>
     public AIChatPage()
     {
         InitializeComponent();
+        BindingContext = new AIChatViewModel();
     }
 }

@@ -8,6 +8,7 @@ public partial class HtmlTemplatesPage : ContentPage
     public HtmlTemplatesPage()
     {
         InitializeComponent();
+        BindingContext = new HtmlTemplatesViewModel();
     }
 
     protected override async void OnAppearing()

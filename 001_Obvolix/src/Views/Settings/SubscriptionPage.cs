@@ -4,12 +4,10 @@ namespace Obvolix.Views.Settings
 {
     public partial class SubscriptionPage : ContentPage
     {
-        /// <summary>
-        /// Sets no BindingContext; bindings expect a SubscriptionViewModel set elsewhere.
-        /// </summary>
         public SubscriptionPage()
         {
             InitializeComponent();
+            BindingContext = new ViewModels.SubscriptionViewModel();
         }
     }
 }
