@@ -205,7 +205,7 @@ namespace Obvolix.ViewModels
             await Shell.Current.Navigation.PushAsync(page);
         }
 
-        public async void OnAppearing()
+        public override async Task OnAppearing()
         {
             if (Exam != null && Exam.Id != Guid.Empty)
             {
