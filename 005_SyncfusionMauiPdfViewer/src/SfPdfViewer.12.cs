@@ -628,10 +628,16 @@ namespace Syncfusion.Maui.PdfViewer
                     // imported values, so those writes are not recorded one by one. The single
                     // FormFieldEditCommand below covers them all.
                     annotationsLoader.FormFieldPropertyChanged -= AnnotationsLoader_FormFieldPropertyChanged;
-                    annotationsLoader.ImportFormData(stream, dataFormat, continueImportOnError, cancellationToken);
-                    // The handler is attached again right after the import, so later edits by the
-                    // user are tracked as usual.
-                    annotationsLoader.FormFieldPropertyChanged += AnnotationsLoader_FormFieldPropertyChanged;
+                    try
+                    {
+                        annotationsLoader.ImportFormData(stream, dataFormat, continueImportOnError, cancellationToken);
+                    }
+                    finally
+                    {
+                        // The handler is attached again right after the import, also one that fails, so later
+                        // edits by the user are tracked as usual.
+                        annotationsLoader.FormFieldPropertyChanged += AnnotationsLoader_FormFieldPropertyChanged;
+                    }
                 }
 
 

@@ -177,7 +177,8 @@ namespace Syncfusion.Maui.PdfViewer
 
         /// <summary>
         /// A signature drawn for a field becomes the field's signature, an ink on the field's page that the field fits
-        /// into its box; another becomes the one a tap on a page adds, kept in the list while signatures are saved.
+        /// into its box (the viewer adds it to the page as the field's signature changes); another becomes the one a tap
+        /// on a page adds, kept in the list while signatures are saved.
         /// </summary>
         private void PadDialog_SignatureCreated(object? sender, EventArgs e)
         {
@@ -186,7 +187,7 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
             }
 
-            if (signatureFieldToSign != null && Parent is SfPdfViewer pdfViewer)
+            if (signatureFieldToSign != null && Parent is SfPdfViewer)
             {
                 var ink = new InkAnnotation(item.Ink.PointsCollection.Select(stroke => new List<float>(stroke)).ToList(), signatureFieldToSign.PageNumber)
                 {
@@ -194,7 +195,6 @@ namespace Syncfusion.Maui.PdfViewer
                     BorderWidth = item.Ink.BorderWidth,
                 };
                 signatureFieldToSign.Signature = ink;
-                pdfViewer.AddAnnotation(ink);
                 SignatureCreated?.Invoke(this, new SignatureCreationCompletedEventArgs(ink, false));
             }
             else
