@@ -1,8 +1,8 @@
 // Stands in for the printer on the platforms other than Windows: this build runs where no printer device exists, so the
 // print job goes to a plain printer stand-in. As the Windows print service does, it renders each page through part
-// 002's PdfToImageConverter at the print quality's scale; the printer receives the page images, which it puts into its
-// output folder (Printer, in the app's cache folder), and reports the completion to the viewer: Success when every page
-// was received, Cancelled when none could be.
+// 002's PdfToImageConverter at the print quality's scale; the printer receives the page images of a job, a folder of
+// them put into its output folder (Printer, in the app's cache folder) once all are rendered, and the completion is
+// reported to the viewer: Success when pages were printed, Cancelled when none could be.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -60,11 +60,13 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
-        /// Renders the pages and puts each image into a new job folder of the printer; returns the number of pages printed.
+        /// Renders the pages into a new job folder and hands it to the printer when all are there; returns the number of
+        /// pages printed.
         /// </summary>
         private static int PrintPages(Stream documentStream, int pageCount, float scaleFactor)
         {
-            string job = Path.Combine(OutputFolder, DateTime.Now.ToString("yyyyMMdd-HHmmss-fff"));
+            string name = DateTime.Now.ToString("yyyyMMdd-HHmmss-fff");
+            string job = Path.Combine(OutputFolder, "." + name);
             Directory.CreateDirectory(job);
             int printed = 0;
             using var converter = new Syncfusion.Maui.PdfToImageConverter.PdfToImageConverter(documentStream);
@@ -79,6 +81,11 @@ namespace Syncfusion.Maui.PdfViewer
                 using FileStream file = File.Create(Path.Combine(job, $"page-{i + 1}.png"));
                 page.CopyTo(file);
                 printed++;
+            }
+
+            if (printed > 0)
+            {
+                Directory.Move(job, Path.Combine(OutputFolder, name));
             }
 
             return printed;

@@ -27,6 +27,7 @@ public sealed class PlatformHost : IDisposable
     Thread? thread;
     MauiContext? mauiContext;
     Window? window;
+    Printer? printer;
     string lastScreen = "";
 
     /// <summary>The folder that holds all the app's files: HOME, Documents, local app data, preferences.</summary>
@@ -61,6 +62,7 @@ public sealed class PlatformHost : IDisposable
         Invoke(() =>
         {
             Essentials.Install(this);
+            printer = new Printer(this, FileSystem.Current.CacheDirectory);
             DispatcherProvider.SetCurrent(new QueueDispatcherProvider(new QueueDispatcher(context), context));
             var mauiApp = createApp();
             mauiContext = new MauiContext(new PlatformServices(mauiApp.Services, this));
@@ -86,6 +88,7 @@ public sealed class PlatformHost : IDisposable
                 ((IWindow)window).Destroying();
                 return 0;
             });
+        printer?.Dispose();
         context.Stop();
         thread?.Join(TimeSpan.FromSeconds(5));
         Console.SetOut(output);
