@@ -1,11 +1,5 @@
-using MauiPlatform;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
-using Obvolix.Models;
-using Obvolix.Services;
-using Obvolix.ViewModels;
-using Obvolix.Views;
-using Xunit;
 
 namespace Obvolix.Tests;
 
@@ -14,77 +8,24 @@ namespace Obvolix.Tests;
 /// (job 29), print templates and subscription (job 32), and the AI paths of jobs 7, 19, 20, 23, 27 and 28 up to
 /// their save step.
 /// </summary>
-public class AiServerTests : IDisposable
+public class AiServerTests : AppTestHost
 {
-    readonly WebApplication server = ObvolixServer.Server.Create("http://127.0.0.1:0");
-    PlatformHost? host;
-
-    static readonly Lazy<string> SetUp = new(() =>
-    {
-        var dir = NewDataDir();
-        using var host = new PlatformHost(dir);
-        host.Start(MauiProgram.CreateMauiApp);
-        Assert.True(host.WaitFor(() => host.CurrentPage is FirstLunchWizard));
-        var year = host.Invoke(Tools.EnsureAnneeAsync);
-        Assert.True(host.WaitFor(() => year.IsCompleted));
-        host.Invoke(() => Settings.SetInfoAsync(Settings.InfoType.Matiere, "الرياضيات")).Wait();
-        Preferences.Set("IsFirstLaunchDone", true);
-        return dir;
-    });
+    readonly WebApplication server;
 
     public AiServerTests()
     {
-        server.StartAsync().Wait();
-        Environment.SetEnvironmentVariable("OBVOLIX_SERVER", server.Urls.First() + "/");
+        server = StartServer();
+        settle = 200;
     }
-
-    public void Dispose()
-    {
-        host?.Dispose();
-        Environment.SetEnvironmentVariable("OBVOLIX_SERVER", null);
-        server.StopAsync().Wait();
-    }
-
-    static string NewDataDir() => Path.Combine(Path.GetTempPath(), "obvolix-tests", Guid.NewGuid().ToString("N"));
 
     static string Sample(string name) => Path.Combine(AppContext.BaseDirectory, "samples", name);
 
     /// <summary>A copy of an app set up (a school year, mathematics taught), started, signed in as amina, at home.</summary>
-    PlatformHost Start()
+    void Start()
     {
-        var dir = NewDataDir();
-        foreach (var file in Directory.GetFiles(SetUp.Value, "*", SearchOption.AllDirectories))
-        {
-            var copy = Path.Combine(dir, Path.GetRelativePath(SetUp.Value, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy)!);
-            File.Copy(file, copy);
-        }
-        host = new PlatformHost(dir);
-        host.Start(MauiProgram.CreateMauiApp);
-        Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage { BindingContext: AboutViewModel { IsBusy: false } home } && home.LastLoad > DateTime.MinValue));
-        host.Invoke(() => { SyncService.Instance.ResetLastSync(); return 0; });
-        Assert.True(Run(() => ApiRouterService.Instance.LoginAsync("amina", "secret")));
-        Assert.True(host.WaitFor(() => !SyncService.Instance.IsSyncing));
-        Thread.Sleep(200);
-        return host;
+        StartAtHome(CopyOf(SetUp.Value));
+        SignIn();
     }
-
-    /// <summary>Carries out a command once what it names is on screen; fails on its complaint.</summary>
-    void Do(string command)
-    {
-        string? complaint = null;
-        Assert.True(host!.WaitFor(() => (complaint = host.Execute(command)) == null, 20), complaint);
-        Thread.Sleep(200);
-    }
-
-    T Run<T>(Func<Task<T>> work)
-    {
-        var task = host!.Invoke(work);
-        Assert.True(host.WaitFor(() => task.IsCompleted));
-        return task.Result;
-    }
-
-    bool Shows(string text, int seconds = 20) => host!.WaitFor(() => host.Dump().Contains(text), seconds);
 
     /// <summary>A class 1م1 of two pupils and two lessons of its level, as the classes and lessons pages store them.</summary>
     (Classe Classe, Cours Lesson) School()
@@ -106,16 +47,16 @@ public class AiServerTests : IDisposable
         Start();
         School();
         Do("tap \uF2BD");
-        Assert.True(host!.WaitFor(() => host.CurrentPage is AIChatPage));
+        Assert.True(host.WaitFor(() => host.CurrentPage is AIChatPage));
         var chat = (AIChatViewModel)host.Invoke(() => host.CurrentPage!.BindingContext);
         Do("tap \uF1D8");
         Assert.Single(host.Invoke(() => chat.ChatObjects.ToList()));  // nothing typed: nothing is sent
         Do("fill Entry=كم عدد التلاميذ؟");
         Do("tap \uF1D8");
-        Assert.True(Shows("جواباً عن «كم عدد التلاميذ؟»: العدد: 2"));
+        Shows("جواباً عن «كم عدد التلاميذ؟»: العدد: 2");
         Do("fill Entry=من هم التلاميذ؟");
         Do("tap \uF1D8");
-        Assert.True(Shows("وجدت 2 سجلات"));
+        Shows("وجدت 2 سجلات");
         Assert.Contains("Nom: زروقي، Prenom: ليلى", host.Dump());
         Assert.Empty(host.Errors);
     }
@@ -125,19 +66,15 @@ public class AiServerTests : IDisposable
     {
         Start();
         var (classe, _) = School();
-        // The timetable numbers the days from Sunday = 1 to Thursday = 5; the home page looks up 0 on the weekend.
-        var today = DateTime.Today.DayOfWeek;
-        Run(new Emploie { idclace = classe.Id, jour = today > DayOfWeek.Thursday ? 0 : (int)today + 1, heure = 1 }.InsertAsync);
-        Do("tap الدروس");  // the home page shows today's lessons when shown again
-        Do("back");
+        AddSessionToday(classe);
         Do("tap السنة الأولى - القسم 1");
-        Assert.True(Shows("الأعداد الطبيعية والأعداد العشرية"));
+        Shows("الأعداد الطبيعية والأعداد العشرية");
         Do("tap الموارد");
-        Assert.True(Shows("يجب أن تكون مشتركاً للوصول إلى الموارد التعليمية."));
+        Shows("يجب أن تكون مشتركاً للوصول إلى الموارد التعليمية.");
         server.Services.GetRequiredService<ObvolixServer.Subscribers>().Add("amina");
         Do("tap تحديث");
-        Assert.True(Shows("بطاقة الدرس: الأعداد العشرية"));
-        Assert.Contains("المنهاج: السنة الأولى متوسط", host!.Dump());
+        Shows("بطاقة الدرس: الأعداد العشرية");
+        Assert.Contains("المنهاج: السنة الأولى متوسط", host.Dump());
         Assert.DoesNotContain("ورقة عمل", host.Dump());  // another lesson's resource
         Do("tap بطاقة الدرس: الأعداد العشرية");
         var saved = Path.Combine(FileSystem.AppDataDirectory, "saved_cours_resources", "nombres-decimaux.pdf");
@@ -151,10 +88,10 @@ public class AiServerTests : IDisposable
         Start();
         Do("tap ⚙");
         Do("tap قوالب الطباعة (HTML)");
-        Assert.True(Shows("التوزيع السنوي: بترويسة المؤسسة"));
-        Assert.Contains("مذكرة درس: النموذج الرسمي", host!.Dump());
+        Shows("التوزيع السنوي: بترويسة المؤسسة");
+        Assert.Contains("مذكرة درس: النموذج الرسمي", host.Dump());
         Do("tap التوزيع السنوي: بترويسة المؤسسة");
-        Assert.True(Shows("إمضاء المدير"));
+        Shows("إمضاء المدير");
         Do("tap Set as default");
         Do("answer موافق");
         Assert.Equal(4, Preferences.Get("SelectedPlanAnnuelTemplateId", 0));
@@ -162,11 +99,11 @@ public class AiServerTests : IDisposable
         Do("back");
         Do("tap الاشتراك والترقية");
         Do("tap Redeem");
-        Assert.True(Shows("يرجى إدخال رمز التفعيل أولاً."));
+        Shows("يرجى إدخال رمز التفعيل أولاً.");
         Do("answer حسناً");
         Do("fill Entry=OBV-2026-PRO");
         Do("tap Redeem");
-        Assert.True(Shows("رمز التفعيل غير صالح."));
+        Shows("رمز التفعيل غير صالح.");
         Assert.Contains("حساب مجاني (FREE)", host.Dump());
         Assert.Null(Run(BaseModel<UserProfile>.GetDataAsync).Single().SubscriptionType);
     }
@@ -179,7 +116,7 @@ public class AiServerTests : IDisposable
         Do("tap قوائم التلاميذ");
         Do("tap من صورة القائمة");
         Do("answer " + Sample("pupils.png"));
-        Assert.True(Shows("تمت إضافة 3 تلميذ", 90), host!.Dump());
+        Shows("تمت إضافة 3 تلميذ", 90);
         var pupils = Run(() => BaseModel<Eleve>.WhereAsync(e => e.idClasse == classe.Id));
         var amina = pupils.Single(e => e.Nom == "بن علي");
         Assert.Equal(("أمينة", Sexe.Femelle, new DateTime(2011, 3, 4)), (amina.Prenom, amina.Sexe, amina.DateNais));
@@ -196,9 +133,9 @@ public class AiServerTests : IDisposable
         Do("tap جدول التوقيت");
         Do("tap من صورة");
         Do("answer " + Sample("timetable.png"));
-        Assert.True(Shows("القسم '2م1' غير موجود", 90), host!.Dump());
+        Shows("القسم '2م1' غير موجود", 90);
         Do("answer نعم");
-        Assert.True(Shows("لقم تم التحميل"));
+        Shows("لقم تم التحميل");
         var sessions = Run(BaseModel<Emploie>.GetDataAsync);
         Assert.Equal(5, sessions.Count);
         Assert.Contains(sessions, s => (s.jour, s.heure, s.groupe, s.idclace) == (1, 1, 0, classe.Id));
@@ -219,10 +156,10 @@ public class AiServerTests : IDisposable
         Do("tap الملاحظات البيداغوجية");
         Do("tap توليد الملاحظات");
         Do("tap توليد");
-        Assert.True(Shows("تم توليد التقديرات"));
+        Shows("تم توليد التقديرات");
         Do("answer موافق");
         Do("tap حفظ");
-        Assert.True(Shows("تم حفظ جميع التقديرات"));
+        Shows("تم حفظ جميع التقديرات");
         var notes = Run(BaseModel<Note>.GetDataAsync);
         string? Remark(Note n) => new[] { n.ObsT1, n.ObsT2, n.ObsT3 }.Single(o => !string.IsNullOrEmpty(o));
         Assert.Equal("نتائج ممتازة، واصل", Remark(notes.Single(n => n.ideleve == samir.Id)));
@@ -236,20 +173,20 @@ public class AiServerTests : IDisposable
         Do("tap الدروس");
         Do("tap تحميل الدروس");
         Do("tap إعادة جلب");
-        Assert.True(Shows("المستقيمات المتعامدة والمتوازية"));
+        Shows("المستقيمات المتعامدة والمتوازية");
         Do("tap حفظ جميع الدروس");
-        Assert.True(host!.WaitFor(() => host.CurrentPage is CoursPage));
+        Assert.True(host.WaitFor(() => host.CurrentPage is CoursPage));
         var lessons = Run(BaseModel<Cours>.GetDataAsync);
         Assert.Equal([1, 2, 3], lessons.Select(c => c.num).Order());
         Assert.Equal(8, Run(BaseModel<DetailCours>.GetDataAsync).Count);
         Do("tap إضافة درس");
         Do("fill العنوان=الكسور");
         Do("tap تحسين بالذكاء الاصطناعي");
-        Assert.True(Shows("يرجى كتابة تعليمات التعديل أولاً"));
+        Shows("يرجى كتابة تعليمات التعديل أولاً");
         Do("answer موافق");
         Do("fill طلب للذكاء الاصطناعي=تمرين عن تبسيط الكسور");
         Do("tap تحسين بالذكاء الاصطناعي");
-        Assert.True(Shows("تمرين عن تبسيط الكسور"));
+        Shows("تمرين عن تبسيط الكسور");
         Do("tap حفظ");
         Assert.True(host.WaitFor(() => host.CurrentPage is CoursPage));
         var revised = Run(() => BaseModel<Cours>.WhereAsync(c => c.titre == "الكسور")).Single();
@@ -266,12 +203,12 @@ public class AiServerTests : IDisposable
         Do("tap التوزيع السنوي");
         Do("tap توليد");
         Do("tap توليد");
-        Assert.True(Shows("كم أسبوعاً يشمل التوزيع السنوي لمادة الرياضيات؟"));
+        Shows("كم أسبوعاً يشمل التوزيع السنوي لمادة الرياضيات؟");
         Do("fill إجابة أخرى=4");
         Do("tap متابعة");
-        Assert.True(Shows("الأسبوع 4"));
+        Shows("الأسبوع 4");
         Do("tap حفظ");
-        Assert.True(host!.WaitFor(() => Run(BaseModel<PlanAnnuel>.GetDataAsync).Count == 4));
+        Assert.True(host.WaitFor(() => Run(BaseModel<PlanAnnuel>.GetDataAsync).Count == 4));
         var plan = Run(BaseModel<PlanAnnuel>.GetDataAsync).OrderBy(p => p.semaine).ToList();
         Assert.Equal([1, 2, 3, 4], plan.Select(p => p.semaine));
         Assert.Contains(plan[0].Activites, a => a.value == "الأعداد الطبيعية والأعداد العشرية");
@@ -287,15 +224,15 @@ public class AiServerTests : IDisposable
         Do("tap إضافة تقويم");
         Do("tap توليد بالذكاء الاصطناعي");
         Do("tap توليد");
-        Assert.True(Shows("الرجاء اختيار درس واحد على الأقل."));
+        Shows("الرجاء اختيار درس واحد على الأقل.");
         Do("answer موافق");
         Do("tap الأعداد الطبيعية والأعداد العشرية");
         Do("tap توليد");
         Do("fill ما مستوى صعوبة الاختبار في مادة الرياضيات؟=صعب");
         Do("tap متابعة");
-        Assert.True(Shows("مستوى صعب"));
+        Shows("مستوى صعب");
         Do("tap حفظ");
-        Assert.True(host!.WaitFor(() => Run(BaseModel<Exam>.GetDataAsync).Count == 1));
+        Assert.True(host.WaitFor(() => Run(BaseModel<Exam>.GetDataAsync).Count == 1));
         var exam = Run(BaseModel<Exam>.GetDataAsync).Single();
         Assert.Contains("الجزء الصحيح والجزء العشري", exam.examContent);
         Assert.Contains("20 نقاط", exam.examContent);

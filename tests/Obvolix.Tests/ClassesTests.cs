@@ -1,91 +1,38 @@
 using ClosedXML.Excel;
-using MauiPlatform;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
-using Obvolix.Models;
-using Obvolix.Services;
-using Obvolix.ViewModels;
-using Obvolix.Views;
-using Xunit;
 
 namespace Obvolix.Tests;
 
 /// <summary>Home, classes, pupils, groups, import and seating plan (jobs 5-10), driven through the screens.</summary>
-public class ClassesTests : IDisposable
+public class ClassesTests : AppTestHost
 {
-    readonly WebApplication server = ObvolixServer.Server.Create("http://127.0.0.1:0");
     /// <summary>"METHOD path length" of each request the server got.</summary>
     readonly List<string> requests = [];
-    PlatformHost host = null!;
     /// <summary>While set, the server holds each push until it is completed.</summary>
     TaskCompletionSource? pushGate;
 
     public ClassesTests()
     {
+        var server = ObvolixServer.Server.Create("http://127.0.0.1:0");
         server.Use(async (context, next) =>
         {
             lock (requests) requests.Add($"{context.Request.Method} {context.Request.Path} {context.Request.ContentLength}");
             if (context.Request.Path == "/api/sync/push/" && pushGate is { } gate) await gate.Task;
             await next(context);
         });
-        server.StartAsync().Wait();
-        Environment.SetEnvironmentVariable("OBVOLIX_SERVER", server.Urls.First() + "/");
-    }
-
-    public void Dispose()
-    {
-        // The sync service is one per process: no sync is left running, nor any user signed in, for the next test.
-        host?.WaitFor(() => !SyncService.Instance.IsSyncing);
-        host?.Dispose();
-        ApiRouterService.Instance.AuthToken = string.Empty;
-        Environment.SetEnvironmentVariable("OBVOLIX_SERVER", null);
-        server.StopAsync().Wait();
+        StartServer(server);
     }
 
     /// <summary>
     /// Starts the app in a new data folder set up as the wizard leaves it (a school year, mathematics), with
     /// what <paramref name="data"/> stores, and waits for the home page.
     /// </summary>
-    void Start(Func<Task>? data = null)
+    void Start(Func<Task>? data = null) => StartAtHome(SetUpDataDir(async () =>
     {
-        var dir = Path.Combine(Path.GetTempPath(), "obvolix-tests", Guid.NewGuid().ToString("N"));
-        using (var first = new PlatformHost(dir))
-        {
-            first.Start(MauiProgram.CreateMauiApp);
-            Assert.True(first.WaitFor(() => first.CurrentPage is FirstLunchWizard));
-            var done = first.Invoke(async () =>
-            {
-                await Tools.EnsureAnneeAsync();
-                await Settings.SetInfoAsync(Settings.InfoType.Matiere, "الرياضيات");
-                if (data != null) await data();
-            });
-            Assert.True(first.WaitFor(() => done.IsCompleted));
-            Assert.True(done.IsCompletedSuccessfully, done.Exception?.ToString());
-            Preferences.Set("IsFirstLaunchDone", true);
-        }
-        host = new PlatformHost(dir);
-        host.Start(MauiProgram.CreateMauiApp);
-        Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage && !SyncService.Instance.IsSyncing));
-        host.Invoke(() => { SyncService.Instance.ResetLastSync(); return 0; });
-    }
-
-    /// <summary>Shell drops a navigation asked for while another one is still going on (AppShell.OnNavigating).</summary>
-    static readonly System.Reflection.FieldInfo navigating = typeof(AppShell).GetField("isNavigating", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!;
-
-    /// <summary>Waits for the shell to finish navigating, carries out a command, then waits until the screen shows the text.</summary>
-    void Do(string command, string shows = "")
-    {
-        Assert.True(host.WaitFor(() => !(bool)navigating.GetValue(Shell.Current)!));
-        Assert.Null(host.Execute(command));
-        Assert.True(host.WaitFor(() => host.Dump().Contains(shows), 15), $"after \"{command}\" no \"{shows}\" in:\n{host.Dump()}");
-    }
-
-    T Run<T>(Func<Task<T>> work)
-    {
-        var task = host.Invoke(work);
-        Assert.True(host.WaitFor(() => task.IsCompleted));
-        return task.Result;
-    }
+        await TeachMathematics();
+        if (data != null) await data();
+    }));
 
     static async Task<Classe> NewClasse(int niveau, int num, params (string Nom, Sexe Sexe, int Groupe)[] eleves)
     {
@@ -101,7 +48,7 @@ public class ClassesTests : IDisposable
     /// <summary>The ministry platform's pupil list: one sheet per class, a title row, then the header and the pupils.</summary>
     static string MinistryFile(params (string Classe, string[][] Eleves)[] sheets)
     {
-        var path = Path.Combine(Path.GetTempPath(), "obvolix-tests", Guid.NewGuid().ToString("N") + ".xlsx");
+        var path = NewDataDir() + ".xlsx";
         Directory.CreateDirectory(Path.GetDirectoryName(path)!);
         using var book = new XLWorkbook();
         foreach (var (classe, eleves) in sheets)
@@ -211,7 +158,7 @@ public class ClassesTests : IDisposable
         Do("tap من صورة القائمة", "تسجيل الدخول");
         Do("back", "ClasseElevePage");
 
-        Assert.True(Run(() => ApiRouterService.Instance.LoginAsync("amina", "secret")));
+        SignIn();
         Do("tap من صورة القائمة", "photo picker");
         Do("answer " + photo, "? alert");
         lock (requests) Assert.Contains("POST /api/ai/ask-image-eleves/", string.Join("\n", requests));
@@ -280,11 +227,10 @@ public class ClassesTests : IDisposable
     public void ImportWhileSignedInKeepsEveryPupilAndSeatThroughTheSyncs()
     {
         Start();
-        Assert.True(Run(() => ApiRouterService.Instance.LoginAsync("amina", "secret")));
-        Assert.True(host.WaitFor(() => !SyncService.Instance.IsSyncing));
+        SignIn();
         var rows = Enumerable.Range(0, 15).Select(i => new[] { $"{300 + i}", $"لقب{i:D2}", "اسم", "2013-01-01", i % 2 == 0 ? "ذكر" : "أنثى" }).ToArray();
         Import(MinistryFile(("3م1", rows[..8]), ("3م2", rows[8..])), "تم تحميل 15 تلميذ");
-        Assert.True(host.WaitFor(() => !SyncService.Instance.IsSyncing));
+        WaitForSyncs();
         Assert.True(Run(() => SyncService.Instance.SyncDataAsync()));
         var eleves = Eleves();
         Assert.Equal(15, eleves.Count);
@@ -298,8 +244,7 @@ public class ClassesTests : IDisposable
     {
         Start();
         var eleve = new Eleve { Nom = "سعدي" };
-        Assert.True(Run(() => ApiRouterService.Instance.LoginAsync("amina", "secret")));
-        Assert.True(host.WaitFor(() => !SyncService.Instance.IsSyncing));
+        SignIn();
         Run(() => App.Database.InsertItemAsync(eleve)); // with no mark row, which would start a sync
 
         // The pupil moves while its row is on the way: the pull that follows brings back the row as sent.
@@ -352,6 +297,7 @@ public class ClassesTests : IDisposable
         Do("tap أمين", "= checked");
         Do("tap جمال");
         Assert.True(host.WaitFor(() => Seat("أمين") == (0, 1, 0) && Seat("جمال") == (0, 0, 0)));
+        Assert.True(host.WaitFor(() => host.CurrentPage!.BindingContext is SiteViewModel { IsBusy: false })); // the seats shown again
         Do("tap بشرى", "= checked");
         Do("tap — #1");
         Assert.True(host.WaitFor(() => Seat("بشرى") == (1, 0, 1)));

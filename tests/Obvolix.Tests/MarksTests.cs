@@ -1,11 +1,4 @@
-using System.Reflection;
 using ClosedXML.Excel;
-using MauiPlatform;
-using Obvolix.Models;
-using Obvolix.Services;
-using Obvolix.ViewModels;
-using Obvolix.Views;
-using Xunit;
 
 namespace Obvolix.Tests;
 
@@ -13,79 +6,31 @@ namespace Obvolix.Tests;
 /// Marks and remarks (jobs 11-19) through the home page's buttons and the settings, on a set-up app: a school
 /// year, the subject, class 1م1 with three pupils, two assessment activities and two remark bands.
 /// </summary>
-public class MarksTests : IDisposable
+public class MarksTests : AppTestHost
 {
     static readonly string[] TermNames = ["الفصل الأول", "الفصل الثاني", "الفصل الثالث"];
-    static readonly Lazy<string> SetUp = new(MakeSetUp);
-    readonly PlatformHost host;
+    static readonly Lazy<string> SetUpClass = new(() => SetUpDataDir(async () =>
+    {
+        await TeachMathematics();
+        await Tools.getMatieres();
+        var classe = new Classe { Niveau = 1, Num = 1 };
+        await classe.InsertAsync();
+        foreach (var (num, nom, prenom) in new[] { ("1001", "بوزيد", "سارة"), ("1002", "خالدي", "يوسف"), ("1003", "عمراني", "ليلى") })
+            await new Eleve { NumInsNat = num, Nom = nom, Prenom = prenom, idClasse = classe.Id, Groupe = 1 }.InsertAsync();
+        await new ObsNoteStatic { observation = "المشاركة", maxnote = 3 }.InsertAsync();
+        await new ObsNoteStatic { observation = "الواجب المنزلي", maxnote = 5 }.InsertAsync();
+        await new ObservationPedago { from = 0, to = 9.99f, observation = "عليه بمضاعفة الجهد" }.InsertAsync();
+        await new ObservationPedago { from = 10, to = 20, observation = "نتائج حسنة" }.InsertAsync();
+    }));
 
     public MarksTests()
     {
         Environment.SetEnvironmentVariable("OBVOLIX_SERVER", "http://127.0.0.1:9/"); // nothing listens there
-        var dir = NewDataDir();
-        foreach (var file in Directory.GetFiles(SetUp.Value, "*", SearchOption.AllDirectories))
-        {
-            var target = Path.Combine(dir, Path.GetRelativePath(SetUp.Value, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target)!);
-            File.Copy(file, target);
-        }
-        host = new PlatformHost(dir);
-        host.Start(MauiProgram.CreateMauiApp);
-        Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage));
+        StartAtHome(CopyOf(SetUpClass.Value));
     }
-
-    public void Dispose()
-    {
-        host.Dispose();
-        Environment.SetEnvironmentVariable("OBVOLIX_SERVER", null);
-    }
-
-    static string NewDataDir() => Path.Combine(Path.GetTempPath(), "obvolix-tests", Guid.NewGuid().ToString("N"));
-
-    static string MakeSetUp()
-    {
-        var dir = NewDataDir();
-        using var host = new PlatformHost(dir);
-        host.Start(MauiProgram.CreateMauiApp);
-        Assert.True(host.WaitFor(() => host.CurrentPage is FirstLunchWizard));
-        var done = host.Invoke(async () =>
-        {
-            await Tools.EnsureAnneeAsync();
-            await Settings.SetInfoAsync(Settings.InfoType.Matiere, "الرياضيات");
-            await Tools.getMatieres();
-            var classe = new Classe { Niveau = 1, Num = 1 };
-            await classe.InsertAsync();
-            foreach (var (num, nom, prenom) in new[] { ("1001", "بوزيد", "سارة"), ("1002", "خالدي", "يوسف"), ("1003", "عمراني", "ليلى") })
-                await new Eleve { NumInsNat = num, Nom = nom, Prenom = prenom, idClasse = classe.Id, Groupe = 1 }.InsertAsync();
-            await new ObsNoteStatic { observation = "المشاركة", maxnote = 3 }.InsertAsync();
-            await new ObsNoteStatic { observation = "الواجب المنزلي", maxnote = 5 }.InsertAsync();
-            await new ObservationPedago { from = 0, to = 9.99f, observation = "عليه بمضاعفة الجهد" }.InsertAsync();
-            await new ObservationPedago { from = 10, to = 20, observation = "نتائج حسنة" }.InsertAsync();
-        });
-        Assert.True(host.WaitFor(() => done.IsCompleted));
-        Preferences.Set("IsFirstLaunchDone", true);
-        return dir;
-    }
-
-    static readonly FieldInfo Navigating = typeof(AppShell).GetField("isNavigating", BindingFlags.NonPublic | BindingFlags.Instance)!;
-
-    /// <summary>
-    /// Carries out a typed command as soon as the screen allows it, once the shell has finished navigating (it drops
-    /// a navigation asked for before: a teacher waits for the page to settle).
-    /// </summary>
-    void Do(string command) => Assert.True(host.WaitFor(() => Shell.Current is AppShell shell && !(bool)Navigating.GetValue(shell)! && host.Execute(command) == null, 20), command + "\n" + host.Dump());
-
-    void Shows(string text) => Assert.True(host.WaitFor(() => host.Dump().Contains(text)), text + "\n" + host.Dump());
 
     /// <summary>Checks (from the test's thread) until the stored data holds what is expected.</summary>
     static bool Eventually(Func<bool> check) => SpinWait.SpinUntil(() => { Thread.Sleep(50); return check(); }, TimeSpan.FromSeconds(30));
-
-    T Run<T>(Func<Task<T>> work)
-    {
-        var task = host.Invoke(work);
-        Assert.True(host.WaitFor(() => task.IsCompleted));
-        return task.Result;
-    }
 
     /// <summary>The view model of the page on screen (or of the view a generated page wraps).</summary>
     T Screen<T>() where T : class

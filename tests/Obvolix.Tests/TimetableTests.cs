@@ -1,69 +1,23 @@
-using System.Reflection;
 using System.Text.Json;
-using MauiPlatform;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging;
-using Obvolix.Models;
-using Obvolix.Services;
-using Obvolix.Views;
 using SkiaSharp;
-using Xunit;
 
 namespace Obvolix.Tests;
 
 /// <summary>Timetable (job 20), calendar tabs (job 21) and school years (job 22), through the app's screens.</summary>
-public class TimetableTests : IDisposable
+public class TimetableTests : AppTestHost
 {
     /// <summary>A data folder set up once: a school year, classes 1م1 and 2م2, the first run done.</summary>
-    static readonly Lazy<string> SetUp = new(() =>
+    static readonly Lazy<string> SetUpClasses = new(() => SetUpDataDir(async () =>
     {
-        var dir = Path.Combine(Path.GetTempPath(), "obvolix-tests", Guid.NewGuid().ToString("N"));
-        using var host = new PlatformHost(dir);
-        host.Start(MauiProgram.CreateMauiApp);
-        Assert.True(host.WaitFor(() => host.CurrentPage is FirstLunchWizard));
-        var done = host.Invoke(async () =>
-        {
-            await Tools.EnsureAnneeAsync();
-            await new Classe { Niveau = 1, Num = 1 }.InsertAsync();
-            await new Classe { Niveau = 2, Num = 2 }.InsertAsync();
-        });
-        Assert.True(host.WaitFor(() => done.IsCompleted));
-        Preferences.Set("IsFirstLaunchDone", true);
-        return dir;
-    });
-
-    PlatformHost host = null!;
-
-    public void Dispose() => host?.Dispose();
+        await new Classe { Niveau = 1, Num = 1 }.InsertAsync();
+        await new Classe { Niveau = 2, Num = 2 }.InsertAsync();
+    }));
 
     /// <summary>The app started on a copy of the set-up folder, at its home page.</summary>
-    PlatformHost Start()
-    {
-        var dir = Path.Combine(Path.GetTempPath(), "obvolix-tests", Guid.NewGuid().ToString("N"));
-        foreach (var file in Directory.GetFiles(SetUp.Value, "*", SearchOption.AllDirectories))
-        {
-            var copy = Path.Combine(dir, Path.GetRelativePath(SetUp.Value, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy)!);
-            File.Copy(file, copy);
-        }
-        host = new PlatformHost(dir);
-        host.Start(MauiProgram.CreateMauiApp);
-        Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage && !(bool)Navigating.GetValue(Shell.Current)!));
-        return host;
-    }
-
-    /// <summary>The shell drops a navigation asked for while another one (with the page's loading) is still going.</summary>
-    static readonly FieldInfo Navigating = typeof(AppShell).GetField("isNavigating", BindingFlags.NonPublic | BindingFlags.Instance)!;
-
-    /// <summary>Carries out a command and waits until the screen shows each text (or, with "!", no longer shows it).</summary>
-    void Do(string command, params string[] until)
-    {
-        Assert.Null(host.Execute(command));
-        Assert.True(host.WaitFor(() => host.Dump() is var screen && until.All(t => screen.Contains(t.TrimStart('!')) != t.StartsWith('!'))
-                && !(Shell.Current is AppShell shell && (bool)Navigating.GetValue(shell)!)),
-            $"after {command}: {string.Join(", ", until)}\n{host.Dump()}");
-    }
+    void Start() => StartAtHome(CopyOf(SetUpClasses.Value));
 
     [Fact]
     public void TimetableShowsEachSessionEditsDeletesAndPrintsEveryPeriod()
@@ -91,7 +45,7 @@ public class TimetableTests : IDisposable
 
         Do("tap حذف #2", "هل تؤكدون حذف الحصة");
         Do("answer حذف", "!2م2");
-        Assert.Single(host.Invoke(() => Emploie.GetDataAsync()).Result);
+        Assert.Single(Run(Emploie.GetDataAsync));
         Assert.Empty(host.Errors);
     }
 
@@ -109,26 +63,17 @@ public class TimetableTests : IDisposable
             received = Math.Max(image.Width, image.Height);
             return Results.Json(Array.Empty<object>());
         });
-        server.StartAsync().Wait();
-        Environment.SetEnvironmentVariable("OBVOLIX_SERVER", server.Urls.First() + "/");
-        try
-        {
-            var photo = Path.Combine(Path.GetTempPath(), "obvolix-tests", Guid.NewGuid().ToString("N") + ".png");
-            using (var bitmap = new SKBitmap(1500, 800))
-            using (var file = File.Create(photo))
-                bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
-            Start();
-            Do("tap جدول التوقيت", "من صورة");
-            Do("tap من صورة", "photo picker");
-            Do("answer " + photo, "تم التحميل");
-            Assert.Equal(1024, received);
-            Assert.Empty(host.Errors);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("OBVOLIX_SERVER", null);
-            server.StopAsync().Wait();
-        }
+        StartServer(server);
+        var photo = NewDataDir() + ".png";
+        using (var bitmap = new SKBitmap(1500, 800))
+        using (var file = File.Create(photo))
+            bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
+        Start();
+        Do("tap جدول التوقيت", "من صورة");
+        Do("tap من صورة", "photo picker");
+        Do("answer " + photo, "تم التحميل");
+        Assert.Equal(1024, received);
+        Assert.Empty(host.Errors);
     }
 
     [Fact]
@@ -203,7 +148,7 @@ public class TimetableTests : IDisposable
         Do("tap 08:00 - 09:00", "رقم الحصة");
         Do("tap حفظ", "يرجى اختيار قسم");
         Do("answer موافق", "!يرجى اختيار قسم");
-        Assert.Empty(host.Invoke(() => Emploie.GetDataAsync()).Result);
+        Assert.Empty(Run(Emploie.GetDataAsync));
         Do("back", "إضافة حصة");
         Do("back", "الأرضية");
 
@@ -219,8 +164,8 @@ public class TimetableTests : IDisposable
         Do("tap إضافة", "تاريخ نهاية فترة الاختبارات");
         Do("fill تاريخ نهاية فترة الاختبارات=2020-01-01", "2020-01-01");
         Assert.Equal("\"حفظ\" is disabled", host.Execute("tap حفظ"));
-        Assert.Empty(host.Invoke(() => Vacance.GetDataAsync()).Result);
-        Assert.Empty(host.Invoke(() => PlanAnnuelExam.GetDataAsync()).Result);
+        Assert.Empty(Run(Vacance.GetDataAsync));
+        Assert.Empty(Run(PlanAnnuelExam.GetDataAsync));
         Assert.Empty(host.Errors);
     }
 }
