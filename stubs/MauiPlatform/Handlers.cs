@@ -1,6 +1,7 @@
 // Stands in for the MAUI platform (the host this machine lacks): the handlers that join the app's elements to a
 // platform. There are no native views here, so one fallback handler serves every view; it measures cross-platform
-// layouts themselves and other views by an estimate of their text, and finishes navigation and script requests.
+// layouts themselves and other views by an estimate of their text (a size a view asks for is its size), runs the
+// drawing of drawn views when they are invalidated or resized, and finishes navigation and script requests.
 // The services the window's handlers see answer the alert hooks and hand out these handlers.
 using System.Text.RegularExpressions;
 using Microsoft.Extensions.DependencyInjection;
@@ -14,6 +15,8 @@ sealed class FallbackHandler : ViewHandler<IView, object>
 {
     static readonly CommandMapper<IView, FallbackHandler> Commands = new(ViewCommandMapper)
     {
+        // A drawn view is drawn again on the next frame.
+        ["Invalidate"] = (handler, view, request) => handler.RequestDraw(),
         // A navigation page waits for the platform to finish each push and pop.
         ["RequestNavigation"] = (handler, view, request) =>
             ((IStackNavigation)view).NavigationFinished(((NavigationRequest)request!).NavigationStack),
@@ -34,7 +37,11 @@ sealed class FallbackHandler : ViewHandler<IView, object>
     public override Size GetDesiredSize(double widthConstraint, double heightConstraint)
     {
         if (VirtualView is ICrossPlatformLayout layout)
-            return layout.CrossPlatformMeasure(widthConstraint, heightConstraint);
+        {
+            // A size the view asks for is the size it gets, as a platform's measure gives it.
+            var measured = layout.CrossPlatformMeasure(VirtualView.Width >= 0 ? VirtualView.Width : widthConstraint, VirtualView.Height >= 0 ? VirtualView.Height : heightConstraint);
+            return new Size(VirtualView.Width >= 0 ? VirtualView.Width : measured.Width, VirtualView.Height >= 0 ? VirtualView.Height : measured.Height);
+        }
         var text = (VirtualView as IText)?.Text ?? "";
         var width = VirtualView.Width >= 0 ? VirtualView.Width : Math.Min(widthConstraint, 8 * text.Length + 16);
         var height = VirtualView.Height >= 0 ? VirtualView.Height : 24;
@@ -43,8 +50,30 @@ sealed class FallbackHandler : ViewHandler<IView, object>
 
     public override void PlatformArrange(Rect frame)
     {
+        if (frame.Size != drawnSize && VirtualView is IDrawable or IGraphicsView) RequestDraw();
         if (VirtualView is ICrossPlatformLayout layout)
             layout.CrossPlatformArrange(new Rect(Point.Zero, frame.Size));
+    }
+
+    bool drawPending;
+    Size drawnSize;
+
+    void RequestDraw()
+    {
+        if (drawPending) return;
+        drawPending = true;
+        Dispatcher.GetForCurrentThread()?.Dispatch(Draw);
+    }
+
+    /// <summary>Runs a drawn view's drawing (one with a drawable, or a graphics view) on a canvas no screen shows.</summary>
+    void Draw()
+    {
+        drawPending = false;
+        var drawable = VirtualView as IDrawable ?? (VirtualView as IGraphicsView)?.Drawable;
+        var frame = new RectF(0, 0, (float)(VirtualView?.Frame.Width ?? 0), (float)(VirtualView?.Frame.Height ?? 0));
+        drawnSize = frame.Size;
+        if (drawable != null && frame.Width > 0 && frame.Height > 0)
+            drawable.Draw(new PictureCanvas(0, 0, frame.Width, frame.Height), frame);
     }
 }
 

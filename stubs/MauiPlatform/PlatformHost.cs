@@ -449,9 +449,11 @@ public sealed class PlatformHost : IDisposable
     string? Fill(string name, string value)
     {
         var screen = Screen().Select(e => e.Item1).Where(e => Describe(e) != null).ToList();
-        foreach (var found in Find(name, e => [Property(e, "Placeholder") as string, Property(e, "Title") as string, (e as Label)?.Text]))
+        foreach (var found in Find(name, e => [Property(e, "Placeholder") as string, Property(e, "Title") as string, (e as Label)?.Text, (e as VisualElement)?.AutomationId]))
         {
-            var e = found is Label ? screen.Skip(screen.IndexOf(found) + 1).FirstOrDefault(Fillable) : found;
+            // A label names the input after it; a view named by its AutomationId, the first input it holds.
+            var e = found is Label ? screen.Skip(screen.IndexOf(found) + 1).FirstOrDefault(Fillable)
+                : Fillable(found) ? found : screen.Skip(screen.IndexOf(found) + 1).FirstOrDefault(i => Fillable(i) && Within(i, found));
             switch (e)
             {
                 case Picker picker:
@@ -467,6 +469,7 @@ public sealed class PlatformHost : IDisposable
             }
             if (e != null && Fillable(e))
             {
+                if (e is InputView { IsReadOnly: true }) return $"\"{name}\" is read-only";
                 var text = e.GetType().GetProperty("Text");
                 if (text?.CanWrite == true) text.SetValue(e, value);
                 else e.GetType().GetProperty("Date")!.SetValue(e, DateTime.Parse(value, CultureInfo.InvariantCulture));
@@ -476,6 +479,13 @@ public sealed class PlatformHost : IDisposable
             }
         }
         return $"no entry \"{name}\"";
+    }
+
+    static bool Within(Element element, Element container)
+    {
+        for (var parent = element.Parent; parent != null; parent = parent.Parent)
+            if (parent == container) return true;
+        return false;
     }
 
     /// <summary>Inputs, and other views (the UI libraries' fields) with a settable Text or Date, but no labels or buttons.</summary>
