@@ -449,11 +449,9 @@ public sealed class PlatformHost : IDisposable
     string? Fill(string name, string value)
     {
         var screen = Screen().Select(e => e.Item1).Where(e => Describe(e) != null).ToList();
-        foreach (var found in Find(name, e => [Property(e, "Placeholder") as string, Property(e, "Title") as string, (e as Label)?.Text, (e as VisualElement)?.AutomationId]))
+        foreach (var found in Find(name, e => [Property(e, "Placeholder") as string, Property(e, "Title") as string, (e as Label)?.Text]))
         {
-            // A label names the input after it; a view named by its AutomationId, the first input it holds.
-            var e = found is Label ? screen.Skip(screen.IndexOf(found) + 1).FirstOrDefault(Fillable)
-                : Fillable(found) ? found : screen.Skip(screen.IndexOf(found) + 1).FirstOrDefault(i => Fillable(i) && Within(i, found));
+            var e = found is Label ? screen.Skip(screen.IndexOf(found) + 1).FirstOrDefault(Fillable) : found;
             switch (e)
             {
                 case Picker picker:
@@ -479,13 +477,6 @@ public sealed class PlatformHost : IDisposable
             }
         }
         return $"no entry \"{name}\"";
-    }
-
-    static bool Within(Element element, Element container)
-    {
-        for (var parent = element.Parent; parent != null; parent = parent.Parent)
-            if (parent == container) return true;
-        return false;
     }
 
     /// <summary>Inputs, and other views (the UI libraries' fields) with a settable Text or Date, but no labels or buttons.</summary>
