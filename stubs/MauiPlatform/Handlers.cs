@@ -1,7 +1,7 @@
 // Stands in for the MAUI platform (the host this machine lacks): the handlers that join the app's elements to a
 // platform. There are no native views here, so one fallback handler serves every view; it measures cross-platform
-// layouts themselves and other views by an estimate of their text (a size a view asks for is its size), runs the
-// drawing of drawn views when they are invalidated or resized, and finishes navigation and script requests.
+// layouts themselves and other views by an estimate of their text, runs the drawing of drawn views when they are
+// invalidated or resized, and finishes navigation and script requests.
 // The services the window's handlers see answer the alert hooks and hand out these handlers.
 using System.Text.RegularExpressions;
 using Microsoft.Extensions.DependencyInjection;
@@ -37,11 +37,7 @@ sealed class FallbackHandler : ViewHandler<IView, object>
     public override Size GetDesiredSize(double widthConstraint, double heightConstraint)
     {
         if (VirtualView is ICrossPlatformLayout layout)
-        {
-            // A size the view asks for is the size it gets, as a platform's measure gives it.
-            var measured = layout.CrossPlatformMeasure(VirtualView.Width >= 0 ? VirtualView.Width : widthConstraint, VirtualView.Height >= 0 ? VirtualView.Height : heightConstraint);
-            return new Size(VirtualView.Width >= 0 ? VirtualView.Width : measured.Width, VirtualView.Height >= 0 ? VirtualView.Height : measured.Height);
-        }
+            return layout.CrossPlatformMeasure(widthConstraint, heightConstraint);
         var text = (VirtualView as IText)?.Text ?? "";
         var width = VirtualView.Width >= 0 ? VirtualView.Width : Math.Min(widthConstraint, 8 * text.Length + 16);
         var height = VirtualView.Height >= 0 ? VirtualView.Height : 24;
