@@ -1,7 +1,8 @@
 // Stands in for the MAUI platform (the host this machine lacks): the device services of Microsoft.Maui.Essentials
 // that the app calls. Preferences and secure storage are kept in files of the data folder, pickers are answered
 // with a path typed on the input, the launcher and speech show what they would open or say, the network is up,
-// the built-in permissions are granted as a desktop grants them, and picked files open from their paths.
+// the screen is the window's size, the built-in permissions are granted as a desktop grants them, and picked files
+// open from their paths.
 using System.Reflection;
 using System.Text.Json;
 using HarmonyLib;
@@ -27,6 +28,7 @@ static class Essentials
         Set(typeof(TextToSpeech), "SetDefault", new NoticeTextToSpeech(host));
         Set(typeof(Connectivity), "SetCurrent", new LoopbackConnectivity());
         Set(typeof(FileSystem), "SetCurrent", new DataFileSystem(host.DataDir));
+        Set(typeof(Microsoft.Maui.Devices.DeviceDisplay), "SetCurrent", new ScreenDisplay());
         DependencyService.RegisterSingleton<Obvolix.ISpeechToTextService>(new TypedSpeechToText(host));
         if (!permissionsPatched)
         {
@@ -202,6 +204,15 @@ sealed class LoopbackConnectivity : IConnectivity
     public IEnumerable<ConnectionProfile> ConnectionProfiles => [ConnectionProfile.Ethernet];
     public NetworkAccess NetworkAccess => NetworkAccess.Internet;
     public event EventHandler<ConnectivityChangedEventArgs>? ConnectivityChanged { add { } remove { } }
+}
+
+/// <summary>The screen the window's page is laid out on, one pixel a device-independent unit.</summary>
+sealed class ScreenDisplay : Microsoft.Maui.Devices.IDeviceDisplay
+{
+    public bool KeepScreenOn { get; set; }
+    public Microsoft.Maui.Devices.DisplayInfo MainDisplayInfo => new(PlatformHost.ScreenSize.Width, PlatformHost.ScreenSize.Height, 1,
+        Microsoft.Maui.Devices.DisplayOrientation.Landscape, Microsoft.Maui.Devices.DisplayRotation.Rotation0);
+    public event EventHandler<Microsoft.Maui.Devices.DisplayInfoChangedEventArgs>? MainDisplayInfoChanged { add { } remove { } }
 }
 
 sealed class DataFileSystem(string dataDir) : IFileSystem

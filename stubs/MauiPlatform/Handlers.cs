@@ -25,7 +25,25 @@ sealed class FallbackHandler : ViewHandler<IView, object>
             (handler.MauiContext?.Services.GetService(typeof(PlatformHost)) as PlatformHost)?.Notice("webview: " + text);
             script.TrySetResult(null!);
         },
+        // A visible, enabled view takes the focus when asked, and gives it up.
+        ["Focus"] = (handler, view, request) =>
+        {
+            var takes = view.Visibility == Visibility.Visible && view.IsEnabled;
+            if (takes) Focus(view, true);
+            ((FocusRequest)request!).TrySetResult(takes);
+        },
+        ["Unfocus"] = (handler, view, request) => Focus(view, false),
     };
+
+    /// <summary>The view that has the keyboard focus: one at a time, as on a device.</summary>
+    static WeakReference<IView>? focused;
+
+    static void Focus(IView view, bool focus)
+    {
+        if (focus && focused != null && focused.TryGetTarget(out var previous) && previous != view) previous.IsFocused = false;
+        if (focus) focused = new(view);
+        view.IsFocused = focus;
+    }
 
     public FallbackHandler() : base(ViewMapper, Commands) { }
 

@@ -29,6 +29,9 @@ public sealed class PlatformHost : IDisposable
     Window? window;
     string lastScreen = "";
 
+    /// <summary>The size of the window's page on the screen.</summary>
+    public static readonly Size ScreenSize = new(1280, 800);
+
     /// <summary>The folder that holds all the app's files: HOME, Documents, local app data, preferences.</summary>
     public string DataDir { get; }
 
@@ -175,10 +178,15 @@ public sealed class PlatformHost : IDisposable
             case "go":
                 _ = GoAsync(rest);
                 return null;
+            case "touch" or "drag":
+                var numbers = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(n => double.TryParse(n, CultureInfo.InvariantCulture, out var d) ? d : double.NaN).ToArray();
+                if (numbers.Length != (verb == "touch" ? 3 : 5) || numbers.Any(double.IsNaN) || CurrentPage is not { } shown) return "touch PAGE X Y | drag PAGE X1 Y1 X2 Y2";
+                var from = new Point(numbers[1], numbers[2]);
+                return Pointer.OnPage(shown, (int)numbers[0], from, verb == "touch" ? from : new Point(numbers[3], numbers[4]));
             case "":
                 lastScreen = "";
                 return null;
-            default: return "commands: tap TEXT | fill NAME=VALUE | answer [TEXT] | back | go ROUTE | quit";
+            default: return "commands: tap TEXT | fill NAME=VALUE | answer [TEXT] | touch PAGE X Y | drag PAGE X1 Y1 X2 Y2 | back | go ROUTE | quit";
         }
     });
 
@@ -223,10 +231,11 @@ public sealed class PlatformHost : IDisposable
         // The platform creates a shell's root page from its ContentTemplate when the section is shown.
         if (window?.Page is Shell { CurrentPage: null, CurrentItem.CurrentItem.CurrentItem: IShellContentController content })
             content.GetOrCreateContent();
-        if (window?.Page is IView page)
+        // The window's page, and the page on screen within it (a shell or navigation page leaves that to the platform).
+        foreach (var page in new[] { window?.Page, CurrentPage }.OfType<IView>().Distinct())
         {
-            page.Measure(480, 800);
-            page.Arrange(new Rect(0, 0, 480, 800));
+            page.Measure(ScreenSize.Width, ScreenSize.Height);
+            page.Arrange(new Rect(Point.Zero, ScreenSize));
         }
         var screen = DumpScreen();
         if (screen == lastScreen) return;
@@ -275,6 +284,8 @@ public sealed class PlatformHost : IDisposable
     IEnumerable<(Element, int)> Walk(Element element, int depth)
     {
         if (element is VisualElement { IsVisible: false }) yield break;
+        // A document's pages are shown while they are on the screen.
+        if (Pointer.PageNumber(element) != null && !Pointer.ScreenBounds((VisualElement)element).IntersectsWith(new Rect(Point.Zero, ScreenSize))) yield break;
         var shown = Describe(element) != null;
         yield return (element, depth);
         var inner = shown ? depth + 1 : depth;
@@ -332,6 +343,7 @@ public sealed class PlatformHost : IDisposable
     {
         string? text = element switch
         {
+            Label label when Glyph(label.Text) => null,
             Label label => label.FormattedText?.ToString() ?? label.Text,
             RadioButton radio => radio.Content?.ToString(),
             ImageButton button => Glyph(button.Source),
@@ -353,14 +365,20 @@ public sealed class PlatformHost : IDisposable
             Stepper stepper => stepper.Value.ToString(CultureInfo.InvariantCulture),
             ProgressBar bar => bar.Progress.ToString("P0", CultureInfo.InvariantCulture),
             ActivityIndicator { IsRunning: true } => "running",
-            Image image => (image.Source as FileImageSource)?.File ?? Glyph(image.Source),
+            Image image => (image.Source as FileImageSource)?.File ?? Glyph(image.Source) ?? Pixels(image.Source as StreamImageSource),
+            View when Pointer.PageNumber(element) != null && Pointer.ScreenBounds((VisualElement)element) is var shown =>
+                FormattableString.Invariant($"{shown.Width:0}x{shown.Height:0} at {shown.X:0},{shown.Y:0}"),
+            View when Pointer.Document(element) != null && Property(element, "ZoomFactor") is double zoom => "zoom " + zoom.ToString("0.###", CultureInfo.InvariantCulture),
             WebView web => web.Source switch { UrlWebViewSource url => url.Url, HtmlWebViewSource html => HtmlText(html.Html ?? ""), _ => null },
             _ => Property(element, "Date") is DateTime date ? date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : null,
         };
+        var name = Pointer.PageNumber(element) is { } page ? "page " + page
+            : Pointer.Document(element) is { } document ? $"page {document.Page} of {document.Count}" : (element as VisualElement)?.AutomationId;
         var input = element is InputView or Button or ImageButton or Picker or DatePicker or TimePicker or ItemsView or Page or ToolbarItem or BaseShellItem;
-        if (!input && string.IsNullOrEmpty(text) && string.IsNullOrEmpty(title) && string.IsNullOrEmpty(placeholder) && value == null)
+        if (!input && string.IsNullOrEmpty(name) && string.IsNullOrEmpty(text) && string.IsNullOrEmpty(title) && string.IsNullOrEmpty(placeholder) && value == null)
             return null;
         var line = new StringBuilder(element.GetType().Name);
+        if (!string.IsNullOrEmpty(name)) line.Append(" {").Append(name).Append('}');
         if (!string.IsNullOrEmpty(text)) line.Append(" \"").Append(OneLine(text)).Append('"');
         if (!string.IsNullOrEmpty(title)) line.Append(" [").Append(OneLine(title)).Append(']');
         if (!string.IsNullOrEmpty(placeholder)) line.Append(" (").Append(OneLine(placeholder)).Append(')');
@@ -379,6 +397,20 @@ public sealed class PlatformHost : IDisposable
     }
 
     static string? Glyph(ImageSource? source) => (source as FontImageSource)?.Glyph;
+
+    /// <summary>Whether the text is only an icon font's glyphs (Unicode's private use area), which no reader shows.</summary>
+    static bool Glyph(string? text) => !string.IsNullOrEmpty(text) && text.All(c => c is >= '\uE000' and <= '\uF8FF');
+
+    static readonly ConditionalWeakTable<StreamImageSource, string> pixels = new();
+
+    /// <summary>The size in pixels of an image read from a stream (read once; the stream is left open to its owner).</summary>
+    static string? Pixels(StreamImageSource? source) => source?.Stream == null ? null : pixels.GetValue(source, s =>
+    {
+        using var copy = new MemoryStream();
+        s.Stream(CancellationToken.None).Result.CopyTo(copy);
+        var info = SkiaSharp.SKBitmap.DecodeBounds(copy.ToArray());
+        return info.Width > 0 ? $"image {info.Width}x{info.Height}" : "image (unreadable)";
+    });
 
     static string OneLine(string text) => text.ReplaceLineEndings(" / ");
 
@@ -406,7 +438,7 @@ public sealed class PlatformHost : IDisposable
     string? Tap(string text)
     {
         var found = Find(text, e => [e is Label l ? l.FormattedText?.ToString() ?? l.Text : e is RadioButton r ? r.Content?.ToString() : Property(e, "Text") as string,
-            Property(e, "Title") as string, e is ImageButton b ? Glyph(b.Source) : e is Button { Text: null or "" } g ? Glyph(g.ImageSource) : null]);
+            Property(e, "Title") as string, e is ImageButton b ? Glyph(b.Source) : e is Button { Text: null or "" } g ? Glyph(g.ImageSource) : null, (e as VisualElement)?.AutomationId]);
         if (found.Count == 0) return $"nothing shows \"{text}\"";
         // A label beside one check box or switch (a row of a list) stands for it.
         if (found[0] is Label { Parent: Layout row } && row.Children.Where(c => c is CheckBox or Switch).ToList() is [Element beside])
@@ -439,6 +471,10 @@ public sealed class PlatformHost : IDisposable
                 return null;
             }
         }
+        // Else a finger touches it: the views under its centre that listen to the pointer get the touch.
+        if (found[0] is VisualElement { Width: > 0 } touched && Pointer.ScreenBounds(touched) is var bounds
+            && Pointer.Drag(CurrentPage!, bounds.Center, bounds.Center) == null)
+            return null;
         return $"\"{text}\" does nothing when tapped";
     }
 
