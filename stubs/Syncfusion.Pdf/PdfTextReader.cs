@@ -43,8 +43,36 @@ namespace Syncfusion.Pdf
             }
 
             return lines.OrderBy(line => line.Direction).ThenBy(line => line.Top)
-                .Select(line => new TextLine(line.Words.OrderBy(word => word.Along).Select(word => word.Word).ToList()))
+                .Select(line => new TextLine(Spaced(line.Words.OrderBy(word => word.Along).Select(word => word.Word).ToList(), line.Direction)))
                 .ToList();
+        }
+
+        /// <summary>
+        /// The words with a word of one space between each two, over the gap between them, as a line's words are
+        /// given (the viewer joins the words of a selection with no separator).
+        /// </summary>
+        private static List<TextWord> Spaced(List<TextWord> words, int direction)
+        {
+            var spaced = new List<TextWord>();
+            foreach (TextWord word in words)
+            {
+                if (spaced.Count > 0)
+                {
+                    RectangleF before = spaced[^1].Bounds, after = word.Bounds;
+                    RectangleF gap = direction switch
+                    {
+                        1 => new RectangleF(before.X, before.Bottom, before.Width, Math.Max(0, after.Y - before.Bottom)),
+                        2 => new RectangleF(after.Right, before.Y, Math.Max(0, before.X - after.Right), before.Height),
+                        3 => new RectangleF(before.X, after.Bottom, before.Width, Math.Max(0, before.Y - after.Bottom)),
+                        _ => new RectangleF(before.Right, before.Y, Math.Max(0, after.X - before.Right), before.Height),
+                    };
+                    spaced.Add(new TextWord(new List<TextGlyph> { new TextGlyph(' ', gap) }));
+                }
+
+                spaced.Add(word);
+            }
+
+            return spaced;
         }
 
         /// <summary>

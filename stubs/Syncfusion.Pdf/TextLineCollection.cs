@@ -19,7 +19,7 @@ namespace Syncfusion.Pdf
         internal TextLine(List<TextWord> words)
         {
             this.WordCollection = words;
-            this.Text = string.Join(" ", words.Select(word => word.Text));
+            this.Text = string.Concat(words.Select(word => word.Text));
             this.Bounds = TextWord.Union(words.Select(word => word.Bounds));
         }
 

@@ -132,21 +132,11 @@ namespace Syncfusion.Pdf.Parsing
             var comparison = names.Contains("CaseSensitive") || names.Contains("MatchCase") ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
             foreach (TextLine line in this.Pages[index].GetLines())
             {
-                var glyphs = new List<TextGlyph?>();
-                foreach (TextWord word in line.WordCollection)
-                {
-                    if (glyphs.Count > 0)
-                    {
-                        glyphs.Add(null);
-                    }
-
-                    glyphs.AddRange(word.Glyphs);
-                }
-
-                string lineText = string.Concat(glyphs.Select(glyph => glyph?.Text ?? ' '));
+                List<TextGlyph> glyphs = line.WordCollection.SelectMany(word => word.Glyphs).ToList();
+                string lineText = string.Concat(glyphs.Select(glyph => glyph.Text));
                 for (int start = lineText.IndexOf(text, comparison); start >= 0; start = lineText.IndexOf(text, start + text.Length, comparison))
                 {
-                    matchRect.Add(TextWord.Union(glyphs.Skip(start).Take(text.Length).OfType<TextGlyph>().Select(glyph => glyph.Bounds)));
+                    matchRect.Add(TextWord.Union(glyphs.Skip(start).Take(text.Length).Select(glyph => glyph.Bounds)));
                 }
             }
 
