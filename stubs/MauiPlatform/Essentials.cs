@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text.Json;
 using HarmonyLib;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Media;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
@@ -25,6 +26,7 @@ static class Essentials
         Set(typeof(FilePicker), "SetDefault", new TypedFilePicker(host));
         Set(typeof(MediaPicker), "SetDefault", new TypedMediaPicker(host));
         Set(typeof(Launcher), "SetDefault", new NoticeLauncher(host));
+        Set(typeof(Clipboard), "SetDefault", new KeptClipboard(host));
         Set(typeof(TextToSpeech), "SetDefault", new NoticeTextToSpeech(host));
         Set(typeof(Connectivity), "SetCurrent", new LoopbackConnectivity());
         Set(typeof(FileSystem), "SetCurrent", new DataFileSystem(host.DataDir));
@@ -186,6 +188,26 @@ sealed class NoticeLauncher(PlatformHost host) : ILauncher
     }
 
     public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
+}
+
+/// <summary>The clipboard: the text copied last is kept, and shown, until another replaces it.</summary>
+sealed class KeptClipboard(PlatformHost host) : IClipboard
+{
+    string? text;
+
+    public bool HasText => !string.IsNullOrEmpty(text);
+
+    public event EventHandler<EventArgs>? ClipboardContentChanged;
+
+    public Task SetTextAsync(string? value)
+    {
+        text = value;
+        host.Notice("clipboard: " + value);
+        ClipboardContentChanged?.Invoke(this, EventArgs.Empty);
+        return Task.CompletedTask;
+    }
+
+    public Task<string?> GetTextAsync() => Task.FromResult(text);
 }
 
 sealed class NoticeTextToSpeech(PlatformHost host) : ITextToSpeech

@@ -28,6 +28,8 @@ public sealed class PlatformHost : IDisposable
     MauiContext? mauiContext;
     Window? window;
     string lastScreen = "";
+    /// <summary>The entry typed in last, where the keyboard's Return goes.</summary>
+    WeakReference<Entry>? typedIn;
 
     /// <summary>The size of the window's page on the screen.</summary>
     public static readonly Size ScreenSize = new(1280, 800);
@@ -155,6 +157,10 @@ public sealed class PlatformHost : IDisposable
             case "fill":
                 var equals = rest.IndexOf('=');
                 return equals < 0 ? "fill NAME=VALUE" : Fill(rest[..equals].Trim(), rest[(equals + 1)..].Trim());
+            case "enter":
+                if (typedIn == null || !typedIn.TryGetTarget(out var entry) || !Screen().Any(e => e.Item1 == entry)) return "no entry typed in";
+                ((IEntryController)entry).SendCompleted();
+                return null;
             case "answer":
                 if (questions.Count == 0) return "nothing to answer";
                 var question = questions[^1];
@@ -186,7 +192,7 @@ public sealed class PlatformHost : IDisposable
             case "":
                 lastScreen = "";
                 return null;
-            default: return "commands: tap TEXT | fill NAME=VALUE | answer [TEXT] | touch PAGE X Y | drag PAGE X1 Y1 X2 Y2 | back | go ROUTE | quit";
+            default: return "commands: tap TEXT | fill NAME=VALUE | enter | answer [TEXT] | touch PAGE X Y | drag PAGE X1 Y1 X2 Y2 | back | go ROUTE | quit";
         }
     });
 
@@ -366,6 +372,10 @@ public sealed class PlatformHost : IDisposable
             ProgressBar bar => bar.Progress.ToString("P0", CultureInfo.InvariantCulture),
             ActivityIndicator { IsRunning: true } => "running",
             Image image => (image.Source as FileImageSource)?.File ?? Glyph(image.Source) ?? Pixels(image.Source as StreamImageSource),
+            // A colour laid over a page (a highlight), at its place on the page.
+            Microsoft.Maui.Controls.Shapes.Shape shape when shape.Parent is Element on && Pointer.PageNumber(on) != null
+                && ((shape.Fill as SolidColorBrush)?.Color ?? shape.BackgroundColor) is { } color =>
+                FormattableString.Invariant($"highlight {color.ToArgbHex(true)} {shape.Width:0}x{shape.Height:0} at {shape.X:0},{shape.Y:0}"),
             View when Pointer.PageNumber(element) != null && Pointer.ScreenBounds((VisualElement)element) is var shown =>
                 FormattableString.Invariant($"{shown.Width:0}x{shown.Height:0} at {shown.X:0},{shown.Y:0}"),
             View when Pointer.Document(element) != null && Property(element, "ZoomFactor") is double zoom => "zoom " + zoom.ToString("0.###", CultureInfo.InvariantCulture),
@@ -446,6 +456,8 @@ public sealed class PlatformHost : IDisposable
         for (Element? e = found[0]; e != null; e = e is Page ? null : e.Parent)
         {
             if (e is VisualElement { IsEnabled: false }) return $"\"{text}\" is disabled";
+            // A view that lets input through leaves the tap to those under it.
+            if (e is VisualElement { InputTransparent: true }) continue;
             switch (e)
             {
                 case Button button: ((IButtonController)button).SendClicked(); return null;
@@ -503,6 +515,7 @@ public sealed class PlatformHost : IDisposable
                 var text = e.GetType().GetProperty("Text");
                 if (text?.CanWrite == true) text.SetValue(e, value);
                 else e.GetType().GetProperty("Date")!.SetValue(e, DateTime.Parse(value, CultureInfo.InvariantCulture));
+                if (e is Entry typed) typedIn = new(typed);
                 // A search bar's text is searched for as its search key is pressed.
                 (e as ISearchBarController)?.OnSearchButtonPressed();
                 return null;
