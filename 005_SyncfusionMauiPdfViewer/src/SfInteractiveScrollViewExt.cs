@@ -288,6 +288,15 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal void RaiseOnPan(PanEventArgs e) => this.OnPan?.Invoke(this, e);
 
+        /// <summary>
+        /// A viewport takes the room it is given, whatever the size of its content.
+        /// </summary>
+        protected override Size MeasureContent(double widthConstraint, double heightConstraint)
+        {
+            var size = base.MeasureContent(widthConstraint, heightConstraint);
+            return new Size(double.IsFinite(widthConstraint) ? widthConstraint : size.Width, double.IsFinite(heightConstraint) ? heightConstraint : size.Height);
+        }
+
         protected override Size ArrangeContent(Rect bounds)
         {
             this.ViewportWidth = bounds.Width;
@@ -416,6 +425,8 @@ namespace Syncfusion.Maui.PdfViewer
                     double top = Math.Max(0, (bounds.Height - extent.Height) / 2) - owner.ScrollY;
                     var size = owner.m_unzoomedSize == Size.Zero ? bounds.Size : owner.m_unzoomedSize;
                     this.m_content.Scale = owner.ZoomFactor;
+                    // Measured at its own size, as a scroll view's content is, not within the viewport.
+                    ((IView)this.m_content).Measure(size.Width, size.Height);
                     ((IView)this.m_content).Arrange(new Rect(left, top, size.Width, size.Height));
                 }
 

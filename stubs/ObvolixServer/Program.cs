@@ -31,6 +31,7 @@ public static class Server
             builder.WebHost.UseUrls(url);
         builder.Services.AddSingleton<Subscribers>();
         var app = builder.Build();
+        EducRessources.Map(app, builder.Configuration["ressources"]);
 
         var tokens = new ConcurrentDictionary<string, string>();          // user name -> token
         var rows = new ConcurrentDictionary<string, Dictionary<(string, Guid), SyncRow>>(); // user -> rows
