@@ -51,7 +51,7 @@ namespace Syncfusion.Maui.Core.Internals
             if (Add(view, listener) && view is View mauiView && !mauiView.GestureRecognizers.OfType<PointerGestureRecognizer>().Any())
             {
                 var recognizer = new PointerGestureRecognizer();
-                // A move while pressed is the pressing finger's; with nothing pressed, it is the mouse hovering.
+                // A pointer that moves while pressed is a finger dragging; one that moves unpressed is a mouse hovering.
                 bool pressed = false;
                 recognizer.PointerEntered += (s, e) => RaiseTouch(view, e, PointerActions.Entered, PointerDeviceType.Mouse);
                 recognizer.PointerMoved += (s, e) => RaiseTouch(view, e, PointerActions.Moved, pressed ? PointerDeviceType.Touch : PointerDeviceType.Mouse);
