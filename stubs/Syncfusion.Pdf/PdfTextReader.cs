@@ -1,5 +1,6 @@
 // Part of the Syncfusion.Pdf stand-in, no Syncfusion type of its own: makes the lines, words and glyphs of a page from
-// the letters PdfPig reads. Words come from PdfPig's nearest neighbour word extractor; words whose baselines run the
+// the letters PdfPig reads, each over its advance and its font's full height (PdfPig's loose box), so that the
+// glyphs of a line leave no gap between them. Words come from PdfPig's nearest neighbour word extractor; words whose baselines run the
 // same way on the shown page and overlap across it form a line.
 using Syncfusion.Drawing;
 using UglyToad.PdfPig.Content;
@@ -17,7 +18,7 @@ namespace Syncfusion.Pdf
                 var glyphs = new List<TextGlyph>();
                 foreach (Letter letter in word.Letters)
                 {
-                    RectangleF bounds = geometry.FromShownSpace(letter.BoundingBox);
+                    RectangleF bounds = geometry.FromShownSpace(letter.GlyphRectangleLoose);
                     glyphs.AddRange(letter.Value.Select(character => new TextGlyph(character, bounds)));
                 }
 

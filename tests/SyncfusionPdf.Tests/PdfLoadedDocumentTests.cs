@@ -73,19 +73,19 @@ public class PdfLoadedDocumentTests
         Assert.Equal("Hello world" + Environment.NewLine + "second line", text);
         TextWord hello = lines.TextLine[0].WordCollection[0];
         Assert.Equal(("Hello", 5), (hello.Text, hello.Glyphs.Count));
-        // Measured from the top left: the baseline at 700 of 792 puts 20 pt capitals between about 78 and 92.
+        // Measured from the top left: the baseline at 700 of 792 puts the 20 pt font's ascent and descent at about 78 and 96.
         Assert.InRange(hello.Bounds.X, 71, 74);
         Assert.InRange(hello.Bounds.Y, 75, 82);
-        Assert.InRange(hello.Bounds.Bottom, 90, 95);
+        Assert.InRange(hello.Bounds.Bottom, 94, 98);
         Assert.True(hello.Glyphs[1].Bounds.X > hello.Glyphs[0].Bounds.X);
         Assert.Equal(hello.Glyphs[^1].Bounds.Right, lines.TextLine[0].WordCollection[0].Bounds.Right);
 
         // A page turned a quarter clockwise shows user space point (x, y) at (y, x) from its top left, and the text runs
-        // down it, its letters standing to the right of the baseline.
+        // down it, its letters standing to the right of the baseline (their descent to its left).
         loaded.Pages[1].ExtractText(out TextLineCollection turned);
         TextWord word = Assert.Single(Assert.Single(turned.TextLine).WordCollection);
         Assert.Equal("turned", word.Text);
-        Assert.InRange(word.Bounds.X, 348, 352);
+        Assert.InRange(word.Bounds.X, 347, 350);
         Assert.InRange(word.Bounds.Y, 49, 52);
         Assert.True(word.Bounds.Height > word.Bounds.Width);
 
