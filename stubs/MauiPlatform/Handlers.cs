@@ -35,12 +35,13 @@ sealed class FallbackHandler : ViewHandler<IView, object>
         ["Unfocus"] = (handler, view, request) => Focus(view, false),
     };
 
-    /// <summary>The view that has the keyboard focus: one at a time, as on a device.</summary>
+    /// <summary>The view that has the keyboard focus: one at a time in a window, as on a device.</summary>
     static WeakReference<IView>? focused;
 
     static void Focus(IView view, bool focus)
     {
-        if (focus && focused != null && focused.TryGetTarget(out var previous) && previous != view) previous.IsFocused = false;
+        if (focus && focused != null && focused.TryGetTarget(out var previous) && previous != view
+            && previous.Handler?.MauiContext == view.Handler?.MauiContext) previous.IsFocused = false;
         if (focus) focused = new(view);
         view.IsFocused = focus;
     }

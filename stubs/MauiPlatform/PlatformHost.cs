@@ -152,9 +152,9 @@ public sealed class PlatformHost : IDisposable
         switch (verb)
         {
             case "tap": return Tap(rest);
-            case "fill":
+            case "fill" or "enter":
                 var equals = rest.IndexOf('=');
-                return equals < 0 ? "fill NAME=VALUE" : Fill(rest[..equals].Trim(), rest[(equals + 1)..].Trim());
+                return equals < 0 ? verb + " NAME=VALUE" : Fill(rest[..equals].Trim(), rest[(equals + 1)..].Trim(), verb == "enter");
             case "answer":
                 if (questions.Count == 0) return "nothing to answer";
                 var question = questions[^1];
@@ -186,7 +186,7 @@ public sealed class PlatformHost : IDisposable
             case "":
                 lastScreen = "";
                 return null;
-            default: return "commands: tap TEXT | fill NAME=VALUE | answer [TEXT] | touch PAGE X Y | drag PAGE X1 Y1 X2 Y2 | back | go ROUTE | quit";
+            default: return "commands: tap TEXT | fill NAME=VALUE | enter NAME=VALUE | answer [TEXT] | touch PAGE X Y | drag PAGE X1 Y1 X2 Y2 | back | go ROUTE | quit";
         }
     });
 
@@ -472,19 +472,21 @@ public sealed class PlatformHost : IDisposable
             }
         }
         // Else a finger touches it: the views under its centre that listen to the pointer get the touch.
-        if (found[0] is VisualElement { Width: > 0 } touched && Pointer.ScreenBounds(touched) is var bounds
-            && Pointer.Drag(CurrentPage!, bounds.Center, bounds.Center) == null)
-            return null;
+        if (found[0] is VisualElement { Width: > 0 } touched && Pointer.ScreenBounds(touched) is var bounds)
+            return Pointer.Drag(CurrentPage!, bounds.Center, bounds.Center, touched) is { } problem ? $"\"{text}\": {problem}" : null;
         return $"\"{text}\" does nothing when tapped";
     }
 
-    /// <summary>Fills the input whose placeholder or title is the name, or the first input after a label showing it.</summary>
-    string? Fill(string name, string value)
+    /// <summary>
+    /// Fills the input whose placeholder or title is the name, or the first input after a label showing it or a view
+    /// named so; `enter` then presses its Enter key.
+    /// </summary>
+    string? Fill(string name, string value, bool enter = false)
     {
         var screen = Screen().Select(e => e.Item1).Where(e => Describe(e) != null).ToList();
-        foreach (var found in Find(name, e => [Property(e, "Placeholder") as string, Property(e, "Title") as string, (e as Label)?.Text]))
+        foreach (var found in Find(name, e => [Property(e, "Placeholder") as string, Property(e, "Title") as string, (e as Label)?.Text, (e as VisualElement)?.AutomationId]))
         {
-            var e = found is Label ? screen.Skip(screen.IndexOf(found) + 1).FirstOrDefault(Fillable) : found;
+            var e = found is Label || !Fillable(found) && (found as VisualElement)?.AutomationId == name ? screen.Skip(screen.IndexOf(found) + 1).FirstOrDefault(Fillable) : found;
             switch (e)
             {
                 case Picker picker:
@@ -505,6 +507,7 @@ public sealed class PlatformHost : IDisposable
                 else e.GetType().GetProperty("Date")!.SetValue(e, DateTime.Parse(value, CultureInfo.InvariantCulture));
                 // A search bar's text is searched for as its search key is pressed.
                 (e as ISearchBarController)?.OnSearchButtonPressed();
+                if (enter) (e as Entry)?.SendCompleted();
                 return null;
             }
         }

@@ -58,8 +58,10 @@ static class Pointer
     public static (int Page, int Count)? Document(Element element) =>
         element is View && Number(element, "PageNumber") is int page && Number(element, "PageCount") is int count ? (page, count) : null;
 
-    static int? Number(Element element, string name) =>
-        element.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(element) as int?;
+    static readonly System.Collections.Concurrent.ConcurrentDictionary<(Type, string), PropertyInfo?> properties = new();
+
+    static int? Number(Element element, string name) => properties.GetOrAdd((element.GetType(), name),
+        key => key.Item1.GetProperty(key.Item2, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))?.GetValue(element) as int?;
 
     /// <summary>A touch, or a drag from the first point to the second, on page `page` of the document shown, in its coordinates.</summary>
     public static string? OnPage(Page screen, int page, Point from, Point to)
@@ -69,11 +71,15 @@ static class Pointer
         return Drag(screen, ToScreen(view, from), ToScreen(view, to));
     }
 
-    /// <summary>Presses at the first point of the screen, moves to the second and releases there.</summary>
-    public static string? Drag(Page screen, Point from, Point to)
+    /// <summary>
+    /// Presses at the first point of the screen, moves to the second and releases there; when a target is given, the
+    /// press must land on it (not on what covers or clips it).
+    /// </summary>
+    public static string? Drag(Page screen, Point from, Point to, VisualElement? target = null)
     {
         var hit = Views(screen).LastOrDefault(v => !v.InputTransparent && Shown(v, from));
         if (hit == null) return "nothing there";
+        if (target != null && !Chain(hit).Contains(target)) return "it is hidden";
         // The views that got the press get the moves and the release too (the pointer is captured).
         var listeners = new List<View>();
         for (Element? e = hit; e != null; e = e is Page ? null : e.Parent)

@@ -51,11 +51,13 @@ namespace Syncfusion.Maui.Core.Internals
             if (Add(view, listener) && view is View mauiView && !mauiView.GestureRecognizers.OfType<PointerGestureRecognizer>().Any())
             {
                 var recognizer = new PointerGestureRecognizer();
+                // A pointer that moves while pressed is a finger dragging; one that moves unpressed is a mouse hovering.
+                bool pressed = false;
                 recognizer.PointerEntered += (s, e) => RaiseTouch(view, e, PointerActions.Entered, PointerDeviceType.Mouse);
-                recognizer.PointerMoved += (s, e) => RaiseTouch(view, e, PointerActions.Moved, PointerDeviceType.Mouse);
+                recognizer.PointerMoved += (s, e) => RaiseTouch(view, e, PointerActions.Moved, pressed ? PointerDeviceType.Touch : PointerDeviceType.Mouse);
                 recognizer.PointerExited += (s, e) => RaiseTouch(view, e, PointerActions.Exited, PointerDeviceType.Mouse);
-                recognizer.PointerPressed += (s, e) => RaiseTouch(view, e, PointerActions.Pressed, PointerDeviceType.Touch);
-                recognizer.PointerReleased += (s, e) => RaiseTouch(view, e, PointerActions.Released, PointerDeviceType.Touch);
+                recognizer.PointerPressed += (s, e) => { pressed = true; RaiseTouch(view, e, PointerActions.Pressed, PointerDeviceType.Touch); };
+                recognizer.PointerReleased += (s, e) => { pressed = false; RaiseTouch(view, e, PointerActions.Released, PointerDeviceType.Touch); };
                 mauiView.GestureRecognizers.Add(recognizer);
             }
         }
