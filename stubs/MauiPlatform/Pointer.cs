@@ -68,7 +68,9 @@ static class Pointer
     {
         var view = Views(screen).FirstOrDefault(v => PageNumber(v) == page && ScreenBounds(v).Width > 0);
         if (view == null) return $"page {page} is not shown";
-        return Drag(screen, ToScreen(view, from), ToScreen(view, to));
+        var start = ToScreen(view, from);
+        if (!new Rect(Point.Zero, PlatformHost.ScreenSize).Contains(start)) return $"that point of page {page} is off the screen";
+        return Drag(screen, start, ToScreen(view, to));
     }
 
     /// <summary>
