@@ -172,8 +172,7 @@ public class PdfViewerReadingTests : AppTestHost
         // Each bookmark's edit button (after the pane's back button) opens its menu.
         Do("tap MaterialIconButton #2", "Rename", "Delete");
         Do("tap Rename", "CustomBookmarkEditEntry");
-        Do("fill CustomBookmarkEditEntry=Chapter one");
-        Do("enter", "Button \"Chapter one\"");
+        Do("enter CustomBookmarkEditEntry=Chapter one", "Button \"Chapter one\"");
         Do("tap MaterialIconButton #3", "Delete");
         Do("tap Delete", "!Page 2");
         Assert.Equal([("Chapter one", 1)], host.Invoke(() => viewer.CustomBookmarks.Select(b => (b.Name, b.PageNumber)).ToList()));
