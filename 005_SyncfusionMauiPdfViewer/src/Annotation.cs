@@ -244,8 +244,9 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (this.text != value && !this.OnPropertyChanging(nameof(this.Text)))
                 {
+                    var oldValue = this.text;
                     this.text = value;
-                    this.OnPropertyChanged(nameof(this.Text));
+                    this.OnPropertyChanged(nameof(this.Text), oldValue, value);
                 }
             }
         }

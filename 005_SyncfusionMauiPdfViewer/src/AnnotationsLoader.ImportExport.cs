@@ -86,6 +86,7 @@ namespace Syncfusion.Maui.PdfViewer
 
                 if (FromData(item) is Annotation annotation)
                 {
+                    this.Listen(annotation);
                     result.Add(annotation);
                 }
             }

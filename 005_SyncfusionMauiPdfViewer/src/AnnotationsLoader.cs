@@ -773,6 +773,13 @@ namespace Syncfusion.Maui.PdfViewer
 
         private void Annotation_PropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
+            // A text box changed while no view shows it is saved from its own text and colours, as its view makes it
+            // once it changes on a shown page.
+            if (sender is FreeTextAnnotation freeText && e.PropertyName is not ("MarkAnnotationViewDirty" or "IsLocked"))
+            {
+                freeText.IsEditedFromAppearance = true;
+            }
+
             this.AnnotationPropertyChanged?.Invoke(sender, e);
         }
 

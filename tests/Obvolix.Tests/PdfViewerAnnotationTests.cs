@@ -1,0 +1,338 @@
+using MauiPlatform;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.Advanced;
+using Syncfusion.Maui.PdfViewer;
+using Syncfusion.Pdf.Parsing;
+using PigDocument = UglyToad.PdfPig.PdfDocument;
+using PigType = UglyToad.PdfPig.Annotations.AnnotationType;
+
+namespace Obvolix.Tests;
+
+/// <summary>
+/// The PDF viewer's annotations (issue 11) on the app's PDF page: those of the document, those added with the annotation
+/// toolbar and with AddAnnotation, edits, locks, removal, the comments panel, undo and redo, import and export, save.
+/// </summary>
+public class PdfViewerAnnotationTests : AppTestHost
+{
+    readonly List<string> events = [];
+
+    class ViewerApp : Application
+    {
+        public static string? Path;
+        protected override Window CreateWindow(IActivationState? activationState) =>
+            new(new ContentPage { Content = new SfPdfViewer { DocumentSource = File.OpenRead(Path!) } });
+    }
+
+    /// <summary>Shows the PDF in the app's PDF page and waits until it is loaded.</summary>
+    void Open(MemoryStream pdf)
+    {
+        var path = Path.Combine(Directory.CreateDirectory(NewDataDir()).FullName, "lesson.pdf");
+        File.WriteAllBytes(path, pdf.ToArray());
+        ViewerApp.Path = path;
+        host = new PlatformHost(NewDataDir());
+        host.Start(() => { var builder = MauiApp.CreateBuilder(); builder.UseMauiApp<ViewerApp>(); return builder.Build(); });
+        Assert.True(host.WaitFor(() => Viewer.PageCount > 0));
+        host.Invoke(() =>
+        {
+            Viewer.AnnotationAdded += (_, e) => events.Add("added " + e.Annotation.GetType().Name);
+            Viewer.AnnotationEdited += (_, e) => events.Add("edited " + e.Annotation.GetType().Name);
+            Viewer.AnnotationRemoved += (_, e) => events.Add("removed " + e.Annotation.GetType().Name);
+            return 0;
+        });
+    }
+
+    SfPdfViewer Viewer => host.Invoke(() => (SfPdfViewer)((ContentPage)host.CurrentPage!).Content);
+
+    T OnViewer<T>(Func<SfPdfViewer, T> read) => host.Invoke(() => read(Viewer));
+
+    void OnViewer(Action<SfPdfViewer> act) => host.Invoke(() => { act(Viewer); return 0; });
+
+    static IEnumerable<VisualElement> Views(IVisualTreeElement element) =>
+        element.GetVisualChildren().OfType<VisualElement>().SelectMany(child => Views(child).Prepend(child));
+
+    List<Annotation> Annotations => OnViewer(v => v.Annotations.ToList());
+
+    /// <summary>The events raised since the last call.</summary>
+    List<string> Events() => host.Invoke(() => { var raised = events.ToList(); events.Clear(); return raised; });
+
+    /// <summary>The annotations of the PDF the viewer saves, read back with PdfPig: page, type, rectangle, contents, entries.</summary>
+    List<(int Page, PigType Type, UglyToad.PdfPig.Core.PdfRectangle Rect, string? Text, string Entries)> Saved()
+    {
+        var stream = new MemoryStream();
+        OnViewer(v => v.SaveDocumentCommand.Execute(stream));
+        using var pdf = PigDocument.Open(stream.ToArray());
+        return pdf.GetPages().SelectMany(page => page.GetAnnotations().Select(a => (page.Number, a.Type, a.Rectangle, a.Content, a.AnnotationDictionary.ToString()))).ToList();
+    }
+
+    /// <summary>Two pages of text, the first with an ink, a free text, a line, a highlight and a note with a reply, the second with a square and a stamp.</summary>
+    static MemoryStream AnnotatedPdf()
+    {
+        var document = TextPages(2);
+        PdfPage first = document.Pages[0], second = document.Pages[1];
+        Annotate(document, first, "/Ink", [90, 590, 210, 660], a => a.Elements["/InkList"] = new PdfArray(document, Numbers(document, 100, 600, 150, 650, 200, 620)));
+        Annotate(document, first, "/FreeText", [300, 400, 420, 430], a => { a.Elements.SetString("/Contents", "free words"); a.Elements.SetString("/DA", "/Helv 12 Tf 0 0 0 rg"); });
+        Annotate(document, first, "/Line", [100, 300, 300, 320], a => a.Elements["/L"] = Numbers(document, 100, 310, 300, 310));
+        Annotate(document, first, "/Highlight", [72, 696, 200, 714], a => a.Elements["/QuadPoints"] = Numbers(document, 72, 714, 200, 714, 72, 696, 200, 696));
+        var note = Annotate(document, first, "/Text", [50, 742, 74, 766], a => { a.Elements.SetString("/Contents", "look here"); a.Elements.SetString("/T", "Ada"); });
+        Annotate(document, first, "/Text", [50, 742, 74, 766], a => { a.Elements.SetString("/Contents", "a reply"); a.Elements.SetString("/T", "Bob"); a.Elements["/IRT"] = note.Reference!; });
+        Annotate(document, second, "/Square", [100, 500, 200, 600], a => { a.Elements.SetString("/T", "Ada"); a.Elements.SetString("/Contents", "a square"); });
+        Annotate(document, second, "/Stamp", [300, 500, 400, 540], a => a.Elements.SetName("/Name", "/Approved"));
+        return Save(document);
+    }
+
+    /// <summary>Pages of a line of Helvetica text each.</summary>
+    static PdfDocument TextPages(int count)
+    {
+        var document = new PdfDocument();
+        for (int i = 0; i < count; i++)
+        {
+            var page = document.AddPage();
+            page.Width = PdfSharp.Drawing.XUnit.FromPoint(612);
+            page.Height = PdfSharp.Drawing.XUnit.FromPoint(792);
+            var font = new PdfDictionary(document);
+            font.Elements.SetName("/Type", "/Font");
+            font.Elements.SetName("/Subtype", "/Type1");
+            font.Elements.SetName("/BaseFont", "/Helvetica");
+            var fonts = new PdfDictionary(document);
+            fonts.Elements["/F1"] = font;
+            page.Resources.Elements["/Font"] = fonts;
+            page.Contents.AppendContent().CreateStream("BT /F1 14 Tf 72 700 Td (Hello annotations world) Tj ET\n"u8.ToArray());
+        }
+        return document;
+    }
+
+    static MemoryStream Save(PdfDocument document)
+    {
+        var stream = new MemoryStream();
+        document.Save(stream, false);
+        return stream;
+    }
+
+    static PdfDictionary Annotate(PdfDocument document, PdfPage page, string subtype, double[] rect, Action<PdfDictionary> entries)
+    {
+        var annotation = new PdfDictionary(document);
+        annotation.Elements.SetName("/Type", "/Annot");
+        annotation.Elements.SetName("/Subtype", subtype);
+        annotation.Elements["/Rect"] = Numbers(document, rect);
+        annotation.Elements["/C"] = Numbers(document, 0, 0, 1);
+        entries(annotation);
+        document.Internals.AddObject(annotation);
+        if (page.Elements["/Annots"] is not PdfArray list)
+            page.Elements["/Annots"] = list = new PdfArray(document);
+        list.Elements.Add(annotation.Reference!);
+        return annotation;
+    }
+
+    static PdfArray Numbers(PdfDocument document, params double[] values) => new(document, values.Select(v => (PdfItem)new PdfReal(v)).ToArray());
+
+    [Fact]
+    public void TheDocumentsAnnotationsAreLoadedWithTheirPagesBoundsAndRepliesAndShownOnTheirPages()
+    {
+        Open(AnnotatedPdf());
+        var annotations = Annotations;
+        Assert.Equal(["InkAnnotation", "FreeTextAnnotation", "LineAnnotation", "HighlightAnnotation", "StickyNoteAnnotation", "SquareAnnotation", "StampAnnotation"],
+            annotations.Select(a => a.GetType().Name));
+        Assert.Equal([1, 1, 1, 1, 1, 2, 2], annotations.Select(a => a.PageNumber));
+        // Bounds in page points from the top left: the square spans 500-600 from the bottom of a 792 high page.
+        Assert.Equal(new RectF(100, 192, 100, 100), annotations[5].Bounds);
+        Assert.Equal(new RectF(300, 362, 120, 30), annotations[1].Bounds);
+        Assert.Equal("free words", annotations[1].Text);
+        var reply = Assert.Single(annotations[4].Comments);
+        Assert.Equal(("Bob", "a reply"), (reply.Author, reply.Text));
+        // Each is shown by its view, named after it, on its page.
+        string[] shown = ["InkAnnotation", "FreeTextAnnotation", "LineAnnotation", "HighlightAnnotation", "StickyNoteAnnotation"];
+        Assert.True(host.WaitFor(() => shown.All(Views(Viewer).Where(v => v.GetType().Name.EndsWith("AnnotationView")).Select(v => v.AutomationId).Contains)));
+        Assert.False(OnViewer(v => v.IsDocumentModified));
+    }
+
+    [Fact]
+    public void AddAnnotationAddsEachKindOnItsPageAndRaisesAnnotationAdded()
+    {
+        Open(AnnotatedPdf());
+        Events();
+        var line = new List<RectF> { new(72, 78, 128, 16) };
+        Annotation[] added =
+        [
+            new InkAnnotation([[100, 100, 150, 150, 200, 120]], 1) { Color = Colors.Blue },
+            new FreeTextAnnotation("typed words", 1, new RectF(300, 500, 120, 30)),
+            new StampAnnotation(StampType.Draft, 2, new PointF(300, 400)),
+            new StickyNoteAnnotation(StickyNoteIcon.Help, "read this", 1, new PointF(500, 50)),
+            new HighlightAnnotation(1, line, line[0]), new UnderlineAnnotation(1, line, line[0]),
+            new StrikeOutAnnotation(1, line, line[0]), new SquigglyAnnotation(1, line, line[0]),
+        ];
+        foreach (var annotation in added)
+            OnViewer(v => v.AddAnnotation(annotation));
+        Assert.True(host.WaitFor(() => Viewer.Annotations.Count == 15));
+        Assert.Equal(added.Select(a => "added " + a.GetType().Name), Events());
+        Assert.True(OnViewer(v => v.IsDocumentModified));
+        Shows("Label \"typed words\"");
+        var saved = Saved();
+        Assert.Equal(2, saved.Count(a => a.Type == PigType.Stamp && a.Page == 2));
+        Assert.Contains(saved, a => a.Type == PigType.FreeText && a.Text == "typed words" && a.Rect.Top == 792 - 500);
+        Assert.Contains(saved, a => a.Type == PigType.Text && a.Text == "read this");
+        foreach (var markup in new[] { PigType.Highlight, PigType.Underline, PigType.StrikeOut, PigType.Squiggly })
+            Assert.Contains(saved, a => a.Type == markup && a.Page == 1 && a.Rect.Bottom < 792 - 78 - 15);
+        Assert.Equal(2, saved.Count(a => a.Type == PigType.Ink));
+    }
+
+    [Fact]
+    public void EditsOfColourThicknessOpacityTextAndBoundsRaiseAnnotationEditedAndAreSaved_ALockRefusesThem()
+    {
+        Open(AnnotatedPdf());
+        Events();
+        OnViewer(v =>
+        {
+            var square = (SquareAnnotation)v.Annotations[5];
+            square.Color = Colors.Red;
+            square.BorderWidth = 3;
+            square.Opacity = 0.5f;
+            square.Bounds = new RectF(150, 250, 60, 40);
+            v.Annotations[1].Text = "other words";
+        });
+        Assert.Equal(["edited SquareAnnotation", "edited SquareAnnotation", "edited SquareAnnotation", "edited SquareAnnotation", "edited FreeTextAnnotation"], Events());
+        var saved = Saved();
+        var square = saved.Single(a => a.Type == PigType.Square);
+        Assert.Equal((150, 792 - 290, 210, 792 - 250), (square.Rect.Left, square.Rect.Bottom, square.Rect.Right, square.Rect.Top));
+        Assert.Contains("<C, [ 1, 0, 0 ]>", square.Entries);
+        Assert.Contains("<CA, 0.5>", square.Entries);
+        Assert.Contains("<W, 3>", square.Entries);
+        Assert.Contains(saved, a => a.Type == PigType.FreeText && a.Text == "other words");
+
+        OnViewer(v =>
+        {
+            v.AnnotationSettings.IsLocked = true;
+            v.Annotations[5].Color = Colors.Green;
+            v.Annotations[5].Bounds = new RectF(0, 0, 10, 10);
+            v.Annotations[1].Text = "locked words";
+            v.RemoveAnnotation(v.Annotations[0]);
+        });
+        Assert.Empty(Events());
+        Assert.Equal((Colors.Red, new RectF(150, 250, 60, 40), "other words", 7),
+            OnViewer(v => (v.Annotations[5].Color, v.Annotations[5].Bounds, v.Annotations[1].Text, v.Annotations.Count)));
+    }
+
+    [Fact]
+    public void RemovingOneAndAllAnnotationsRaisesAnnotationRemovedAndLeavesThemOutOfTheSavedPdf()
+    {
+        Open(AnnotatedPdf());
+        Events();
+        OnViewer(v => v.RemoveAnnotation(v.Annotations.Single(a => a is SquareAnnotation)));
+        Assert.Equal(["removed SquareAnnotation"], Events());
+        Assert.DoesNotContain(Saved(), a => a.Type == PigType.Square);
+        OnViewer(v => v.RemoveAllAnnotations());
+        Assert.Equal(6, Events().Count(e => e.StartsWith("removed")));
+        Assert.Empty(Annotations);
+        Assert.Empty(Saved());
+    }
+
+    [Fact]
+    public void UndoAndRedoAnAddAnEditAndARemoval()
+    {
+        Open(AnnotatedPdf());
+        var ink = new InkAnnotation([[100, 100, 150, 150]], 1);
+        OnViewer(v => v.AddAnnotation(ink));
+        OnViewer(v => v.Annotations.Single(a => a is SquareAnnotation).Color = Colors.Red);
+        OnViewer(v => v.RemoveAnnotation(v.Annotations.Single(a => a is LineAnnotation)));
+        Assert.True(host.WaitFor(() => Viewer.Annotations.Count == 7));
+
+        OnViewer(v => v.UndoCommand.Execute(null));
+        Assert.True(host.WaitFor(() => Viewer.Annotations.Any(a => a is LineAnnotation)));
+        OnViewer(v => v.UndoCommand.Execute(null));
+        Assert.Equal(Colors.Blue, OnViewer(v => v.Annotations.Single(a => a is SquareAnnotation).Color));
+        OnViewer(v => v.UndoCommand.Execute(null));
+        Assert.True(host.WaitFor(() => !Viewer.Annotations.Contains(ink)));
+        Assert.False(OnViewer(v => v.IsDocumentModified));
+
+        OnViewer(v => v.RedoCommand.Execute(null));
+        Assert.True(host.WaitFor(() => Viewer.Annotations.Contains(ink)));
+        OnViewer(v => v.RedoCommand.Execute(null));
+        Assert.Equal(Colors.Red, OnViewer(v => v.Annotations.Single(a => a is SquareAnnotation).Color));
+        OnViewer(v => v.RedoCommand.Execute(null));
+        Assert.True(host.WaitFor(() => !Viewer.Annotations.Any(a => a is LineAnnotation)));
+        Assert.True(OnViewer(v => v.IsDocumentModified));
+    }
+
+    [Fact]
+    public void AnnotationsAreExportedAndImportedAsXfdfAndJson_AFileInAnotherFormatIsRefused()
+    {
+        Open(AnnotatedPdf());
+        var kinds = Annotations.Select(a => (a.GetType().Name, a.PageNumber, a.Bounds)).ToList();
+        foreach (var format in new[] { AnnotationDataFormat.Xfdf, AnnotationDataFormat.Json })
+        {
+            var file = new MemoryStream();
+            OnViewer(v => v.ExportAnnotations(file, format));
+            OnViewer(v => v.RemoveAllAnnotations());
+            Assert.True(host.WaitFor(() => Viewer.Annotations.Count == 0));
+            file.Position = 0;
+            OnViewer(v => v.ImportAnnotations(file, format));
+            Assert.True(host.WaitFor(() => Viewer.Annotations.Count == kinds.Count));
+            Assert.Equal(kinds, Annotations.Select(a => (a.GetType().Name, a.PageNumber, a.Bounds)));
+            Assert.Equal("a reply", Annotations[4].Comments.Single().Text);
+        }
+
+        var pdf = new MemoryStream(AnnotatedPdf().ToArray());
+        var refused = Assert.Throws<InvalidOperationException>(() => OnViewer(v => v.ImportAnnotations(pdf, AnnotationDataFormat.Xfdf)));
+        Assert.IsType<FormatException>(refused.InnerException);
+        Assert.Equal(kinds.Count, Annotations.Count);
+    }
+
+    [Fact]
+    public void SaveWritesThePdfWithItsAnnotationsAndRepliesToTheStream()
+    {
+        Open(AnnotatedPdf());
+        Assert.False(OnViewer(v => v.IsDocumentModified));
+        OnViewer(v => v.AddAnnotation(new FreeTextAnnotation("saved words", 2, new RectF(50, 50, 100, 30))));
+        OnViewer(v => v.Annotations[4].Comments.Add(new Comment { Author = "Cy", Text = "second reply" }));
+        Assert.True(host.WaitFor(() => Viewer.IsDocumentModified));
+        var stream = new MemoryStream();
+        var task = OnViewer(v => v.SaveDocumentAsync(stream));
+        Assert.True(host.WaitFor(() => task.IsCompleted));
+        using var pdf = PigDocument.Open(stream.ToArray());
+        var second = pdf.GetPage(2).GetAnnotations().ToList();
+        Assert.Contains(second, a => a.Type == PigType.FreeText && a.Content == "saved words");
+        Assert.Contains(second, a => a.Type == PigType.Square && a.Content == "a square");
+        var notes = pdf.GetPage(1).GetAnnotations().Where(a => a.Type == PigType.Text).ToList();
+        Assert.Equal(["look here", "a reply", "second reply"], notes.Select(a => a.Content));
+        Assert.True(OnViewer(v => v.IsDocumentModified));
+    }
+
+    [Fact]
+    public void ImportedAnnotationsAreEditedUndoneAndLockedLikeTheDocumentsOwn()
+    {
+        Open(AnnotatedPdf());
+        var file = new MemoryStream();
+        OnViewer(v => v.ExportAnnotations(file, AnnotationDataFormat.Json));
+        OnViewer(v => v.RemoveAllAnnotations());
+        file.Position = 0;
+        OnViewer(v => v.ImportAnnotations(file, AnnotationDataFormat.Json));
+        Assert.True(host.WaitFor(() => Viewer.Annotations.Count == 7));
+        Events();
+        OnViewer(v => v.Annotations[5].Color = Colors.Red);
+        Assert.Equal(["edited SquareAnnotation"], Events());
+        OnViewer(v => v.UndoCommand.Execute(null));
+        Assert.Equal(Colors.Blue, OnViewer(v => v.Annotations[5].Color));
+        OnViewer(v => { v.AnnotationSettings.IsLocked = true; v.Annotations[5].Color = Colors.Green; });
+        Assert.Equal(Colors.Blue, OnViewer(v => v.Annotations[5].Color));
+    }
+
+    [Fact]
+    public void UndoOfATextEditGivesBackTheText()
+    {
+        Open(AnnotatedPdf());
+        OnViewer(v => v.Annotations[1].Text = "other words");
+        OnViewer(v => v.UndoCommand.Execute(null));
+        Assert.Equal("free words", OnViewer(v => v.Annotations[1].Text));
+        OnViewer(v => v.RedoCommand.Execute(null));
+        Assert.Equal("other words", OnViewer(v => v.Annotations[1].Text));
+    }
+
+    [Fact]
+    public void ATextBoxChangedBeforeItsPageIsShownIsSavedWithItsNewText()
+    {
+        var document = TextPages(6);
+        Annotate(document, document.Pages[5], "/FreeText", [300, 400, 420, 430], a => a.Elements.SetString("/Contents", "free words"));
+        Open(Save(document));
+        OnViewer(v => v.Annotations[0].Text = "other words");
+        Assert.Equal("other words", Assert.Single(Saved()).Text);
+    }
+}
