@@ -979,21 +979,23 @@ namespace Syncfusion.Maui.PdfViewer
             }
 
             selectedAnnotationItem = item;
-            // The item is told not to notify the viewer. Notification, when requested, happens
-            // once below, after the selection state is set. item must not be null.
+            if (notifyViewer)
+            {
+                // Moves the viewer to the page before selecting the annotation there. The viewer
+                // hands the selection back to the panel, which closes the open reply inputs, so
+                // this comes before the item shows its own.
+                m_pdfViewer.GoToPage(item.Annotation.PageNumber);
+                m_pdfViewer.SelectAnnotation(item.Annotation);
+            }
+
+            // The item is told not to notify the viewer: that was done once above. item must not
+            // be null.
             item.Select(allowReplyInputOnEmpty, showMoreButton: !hideAnnotationMore, notifyViewer: false);
 
             if (hideAnnotationMore)
             {
                 // Hides the more button explicitly in addition to passing showMoreButton false.
                 item.HideMoreButton();
-            }
-
-            if (notifyViewer)
-            {
-                // Moves the viewer to the page before selecting the annotation there.
-                m_pdfViewer.GoToPage(item.Annotation.PageNumber);
-                m_pdfViewer.SelectAnnotation(item.Annotation);
             }
         }
 

@@ -31,7 +31,9 @@ public class PdfViewerAnnotationTests : AppTestHost
         ViewerApp.Path = path;
         host = new PlatformHost(NewDataDir());
         host.Start(() => { var builder = MauiApp.CreateBuilder(); builder.UseMauiApp<ViewerApp>(); return builder.Build(); });
-        Assert.True(host.WaitFor(() => Viewer.PageCount > 0));
+        // Loaded once the first page shows its image and a view for each of its annotations.
+        Assert.True(host.WaitFor(() => Viewer is var v && v.PageCount > 0 && Views(v).Any(v => v.GetType().Name == "PdfPageContentView")
+            && Views(v).Count(v => v.GetType().Name.EndsWith("AnnotationView")) >= v.Annotations.Count(a => a.PageNumber == 1)));
         host.Invoke(() =>
         {
             Viewer.AnnotationAdded += (_, e) => events.Add("added " + e.Annotation.GetType().Name);
@@ -141,7 +143,7 @@ public class PdfViewerAnnotationTests : AppTestHost
         Assert.Equal(("Bob", "a reply"), (reply.Author, reply.Text));
         // Each is shown by its view, named after it, on its page.
         string[] shown = ["InkAnnotation", "FreeTextAnnotation", "LineAnnotation", "HighlightAnnotation", "StickyNoteAnnotation"];
-        Assert.True(host.WaitFor(() => shown.All(Views(Viewer).Where(v => v.GetType().Name.EndsWith("AnnotationView")).Select(v => v.AutomationId).Contains)));
+        Assert.Subset(OnViewer(v => Views(v).Where(v => v.GetType().Name.EndsWith("AnnotationView")).Select(v => v.AutomationId).ToHashSet()), shown.ToHashSet());
         Assert.False(OnViewer(v => v.IsDocumentModified));
     }
 
@@ -226,7 +228,34 @@ public class PdfViewerAnnotationTests : AppTestHost
     }
 
     [Fact]
-    public void UndoAndRedoAnAddAnEditAndARemoval()
+    public void TheCommentsPanelAddsEditsAndDeletesRepliesThatAreSaved()
+    {
+        Open(AnnotatedPdf());
+        Do("tap PrimaryToolbarComments", "Comments 7", "Label \"a reply\"");
+        // A tap on the note's item in the panel selects it and opens its reply box.
+        Do("tap StickyNote", "CommentReplyEntry");
+        Do("fill Add Reply=second reply");
+        Do("tap CommentPostButton", "Label \"second reply\"");
+        Assert.Equal(["a reply", "second reply"], OnViewer(v => v.Annotations[4].Comments.Select(c => c.Text).ToList()));
+        Assert.True(OnViewer(v => v.IsDocumentModified));
+
+        Do("tap StickyNote", "ReplyMoreButton");
+        Do("tap ReplyMoreButton", "CommentEditButton");
+        Do("tap CommentEditButton", "CommentEditor");
+        Do("fill Editor=first reply");
+        Do("tap CommentSaveButton", "Label \"first reply\"");
+        Do("tap StickyNote", "ReplyMoreButton");
+        Do("tap ReplyMoreButton #2", "CommentDeleteButton");
+        Do("tap CommentDeleteButton", "!Label \"second reply\"");
+        Assert.Equal(["first reply"], OnViewer(v => v.Annotations[4].Comments.Select(c => c.Text).ToList()));
+        // A reply is saved as a note in reply to its annotation.
+        var saved = Saved().Where(a => a.Type == PigType.Text).ToList();
+        Assert.Equal(["look here", "first reply"], saved.Select(a => a.Text));
+        Assert.Contains("<IRT, ", saved[1].Entries);
+    }
+
+    [Fact]
+    public void TheUndoAndRedoButtonsTakeBackAndRedoAnAddAnEditAndARemoval()
     {
         Open(AnnotatedPdf());
         var ink = new InkAnnotation([[100, 100, 150, 150]], 1);
@@ -235,20 +264,20 @@ public class PdfViewerAnnotationTests : AppTestHost
         OnViewer(v => v.RemoveAnnotation(v.Annotations.Single(a => a is LineAnnotation)));
         Assert.True(host.WaitFor(() => Viewer.Annotations.Count == 7));
 
-        OnViewer(v => v.UndoCommand.Execute(null));
-        Assert.True(host.WaitFor(() => Viewer.Annotations.Any(a => a is LineAnnotation)));
-        OnViewer(v => v.UndoCommand.Execute(null));
+        Do("tap PrimaryToolbarUndo", "LineAnnotationView");
+        Do("tap PrimaryToolbarUndo");
         Assert.Equal(Colors.Blue, OnViewer(v => v.Annotations.Single(a => a is SquareAnnotation).Color));
-        OnViewer(v => v.UndoCommand.Execute(null));
+        Do("tap PrimaryToolbarUndo");
         Assert.True(host.WaitFor(() => !Viewer.Annotations.Contains(ink)));
+        // Everything taken back: the document is as loaded, and there is nothing more to undo.
         Assert.False(OnViewer(v => v.IsDocumentModified));
+        Assert.Contains("PrimaryToolbarUndo} (disabled)", host.Dump());
 
-        OnViewer(v => v.RedoCommand.Execute(null));
+        Do("tap PrimaryToolbarRedo");
         Assert.True(host.WaitFor(() => Viewer.Annotations.Contains(ink)));
-        OnViewer(v => v.RedoCommand.Execute(null));
+        Do("tap PrimaryToolbarRedo");
         Assert.Equal(Colors.Red, OnViewer(v => v.Annotations.Single(a => a is SquareAnnotation).Color));
-        OnViewer(v => v.RedoCommand.Execute(null));
-        Assert.True(host.WaitFor(() => !Viewer.Annotations.Any(a => a is LineAnnotation)));
+        Do("tap PrimaryToolbarRedo", "!LineAnnotationView", "PrimaryToolbarRedo} (disabled)");
         Assert.True(OnViewer(v => v.IsDocumentModified));
     }
 
