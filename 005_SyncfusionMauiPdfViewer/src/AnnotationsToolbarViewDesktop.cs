@@ -380,7 +380,8 @@ namespace Syncfusion.Maui.PdfViewer
                 wasVisible = false;
             }
 
-            layout.Margin = new Thickness(x, 2 * ToolbarConstants.TopToolbarDesktopHeight - 8, 0, 0);
+            // Under its button, kept within the viewer (right-to-left, the buttons lie at its right end).
+            layout.Margin = new Thickness(Math.Max(0, Math.Min(x, pdfViewer.Width - width)), 2 * ToolbarConstants.TopToolbarDesktopHeight - 8, 0, 0);
             layout.IsVisible = !wasVisible;
             return layout;
         }

@@ -1,4 +1,3 @@
-using MauiPlatform;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.Advanced;
 using Syncfusion.Maui.PdfViewer;
@@ -16,23 +15,18 @@ public class PdfViewerAnnotationTests : AppTestHost
 {
     readonly List<string> events = [];
 
-    class ViewerApp : Application
-    {
-        public static string? Path;
-        protected override Window CreateWindow(IActivationState? activationState) =>
-            new(new ContentPage { Content = new SfPdfViewer { DocumentSource = File.OpenRead(Path!) } });
-    }
-
-    /// <summary>Shows the PDF in the app's PDF page and waits until it is loaded.</summary>
+    /// <summary>
+    /// Shows the PDF in the app's PDF page, opened as the resource library opens a lesson's file, and waits until it is
+    /// loaded.
+    /// </summary>
     void Open(MemoryStream pdf)
     {
-        var path = Path.Combine(Directory.CreateDirectory(NewDataDir()).FullName, "lesson.pdf");
+        StartAtHome(CopyOf(SetUp.Value));
+        var path = Path.Combine(host.DataDir, "lesson.pdf");
         File.WriteAllBytes(path, pdf.ToArray());
-        ViewerApp.Path = path;
-        host = new PlatformHost(NewDataDir());
-        host.Start(() => { var builder = MauiApp.CreateBuilder(); builder.UseMauiApp<ViewerApp>(); return builder.Build(); });
+        Run(async () => { await new EducRessources { filepath = path }.OpenRessource(); return 0; });
         // Loaded once the first page shows its image and a view for each of its annotations.
-        Assert.True(host.WaitFor(() => Viewer is var v && v.PageCount > 0 && Views(v).Any(v => v.GetType().Name == "PdfPageContentView")
+        Assert.True(host.WaitFor(() => host.CurrentPage is PDFViewPage && Viewer is var v && v.PageCount > 0 && Views(v).Any(v => v.GetType().Name == "PdfPageContentView")
             && Views(v).Count(v => v.GetType().Name.EndsWith("AnnotationView")) >= v.Annotations.Count(a => a.PageNumber == 1)));
         host.Invoke(() =>
         {
@@ -43,7 +37,7 @@ public class PdfViewerAnnotationTests : AppTestHost
         });
     }
 
-    SfPdfViewer Viewer => host.Invoke(() => (SfPdfViewer)((ContentPage)host.CurrentPage!).Content);
+    SfPdfViewer Viewer => host.Invoke(() => (SfPdfViewer)((PDFViewPage)host.CurrentPage!).Content);
 
     T OnViewer<T>(Func<SfPdfViewer, T> read) => host.Invoke(() => read(Viewer));
 
@@ -148,6 +142,59 @@ public class PdfViewerAnnotationTests : AppTestHost
     }
 
     [Fact]
+    public void TheAnnotationToolbarDrawsShapesInkAndMarkupsAndPlacesTextNotesAndStampsWhereTapped()
+    {
+        Open(AnnotatedPdf());
+        Events();
+        Do("tap PrimaryToolbarAnnotations", "AnnotationsToolbarShapes");
+        // Shapes and ink are dragged, a polygon tapped corner by corner up to its first corner again; each tool's own
+        // button ends its mode.
+        foreach (var (list, tool, toolbar) in new[] { ("AnnotationsToolbarShapes", "ShapeListViewSquare", "RectangleAnnotationEditToolbarSquare"),
+            ("AnnotationsToolbarShapes", "ShapeListViewArrow", "ArrowAnnotationEditToolbarArrow"),
+            ("AnnotationsToolbarShapes", "ShapeListViewPolygon", "PolygonAnnotationEditToolbarPolygon"),
+            ("AnnotationsToolbarTextMarkups", "TextMarkupListViewUnderline", "UnderlineAnnotationEditToolbarUnderline"), ("", "AnnotationsToolbarInk", "InkAnnotationEditToolbarInk") })
+        {
+            if (list != "") Do("tap " + list, tool);
+            Do("tap " + tool, toolbar);
+            switch (tool)
+            {
+                case "ShapeListViewSquare": Do("drag 1 100 520 200 580"); break;
+                case "ShapeListViewArrow": Do("drag 1 250 520 350 600"); break;
+                case "ShapeListViewPolygon": foreach (var corner in new[] { "400 520", "500 520", "450 600", "400 520" }) Do("touch 1 " + corner); break;
+                case "TextMarkupListViewUnderline": Do("drag 1 75 85 200 85"); break;
+                default: Do("drag 1 400 50 450 90"); break;
+            }
+            Do("tap " + toolbar);
+        }
+        Do("tap AnnotationsToolbarFreeText", "Tap to add a free text");
+        Do("touch 1 300 220", "CustomizedEditor");
+        Do("fill CustomizedEditor=typed words");
+        Do("touch 1 500 250", "Label \"typed words\"");
+        Do("tap AnnotationsToolbarStickyNote");
+        Do("touch 1 500 300", "StickyNoteDialog");
+        Do("fill Write Your Note...=read this");
+        Do("tap StickyNoteDialogSave", "!StickyNoteDialog");
+        Do("tap AnnotationsToolbarStamps", "Standard Stamps");
+        Do("tap Standard Stamps", "DRAFT");
+        Do("tap DRAFT", "Tap to add the stamp");
+        Do("touch 1 150 650", "Label \"DRAFT\"");
+
+        string[] kinds = ["SquareAnnotation", "LineAnnotation", "PolygonAnnotation", "UnderlineAnnotation", "InkAnnotation", "FreeTextAnnotation", "StickyNoteAnnotation", "StampAnnotation"];
+        Assert.Equal(kinds.Select(kind => "added " + kind), Events().Where(e => e.StartsWith("added")));
+        var added = Annotations.Skip(7).ToList();
+        Assert.Equal(kinds, added.Select(a => a.GetType().Name));
+        Assert.All(added, a => Assert.Equal(1, a.PageNumber));
+        Assert.Equal(new RectF(100, 520, 100, 60), added[0].Bounds);
+        Assert.Equal(LineEndingStyle.Open, ((LineAnnotation)added[1]).LineEndingStyle);
+        Assert.Equal(4, ((PolygonAnnotation)added[2]).Points.Count);
+        // The underline is on the words dragged over, on the line of text 700 points up the page.
+        Assert.InRange(added[3].Bounds.Bottom, 792 - 700 - 4, 792 - 700 + 6);
+        Assert.Equal(("typed words", new PointF(300, 220)), (added[5].Text, added[5].Bounds.Location));
+        Assert.Equal(("read this", new PointF(500, 300)), (added[6].Text, added[6].Bounds.Location));
+        Assert.Equal(new PointF(150, 650), added[7].Bounds.Center);
+    }
+
+    [Fact]
     public void AddAnnotationAddsEachKindOnItsPageAndRaisesAnnotationAdded()
     {
         Open(AnnotatedPdf());
@@ -178,7 +225,53 @@ public class PdfViewerAnnotationTests : AppTestHost
     }
 
     [Fact]
-    public void EditsOfColourThicknessOpacityTextAndBoundsRaiseAnnotationEditedAndAreSaved_ALockRefusesThem()
+    public void ASelectedAnnotationIsResizedRecolouredThickenedFadedMovedRewordedAndDeleted_ALockRefusesIt()
+    {
+        Open(AnnotatedPdf());
+        Events();
+        // The ink of the first page spans 100-200 across and 142-192 down; its handles are 8 points out from there.
+        Do("touch 1 150 165", "InkAnnotationEditToolbarDelete");
+        Do("drag 1 208 200 258 250");
+        Assert.Equal(new SizeF(151, 101), Annotations[0].Bounds.Size);
+        Do("tap InkAnnotationEditToolbarColorPicker", "ColorPalette#FF0000");
+        Do("tap ColorPalette#FF0000");
+        Do("tap InkAnnotationEditToolbarThickness", "ThicknessPalette6");
+        Do("tap ThicknessPalette6");
+        Do("tap InkAnnotationEditToolbarColorPicker", "ColorPaletteOpacity");
+        Do("tap ColorPaletteOpacity", "OpacityPalette50%");
+        Do("tap OpacityPalette50%");
+        Do("drag 1 150 165 250 265");
+        var ink = Annotations[0];
+        Assert.Equal((Colors.Red, 6f, 0.5f), (ink.Color, ((InkAnnotation)ink).BorderWidth, ink.Opacity));
+        Assert.Equal(new RectF(197, 239, 156, 106), ink.Bounds);
+        Assert.Equal(Enumerable.Repeat("edited InkAnnotation", 5), Events());
+        // A note's text is edited in its dialog.
+        Do("touch 1 62 38", "StickyNoteDialogEdit");
+        Do("tap StickyNoteDialogEdit");
+        Do("fill Write Your Note...=look there");
+        Do("tap StickyNoteDialogSave", "!StickyNoteDialog");
+        Assert.Equal("look there", Annotations[4].Text);
+        Assert.Equal(["edited StickyNoteAnnotation"], Events());
+
+        // Locked, its toolbar's buttons are disabled and it stays where it is.
+        OnViewer(v => v.AnnotationSettings.IsLocked = true);
+        Do("touch 1 250 265", "InkAnnotationEditToolbarColorPicker} (disabled)", "InkAnnotationEditToolbarDelete} (disabled)");
+        Do("drag 1 250 265 150 165");
+        Assert.Equal((Colors.Red, new PointF(197, 239), 7), OnViewer(v => (v.Annotations[0].Color, v.Annotations[0].Bounds.Location, v.Annotations.Count)));
+        Assert.Empty(Events());
+
+        OnViewer(v => v.AnnotationSettings.IsLocked = false);
+        Do("touch 1 500 620", "!InkAnnotationEditToolbarDelete");
+        Do("touch 1 250 265", "InkAnnotationEditToolbarDelete");
+        Do("tap InkAnnotationEditToolbarDelete", "!InkAnnotationView");
+        Assert.Equal(["removed InkAnnotation"], Events());
+        var saved = Saved();
+        Assert.DoesNotContain(saved, a => a.Type == PigType.Ink);
+        Assert.Contains(saved, a => a.Type == PigType.Text && a.Text == "look there");
+    }
+
+    [Fact]
+    public void ChangesOfAnAnnotationsPropertiesRaiseAnnotationEditedAndAreSaved_ALockRefusesThem()
     {
         Open(AnnotatedPdf());
         Events();
@@ -214,17 +307,17 @@ public class PdfViewerAnnotationTests : AppTestHost
     }
 
     [Fact]
-    public void RemovingOneAndAllAnnotationsRaisesAnnotationRemovedAndLeavesThemOutOfTheSavedPdf()
+    public void RemovingAllAnnotationsLeavesNoneInTheSavedPdf_OneUndoBringsThemAllBack()
     {
         Open(AnnotatedPdf());
         Events();
-        OnViewer(v => v.RemoveAnnotation(v.Annotations.Single(a => a is SquareAnnotation)));
-        Assert.Equal(["removed SquareAnnotation"], Events());
-        Assert.DoesNotContain(Saved(), a => a.Type == PigType.Square);
         OnViewer(v => v.RemoveAllAnnotations());
-        Assert.Equal(6, Events().Count(e => e.StartsWith("removed")));
+        Assert.Equal(7, Events().Count(e => e.StartsWith("removed")));
         Assert.Empty(Annotations);
         Assert.Empty(Saved());
+        OnViewer(v => v.UndoCommand.Execute(null));
+        Assert.True(host.WaitFor(() => Viewer.Annotations.Count == 7));
+        Assert.Equal(8, Saved().Count);
     }
 
     [Fact]

@@ -71,7 +71,8 @@ namespace Syncfusion.Maui.Core.Annotations
         internal virtual bool IsStylusMode => false;
 
         /// <summary>
-        /// Gets the width-to-height ratio a resize keeps; 0 resizes freely.
+        /// Gets the width-to-height ratio a resize keeps; 0, or 1 (what the viewer gives for all but stamps and
+        /// signatures), resizes freely.
         /// </summary>
         internal virtual float SelectedAnnotationAspectRatio => 0f;
 
@@ -411,7 +412,7 @@ namespace Syncfusion.Maui.Core.Annotations
             double width = Math.Clamp(right - left, min.Width, Math.Max(min.Width, max.Width));
             double height = Math.Clamp(bottom - top, min.Height, Math.Max(min.Height, max.Height));
             float ratio = this.SelectedAnnotationAspectRatio;
-            if (ratio > 0)
+            if (ratio > 0 && ratio != 1)
             {
                 height = width / ratio;
             }
