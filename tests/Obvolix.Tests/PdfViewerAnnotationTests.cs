@@ -8,7 +8,7 @@ using PigType = UglyToad.PdfPig.Annotations.AnnotationType;
 namespace Obvolix.Tests;
 
 /// <summary>
-/// The PDF viewer's annotations (issue 11) on the app's PDF page: those of the document, those added with the annotation
+/// The PDF viewer's annotations on the app's PDF page: those of the document, those added with the annotation
 /// toolbar and with AddAnnotation, edits, locks, removal, the comments panel, undo and redo, import and export, save.
 /// </summary>
 public class PdfViewerAnnotationTests : AppTestHost
@@ -166,6 +166,9 @@ public class PdfViewerAnnotationTests : AppTestHost
             }
             Do("tap " + toolbar);
         }
+        // Text dragged over with no tool in use is selected, and its menu marks it.
+        Do("drag 1 75 85 200 85", "Button \"Squiggly\"");
+        Do("tap Squiggly", "!Button \"Squiggly\"");
         Do("tap AnnotationsToolbarFreeText", "Tap to add a free text");
         Do("touch 1 300 220", "CustomizedEditor");
         Do("fill CustomizedEditor=typed words");
@@ -179,7 +182,7 @@ public class PdfViewerAnnotationTests : AppTestHost
         Do("tap DRAFT", "Tap to add the stamp");
         Do("touch 1 150 650", "Label \"DRAFT\"");
 
-        string[] kinds = ["SquareAnnotation", "LineAnnotation", "PolygonAnnotation", "UnderlineAnnotation", "InkAnnotation", "FreeTextAnnotation", "StickyNoteAnnotation", "StampAnnotation"];
+        string[] kinds = ["SquareAnnotation", "LineAnnotation", "PolygonAnnotation", "UnderlineAnnotation", "InkAnnotation", "SquigglyAnnotation", "FreeTextAnnotation", "StickyNoteAnnotation", "StampAnnotation"];
         Assert.Equal(kinds.Select(kind => "added " + kind), Events().Where(e => e.StartsWith("added")));
         var added = Annotations.Skip(7).ToList();
         Assert.Equal(kinds, added.Select(a => a.GetType().Name));
@@ -187,11 +190,11 @@ public class PdfViewerAnnotationTests : AppTestHost
         Assert.Equal(new RectF(100, 520, 100, 60), added[0].Bounds);
         Assert.Equal(LineEndingStyle.Open, ((LineAnnotation)added[1]).LineEndingStyle);
         Assert.Equal(4, ((PolygonAnnotation)added[2]).Points.Count);
-        // The underline is on the words dragged over, on the line of text 700 points up the page.
-        Assert.InRange(added[3].Bounds.Bottom, 792 - 700 - 4, 792 - 700 + 6);
-        Assert.Equal(("typed words", new PointF(300, 220)), (added[5].Text, added[5].Bounds.Location));
-        Assert.Equal(("read this", new PointF(500, 300)), (added[6].Text, added[6].Bounds.Location));
-        Assert.Equal(new PointF(150, 650), added[7].Bounds.Center);
+        // The underline and the squiggle are on the words dragged over, on the line of text 700 points up the page.
+        Assert.All(new[] { added[3], added[5] }, markup => Assert.InRange(markup.Bounds.Bottom, 792 - 700 - 4, 792 - 700 + 6));
+        Assert.Equal(("typed words", new PointF(300, 220)), (added[6].Text, added[6].Bounds.Location));
+        Assert.Equal(("read this", new PointF(500, 300)), (added[7].Text, added[7].Bounds.Location));
+        Assert.Equal(new PointF(150, 650), added[8].Bounds.Center);
     }
 
     [Fact]
