@@ -87,6 +87,8 @@ public sealed class PlatformHost : IDisposable
                 ((IWindow)window).Deactivated();
                 ((IWindow)window).Stopped();
                 ((IWindow)window).Destroying();
+                // The closed window's views let go of their handlers, as when a page is left.
+                window.Page?.DisconnectHandlers();
                 return 0;
             });
         context.Stop();

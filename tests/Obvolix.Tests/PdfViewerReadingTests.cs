@@ -64,8 +64,8 @@ public class PdfViewerReadingTests : AppTestHost
         Shows("page 1 of 3");
         Shows("PdfPageView {page 1}");
         // The page takes touches once its links and the layer that takes its touches are laid over it.
-        Assert.True(host.WaitFor(() => viewer.GetVisualTreeDescendants().Select(view => view.GetType().Name).ToList() is var views
-            && views.Contains("LinkView") && views.Contains("AnnotationContainerExt")));
+        Assert.True(host.WaitFor(() => viewer.GetVisualTreeDescendants().OfType<VisualElement>().Where(view => view.Width > 0)
+            .Select(view => view.GetType().Name).ToList() is var views && views.Contains("LinkView") && views.Contains("AnnotationContainerExt")));
     }
 
     [Fact]
@@ -189,8 +189,7 @@ public class PdfViewerReadingTests : AppTestHost
     {
         Open();
         Do("tap PrimaryToolbarThumbnail", "Page Thumbnails", "03");
-        var thumbnails = host.Dump();
-        Assert.Equal(3, thumbnails.Split('\n').Count(line => line.Contains("Image = image 153x198")));
+        Assert.True(host.WaitFor(() => host.Dump().Split('\n').Count(line => line.Contains("Image = image 153x198")) == 3), host.Dump());
         Do("tap 03", "page 3 of 3", "!Page Thumbnails");
         host.Invoke(() => viewer.IsThumbnailViewVisible = true);
         Shows("Page Thumbnails");
