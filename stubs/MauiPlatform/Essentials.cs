@@ -1,11 +1,13 @@
 // Stands in for the MAUI platform (the host this machine lacks): the device services of Microsoft.Maui.Essentials
 // that the app calls. Preferences and secure storage are kept in files of the data folder, pickers are answered
 // with a path typed on the input, the launcher and speech show what they would open or say, the network is up,
-// the built-in permissions are granted as a desktop grants them, and picked files open from their paths.
+// the screen is the window's size, the built-in permissions are granted as a desktop grants them, and picked files
+// open from their paths.
 using System.Reflection;
 using System.Text.Json;
 using HarmonyLib;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Media;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
@@ -24,9 +26,11 @@ static class Essentials
         Set(typeof(FilePicker), "SetDefault", new TypedFilePicker(host));
         Set(typeof(MediaPicker), "SetDefault", new TypedMediaPicker(host));
         Set(typeof(Launcher), "SetDefault", new NoticeLauncher(host));
+        Set(typeof(Clipboard), "SetDefault", new KeptClipboard(host));
         Set(typeof(TextToSpeech), "SetDefault", new NoticeTextToSpeech(host));
         Set(typeof(Connectivity), "SetCurrent", new LoopbackConnectivity());
         Set(typeof(FileSystem), "SetCurrent", new DataFileSystem(host.DataDir));
+        Set(typeof(Microsoft.Maui.Devices.DeviceDisplay), "SetCurrent", new ScreenDisplay());
         DependencyService.RegisterSingleton<Obvolix.ISpeechToTextService>(new TypedSpeechToText(host));
         if (!permissionsPatched)
         {
@@ -186,6 +190,26 @@ sealed class NoticeLauncher(PlatformHost host) : ILauncher
     public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
 }
 
+/// <summary>The clipboard: the text copied last is kept, and shown, until another replaces it.</summary>
+sealed class KeptClipboard(PlatformHost host) : IClipboard
+{
+    string? text;
+
+    public bool HasText => !string.IsNullOrEmpty(text);
+
+    public event EventHandler<EventArgs>? ClipboardContentChanged;
+
+    public Task SetTextAsync(string? value)
+    {
+        text = value;
+        host.Notice("clipboard: " + value);
+        ClipboardContentChanged?.Invoke(this, EventArgs.Empty);
+        return Task.CompletedTask;
+    }
+
+    public Task<string?> GetTextAsync() => Task.FromResult(text);
+}
+
 sealed class NoticeTextToSpeech(PlatformHost host) : ITextToSpeech
 {
     public Task<IEnumerable<Locale>> GetLocalesAsync() => Task.FromResult(Enumerable.Empty<Locale>());
@@ -202,6 +226,15 @@ sealed class LoopbackConnectivity : IConnectivity
     public IEnumerable<ConnectionProfile> ConnectionProfiles => [ConnectionProfile.Ethernet];
     public NetworkAccess NetworkAccess => NetworkAccess.Internet;
     public event EventHandler<ConnectivityChangedEventArgs>? ConnectivityChanged { add { } remove { } }
+}
+
+/// <summary>The screen the window's page is laid out on, one pixel a device-independent unit.</summary>
+sealed class ScreenDisplay : Microsoft.Maui.Devices.IDeviceDisplay
+{
+    public bool KeepScreenOn { get; set; }
+    public Microsoft.Maui.Devices.DisplayInfo MainDisplayInfo => new(PlatformHost.ScreenSize.Width, PlatformHost.ScreenSize.Height, 1,
+        Microsoft.Maui.Devices.DisplayOrientation.Landscape, Microsoft.Maui.Devices.DisplayRotation.Rotation0);
+    public event EventHandler<Microsoft.Maui.Devices.DisplayInfoChangedEventArgs>? MainDisplayInfoChanged { add { } remove { } }
 }
 
 sealed class DataFileSystem(string dataDir) : IFileSystem
