@@ -38,9 +38,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal void SetContent()
         {
-            SetContent(
-                SfPdfViewerResources.GetLocalizedString("ApplyRedaction") ?? "Apply redaction",
-                SfPdfViewerResources.GetLocalizedString("RedactionWarningMessage") ?? "The content under the redaction marks will be removed for good. This cannot be undone.");
+            SetContent(SfPdfViewerResources.GetLocalizedString("Warning"), SfPdfViewerResources.GetLocalizedString("ApplyRedactionsConfirmation"));
             if (redactButton != null && WarningSettings != null)
             {
                 redactButton.NormalTextColor = WarningSettings.RedactButtonTextColor;

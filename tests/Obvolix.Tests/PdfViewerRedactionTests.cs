@@ -1,0 +1,102 @@
+using System.Text;
+using PdfSharp.Pdf;
+using Syncfusion.Maui.PdfViewer;
+using PigDocument = UglyToad.PdfPig.PdfDocument;
+
+namespace Obvolix.Tests;
+
+/// <summary>
+/// Redaction in the viewer of the PDF page: marks over text and areas from the redaction toolbar and in code, removed
+/// one by one or all, whole pages marked, and the marks applied: the text under them is gone from the saved PDF (read
+/// back with PdfPig), the rest stays. Points on a page are in its own units from its top left (Helvetica 24 pt: a line
+/// with its baseline at y from the bottom spans about 792 - y - 17 to 792 - y + 5).
+/// </summary>
+public class PdfViewerRedactionTests : AppTestHost
+{
+    /// <summary>Two pages: "Secret plan alpha" and "Public notes here" on page 1; "Page two secret" and "Keep this line" on page 2.</summary>
+    static byte[] Document()
+    {
+        var document = new PdfDocument();
+        foreach (var text in new[] { new[] { "Secret plan alpha", "Public notes here" }, ["Page two secret", "Keep this line"] })
+        {
+            var page = document.AddPage();
+            page.Width = PdfSharp.Drawing.XUnit.FromPoint(612);
+            page.Height = PdfSharp.Drawing.XUnit.FromPoint(792);
+            var font = new PdfDictionary(document);
+            font.Elements.SetName("/Type", "/Font");
+            font.Elements.SetName("/Subtype", "/Type1");
+            font.Elements.SetName("/BaseFont", "/Helvetica");
+            page.Resources.Elements["/Font"] = new PdfDictionary(document) { Elements = { ["/F1"] = font } };
+            var content = string.Concat(text.Select((line, i) => $"BT /F1 24 Tf 72 {700 - 100 * i} Td ({line}) Tj ET\n"));
+            page.Contents.AppendContent().CreateStream(Encoding.ASCII.GetBytes(content));
+        }
+        var stream = new MemoryStream();
+        document.Save(stream, false);
+        return stream.ToArray();
+    }
+
+    SfPdfViewer viewer = null!;
+
+    /// <summary>Starts the app with the document in the resource library and opens it there in the PDF page.</summary>
+    void Open()
+    {
+        var library = NewDataDir();
+        File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(library, "الرياضيات", "1")).FullName, "Plan.pdf"), Document());
+        StartServer(ObvolixServer.Server.Create("http://127.0.0.1:0", ["--ressources", library]));
+        StartAtHome(CopyOf(SetUp.Value));
+        Do("tap الموارد التعليمية", "Plan");
+        // The first tap downloads it (taps meanwhile are ignored), the next one opens it.
+        Assert.True(host.WaitFor(() =>
+        {
+            if (host.CurrentPage is PDFViewPage) return true;
+            host.Execute("tap Plan");
+            return false;
+        }));
+        viewer = host.Invoke(() => host.CurrentPage!.GetVisualTreeDescendants().OfType<SfPdfViewer>().First());
+        Shows("page 1 of 2");
+        // The page takes touches once the layer that takes its touches is laid over it.
+        Assert.True(host.WaitFor(() => viewer.GetVisualTreeDescendants().OfType<VisualElement>().Any(view => view.Width > 0 && view.GetType().Name == "AnnotationContainerExt")));
+    }
+
+    T OnViewer<T>(Func<SfPdfViewer, T> read) => host.Invoke(() => read(viewer));
+
+    void OnViewer(Action<SfPdfViewer> act) => host.Invoke(() => { act(viewer); return 0; });
+
+    int Marks => OnViewer(v => v.RedactionMarks.Count);
+
+    int MarkViews => OnViewer(v => v.GetVisualTreeDescendants().Count(view => view.GetType().Name == "RedactionMarkView"));
+
+    /// <summary>The text of each page of the PDF the viewer saves, read back with PdfPig.</summary>
+    List<string> Saved()
+    {
+        var stream = new MemoryStream();
+        OnViewer(v => v.SaveDocument(stream));
+        using var pdf = PigDocument.Open(stream.ToArray());
+        return pdf.GetPages().Select(page => page.Text).ToList();
+    }
+
+    [Fact]
+    public void TheToolbarMarksTextAndAnAreaAndAfterItsWarningRemovesTheTextUnderThem()
+    {
+        Open();
+        Do("tap PrimaryToolbarRedaction", "RedactionToolbarRedactText");
+        Do("tap RedactionToolbarRedactText");
+        Assert.Equal(RedactionMode.Text, OnViewer(v => v.RedactionMode));
+        // Dragged over the first line's text; the second line is marked by an area around it.
+        Do("drag 1 72 85 250 85");
+        Assert.True(host.WaitFor(() => Marks == 1 && MarkViews == 1));
+        Do("tap RedactionToolbarRedactArea");
+        Assert.Equal(RedactionMode.Rect, OnViewer(v => v.RedactionMode));
+        Do("drag 1 60 170 320 200");
+        Assert.True(host.WaitFor(() => Marks == 2 && MarkViews == 2));
+        // Nothing is removed until the marks are applied, after the warning.
+        Assert.Contains("Secret plan alpha", Saved()[0]);
+        Do("tap RedactionToolbarApply", "Are you sure you want to continue?");
+        Do("tap RedactionApplyWarningDialogRedact", "!Are you sure you want to continue?");
+        Assert.True(host.WaitFor(() => Marks == 0 && MarkViews == 0 && OnViewer(v => v.IsDocumentModified)));
+        var saved = Saved();
+        Assert.DoesNotContain("Secret", saved[0]);
+        Assert.DoesNotContain("Public", saved[0]);
+        Assert.Equal(["Page two secretKeep this line"], saved.Skip(1).Select(text => text.Replace(" ", " ")));
+    }
+}
