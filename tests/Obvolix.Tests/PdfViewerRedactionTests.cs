@@ -99,4 +99,35 @@ public class PdfViewerRedactionTests : AppTestHost
         Assert.DoesNotContain("Public", saved[0]);
         Assert.Equal(["Page two secretKeep this line"], saved.Skip(1).Select(text => text.Replace(" ", " ")));
     }
+
+    [Fact]
+    public void AMarkIsRemovedFromTheToolbarOrInCodeAllAreRemovedAndWholePagesAreMarkedAndRedacted()
+    {
+        Open();
+        Do("tap PrimaryToolbarRedaction", "RedactionToolbarRedactArea");
+        Do("tap RedactionToolbarRedactArea");
+        Do("drag 1 60 170 320 200");
+        Assert.True(host.WaitFor(() => Marks == 1));
+        // Out of the area tool, a touched mark is selected; the toolbar deletes it.
+        Do("tap RedactionToolbarRedactArea");
+        Do("touch 1 100 185");
+        Assert.True(host.WaitFor(() => OnViewer(v => v.SelectedRedactionMark) != null));
+        Do("tap RedactionToolbarDelete");
+        Assert.True(host.WaitFor(() => Marks == 0 && MarkViews == 0));
+        var marks = new[] { new RedactionMark(new RectF(60, 70, 300, 30), 1), new RedactionMark(new RectF(60, 170, 300, 30), 1) };
+        OnViewer(v => { foreach (var mark in marks) v.AddRedactionMark(mark); });
+        Assert.True(host.WaitFor(() => Marks == 2 && MarkViews == 2));
+        OnViewer(v => v.RemoveRedactionMark(marks[0]));
+        Assert.True(host.WaitFor(() => Marks == 1 && MarkViews == 1));
+        OnViewer(v => v.RemoveAllRedactionMarks());
+        Assert.True(host.WaitFor(() => Marks == 0 && MarkViews == 0));
+        // A page past the end is no page to mark; page 2 is marked whole and its text removed, page 1's stays.
+        OnViewer(v => v.AddPageRedactionMarks([2, 3]));
+        Assert.Equal([(2, new RectF(0, 0, 612, 792))], OnViewer(v => v.RedactionMarks.Select(mark => (mark.PageNumber, mark.Bounds)).ToList()));
+        Run(async () => { await viewer.RedactAsync(); return 0; });
+        Assert.True(host.WaitFor(() => Marks == 0 && OnViewer(v => v.IsDocumentModified)));
+        var saved = Saved();
+        Assert.Equal("Secret plan alphaPublic notes here", saved[0].Replace(" ", " "));
+        Assert.Equal("", saved[1].Trim());
+    }
 }
