@@ -162,8 +162,9 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
-        /// After the document's content changed (redaction applied): saves it, opens the saved bytes again and renders
-        /// pages from them, dropping the cached page images; the viewer then reloads its pages.
+        /// After the document's content changed (redaction applied): saves it with the viewer's annotations and form field
+        /// values, which are read again from it, opens the saved bytes again and renders pages from them, dropping the
+        /// cached page images; the viewer then reloads its pages.
         /// </summary>
         internal void ReloadDocument()
         {
@@ -176,7 +177,15 @@ namespace Syncfusion.Maui.PdfViewer
             byte[] bytes;
             using (var saved = new MemoryStream())
             {
-                this.LoadedDocument.Save(saved);
+                if (this.annotationsLoader != null)
+                {
+                    this.annotationsLoader.Save(saved);
+                }
+                else
+                {
+                    this.LoadedDocument.Save(saved);
+                }
+
                 bytes = saved.ToArray();
             }
 

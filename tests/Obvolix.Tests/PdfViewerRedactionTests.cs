@@ -130,4 +130,49 @@ public class PdfViewerRedactionTests : AppTestHost
         Assert.Equal("Secret plan alphaPublic notes here", saved[0].Replace(" ", " "));
         Assert.Equal("", saved[1].Trim());
     }
+
+    [Fact]
+    public void MarksAreUndoneAndRedoneAndThePageDialogRefusesAPagePastTheEnd()
+    {
+        Open();
+        Do("tap PrimaryToolbarRedaction", "RedactionToolbarRedactPages");
+        Do("tap RedactionToolbarRedactPages", "Mark pages for redaction");
+        Do("tap RedactionPageSpecificPages");
+        Do("fill e.g. 1, 3-5=2-3");
+        Do("tap RedactionPageSaveButton", "Enter page numbers from 1 to 2, e.g. 1, 3-5.");
+        Assert.Equal(0, Marks);
+        Do("fill e.g. 1, 3-5=2");
+        Do("tap RedactionPageSaveButton", "!Mark pages for redaction");
+        Assert.Equal([2], OnViewer(v => v.RedactionMarks.Select(mark => mark.PageNumber).ToList()));
+        // Undo takes the page's mark away, redo puts it back; a mark removed comes back on undo.
+        Do("tap PrimaryToolbarUndo");
+        Assert.True(host.WaitFor(() => Marks == 0));
+        Do("tap PrimaryToolbarRedo");
+        Assert.True(host.WaitFor(() => Marks == 1));
+        OnViewer(v => v.RemoveRedactionMark(v.RedactionMarks[0]));
+        Assert.True(host.WaitFor(() => Marks == 0));
+        Do("tap PrimaryToolbarUndo");
+        Assert.True(host.WaitFor(() => Marks == 1));
+    }
+
+    [Fact]
+    public void RedactingRemovesTheAnnotationsUnderTheMarksOnlyAndDoesNothingWithoutMarks()
+    {
+        Open();
+        // With no marks the apply button is off and redacting changes nothing.
+        Do("tap PrimaryToolbarRedaction", "{RedactionToolbarApply} (disabled)");
+        Run(async () => { await viewer.RedactAsync(); return 0; });
+        Assert.False(OnViewer(v => v.IsDocumentModified));
+        var under = new FreeTextAnnotation("under", 1, new RectF(300, 80, 60, 20));
+        var beside = new FreeTextAnnotation("beside", 1, new RectF(300, 400, 60, 20));
+        OnViewer(v => { v.AddAnnotation(under); v.AddAnnotation(beside); v.AddRedactionMark(new RedactionMark(new RectF(60, 70, 400, 30), 1)); });
+        Run(async () => { await viewer.RedactAsync(); return 0; });
+        // The document is read again once redacted: the annotation beside the mark is kept with it.
+        Assert.True(host.WaitFor(() => Marks == 0 && OnViewer(v => v.Annotations.Select(a => a.Text).ToList()) is ["beside"]));
+        var stream = new MemoryStream();
+        OnViewer(v => v.SaveDocument(stream));
+        using var pdf = PigDocument.Open(stream.ToArray());
+        Assert.Single(pdf.GetPage(1).GetAnnotations());
+        Assert.Equal("Public notes here", pdf.GetPage(1).Text.Replace(" ", " ").Trim());
+    }
 }
