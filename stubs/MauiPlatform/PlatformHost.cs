@@ -184,14 +184,19 @@ public sealed class PlatformHost : IDisposable
                 _ = GoAsync(rest);
                 return null;
             case "touch" or "drag":
-                var numbers = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(n => double.TryParse(n, CultureInfo.InvariantCulture, out var d) ? d : double.NaN).ToArray();
-                if (numbers.Length != (verb == "touch" ? 3 : 5) || numbers.Any(double.IsNaN) || CurrentPage is not { } shown) return "touch PAGE X Y | drag PAGE X1 Y1 X2 Y2";
+                var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                var numbers = words.Select(n => double.TryParse(n, CultureInfo.InvariantCulture, out var d) ? d : double.NaN).ToArray();
+                if (numbers.Length != (verb == "touch" ? 3 : 5) || numbers.Skip(1).Any(double.IsNaN) || CurrentPage is not { } shown) return "touch PAGE X Y | drag PAGE X1 Y1 X2 Y2 | drag NAME X1 Y1 X2 Y2";
                 var from = new Point(numbers[1], numbers[2]);
-                return Pointer.OnPage(shown, (int)numbers[0], from, verb == "touch" ? from : new Point(numbers[3], numbers[4]));
+                var to = verb == "touch" ? from : new Point(numbers[3], numbers[4]);
+                // A drag on a named view (its AutomationId, as drawing on a pad) is in the view's own coordinates.
+                if (double.IsNaN(numbers[0]))
+                    return Pointer.OnView(shown, words[0], from, to);
+                return Pointer.OnPage(shown, (int)numbers[0], from, to);
             case "":
                 lastScreen = "";
                 return null;
-            default: return "commands: tap TEXT | fill NAME=VALUE | enter NAME=VALUE | answer [TEXT] | touch PAGE X Y | drag PAGE X1 Y1 X2 Y2 | back | go ROUTE | quit";
+            default: return "commands: tap TEXT | fill NAME=VALUE | enter NAME=VALUE | answer [TEXT] | touch PAGE X Y | drag PAGE|NAME X1 Y1 X2 Y2 | back | go ROUTE | quit";
         }
     });
 

@@ -73,6 +73,13 @@ static class Pointer
         return Drag(screen, start, ToScreen(view, to));
     }
 
+    /// <summary>A touch or a drag on the shown view of that AutomationId, in its own coordinates.</summary>
+    public static string? OnView(Page screen, string name, Point from, Point to)
+    {
+        var view = Views(screen).FirstOrDefault(v => v.AutomationId == name && ScreenBounds(v).Width > 0);
+        return view == null ? $"no view {name} is shown" : Drag(screen, ToScreen(view, from), ToScreen(view, to));
+    }
+
     /// <summary>
     /// Presses at the first point of the screen, moves to the second and releases there; when a target is given, the
     /// press must land on it (not on what covers or clips it).
