@@ -67,7 +67,10 @@ public class PdfViewerSignatureTests : AppTestHost
         var path = Path.Combine(host.DataDir, "contract.pdf");
         File.WriteAllBytes(path, pdf.ToArray());
         Run(async () => { await new EducRessources { filepath = path }.OpenRessource(); return 0; });
-        Shows("SignatureWidgetView {witness}");
+        Shows("PdfPageContentView = image");
+        // The page takes touches once its fields' views and the layer that takes its touches are laid over it.
+        Assert.True(host.WaitFor(() => OnViewer(v => v.GetVisualTreeDescendants().OfType<VisualElement>().Where(view => view.Width > 0)
+            .Select(view => view.GetType().Name).ToList()) is var views && views.Count(name => name == "SignatureWidgetView") == 2 && views.Contains("AnnotationContainerExt")));
     }
 
     SfPdfViewer Viewer => host.Invoke(() => (SfPdfViewer)((PDFViewPage)host.CurrentPage!).Content);
@@ -101,6 +104,7 @@ public class PdfViewerSignatureTests : AppTestHost
         Open(FormWithSignatureFields());
         // A tap on the field opens the pad; the strokes drawn on it go into the field once applied.
         Do("touch 1 200 350", "Draw Signature");
+        Assert.True(host.WaitFor(() => OnViewer(v => v.GetVisualTreeDescendants().OfType<VisualElement>().Any(pad => pad.GetType().Name == "SfSignaturePad" && pad.Width > 0))));
         Do("drag DrawSignaturePadContainer 20 12 120 30");
         Do("drag DrawSignaturePadContainer 60 28 220 10");
         Do("tap DrawSignatureApplyButton", "!Draw Signature");
@@ -127,5 +131,36 @@ public class PdfViewerSignatureTests : AppTestHost
         Run(async () => { await Viewer.LoadDocumentAsync(new MemoryStream(bytes)); return 0; });
         result = Assert.Single(Validate());
         Assert.Equal((SignatureStatus.Invalid, true), (result.SignatureStatus, result.IsDocumentModified));
+    }
+
+    /// <summary>A wrong password, a signed field and no certificate are refused with their errors; the field stays unsigned.</summary>
+    [Fact]
+    public void SigningIsRefusedWithAWrongPasswordASignedFieldOrNoCertificate()
+    {
+        Open(FormWithSignatureFields());
+        var certificate = Certificate("Amina Benali");
+        var (signed, failure) = Sign("approval", certificate, "wrong");
+        Assert.Equal((null, SigningErrorType.InvalidCertificate), (signed, failure!.ErrorType));
+        Assert.False(Field("approval").IsSigned);
+        Assert.NotNull(Sign("approval", certificate).Signed);
+        Assert.Equal(SigningErrorType.FieldAlreadySigned, Sign("approval", certificate).Failure!.ErrorType);
+        SigningFailedEventArgs? missing = null;
+        OnViewer(v => v.SigningFailed += (_, e) => missing = e);
+        Assert.Null(Run(() => Viewer.SignAsync(new SigningOptions { SignatureField = Field("witness") })));
+        Assert.Equal(SigningErrorType.MissingCertificateOrProvider, missing!.ErrorType);
+        Assert.False(Field("witness").IsSigned);
+    }
+
+    /// <summary>Signing a signed document appends to its signed bytes: the first signature still validates, as one the document was changed after.</summary>
+    [Fact]
+    public void ASecondSignatureLeavesTheFirstValid()
+    {
+        Open(FormWithSignatureFields());
+        var certificate = Certificate("Amina Benali");
+        Assert.NotNull(Sign("approval", certificate).Signed);
+        var (signed, failure) = Sign("witness", Certificate("Karim Haddad"));
+        Assert.Null(failure);
+        Assert.True(signed!.IsSigned);
+        Assert.Equal([(SignatureStatus.Valid, true), (SignatureStatus.Valid, false)], Validate().Select(r => (r.SignatureStatus, r.IsDocumentModified)));
     }
 }
