@@ -1,11 +1,4 @@
-using MauiPlatform;
-using Microsoft.AspNetCore.Builder;
-using Obvolix.Models;
-using Obvolix.Services;
-using Obvolix.ViewModels;
-using Obvolix.Views;
 using Syncfusion.Maui.PdfViewer;
-using Xunit;
 
 namespace Obvolix.Tests;
 
@@ -15,24 +8,9 @@ namespace Obvolix.Tests;
 /// loads it (jobs 1 and 2), draws its pages through part 002 (job 3), pages through it (job 4) and zooms (job 5).
 /// The viewer's licence is not valid here: it works behind its notice.
 /// </summary>
-public class PdfViewerTests : IDisposable
+public class PdfViewerTests : AppTestHost
 {
     readonly string folder = NewDataDir();
-    readonly WebApplication server;
-    PlatformHost? host;
-
-    static readonly Lazy<string> SetUp = new(() =>
-    {
-        var dir = NewDataDir();
-        using var host = new PlatformHost(dir);
-        host.Start(MauiProgram.CreateMauiApp);
-        Assert.True(host.WaitFor(() => host.CurrentPage is FirstLunchWizard));
-        var year = host.Invoke(Tools.EnsureAnneeAsync);
-        Assert.True(host.WaitFor(() => year.IsCompleted));
-        host.Invoke(() => Settings.SetInfoAsync(Settings.InfoType.Matiere, "الرياضيات")).Wait();
-        Preferences.Set("IsFirstLaunchDone", true);
-        return dir;
-    });
 
     public PdfViewerTests()
     {
@@ -40,19 +18,8 @@ public class PdfViewerTests : IDisposable
         File.WriteAllBytes(Path.Combine(level, "Lesson.pdf"), Pdf(3));
         File.WriteAllBytes(Path.Combine(level, "Locked.pdf"), Pdf(2, "1234"));
         File.WriteAllText(Path.Combine(level, "Broken.pdf"), "not a PDF");
-        server = ObvolixServer.Server.Create("http://127.0.0.1:0", ["--ressources", folder]);
-        server.StartAsync().Wait();
-        Environment.SetEnvironmentVariable("OBVOLIX_SERVER", server.Urls.First() + "/");
+        StartServer(ObvolixServer.Server.Create("http://127.0.0.1:0", ["--ressources", folder]));
     }
-
-    public void Dispose()
-    {
-        host?.Dispose();
-        Environment.SetEnvironmentVariable("OBVOLIX_SERVER", null);
-        server.StopAsync().Wait();
-    }
-
-    static string NewDataDir() => Path.Combine(Path.GetTempPath(), "obvolix-tests", Guid.NewGuid().ToString("N"));
 
     /// <summary>A PDF of A4 pages, each with a line across it, encrypted when a password is given.</summary>
     static byte[] Pdf(int pages, string? password = null)
@@ -76,51 +43,28 @@ public class PdfViewerTests : IDisposable
     }
 
     /// <summary>A copy of an app set up (a school year, mathematics taught), started, at home.</summary>
-    void Start()
-    {
-        var dir = NewDataDir();
-        foreach (var file in Directory.GetFiles(SetUp.Value, "*", SearchOption.AllDirectories))
-        {
-            var copy = Path.Combine(dir, Path.GetRelativePath(SetUp.Value, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy)!);
-            File.Copy(file, copy);
-        }
-        host = new PlatformHost(dir);
-        host.Start(MauiProgram.CreateMauiApp);
-        Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage { BindingContext: AboutViewModel { IsBusy: false } home } && home.LastLoad > DateTime.MinValue));
-        Thread.Sleep(200);
-    }
-
-    /// <summary>Carries out a command once what it names is on screen; fails on its complaint.</summary>
-    void Do(string command)
-    {
-        string? complaint = null;
-        Assert.True(host!.WaitFor(() => (complaint = host.Execute(command)) == null, 20), complaint);
-        Thread.Sleep(200);
-    }
-
-    bool Shows(string text) => host!.WaitFor(() => host.Dump().Contains(text), 20);
+    void Start() => StartAtHome(CopyOf(SetUp.Value));
 
     /// <summary>Opens the resource library and the named PDF in it (downloaded by the first tap), in the viewer.</summary>
     SfPdfViewer Open(string name)
     {
         Do("tap الموارد التعليمية");
-        Assert.True(Shows(name));
-        for (int i = 0; i < 20 && !host!.WaitFor(() => host.CurrentPage is PDFViewPage, 1); i++)
+        Shows(name);
+        for (int i = 0; i < 20 && !host.WaitFor(() => host.CurrentPage is PDFViewPage, 1); i++)
             Do("tap " + name);
-        return host!.Invoke(() => host.CurrentPage!.FindByName<SfPdfViewer>("pdfViewer"));
+        return host.Invoke(() => host.CurrentPage!.FindByName<SfPdfViewer>("pdfViewer"));
     }
 
-    T Get<T>(Func<T> read) => host!.Invoke(read);
+    T Get<T>(Func<T> read) => host.Invoke(read);
 
     [Fact]
     public void LibraryOpensAPdfInTheViewerWhichAlsoLoadsBytesAndUnloads()
     {
         Start();
         var viewer = Open("Lesson");
-        Assert.True(Shows("SfPdfViewer {page 1 of 3}"));
-        Assert.True(Shows("PdfPageContentView = image"));
-        Assert.Contains("license key is not valid", host!.Dump());
+        Shows("SfPdfViewer {page 1 of 3}");
+        Shows("PdfPageContentView = image");
+        Assert.Contains("license key is not valid", host.Dump());
 
         int loaded = 0, unloaded = 0;
         host.Invoke(() =>
@@ -129,7 +73,7 @@ public class PdfViewerTests : IDisposable
             viewer.LoadDocument(Pdf(2));
             return 0;
         });
-        Assert.True(Shows("SfPdfViewer {page 1 of 2}"));
+        Shows("SfPdfViewer {page 1 of 2}");
         Assert.Equal(1, loaded);
 
         host.Invoke(() => { viewer.DocumentUnloaded += (s, e) => unloaded++; viewer.UnloadDocument(); return 0; });
@@ -144,15 +88,15 @@ public class PdfViewerTests : IDisposable
     {
         Start();
         var viewer = Open("Locked");
-        Assert.True(Shows("This PDF file is protected"));
+        Shows("This PDF file is protected");
         Do("fill Enter Password=0000");
         Do("tap PasswordDialogOk");
-        Assert.True(Shows("Check your password"));
+        Shows("Check your password");
         Assert.Equal(0, Get(() => viewer.PageCount));
         Do("fill Enter Password=1234");
         Do("tap PasswordDialogOk");
-        Assert.True(Shows("SfPdfViewer {page 1 of 2}"));
-        Assert.DoesNotContain("PasswordDialog", host!.Dump());
+        Shows("SfPdfViewer {page 1 of 2}");
+        Assert.DoesNotContain("PasswordDialog", host.Dump());
 
         // Loaded by the app's code, a wrong password fails the load and none asks for one.
         var failures = new List<string>();
@@ -170,7 +114,7 @@ public class PdfViewerTests : IDisposable
         Assert.Equal(0, Get(() => viewer.PageCount));
         host.Invoke(() => { viewer.LoadDocument(Pdf(2, "1234")); return 0; });
         Assert.True(host.WaitFor(() => requests == 1));
-        Assert.True(Shows("This PDF file is protected"));
+        Shows("This PDF file is protected");
     }
 
     [Fact]
@@ -178,13 +122,13 @@ public class PdfViewerTests : IDisposable
     {
         Start();
         Open("Lesson");
-        Assert.True(Shows("PdfPageContentView = image 595x842"));
-        Assert.Contains("PdfPageView {page 1} = 595x842", host!.Dump());
+        Shows("PdfPageContentView = image 595x842");
+        Assert.Contains("PdfPageView {page 1} = 595x842", host.Dump());
         Do("tap PrimaryToolbarZoomMode");
         Do("tap 150%");
         // The page is shown at 892.5 x 1263 and drawn at whole pixels below.
-        Assert.True(Shows("PdfPageView {page 1} = 893x1263"));
-        Assert.True(Shows("PdfPageContentView = image 892x1263"));
+        Shows("PdfPageView {page 1} = 893x1263");
+        Shows("PdfPageContentView = image 892x1263");
     }
 
     [Fact]
@@ -192,22 +136,22 @@ public class PdfViewerTests : IDisposable
     {
         Start();
         var viewer = Open("Lesson");
-        Assert.True(Shows("SfPdfViewer {page 1 of 3}"));
-        Assert.Contains("PrimaryToolbarPreviousPage} (disabled)", host!.Dump());
+        Shows("SfPdfViewer {page 1 of 3}");
+        Assert.Contains("PrimaryToolbarPreviousPage} (disabled)", host.Dump());
         Do("tap PrimaryToolbarNextPage");
-        Assert.True(Shows("SfPdfViewer {page 2 of 3}"));
+        Shows("SfPdfViewer {page 2 of 3}");
         Do("tap PrimaryToolbarNextPage");
-        Assert.True(Shows("SfPdfViewer {page 3 of 3}"));
+        Shows("SfPdfViewer {page 3 of 3}");
         Assert.Contains("PrimaryToolbarNextPage} (disabled)", host.Dump());
         Do("tap PrimaryToolbarPreviousPage");
-        Assert.True(Shows("SfPdfViewer {page 2 of 3}"));
+        Shows("SfPdfViewer {page 2 of 3}");
 
         Do("enter PrimaryToolbarPageNumberEntry=9");
-        Assert.True(Shows("Invalid page number"));
+        Shows("Invalid page number");
         Assert.Equal(2, Get(() => viewer.PageNumber));
         Do("tap PageNavigationErrorDialogOk");
         Do("enter PrimaryToolbarPageNumberEntry=1");
-        Assert.True(Shows("SfPdfViewer {page 1 of 3}"));
+        Shows("SfPdfViewer {page 1 of 3}");
 
         host.Invoke(() => { viewer.GoToLastPage(); return 0; });
         Assert.True(host.WaitFor(() => viewer.PageNumber == 3));
@@ -223,8 +167,8 @@ public class PdfViewerTests : IDisposable
     {
         Start();
         var viewer = Open("Lesson");
-        Assert.True(Shows("SfPdfViewer {page 1 of 3} = zoom 1"));
-        host!.Invoke(() => { viewer.ZoomFactor = 100; return 0; });
+        Shows("SfPdfViewer {page 1 of 3} = zoom 1");
+        host.Invoke(() => { viewer.ZoomFactor = 100; return 0; });
         Assert.Equal(Get(() => viewer.MaxZoomFactor), Get(() => viewer.ZoomFactor));
         host.Invoke(() => { viewer.ZoomFactor = 0.01; return 0; });
         Assert.Equal(Get(() => viewer.MinZoomFactor), Get(() => viewer.ZoomFactor));
@@ -238,7 +182,7 @@ public class PdfViewerTests : IDisposable
         Assert.True(host.WaitFor(() => viewer.ZoomMode == ZoomMode.FitToPage));
         var fit = Get(() => viewer.ZoomFactor);
         Assert.True(fit * 842 <= Get(() => viewer.Height) && fit < Get(() => viewer.Width) / 595);
-        Assert.True(Shows("PdfPageView {page 1} = " + Math.Round(595 * fit) + "x"));
+        Shows("PdfPageView {page 1} = " + Math.Round(595 * fit) + "x");
     }
 
     [Fact]
@@ -246,8 +190,8 @@ public class PdfViewerTests : IDisposable
     {
         Start();
         var viewer = Open("Broken");
-        Assert.True(Shows("MessageDialogTitle"));
-        Assert.Contains("version header", host!.Dump());
+        Shows("MessageDialogTitle");
+        Assert.Contains("version header", host.Dump());
         Assert.Equal(0, Get(() => viewer.PageCount));
         Assert.Empty(host.Errors);
     }
