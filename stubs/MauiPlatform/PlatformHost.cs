@@ -88,6 +88,8 @@ public sealed class PlatformHost : IDisposable
                 ((IWindow)window).Stopped();
                 ((IWindow)window).Destroying();
                 // The closed window's views let go of their handlers, as when a page is left.
+                foreach (var page in window.Page?.Navigation.ModalStack.Concat(window.Page.Navigation.NavigationStack) ?? [])
+                    page?.DisconnectHandlers();
                 window.Page?.DisconnectHandlers();
                 return 0;
             });
