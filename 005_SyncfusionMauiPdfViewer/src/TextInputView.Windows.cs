@@ -37,6 +37,7 @@ namespace Syncfusion.Maui.PdfViewer
                 // Font size scales with the page. For example, 12 at multiplier 1.5 gives 18.
                 this.FontSize = field.FontSize * this.textFieldWidget.Field.PageSizeMultiplier;
                 this.TextChanged += TextInputView_TextChanged;
+                this.Completed += TextInputView_Completed;
                 this.IsPassword = field.IsPassword;
                 // A MaxLength of zero or less is treated as no limit, and the Entry default is
                 // kept.

@@ -514,6 +514,8 @@ public sealed class PlatformHost : IDisposable
             if (e != null && Fillable(e))
             {
                 if (e is InputView { IsReadOnly: true }) return $"\"{name}\" is read-only";
+                // Typing goes to the focused view: the input takes the focus first.
+                (e as InputView)?.Focus();
                 var text = e.GetType().GetProperty("Text");
                 if (text?.CanWrite == true) text.SetValue(e, value);
                 else e.GetType().GetProperty("Date")!.SetValue(e, DateTime.Parse(value, CultureInfo.InvariantCulture));
