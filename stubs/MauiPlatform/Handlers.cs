@@ -84,6 +84,8 @@ sealed class FallbackHandler : ViewHandler<IView, object>
     void Draw()
     {
         drawPending = false;
+        // A view that let go of its handler before its drawing came up is not drawn.
+        if (((IElementHandler)this).VirtualView == null) return;
         var drawable = VirtualView as IDrawable ?? (VirtualView as IGraphicsView)?.Drawable;
         var frame = new RectF(0, 0, (float)(VirtualView?.Frame.Width ?? 0), (float)(VirtualView?.Frame.Height ?? 0));
         drawnSize = frame.Size;

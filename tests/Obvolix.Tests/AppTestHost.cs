@@ -67,6 +67,10 @@ public abstract class AppTestHost : IDisposable
     /// <summary>Starts the app in the data folder and waits until its home page has loaded; it has never synced.</summary>
     protected void StartAtHome(string dataDir)
     {
+        // The PDF viewer's dialogs share one flag that refuses taps on pages while set; an earlier test's app, ended
+        // with a dialog shown, leaves it set for this process's next app.
+        typeof(Syncfusion.Maui.PdfViewer.SfPdfViewer).Assembly.GetType("Syncfusion.Maui.Core.Dialogs.DialogBase")!
+            .GetProperty("IsAnyDialogOpen", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, false);
         host = Launch(dataDir);
         Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage { BindingContext: AboutViewModel { IsBusy: false } home }
             && home.LastLoad > DateTime.MinValue && !Navigating() && !SyncService.Instance.IsSyncing));
