@@ -85,6 +85,24 @@ public abstract class AppTestHost : IDisposable
         return server;
     }
 
+    /// <summary>
+    /// Starts the server with the folder as its resource library and the app at home, then opens the named PDF from the
+    /// library in the PDF page (the first tap downloads it, taps meanwhile are ignored, the next one opens it).
+    /// </summary>
+    protected Syncfusion.Maui.PdfViewer.SfPdfViewer OpenFromLibrary(string library, string name)
+    {
+        StartServer(ObvolixServer.Server.Create("http://127.0.0.1:0", ["--ressources", library]));
+        StartAtHome(CopyOf(SetUp.Value));
+        Do("tap الموارد التعليمية", name);
+        Assert.True(host.WaitFor(() =>
+        {
+            if (host.CurrentPage is PDFViewPage) return true;
+            host.Execute("tap " + name);
+            return false;
+        }));
+        return host.Invoke(() => host.CurrentPage!.GetVisualTreeDescendants().OfType<Syncfusion.Maui.PdfViewer.SfPdfViewer>().First());
+    }
+
     protected void SignIn(string user = "amina")
     {
         Assert.True(Run(() => ApiRouterService.Instance.LoginAsync(user, "secret")));

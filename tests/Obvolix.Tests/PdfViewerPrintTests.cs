@@ -13,17 +13,8 @@ public class PdfViewerPrintTests : AppTestHost
     {
         // The server stand-in's own samples: Fractions has 3 pages.
         var library = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/ObvolixServer/ressources"));
-        StartServer(ObvolixServer.Server.Create("http://127.0.0.1:0", ["--ressources", library]));
-        StartAtHome(CopyOf(SetUp.Value));
-        Do("tap الموارد التعليمية", "Fractions");
-        Assert.True(host.WaitFor(() =>
-        {
-            if (host.CurrentPage is PDFViewPage) return true;
-            host.Execute("tap Fractions");
-            return false;
-        }));
+        var viewer = OpenFromLibrary(library, "Fractions");
         Shows("page 1 of 3");
-        var viewer = host.Invoke(() => host.CurrentPage!.GetVisualTreeDescendants().OfType<SfPdfViewer>().First());
         var completed = new List<PrintStatus>();
         host.Invoke(() => { viewer.PrintDocumentCompleted += (_, e) => completed.Add(e.Status); return 0; });
         // The pages are rendered at the default quality's scale (1: 96 pixels an inch; Fractions is A4).

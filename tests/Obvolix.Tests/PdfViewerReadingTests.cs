@@ -50,17 +50,7 @@ public class PdfViewerReadingTests : AppTestHost
     {
         var library = NewDataDir();
         File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(library, "الرياضيات", "1")).FullName, "Fruit.pdf"), Document());
-        StartServer(ObvolixServer.Server.Create("http://127.0.0.1:0", ["--ressources", library]));
-        StartAtHome(CopyOf(SetUp.Value));
-        Do("tap الموارد التعليمية", "Fruit");
-        // The first tap downloads it (taps meanwhile are ignored), the next one opens it.
-        Assert.True(host.WaitFor(() =>
-        {
-            if (host.CurrentPage is PDFViewPage) return true;
-            host.Execute("tap Fruit");
-            return false;
-        }));
-        viewer = host.Invoke(() => host.CurrentPage!.GetVisualTreeDescendants().OfType<SfPdfViewer>().First());
+        viewer = OpenFromLibrary(library, "Fruit");
         Shows("page 1 of 3");
         Shows("PdfPageView {page 1}");
         // The page takes touches once its links and the layer that takes its touches are laid over it.

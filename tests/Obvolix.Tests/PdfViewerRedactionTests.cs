@@ -42,17 +42,7 @@ public class PdfViewerRedactionTests : AppTestHost
     {
         var library = NewDataDir();
         File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(library, "الرياضيات", "1")).FullName, "Plan.pdf"), Document());
-        StartServer(ObvolixServer.Server.Create("http://127.0.0.1:0", ["--ressources", library]));
-        StartAtHome(CopyOf(SetUp.Value));
-        Do("tap الموارد التعليمية", "Plan");
-        // The first tap downloads it (taps meanwhile are ignored), the next one opens it.
-        Assert.True(host.WaitFor(() =>
-        {
-            if (host.CurrentPage is PDFViewPage) return true;
-            host.Execute("tap Plan");
-            return false;
-        }));
-        viewer = host.Invoke(() => host.CurrentPage!.GetVisualTreeDescendants().OfType<SfPdfViewer>().First());
+        viewer = OpenFromLibrary(library, "Plan");
         Shows("page 1 of 2");
         // The page takes touches once the layer that takes its touches is laid over it.
         Assert.True(host.WaitFor(() => viewer.GetVisualTreeDescendants().OfType<VisualElement>().Any(view => view.Width > 0 && view.GetType().Name == "AnnotationContainerExt")));
