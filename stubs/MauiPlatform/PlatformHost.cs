@@ -356,6 +356,7 @@ public sealed class PlatformHost : IDisposable
         string? text = element switch
         {
             Label label when Glyph(label.Text) => null,
+            Label { TextType: TextType.Html } label => HtmlText(label.Text ?? ""),
             Label label => label.FormattedText?.ToString() ?? label.Text,
             RadioButton radio => radio.Content?.ToString(),
             ImageButton button => Glyph(button.Source),

@@ -156,8 +156,9 @@ public class LessonsTests : AppTestHost
         Shows("يرجى كتابة عنوان النشاط");
         Do("answer موافق");
         Do("fill أدخل عنوان النشاط=ندوة تربوية");
+        Do($"fill اختر القسم إن وجد={school.Classe.LongText}");
         Do("tap 💾 حفظ النشاط");
-        Shows("نشاط: ندوة تربوية");
+        Shows($"[{school.Classe.LongText}] نشاط: ندوة تربوية");
         Do("tap إضافة نشاط");
         Do("fill أدخل عنوان النشاط=استدراك");
         Do("tap 💾 حفظ النشاط");
@@ -165,9 +166,11 @@ public class LessonsTests : AppTestHost
         Do("tap نشاط: ندوة تربوية");
         Do("answer تعديل");
         Shows("Entry \"ندوة تربوية\"");
+        // The edited item keeps its class.
+        Shows($"= {school.Classe.LongText}");
         Do("fill أدخل عنوان النشاط=ندوة جهوية");
         Do("tap 💾 حفظ النشاط");
-        Assert.True(host.WaitFor(() => host.Dump() is var list && list.Contains("نشاط: ندوة جهوية") && list.Contains("نشاط: استدراك")));
+        Assert.True(host.WaitFor(() => host.Dump() is var list && list.Contains($"[{school.Classe.LongText}] نشاط: ندوة جهوية") && list.Contains("نشاط: استدراك")));
         Assert.Equal(2, Run(CahierJournalItem.GetDataAsync).Count);
         Do("tap طباعة");
         Do("answer الأسبوع القادم");

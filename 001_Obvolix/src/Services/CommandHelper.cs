@@ -194,6 +194,9 @@ namespace Obvolix.Services
 					break;
 				case "دفتر النصوص":
 					break;
+				case "تفويج التلاميذ":
+					await Shell.Current.GoToAsync(nameof(Obvolix.Views.GrouperElevesPage));
+					break;
 			}
 			return;
 		}

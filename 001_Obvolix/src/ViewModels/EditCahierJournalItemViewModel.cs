@@ -127,11 +127,15 @@ public class EditCahierJournalItemViewModel : BaseViewModel
                 // Niveau and then Num.
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
+                    // Clearing the list makes the picker write null into SelectedClasse, which blanks
+                    // the item's class, so it is taken back once the list is refilled.
+                    var (idclasse, classe) = (Item.idclasse, Item.classe);
                     ClassesList.Clear();
                     foreach (var c in classes.OrderBy(c => c.Niveau).ThenBy(c => c.Num))
                     {
                         ClassesList.Add(c);
                     }
+                    (Item.idclasse, Item.classe) = (idclasse, classe);
 
                     if (Item != null && Item.idclasse != Guid.Empty)
                     {

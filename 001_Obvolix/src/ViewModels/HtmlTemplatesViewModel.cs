@@ -150,7 +150,7 @@ namespace Obvolix.ViewModels
             FilteredTemplates.Clear();
             var filtered = Templates.AsEnumerable();
 
-            if (!string.IsNullOrEmpty(SelectedFilterType) && SelectedFilterType != "all")
+            if (!string.IsNullOrEmpty(SelectedFilterType) && !SelectedFilterType.Equals("all", StringComparison.OrdinalIgnoreCase))
             {
                 filtered = filtered.Where(t => t.TemplateType.Equals(SelectedFilterType, StringComparison.OrdinalIgnoreCase));
             }
