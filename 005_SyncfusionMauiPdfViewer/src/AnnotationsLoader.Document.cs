@@ -257,8 +257,8 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
-        /// Writes the document to print to the stream: the annotations that are not hidden are drawn into the
-        /// pages. The document itself keeps its annotations as they were.
+        /// Writes the document to print to the stream: the annotations and form fields not hidden are drawn into the
+        /// pages. The document itself keeps its annotations and fields as they were.
         /// </summary>
         internal void SaveDocumentForPrinting(MemoryStream stream)
         {
@@ -338,6 +338,8 @@ namespace Syncfusion.Maui.PdfViewer
             foreach (FormField field in this.FormFields)
             {
                 field.Save();
+                // As the annotations: drawn into the page when printed (shown fields only) or flattened on save.
+                field.LoadedField.Flatten = field.FlattenOnSave || (isPrinting && !field.IsHidden);
             }
 
             return !cancellationToken.IsCancellationRequested;

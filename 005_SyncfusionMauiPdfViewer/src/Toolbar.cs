@@ -111,7 +111,13 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="width">The width of the list.</param>
         internal ToolbarButtonIcon AddListItem(string key, string icon, string label, double width)
         {
-            var view = new ToolbarButtonIcon(icon, label, true, width, ToolbarConstants.ToolBarButtonIconLabelWidthRequest);
+            var view = new ToolbarButtonIcon(icon, label, true, width, ToolbarConstants.ToolBarButtonIconLabelWidthRequest) { HeightRequest = 30 };
+            // The items of a drop-down list are 30 high and touch each other, so that the list fits the height it is given.
+            if (ScrollableToolbar != null)
+            {
+                ScrollableToolbar.ItemSpacing = 0;
+            }
+
             view.AutomationId = Name + key;
             SemanticProperties.SetDescription(view, view.AutomationId);
             ScrollableToolbar?.Items?.Add(new SfToolbarItem { View = view, Name = key, Alignment = ToolbarItemAlignment.Start });

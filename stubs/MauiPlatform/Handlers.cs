@@ -55,12 +55,15 @@ sealed class FallbackHandler : ViewHandler<IView, object>
 
     public override Size GetDesiredSize(double widthConstraint, double heightConstraint)
     {
+        // A view's explicit size (WidthRequest, HeightRequest) is its measure, as MAUI's handlers measure a platform view.
+        double? width = VirtualView.Width >= 0 ? VirtualView.Width : null, height = VirtualView.Height >= 0 ? VirtualView.Height : null;
         if (VirtualView is ICrossPlatformLayout layout)
-            return layout.CrossPlatformMeasure(widthConstraint, heightConstraint);
+        {
+            var measured = layout.CrossPlatformMeasure(width ?? widthConstraint, height ?? heightConstraint);
+            return new Size(width ?? measured.Width, height ?? measured.Height);
+        }
         var text = (VirtualView as IText)?.Text ?? "";
-        var width = VirtualView.Width >= 0 ? VirtualView.Width : Math.Min(widthConstraint, 8 * text.Length + 16);
-        var height = VirtualView.Height >= 0 ? VirtualView.Height : 24;
-        return new Size(width, height);
+        return new Size(width ?? Math.Min(widthConstraint, 8 * text.Length + 16), height ?? 24);
     }
 
     public override void PlatformArrange(Rect frame)

@@ -243,16 +243,21 @@ public sealed class PlatformHost : IDisposable
         // The platform creates a shell's root page from its ContentTemplate when the section is shown.
         if (window?.Page is Shell { CurrentPage: null, CurrentItem.CurrentItem.CurrentItem: IShellContentController content })
             content.GetOrCreateContent();
-        // The window's page, and the page on screen within it (a shell or navigation page leaves that to the platform).
+        LayOut();
+        var screen = DumpScreen();
+        if (screen == lastScreen) return;
+        lastScreen = screen;
+        Changed?.Invoke(screen);
+    }
+
+    /// <summary>Lays out the window's page, and the page on screen within it (a shell or navigation page leaves that to the platform).</summary>
+    void LayOut()
+    {
         foreach (var page in new[] { window?.Page, CurrentPage }.OfType<IView>().Distinct())
         {
             page.Measure(ScreenSize.Width, ScreenSize.Height);
             page.Arrange(new Rect(Point.Zero, ScreenSize));
         }
-        var screen = DumpScreen();
-        if (screen == lastScreen) return;
-        lastScreen = screen;
-        Changed?.Invoke(screen);
     }
 
     // ---- screen text ----
@@ -490,9 +495,14 @@ public sealed class PlatformHost : IDisposable
                 return null;
             }
         }
-        // Else a finger touches it: the views under its centre that listen to the pointer get the touch.
-        if (found[0] is VisualElement { Width: > 0 } touched && Pointer.ScreenBounds(touched) is var bounds)
+        // Else a finger touches it (a bar or list that has it out of its view is scrolled to it first, as a user
+        // scrolls): the views under its centre that listen to the pointer get the touch.
+        if (found[0] is VisualElement { Width: > 0 } touched)
+        {
+            if (Pointer.Reveal(touched)) LayOut();
+            var bounds = Pointer.ScreenBounds(touched);
             return Pointer.Drag(CurrentPage!, bounds.Center, bounds.Center, touched) is { } problem ? $"\"{text}\": {problem}" : null;
+        }
         return $"\"{text}\" does nothing when tapped";
     }
 

@@ -47,6 +47,31 @@ static class Pointer
     }
 
     /// <summary>
+    /// Scrolls each view holding the element that scrolls what it holds (one with ScrollX, ScrollY and ScrollTo(x, y), as
+    /// a toolbar's or a list's) so that the element is within its view. False when none had to scroll.
+    /// </summary>
+    public static bool Reveal(VisualElement element)
+    {
+        var scrolled = false;
+        foreach (var holder in Chain(element).Skip(1))
+        {
+            var type = holder.GetType();
+            if (type.GetMethod("ScrollTo", [typeof(double), typeof(double)]) is not { } scrollTo
+                || type.GetProperty("ScrollX")?.GetValue(holder) is not double x || type.GetProperty("ScrollY")?.GetValue(holder) is not double y)
+                continue;
+            Rect view = ScreenBounds(holder), target = ScreenBounds(element);
+            double dx = target.Left < view.Left ? target.Left - view.Left : Math.Max(0, target.Right - view.Right);
+            double dy = target.Top < view.Top ? target.Top - view.Top : Math.Max(0, target.Bottom - view.Bottom);
+            if (dx == 0 && dy == 0) continue;
+            // Right-to-left, a horizontal offset counts from the right end.
+            if (((IVisualElementController)holder).EffectiveFlowDirection.HasFlag(EffectiveFlowDirection.RightToLeft)) dx = -dx;
+            scrollTo.Invoke(holder, [x + dx, y + dy]);
+            scrolled = true;
+        }
+        return scrolled;
+    }
+
+    /// <summary>
     /// The number of the page a view shows, else null: a view with a PageNumber, not within another such view, that is
     /// no document (a document has a PageCount too, see <see cref="Document"/>).
     /// </summary>
