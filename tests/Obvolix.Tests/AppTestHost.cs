@@ -85,6 +85,29 @@ public abstract class AppTestHost : IDisposable
         return server;
     }
 
+    /// <summary>A US letter page added to the document, with Helvetica as its font /F1 and the content given.</summary>
+    protected static PdfSharp.Pdf.PdfPage TextPage(PdfSharp.Pdf.PdfDocument document, string content)
+    {
+        var page = document.AddPage();
+        page.Width = PdfSharp.Drawing.XUnit.FromPoint(612);
+        page.Height = PdfSharp.Drawing.XUnit.FromPoint(792);
+        var font = new PdfSharp.Pdf.PdfDictionary(document);
+        font.Elements.SetName("/Type", "/Font");
+        font.Elements.SetName("/Subtype", "/Type1");
+        font.Elements.SetName("/BaseFont", "/Helvetica");
+        page.Resources.Elements["/Font"] = new PdfSharp.Pdf.PdfDictionary(document) { Elements = { ["/F1"] = font } };
+        page.Contents.AppendContent().CreateStream(System.Text.Encoding.ASCII.GetBytes(content));
+        return page;
+    }
+
+    /// <summary>Puts the PDF, as NAME.pdf, in a new resource library of the first level's mathematics, and opens it there.</summary>
+    protected Syncfusion.Maui.PdfViewer.SfPdfViewer OpenFromLibrary(string name, byte[] pdf)
+    {
+        var library = NewDataDir();
+        File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(library, "الرياضيات", "1")).FullName, name + ".pdf"), pdf);
+        return OpenFromLibrary(library, name);
+    }
+
     /// <summary>
     /// Starts the server with the folder as its resource library and the app at home, then opens the named PDF from the
     /// library in the PDF page (the first tap downloads it, taps meanwhile are ignored, the next one opens it).

@@ -81,19 +81,7 @@ public class PdfViewerAnnotationTests : AppTestHost
     {
         var document = new PdfDocument();
         for (int i = 0; i < count; i++)
-        {
-            var page = document.AddPage();
-            page.Width = PdfSharp.Drawing.XUnit.FromPoint(612);
-            page.Height = PdfSharp.Drawing.XUnit.FromPoint(792);
-            var font = new PdfDictionary(document);
-            font.Elements.SetName("/Type", "/Font");
-            font.Elements.SetName("/Subtype", "/Type1");
-            font.Elements.SetName("/BaseFont", "/Helvetica");
-            var fonts = new PdfDictionary(document);
-            fonts.Elements["/F1"] = font;
-            page.Resources.Elements["/Font"] = fonts;
-            page.Contents.AppendContent().CreateStream("BT /F1 14 Tf 72 700 Td (Hello annotations world) Tj ET\n"u8.ToArray());
-        }
+            TextPage(document, "BT /F1 14 Tf 72 700 Td (Hello annotations world) Tj ET\n");
         return document;
     }
 

@@ -32,9 +32,7 @@ public class PdfViewerPrintTests : AppTestHost
         var pdf = new FormPdf("BT /F1 14 Tf 72 750 Td (A form) Tj ET");
         pdf.Field("name", "/Tx", [50, 700, 250, 720]);
         pdf.Field("agree", "/Btn", null, pdf.Widget([50, 650, 65, 665], "Yes"));
-        var library = NewDataDir();
-        File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(library, "الرياضيات", "1")).FullName, "Form.pdf"), pdf.Save().ToArray());
-        OpenFromLibrary(library, "Form");
+        OpenFromLibrary("Form", pdf.Save().ToArray());
         Assert.True(host.WaitFor(() => host.Dump().Contains("{name}")));
         Do("fill name=Bob");
         Do("touch 1 57 184");

@@ -1,4 +1,3 @@
-using System.Text;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.Advanced;
 using Syncfusion.Maui.PdfViewer;
@@ -22,18 +21,7 @@ public class PdfViewerReadingTests : AppTestHost
         var document = new PdfDocument();
         string[][] lines = [["Apple apple pineapple", "Visit the site", "Go to the end"], ["Nothing but pears here"], ["The last apple"]];
         foreach (var text in lines)
-        {
-            var page = document.AddPage();
-            page.Width = PdfSharp.Drawing.XUnit.FromPoint(612);
-            page.Height = PdfSharp.Drawing.XUnit.FromPoint(792);
-            var font = new PdfDictionary(document);
-            font.Elements.SetName("/Type", "/Font");
-            font.Elements.SetName("/Subtype", "/Type1");
-            font.Elements.SetName("/BaseFont", "/Helvetica");
-            page.Resources.Elements["/Font"] = new PdfDictionary(document) { Elements = { ["/F1"] = font } };
-            var content = string.Concat(text.Select((line, i) => $"BT /F1 24 Tf 72 {700 - 100 * i} Td ({line}) Tj ET\n"));
-            page.Contents.AppendContent().CreateStream(Encoding.ASCII.GetBytes(content));
-        }
+            TextPage(document, string.Concat(text.Select((line, i) => $"BT /F1 24 Tf 72 {700 - 100 * i} Td ({line}) Tj ET\n")));
         document.Pages[0].AddWebLink(new PdfRectangle(new PdfSharp.Drawing.XRect(72, 590, 160, 30)), "https://example.org/fruit");
         document.Pages[0].AddDocumentLink(new PdfRectangle(new PdfSharp.Drawing.XRect(72, 490, 160, 30)), 3);
         document.Outlines.Add("Fruits", document.Pages[0]).Outlines.Add("Pears", document.Pages[1]);
@@ -48,9 +36,7 @@ public class PdfViewerReadingTests : AppTestHost
     /// <summary>Starts the app with the document in the resource library and opens it there in the PDF page.</summary>
     void Open()
     {
-        var library = NewDataDir();
-        File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(library, "الرياضيات", "1")).FullName, "Fruit.pdf"), Document());
-        viewer = OpenFromLibrary(library, "Fruit");
+        viewer = OpenFromLibrary("Fruit", Document());
         Shows("page 1 of 3");
         Shows("PdfPageView {page 1}");
         // The page takes touches once its links and the layer that takes its touches are laid over it.

@@ -1,4 +1,3 @@
-using System.Text;
 using PdfSharp.Pdf;
 using Syncfusion.Maui.PdfViewer;
 using PigDocument = UglyToad.PdfPig.PdfDocument;
@@ -18,18 +17,7 @@ public class PdfViewerRedactionTests : AppTestHost
     {
         var document = new PdfDocument();
         foreach (var text in new[] { new[] { "Secret plan alpha", "Public notes here" }, ["Page two secret", "Keep this line"] })
-        {
-            var page = document.AddPage();
-            page.Width = PdfSharp.Drawing.XUnit.FromPoint(612);
-            page.Height = PdfSharp.Drawing.XUnit.FromPoint(792);
-            var font = new PdfDictionary(document);
-            font.Elements.SetName("/Type", "/Font");
-            font.Elements.SetName("/Subtype", "/Type1");
-            font.Elements.SetName("/BaseFont", "/Helvetica");
-            page.Resources.Elements["/Font"] = new PdfDictionary(document) { Elements = { ["/F1"] = font } };
-            var content = string.Concat(text.Select((line, i) => $"BT /F1 24 Tf 72 {700 - 100 * i} Td ({line}) Tj ET\n"));
-            page.Contents.AppendContent().CreateStream(Encoding.ASCII.GetBytes(content));
-        }
+            TextPage(document, string.Concat(text.Select((line, i) => $"BT /F1 24 Tf 72 {700 - 100 * i} Td ({line}) Tj ET\n")));
         var stream = new MemoryStream();
         document.Save(stream, false);
         return stream.ToArray();
@@ -40,9 +28,7 @@ public class PdfViewerRedactionTests : AppTestHost
     /// <summary>Starts the app with the document in the resource library and opens it there in the PDF page.</summary>
     void Open()
     {
-        var library = NewDataDir();
-        File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(library, "الرياضيات", "1")).FullName, "Plan.pdf"), Document());
-        viewer = OpenFromLibrary(library, "Plan");
+        viewer = OpenFromLibrary("Plan", Document());
         Shows("page 1 of 2");
         // The page takes touches once the layer that takes its touches is laid over it.
         Assert.True(host.WaitFor(() => viewer.GetVisualTreeDescendants().OfType<VisualElement>().Any(view => view.Width > 0 && view.GetType().Name == "AnnotationContainerExt")));

@@ -16,15 +16,7 @@ public class PdfViewerSignatureTests : AppTestHost
     static MemoryStream FormWithSignatureFields()
     {
         var document = new PdfDocument();
-        var page = document.AddPage();
-        page.Width = PdfSharp.Drawing.XUnit.FromPoint(612);
-        page.Height = PdfSharp.Drawing.XUnit.FromPoint(792);
-        var font = new PdfDictionary(document);
-        font.Elements.SetName("/Type", "/Font");
-        font.Elements.SetName("/Subtype", "/Type1");
-        font.Elements.SetName("/BaseFont", "/Helvetica");
-        page.Resources.Elements["/Font"] = new PdfDictionary(document) { Elements = { ["/F1"] = font } };
-        page.Contents.AppendContent().CreateStream("BT /F1 14 Tf 72 700 Td (Please sign below) Tj ET\n"u8.ToArray());
+        var page = TextPage(document, "BT /F1 14 Tf 72 700 Td (Please sign below) Tj ET\n");
         var fields = new PdfArray(document);
         var annotations = new PdfArray(document);
         foreach (var (name, left) in new[] { ("approval", 100), ("witness", 350) })
