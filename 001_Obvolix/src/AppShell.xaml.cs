@@ -95,7 +95,9 @@ public partial class AppShell : Shell
             args.Cancel();
             return;
         }
-        isNavigating = true;
+        // A request that leaves the shell where it is (".." on a root page, the current route)
+        // comes with the source Unknown and completes with no OnNavigated, so it sets no flag.
+        isNavigating = args.Source != ShellNavigationSource.Unknown;
     }
 
     protected override async void OnNavigated(ShellNavigatedEventArgs args)
