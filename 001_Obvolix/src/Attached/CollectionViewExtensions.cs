@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Specialized;
+using System.ComponentModel;
 
 namespace Obvolix.Attached;
 
@@ -22,6 +23,19 @@ public static class CollectionViewExtensions
             typeof(CollectionViewExtensions),
             defaultValue: null,
             propertyChanged: OnTargetCollectionViewChanged);
+
+    private sealed class ItemsSubscription
+    {
+        public PropertyChangedEventHandler ViewHandler;
+        public NotifyCollectionChangedEventHandler SourceHandler;
+        public INotifyCollectionChanged Source;
+    }
+
+    private static readonly BindableProperty ItemsSubscriptionProperty =
+        BindableProperty.CreateAttached("ItemsSubscription",
+            typeof(ItemsSubscription),
+            typeof(CollectionViewExtensions),
+            defaultValue: null);
 
     public static bool? GetShowWhenEmpty(BindableObject view) =>
         (bool?)view.GetValue(ShowWhenEmptyProperty);
@@ -75,7 +89,8 @@ public static class CollectionViewExtensions
     private static void SubscribeToCollectionView(CollectionView collectionView, VisualElement targetElement)
     {
         // A replaced ItemsSource needs a subscription on the new collection and a fresh count.
-        collectionView.PropertyChanged += (s, e) =>
+        var subscription = new ItemsSubscription();
+        subscription.ViewHandler = (s, e) =>
         {
             if (e.PropertyName == ItemsView.ItemsSourceProperty.PropertyName)
             {
@@ -83,26 +98,38 @@ public static class CollectionViewExtensions
                 UpdateVisibility(targetElement, collectionView);
             }
         };
+        subscription.SourceHandler = (s, e) => UpdateVisibility(targetElement, collectionView);
+        targetElement.SetValue(ItemsSubscriptionProperty, subscription);
+        collectionView.PropertyChanged += subscription.ViewHandler;
 
         UpdateItemsSourceSubscription(collectionView, targetElement);
     }
 
     private static void UnsubscribeFromCollectionView(CollectionView collectionView, VisualElement targetElement)
     {
-        if (collectionView.ItemsSource is INotifyCollectionChanged observableCollection)
+        var subscription = (ItemsSubscription)targetElement.GetValue(ItemsSubscriptionProperty);
+        collectionView.PropertyChanged -= subscription.ViewHandler;
+        if (subscription.Source != null)
         {
-            observableCollection.CollectionChanged -= (s, e) => UpdateVisibility(targetElement, collectionView);
+            subscription.Source.CollectionChanged -= subscription.SourceHandler;
         }
+        targetElement.ClearValue(ItemsSubscriptionProperty);
     }
 
     private static void UpdateItemsSourceSubscription(CollectionView collectionView, VisualElement targetElement)
     {
         // Only sources that raise CollectionChanged update visibility on add or remove. A plain
         // list is rechecked only when ItemsSource, ShowWhenEmpty or the target changes.
+        var subscription = (ItemsSubscription)targetElement.GetValue(ItemsSubscriptionProperty);
+        if (subscription.Source != null)
+        {
+            subscription.Source.CollectionChanged -= subscription.SourceHandler;
+            subscription.Source = null;
+        }
         if (collectionView.ItemsSource is INotifyCollectionChanged observableCollection)
         {
-            observableCollection.CollectionChanged -= (s, e) => UpdateVisibility(targetElement, collectionView);
-            observableCollection.CollectionChanged += (s, e) => UpdateVisibility(targetElement, collectionView);
+            subscription.Source = observableCollection;
+            observableCollection.CollectionChanged += subscription.SourceHandler;
         }
     }
 
