@@ -1,3 +1,4 @@
+using System.Windows.Input;
 using Obvolix.Services;
 using Obvolix.Views;
 
@@ -34,12 +35,16 @@ public static class MustBeLoggedInAttachedProperty
             button.Clicked -= OnButtonClicked;
             if (isRequired)
                 button.Clicked += OnButtonClicked;
+            if (isRequired && button.Command != null)
+                button.Command = GuardCommand(button.Command);
         }
         else if (bindable is ImageButton imageButton)
         {
             imageButton.Clicked -= OnButtonClicked;
             if (isRequired)
                 imageButton.Clicked += OnButtonClicked;
+            if (isRequired && imageButton.Command != null)
+                imageButton.Command = GuardCommand(imageButton.Command);
         }
         else if (bindable is TapGestureRecognizer tapGesture)
         {
@@ -64,6 +69,19 @@ public static class MustBeLoggedInAttachedProperty
 
             await openLoginView();
         }
+    }
+
+    private static ICommand GuardCommand(ICommand originalCommand)
+    {
+        var guarded = new Command(
+            parameter =>
+            {
+                if (CheckUserAuthenticationStatus() && originalCommand.CanExecute(parameter))
+                    originalCommand.Execute(parameter);
+            },
+            parameter => originalCommand.CanExecute(parameter));
+        originalCommand.CanExecuteChanged += (s, a) => guarded.ChangeCanExecute();
+        return guarded;
     }
 
     private static void WrapGestureCommand(TapGestureRecognizer gesture)
