@@ -10,10 +10,10 @@ public partial class FloatingActionMenu : ContentView
     private bool isOpened = false;
 
     /// <summary>
-    /// The default collection is a single instance shared by every menu that doesn't set its own.
+    /// Every menu that doesn't set its own collection gets a separate default instance.
     /// </summary>
     public static readonly BindableProperty MenuItemsProperty =
-        BindableProperty.Create(nameof(MenuItems), typeof(ObservableCollection<FloatingMenuItem>), typeof(FloatingActionMenu), new ObservableCollection<FloatingMenuItem>(), BindingMode.OneWay, propertyChanged: OnMenuItemsChanged);
+        BindableProperty.Create(nameof(MenuItems), typeof(ObservableCollection<FloatingMenuItem>), typeof(FloatingActionMenu), null, BindingMode.OneWay, propertyChanged: OnMenuItemsChanged, defaultValueCreator: _ => new ObservableCollection<FloatingMenuItem>());
     
     public ObservableCollection<FloatingMenuItem> MenuItems
     {
@@ -67,6 +67,9 @@ public partial class FloatingActionMenu : ContentView
         {
             var stacklayout = new HorizontalStackLayout()
             {
+                Opacity = isOpened ? 1 : 0,
+                Scale = isOpened ? 1 : 0,
+                IsVisible = isOpened,
                 Children =
                 {
                     new Border()
