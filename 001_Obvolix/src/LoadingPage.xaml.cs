@@ -114,6 +114,7 @@ public partial class LoadingPage : ContentPage
         }
         catch (Exception ex)
         {
+            await MainThread.InvokeOnMainThreadAsync(() => DisplayAlert("Error", ex.Message, "OK"));
            
         }
     }
