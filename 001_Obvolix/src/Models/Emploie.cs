@@ -106,7 +106,7 @@ public class Emploie : BaseModel<Emploie>
 
     public Task<Annee> GetAnnee()
     {
-        return Annee.GetAsync(Id);
+        return Annee.GetAsync(idannee);
     }
 
 
