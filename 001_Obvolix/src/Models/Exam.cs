@@ -33,6 +33,6 @@ public class Exam : BaseModel<Exam>
     }
     [Ignore]
     [JsonIgnore]
-    public Annee Annee => Annee.GetAsync(Id).Result;
+    public Annee Annee => Annee.GetAsync(idannee).Result;
 
 }
