@@ -736,7 +736,7 @@ namespace OBVOLIX
         /// Only one segment may run at a time. If several are checked, the first in the order FO,
         /// CM, CD, COM keeps its box enabled and the others are disabled. Every segment's text
         /// fields, intervals included, are disabled while any box is checked. With none checked,
-        /// nothing here changes.
+        /// every box and field is enabled again.
         /// </summary>
         private void GetEnabledanddisabled()
         {
@@ -795,6 +795,37 @@ namespace OBVOLIX
                 txtPasswordNsecom.Enabled = false;
                 txtBaseAddressNsecom.Enabled = false;
                 txtTimeIntervalNsecom.Enabled = false;
+            }
+            else
+            {
+                chknsefo.Enabled = true;
+                chknsecm.Enabled = true;
+                chknsecd.Enabled = true;
+                chknsecom.Enabled = true;
+
+                txtMemberIdNsefo.Enabled = true;
+                txtUserIdNsefo.Enabled = true;
+                txtPasswordNsefo.Enabled = true;
+                txtBaseAddressNsefo.Enabled = true;
+                txtTimeIntervalNsefo.Enabled = true;
+
+                txtMemberIdNsecm.Enabled = true;
+                txtUserIdNsecm.Enabled = true;
+                txtPasswordNsecm.Enabled = true;
+                txtBaseAddressNsecm.Enabled = true;
+                txtTimeIntervalNsecm.Enabled = true;
+
+                txtMemberIdNsecd.Enabled = true;
+                txtUserIdNsecd.Enabled = true;
+                txtPasswordNsecd.Enabled = true;
+                txtBaseAddressNsecd.Enabled = true;
+                txtTimeIntervalNsecd.Enabled = true;
+
+                txtMemberIdNsecom.Enabled = true;
+                txtUserIdNsecom.Enabled = true;
+                txtPasswordNsecom.Enabled = true;
+                txtBaseAddressNsecom.Enabled = true;
+                txtTimeIntervalNsecom.Enabled = true;
             }
         }
 
