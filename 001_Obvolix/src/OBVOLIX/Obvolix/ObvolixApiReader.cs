@@ -110,14 +110,18 @@ namespace OBVOLIX.Obvolix
         static bool onoff;
         private void SetTimer()
         {
+            // The timer is static. An instance that logs in takes it over, so the segment started
+            // last polls with its own Elapsed handler.
+            if (aTimer != null)
+            {
+                aTimer.Dispose();
+                aTimer = null;
+            }
             // Create a timer with a one second interval.
             if (aTimer == null)
             {
                
 
-                // The timer is static, so only the first instance to log in creates it. Its
-                // Elapsed handler belongs to that instance. Other instances reuse the same timer
-                // without adding their own handler.
                 aTimer = new System.Timers.Timer(1000);
                 // Hook up the Elapsed event for the timer. 
                 aTimer.Elapsed += ATimer_Elapsed;
@@ -215,7 +219,7 @@ namespace OBVOLIX.Obvolix
                     // Only token_type, expiry and scope are written to the daily log. The access
                     // token itself is not written.
                     File.AppendAllText("Log_" + Segment + "_" + DateTime.Now.ToString("ddMMyyyy") + ".log", "token_type " + nLogin.token_type + " expires_in " + nLogin.expires_in + " scope " + nLogin.scope + "\r\n");
-                    if (nLogin.access_token != null || nLogin.access_token!="")
+                    if (nLogin.access_token != null && nLogin.access_token!="")
                     {
                         IsLogin = true;
                         if (clMessage != null)
@@ -243,6 +247,7 @@ namespace OBVOLIX.Obvolix
                         }
                         nLogin = null;
                         // Each failed attempt adds a stack frame, because the retry is recursive.
+                        System.Threading.Thread.Sleep(10000);
                         GetLogin();
                     }
 
@@ -263,19 +268,26 @@ namespace OBVOLIX.Obvolix
                         aTimer = null;
                     }
                     nLogin = null;
+                    System.Threading.Thread.Sleep(10000);
                     GetLogin();
                 }
                 #endregion
             }
             catch (AggregateException ex)
             {
-                // Each inner exception of the blocking task is reported separately. No retry
-                // happens on this path.
+                // Each inner exception of the blocking task is reported separately. A new login
+                // after downloads began is tried again after a 10-second pause; a first login ends here.
                 foreach (var exception in ex.InnerExceptions)
                 {
                     LogWriter.WriteLog(exception);
                     if (clMessage != null)
                         clMessage("Login " + Segment + " Error " + exception.Message + " At " + DateTime.Now.ToString("HH:mm:ss"));
+                }
+                if (start)
+                {
+                    System.Threading.Thread.Sleep(10000);
+                    nLogin = null;
+                    GetLogin();
                 }
             }
             catch (WebException exw)
@@ -906,7 +918,7 @@ namespace OBVOLIX.Obvolix
                             {
                                 // Prices arrive in hundredths: 1250050 becomes 12500.5,
                                 // left-padded to 10.
-                                trade.Append((Convert.ToDouble(row[27]) / 100).ToString().PadLeft(10, ' ') + ",");
+                                trade.Append((Convert.ToDouble(row[27]) / 100).ToString(provider).PadLeft(10, ' ') + ",");
                             }
 
 
@@ -924,7 +936,7 @@ namespace OBVOLIX.Obvolix
                                 // The display symbol is underlying plus the weekly code, then
                                 // strike and option type for options, or "FUT" otherwise, padded
                                 // to 25 characters.
-                                strk = strk + (Convert.ToDouble(row[27]) / 100).ToString() + row[28].Replace("XX", "");
+                                strk = strk + (Convert.ToDouble(row[27]) / 100).ToString(provider) + row[28].Replace("XX", "");
                             }
                             else
                             {
@@ -962,11 +974,11 @@ namespace OBVOLIX.Obvolix
                                 Int32 qty = Convert.ToInt32(row[5]);
                                 if (qty > 0)
                                 {
-                                    trade.Append((qty*-1).ToString("0.00").PadRight(9) + ",");
+                                    trade.Append((qty*-1).ToString("0.00", provider).PadRight(9) + ",");
                                 }
                                 else
                                 {
-                                    trade.Append((qty).ToString("0.00").PadRight(9) + ",");
+                                    trade.Append((qty).ToString("0.00", provider).PadRight(9) + ",");
                                 }
                             }
                             else
@@ -978,7 +990,7 @@ namespace OBVOLIX.Obvolix
 
 
                             //trade price
-                            trade.Append((Convert.ToDouble(row[6]) / 100).ToString("0.00").PadLeft(12, ' ') + ",");
+                            trade.Append((Convert.ToDouble(row[6]) / 100).ToString("0.00", provider).PadLeft(12, ' ') + ",");
 
                             //market flag
                             trade.Append(row[11] + ",");
