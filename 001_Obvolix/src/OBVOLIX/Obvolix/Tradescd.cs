@@ -66,9 +66,9 @@ namespace OBVOLIX.Obvolix
                         else
                         {
                             // Field 27 is scaled by 10,000, e.g. 1234500 becomes 123.45. No format
-                            // is given, so trailing zeros are dropped and the current culture's
+                            // is given, so trailing zeros are dropped, and the invariant culture's
                             // decimal separator is used.
-                            sb.Append((Convert.ToDouble(ss[27]) / 10000).ToString().PadLeft(11, ' ') + ",");
+                            sb.Append((Convert.ToDouble(ss[27]) / 10000).ToString(provider).PadLeft(11, ' ') + ",");
                         }
                         // Each "XX" in field 28 becomes two spaces, so the column width does not
                         // change.
@@ -88,11 +88,11 @@ namespace OBVOLIX.Obvolix
                             int i = Convert.ToInt32(ss[5]);
                             if (i > 0)
                             {
-                                sb.Append((i * -1).ToString("0.00").PadRight(9) + ",");
+                                sb.Append((i * -1).ToString("0.00", provider).PadRight(9) + ",");
                             }
                             else
                             {
-                                sb.Append(i.ToString("0.00").PadRight(9) + ",");
+                                sb.Append(i.ToString("0.00", provider).PadRight(9) + ",");
                             }
                         }
                         else
@@ -102,7 +102,7 @@ namespace OBVOLIX.Obvolix
                         // Field 6 is scaled by 10,000,000 to four places, e.g. 12345000000 becomes
                         // "1234.5000", then right-aligned in 11 characters. Longer values are not
                         // cut.
-                        sb.Append((Convert.ToDouble(ss[6]) / 10000000).ToString("0.0000").PadLeft(11, ' ') + ",");
+                        sb.Append((Convert.ToDouble(ss[6]) / 10000000).ToString("0.0000", provider).PadLeft(11, ' ') + ",");
                         sb.Append(ss[11] + ",");
                         sb.Append(ss[12].PadRight(10, ' ') + ",");
                         sb.Append(ss[13].PadRight(12, ' ') + ",");
@@ -177,7 +177,7 @@ namespace OBVOLIX.Obvolix
                         }
                         else
                         {
-                            sb.Append((Convert.ToDouble(ss[27]) / 10000).ToString().PadLeft(11, ' ') + ",");
+                            sb.Append((Convert.ToDouble(ss[27]) / 10000).ToString(provider).PadLeft(11, ' ') + ",");
                         }
                         sb.Append((ss[28].Replace("XX", "  ")) + ",");
                         sb.Append("".PadRight(25, ' ') + ",");
@@ -192,11 +192,11 @@ namespace OBVOLIX.Obvolix
                             int i = Convert.ToInt32(ss[5]);
                             if (i > 0)
                             {
-                                sb.Append((i * -1).ToString("0.00").PadRight(9) + ",");
+                                sb.Append((i * -1).ToString("0.00", provider).PadRight(9) + ",");
                             }
                             else
                             {
-                                sb.Append(i.ToString("0.00").PadRight(9) + ",");
+                                sb.Append(i.ToString("0.00", provider).PadRight(9) + ",");
                             }
                         }
                         else
@@ -205,7 +205,7 @@ namespace OBVOLIX.Obvolix
                         }
                         // Price is scaled by 10,000 here, not 10,000,000, e.g. 12345000 becomes
                         // "1234.5000".
-                        sb.Append((Convert.ToDouble(ss[6]) / 10000).ToString("0.0000").PadLeft(11, ' ') + ",");
+                        sb.Append((Convert.ToDouble(ss[6]) / 10000).ToString("0.0000", provider).PadLeft(11, ' ') + ",");
                         sb.Append(ss[11] + ",");
                         sb.Append(ss[12].PadRight(10, ' ') + ",");
                         sb.Append(ss[13].PadRight(12, ' ') + ",");
@@ -302,11 +302,11 @@ namespace OBVOLIX.Obvolix
                             int i = Convert.ToInt32(ss[5]);
                             if (i > 0)
                             {
-                                sb.Append((i * -1).ToString("0.00").PadRight(9) + ",");
+                                sb.Append((i * -1).ToString("0.00", provider).PadRight(9) + ",");
                             }
                             else
                             {
-                                sb.Append(i.ToString("0.00").PadRight(9) + ",");
+                                sb.Append(i.ToString("0.00", provider).PadRight(9) + ",");
                             }
                         }
                         else
@@ -323,7 +323,7 @@ namespace OBVOLIX.Obvolix
                         {
                             // Price is scaled by 100 to two places, e.g. 123456 becomes "1234.56",
                             // right-aligned in 12 characters.
-                            sb.Append((Convert.ToDouble(ss[6]) / 100).ToString("0.00").PadLeft(12, ' ') + ",");
+                            sb.Append((Convert.ToDouble(ss[6]) / 100).ToString("0.00", provider).PadLeft(12, ' ') + ",");
                         }
                         sb.Append(ss[11] + ",");
                         sb.Append(ss[12].PadRight(10, ' ') + ",");
