@@ -350,8 +350,8 @@ namespace Obvolix.Services
 
                         // Needs Tools.AnneeEnCours. When it is null this lookup throws, and the
                         // per-item catch drops the course without adding it to saved. An existing
-                        // course is matched on niveau, num and year only.
-                        var existing = await BaseModel<Models.Cours>.GetAsync(c => c.niveau == niv && c.num == num && c.idannee == Tools.AnneeEnCours.Id);
+                        // course is matched on matiere, niveau, num and year.
+                        var existing = await BaseModel<Models.Cours>.GetAsync(c => c.matiere == matiere && c.niveau == niv && c.num == num && c.idannee == Tools.AnneeEnCours.Id);
 
                         Cours course;
                         if (existing == null)
