@@ -471,6 +471,9 @@ namespace Obvolix.Services
                     // Common deserialization options
                     var deserializationOptions = new System.Text.Json.JsonSerializerOptions { PropertyNameCaseInsensitive = true };
 
+                    // Newest timestamp on this page, kept only once every table on the page is saved
+                    System.DateTimeOffset pageMaxTimestamp = maxTimestamp;
+
                     foreach (var group in groups)
                     {
                         // Try to match full name first, then just Name if needed
@@ -498,8 +501,8 @@ namespace Obvolix.Services
                                 if (!string.IsNullOrEmpty(rawJson))
                                 {
                                     // An exception here leaves the page loop through the outer
-                                    // catch. This group is not saved, but timestamps already
-                                    // counted on this page still advance LastSync.
+                                    // catch. This group is not saved, and no timestamp from
+                                    // this page advances LastSync.
                                     var item = System.Text.Json.JsonSerializer.Deserialize(rawJson, type, deserializationOptions);
                                     
                                     if (item != null)
@@ -523,11 +526,11 @@ namespace Obvolix.Services
                                 }
                             }
 
-                            // Counted even when Data could not be turned into an item, so such a
-                            // record still moves LastSync forward.
-                            if (dto.ServerUpdatedAt.HasValue && dto.ServerUpdatedAt.Value > maxTimestamp)
+                            // Counted even when Data is absent or empty, so such a
+                            // record still moves LastSync forward once the page is saved.
+                            if (dto.ServerUpdatedAt.HasValue && dto.ServerUpdatedAt.Value > pageMaxTimestamp)
                             {
-                                maxTimestamp = dto.ServerUpdatedAt.Value;
+                                pageMaxTimestamp = dto.ServerUpdatedAt.Value;
                             }
                         }
 
@@ -536,6 +539,8 @@ namespace Obvolix.Services
                         // One SaveServerDataAsync call is made per table on each page.
                         await (Task)saveMethod.Invoke(App.Database, new object[] { list });
                     }
+
+                    maxTimestamp = pageMaxTimestamp;
 
                     // Prepare for next loop
                     url = nextCandidate;
