@@ -228,7 +228,7 @@ namespace Obvolix.Services
                 if (Guid.TryParse(etabSetting, out var etabId))
                 {
                     Etablissement = await Etablissement.FindAsync(e => e.Id == etabId);
-                    if (Etablissement is not null) return Etablissement;
+                    if (Etablissement is not null) { UpdateLevels(); return Etablissement; }
                 }
 
                 // If it's a JSON object string, try to extract Id or name
@@ -240,14 +240,14 @@ namespace Obvolix.Services
                         if (node["Id"] != null && Guid.TryParse(node["Id"].ToString(), out var idFromJson))
                         {
                             Etablissement = await Etablissement.FindAsync(e => e.Id == idFromJson);
-                            if (Etablissement is not null) return Etablissement;
+                            if (Etablissement is not null) { UpdateLevels(); return Etablissement; }
                         }
 
                         if (node["name"] != null)
                         {
                             var name = node["name"].ToString();
                             Etablissement = await Etablissement.FindAsync(e => e.name == name);
-                            if (Etablissement is not null) return Etablissement;
+                            if (Etablissement is not null) { UpdateLevels(); return Etablissement; }
                         }
                     }
                 }
@@ -258,8 +258,7 @@ namespace Obvolix.Services
 
                 // As a last resort, try found by the raw string as name
                 Etablissement = await Etablissement.FindAsync(e => e.name == etabSetting);
-                // Only this last-resort path refills AllNiveau. The early returns above leave the
-                // level list as it was.
+                // Every successful path, including this last-resort one, refills AllNiveau.
                 UpdateLevels();
                 return Etablissement;
             }
