@@ -18,6 +18,11 @@ namespace Obvolix.ViewModels
 
         private async void refresh()
         {
+            if (Tools.AnneeEnCours == null)
+            {
+                IsBusy = false;
+                return;
+            }
             // Both bounds are inclusive, so absences dated exactly trim1 or datef are kept.
             IEnumerable<Abscence> ls = await Abscence.WhereAsync(a => a.dated >= Tools.AnneeEnCours.trim1 && a.dated <= Tools.AnneeEnCours.datef);
             // Newest first.
