@@ -84,7 +84,7 @@ namespace Obvolix.ViewModels
                     {
                         if (columnName == "Remarks")
                         {
-                            var note = await BaseModel<Note>.GetAsync(n => n.ideleve == student.StudentId);
+                            var note = await BaseModel<Note>.GetAsync(n => n.ideleve == student.StudentId && n.matiere == Matiere);
                             // The remark is saved only if a Note already exists. Unlike the
                             // numeric path, no Note is created here.
                             if (note != null)
