@@ -213,9 +213,11 @@ public class CoursResourcesViewModel : BaseViewModel
             await CommunityToolkit.Maui.Alerts.Toast.Make("جاري تحميل وحفظ المورد للاستخدام بدون إنترنت...").Show();
 
             // A separate client is used with the absolute URL, copying App.Client's Authorization
-            // header so the server accepts the request.
+            // header only when the URL is on the API's own scheme and host, so the server accepts the request.
             using var httpClient = new HttpClient();
-            if (App.Client?.DefaultRequestHeaders?.Authorization != null)
+            var apiBase = App.Client?.BaseAddress;
+            if (App.Client?.DefaultRequestHeaders?.Authorization != null && apiBase != null &&
+                Uri.Compare(new Uri(targetUrl), apiBase, UriComponents.SchemeAndServer, UriFormat.SafeUnescaped, StringComparison.OrdinalIgnoreCase) == 0)
             {
                 httpClient.DefaultRequestHeaders.Authorization = App.Client.DefaultRequestHeaders.Authorization;
             }
