@@ -125,6 +125,7 @@ public class CoursViewModel : BaseViewModel
 
     private async Task refresh()
     {
+        if (Tools.AnneeEnCours == null) { IsBusy = false; return; }
         // An empty SelectedFiliere matches every stream.
         CoursList = await Cours.WhereAsync(c =>
             c.idannee == Tools.AnneeEnCours.Id &&
@@ -137,6 +138,7 @@ public class CoursViewModel : BaseViewModel
         ProgressPercentage = CoursList.Count > 0 ? (int)(CoursList.Count(c => c.isFinished) * 100d / CoursList.Count) : 0;
         OnPropertyChanged(nameof(CoursList));
         OnPropertyChanged(nameof(ProgressPercentage));
+        OnPropertyChanged(nameof(IsCoursesEmpty));
         LastLoad = DateTime.Now;
         IsBusy = false;
     }
