@@ -216,7 +216,7 @@ namespace Obvolix.ViewModels
             }
             else
             {
-                Exam = new Exam();
+                Exam ??= new Exam();
                 UpdateFilieres();
             }
         }
@@ -265,7 +265,7 @@ namespace Obvolix.ViewModels
                 Exam.filiere = "";
             }
 
-            await App.Database._database.RunInTransactionAsync(async (connection) =>
+            try
             {
                 // Guid.Empty means the exam has never been inserted.
                 if (Exam.Id == Guid.Empty)
@@ -277,13 +277,12 @@ namespace Obvolix.ViewModels
                     await Exam.UpdateItemAsync();
                 }
 
-                // Navigation is posted to the main thread because this callback runs inside the
-                // database transaction.
-                MainThread.BeginInvokeOnMainThread(async () =>
-                {
-                    await Shell.Current.GoToAsync("..");
-                });
-            });
+                await Shell.Current.GoToAsync("..");
+            }
+            catch (Exception ex)
+            {
+                await Shell.Current.DisplayAlert("خطأ", ex.Message, "حسنا");
+            }
         }
 
         private async void OnCancel()
