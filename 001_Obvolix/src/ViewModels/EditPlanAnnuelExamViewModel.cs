@@ -127,6 +127,7 @@ namespace Obvolix.ViewModels
 
             // Edited values are copied to the plan only at save time, so leaving without saving
             // does not change the plan.
+            if (_plan == null) return;
             _plan.trim = Trim;
             _plan.start = Start;
             _plan.end = End;
