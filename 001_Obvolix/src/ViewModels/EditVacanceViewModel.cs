@@ -69,10 +69,20 @@ namespace Obvolix.ViewModels
                         Start = _vacance.start;
                         End = _vacance.end;
                     }
+                    else
+                    {
+                        // The holiday no longer exists, so the page falls back to add mode.
+                        Title = "إضافة عطلة جديدة";
+                        _vacance = new Vacance();
+                    }
                     // CanDelete is computed, so the view has to be told once _vacance is set.
                     OnPropertyChanged(nameof(CanDelete));
                 }
-                catch (Exception) { }
+                catch (Exception ex)
+                {
+                    await Application.Current.MainPage.DisplayAlert("خطأ", ex.Message, "موافق");
+                    await Shell.Current.GoToAsync("..");
+                }
             }
             else
             {
