@@ -84,6 +84,7 @@ namespace Obvolix.ViewModels
                 _isGenerating = value;
                 OnPropertyChanged(nameof(IsGenerating));
                 (GenerateExamCommand as Command)?.ChangeCanExecute();
+                (UpdateExamCommand as Command)?.ChangeCanExecute();
                 (SaveExamCommand as Command)?.ChangeCanExecute();
             }
         }
