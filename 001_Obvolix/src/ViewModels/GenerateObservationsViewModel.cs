@@ -18,6 +18,7 @@ namespace Obvolix.ViewModels
     public class GenerateObservationsViewModel : BaseViewModel
     {
         private readonly ApiRouterService _apiRouterService;
+        private readonly SemaphoreSlim _loadStudentsLock = new(1, 1);
 
         /// <summary>
         /// False when no establishment is loaded. This decides whether the save step also stores
@@ -125,9 +126,11 @@ namespace Obvolix.ViewModels
 
         public async Task LoadStudentsAsync()
         {
+            await _loadStudentsLock.WaitAsync();
             if (SelectedClasse == null)
             {
                 StudentItems.Clear();
+                _loadStudentsLock.Release();
                 return;
             }
 
@@ -210,6 +213,7 @@ namespace Obvolix.ViewModels
             finally
             {
                 IsBusy = false;
+                _loadStudentsLock.Release();
             }
         }
 
