@@ -256,6 +256,12 @@ public class GeneratePlanAnnuelViewModel : BaseViewModel
     /// </summary>
     private async void save()
     {
+        try
+        {
+        if (Tools.AnneeEnCours == null)
+        {
+            await Tools.EnsureAnneeAsync();
+        }
         var exist = await BaseModel<PlanAnnuel>.WhereAsync(p =>
                             p.idannee == Tools.AnneeEnCours.Id &&
                             p.niveau == Niveau &&
@@ -270,7 +276,12 @@ public class GeneratePlanAnnuelViewModel : BaseViewModel
         //save the plans
         foreach (var plan in PlansAnnuels)
         {
-            // Level and filière are stamped from the page, whatever the AI reply carried.
+            // Year, subject, level and filière are stamped from the page, whatever the AI reply carried.
+            plan.idannee = Tools.AnneeEnCours.Id;
+            // The matiere setter gives an unsaved plan blank activities, so the reply's are put back.
+            var activites = plan.Activites;
+            plan.matiere = Matiere;
+            plan.Activites = activites;
             plan.niveau = Niveau;
             plan.filiere = Filiere ?? "";
             // An empty Id marks a row that was never stored. Such rows are inserted; the others
@@ -286,6 +297,11 @@ public class GeneratePlanAnnuelViewModel : BaseViewModel
         }
         // go back
         await Shell.Current.GoToAsync("..");
+        }
+        catch (Exception ex)
+        {
+            await Application.Current!.MainPage!.DisplayAlert("خطأ", "حدث خطأ: " + ex.Message, "موافق");
+        }
     }
 
     public override async Task OnAppearing()
