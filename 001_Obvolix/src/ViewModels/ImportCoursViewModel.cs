@@ -107,7 +107,7 @@ namespace Obvolix.ViewModels
             if (selectedCours.Count == 0) { await Shell.Current.DisplayAlert("خطأ", "يرجى اختيار دروس للاستيراد", "حسنا"); return; }
             // Each selected lesson is copied into the current year, then its details are copied.
             // The lesson is inserted first because each detail takes newCours.Id as its idcours.
-            await App.Database._database.RunInTransactionAsync(async (SQLiteConnection) =>
+            try
             {
                 foreach (var cours in selectedCours)
                 {
@@ -137,17 +137,20 @@ namespace Obvolix.ViewModels
                         await detail.InsertAsync();
                     }
                 }
-                // The transaction callback runs off the UI thread, so navigation back is
-                // dispatched to it.
-                Shell.Current.Dispatcher.Dispatch(async () => { await Shell.Current.GoToAsync(".."); });
-            });
+                await Shell.Current.GoToAsync("..");
+            }
+            catch (Exception ex)
+            {
+                await Shell.Current.DisplayAlert("خطأ", ex.Message, "حسنا");
+            }
            
             
         }
         public async void Loaded()
         {
             // Offers every year except the current one. Selecting the first one triggers refresh.
-            Annees = await Obvolix.Models.Annee.WhereAsync(a => a.Id != Tools.AnneeEnCours.Id);
+            var idAnneeEnCours = Tools.AnneeEnCours != null ? Tools.AnneeEnCours.Id : Guid.Empty;
+            Annees = await Obvolix.Models.Annee.WhereAsync(a => a.Id != idAnneeEnCours);
             OnPropertyChanged(nameof(Annees));
             if (Annees.Count > 0)
             {
