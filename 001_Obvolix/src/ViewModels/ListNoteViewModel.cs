@@ -19,6 +19,7 @@ public class ListNoteViewModel : BaseViewModel
 {
 
     private string _searchText;
+    private Guid? _pendingIdClasse;
     public int groupe { get; set; }
     public bool IsSecondaryCycle => Tools.Etablissement != null && Tools.Etablissement.cycle_code == 3;
     public bool IsNotSecondaryCycle => !IsSecondaryCycle;
@@ -84,6 +85,12 @@ public class ListNoteViewModel : BaseViewModel
         {
             if (Guid.TryParse(value, out Guid Id))
             {
+                // Before the class list is loaded, the id is kept for OnAppearing to apply.
+                if (Classes == null)
+                {
+                    _pendingIdClasse = Id;
+                    return;
+                }
                 Classe = Classes?.FirstOrDefault(c => c.Id == Id);
                 // Classe has a private setter without notification, so both dependent properties
                 // are raised here.
@@ -183,7 +190,16 @@ public class ListNoteViewModel : BaseViewModel
             Classes = await Tools.AnneeEnCours.getClasses();
             OnPropertyChanged(nameof(Classes));
         }
-        if (LastLoad <= Note.LastUpdate)
+        bool classeRequested = false;
+        if (_pendingIdClasse != null && Classes != null)
+        {
+            Classe = Classes.FirstOrDefault(c => c.Id == _pendingIdClasse.Value);
+            _pendingIdClasse = null;
+            classeRequested = true;
+            OnPropertyChanged(nameof(Classe));
+            OnPropertyChanged(nameof(SelectedIndexClasse));
+        }
+        if (classeRequested || LastLoad <= Note.LastUpdate)
         {
             LoadData();
         }
