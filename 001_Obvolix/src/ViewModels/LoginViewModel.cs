@@ -158,6 +158,10 @@ namespace Obvolix.ViewModels
                 // resets IsBusy in both cases.
                 await Tools.EnsureAnneeAsync();
             }
+            catch (Exception)
+            {
+                ErrorMessage = "حدث خطأ في الاتصال بالخادم";
+            }
             finally
             {
                 IsBusy = false;
