@@ -6,8 +6,8 @@ using System.Collections.ObjectModel;
 namespace Obvolix.ViewModels
 {
     /// <summary>
-    /// The id arrives as a navigation query string. Setting IdStr only stores the Guid; it does not
-    /// load the year or its holidays the way setting Id does.
+    /// The id arrives as a navigation query string. Setting IdStr goes through Id, so the year and
+    /// its holidays load the same way.
     /// </summary>
     [QueryProperty(nameof(IdStr), nameof(IdStr))]
     public class NewAnneeViewModel : BaseViewModel
@@ -18,7 +18,7 @@ namespace Obvolix.ViewModels
         {
             get => Id.ToString();
             // A value that is not a valid Guid leaves the current id unchanged.
-            set { if (Guid.TryParse(value, out Guid id)) _Id = id; }
+            set { if (Guid.TryParse(value, out Guid id)) Id = id; }
         }
 
         public Guid Id
