@@ -37,9 +37,8 @@ namespace Obvolix.ViewModels
         public string Matiere
         {
             get => Emploie.matiere;
-            // setEmp also runs here. In an occupied slot it overwrites the typed subject with the
-            // stored lesson's subject.
-            set { Emploie.matiere = value; setEmp(); }
+            // The slot lookup does not run here, so the typed subject is kept.
+            set { Emploie.matiere = value; }
         }
 
         public List<Classe> Classes { get; private set; }
@@ -138,7 +137,7 @@ namespace Obvolix.ViewModels
         }
 
         /// <summary>
-        /// Runs after every day, hour or subject change. It completes after the setter returns.
+        /// Runs after every day or hour change. It completes after the setter returns.
         /// </summary>
         private async void setEmp()
         {
