@@ -178,7 +178,7 @@ public class NoteViewModel : BaseViewModel
 
             // Mean over subjects of each subject's three-term mean. Example: two subjects with
             // terms 12, 14, 16 and 8, 10, 12 give 14 and 10, so MoyA is 12.
-            MoyA = Notes.Average(n => (n.MoyT1 + n.MoyT2 + n.MoyT3) / 3);
+            MoyA = Notes.Count > 0 ? Notes.Average(n => (n.MoyT1 + n.MoyT2 + n.MoyT3) / 3) : 0;
 
             OnPropertyChanged(nameof(MoyA));
         }
