@@ -27,10 +27,7 @@ namespace Obvolix.ViewModels
             // List<T> raises no change events, so items added here reach the view only when the
             // binding reads Matieres again.
             Matieres = new List<SelectedMatiere>();
-            string allMats = await Settings.GetInfoAsync(Settings.InfoType.Matiere, "");
-            // Subjects are stored as a comma-joined list of names. An empty setting splits into
-            // one empty string, which matches no subject, so nothing is selected.
-            string[] mats = allMats.Split(",");
+            string[] mats = Array.Empty<string>();
 
             Matieres.Add(new SelectedMatiere("اللغة العربية", mats, "Language"));
             Matieres.Add(new SelectedMatiere("اللغة الأمازيغية", mats, "Language"));
@@ -47,8 +44,15 @@ namespace Obvolix.ViewModels
             Matieres.Add(new SelectedMatiere("التربية الموسيقية", mats, "Music"));
             Matieres.Add(new SelectedMatiere("ت البدنية و الرياضية", mats, "Football"));
 
+            string allMats = await Settings.GetInfoAsync(Settings.InfoType.Matiere, "");
+            // Subjects are stored as a comma-joined list of names. An empty setting splits into
+            // one empty string, which matches no subject, so nothing is selected.
+            mats = allMats.Split(",");
+
             foreach (var m in Matieres)
             {
+                m.selected = mats.Contains(m.matiere);
+                m.OnPropertyChanged(nameof(m.selected));
                 // The handler is attached after construction, so selections loaded from settings
                 // are not reduced to one.
                 m.OnSelectedChanged = OnMatiereSelected;
