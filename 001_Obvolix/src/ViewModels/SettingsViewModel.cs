@@ -94,6 +94,9 @@ namespace Obvolix.ViewModels
             Matieres.Add(new SelectedMatiere("التربية التشكيلية", mats, selectionChanged));
             Matieres.Add(new SelectedMatiere("التربية الموسيقية", mats, selectionChanged));
             Matieres.Add(new SelectedMatiere("ت البدنية و الرياضية", mats, selectionChanged));
+            // A binding reads the list again only when it is another list.
+            Matieres = new List<SelectedMatiere>(Matieres);
+            OnPropertyChanged(nameof(Matieres));
         }
 
         public SettingsViewModel(IDialogService dialogService)
@@ -127,15 +130,16 @@ namespace Obvolix.ViewModels
                 var targetPath = connection.DatabasePath;
                 // The connection is closed before the file is read, and App.Connect reopens it
                 // after the copy is saved.
-                connection.Close();
+                // CloseAsync also takes it out of the shared pool, which would hand it back closed.
+                await App.Database._database.CloseAsync();
 
                 // Let the user save a copy of the database file
                 using (var fileStream = System.IO.File.OpenRead(currentPath))
                 {
                     var result = await CommunityToolkit.Maui.Storage.FileSaver.Default.SaveAsync("obvolix.save", fileStream);
 
-                    // The success alert is shown only when the saver returns a result.
-                    if (result != null)
+                    // The success alert is shown only when the save succeeds.
+                    if (result.IsSuccessful)
                         await Application.Current.MainPage.DisplayAlert("حفظ المعلومات", "تم حفظ المعلومات بنجاح", "موافق");
                 }
 
@@ -143,6 +147,7 @@ namespace Obvolix.ViewModels
             }
             catch (Exception)
             {
+                await App.Connect();
                 await Application.Current.MainPage.DisplayAlert("حفظ المعلومات", "حدث خطأ عند حفظ المعلومات", "موافق");
             }
         }
@@ -160,13 +165,18 @@ namespace Obvolix.ViewModels
                 // Get the current database path
                 var currentPath = App.Database._database.DatabasePath;
 
+                await App.Database._database.CloseAsync();
+
                 // Replace the current database file with the picked file
                 System.IO.File.Copy(result.FullPath, currentPath, overwrite: true);
+
+                await App.Connect();
 
                 await Application.Current.MainPage.DisplayAlert("استرجاع المعلومات", "تم استرجاع المعلومات بنجاح", "موافق");
             }
             catch (Exception)
             {
+                await App.Connect();
                 await Application.Current.MainPage.DisplayAlert("استرجاع المعلومات", "حدث خطأ عند استرجاع المعلومات", "موافق");
             }
         }
