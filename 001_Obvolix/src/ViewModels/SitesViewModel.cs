@@ -168,7 +168,7 @@ public class SiteViewModel : BaseViewModel
         var elevesList = await Classe.GetElevesAsync();
         HashSet<(int, int, int)> usedCombinations = new HashSet<(int, int, int)>();
 
-        await App.Database._database.RunInTransactionAsync(async (connection) =>
+        await App.Database._database.RunInTransactionAsync((connection) =>
         {
             foreach (var item in elevesList)
             {
@@ -200,8 +200,12 @@ public class SiteViewModel : BaseViewModel
                     item.row = r;
                     item.column = c;
                     item.rightsit = s;
-                    // Only pupils that had to move are written back.
-                    await item.UpdateItemAsync();
+                    // Only pupils that had to move are written back, marked for the next sync as
+                    // UpdateItemAsync marks them.
+                    if (item.SyncStatus != SyncStatus.Created)
+                        item.SyncStatus = SyncStatus.Updated;
+                    connection.Update(item);
+                    BaseModel<Eleve>.LastUpdate = DateTime.Now;
                 }
 
                 usedCombinations.Add((r, c, s));
