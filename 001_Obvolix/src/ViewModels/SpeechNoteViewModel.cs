@@ -11,6 +11,7 @@ using Microsoft.Maui.Controls;
 using System.Linq.Expressions;
 using CommunityToolkit.Maui.Alerts;
 using Microsoft.Maui.Media;
+using System.Globalization;
 
 namespace Obvolix.ViewModels
 {
@@ -425,6 +426,7 @@ namespace Obvolix.ViewModels
         /// </summary>
         private async void beginSpeech()
         {
+            bool restart = false;
             try
             {
                 if (SelectedTypeNote == null)
@@ -561,7 +563,7 @@ namespace Obvolix.ViewModels
                 if (Eleve == null && AutoSpeakNote)
                 {
 
-                    beginSpeech();
+                    restart = true;
                     return;
                 }
                 // قراءة النقطة المدخلة
@@ -596,14 +598,14 @@ namespace Obvolix.ViewModels
                             if (resultSave == "حفظ")
                             {
                                 await saveNote();
-                                beginSpeech();
+                                restart = true;
 
 
                             }
                             else if (resultSave == "إلغاء")
                             {
                                 await Task.Delay(500);
-                                beginSpeech();
+                                restart = true;
                             }
                             else if (resultSave == "توقف")
                             {
@@ -628,6 +630,8 @@ namespace Obvolix.ViewModels
                 OnPropertyChanged(nameof(IsLesteningNote));
                 OnPropertyChanged(nameof(IsLesteningNom));
                 OnPropertyChanged(nameof(CanSave));
+                if (restart)
+                    beginSpeech();
             }
 
 
@@ -673,9 +677,9 @@ namespace Obvolix.ViewModels
                     .Replace("واحده", "1")
                     .Replace("واحد", "1")
                     .Replace("صفر", "0");
-                // Parsed with the current culture, so the comma form reads as a decimal only where
-                // comma is the decimal separator. On failure NoteValue becomes null.
-                if (float.TryParse(result, out float noteval))
+                // Parsed with comma as the decimal separator whatever the device culture. On
+                // failure NoteValue becomes null.
+                if (float.TryParse(result, NumberStyles.Float, new NumberFormatInfo { NumberDecimalSeparator = "," }, out float noteval))
                 {
                     NoteValue = noteval;
                 }
@@ -697,7 +701,7 @@ namespace Obvolix.ViewModels
         {
             if (_idclasse == Guid.Empty)
             {
-                Eleves = await Tools.AnneeEnCours.getEleves();
+                Eleves = Tools.AnneeEnCours != null ? await Tools.AnneeEnCours.getEleves() : null;
             }
             else
                 Eleves = await BaseModel<Eleve>.WhereAsync(e => e.idClasse == _idclasse);
@@ -760,7 +764,7 @@ namespace Obvolix.ViewModels
                 speechService.OnError += SpeechService_OnError;
             }
             // With no class chosen yet, every pupil of the current year can be matched.
-            if (Eleves == null)
+            if (Eleves == null && Tools.AnneeEnCours != null)
                 Eleves = await Tools.AnneeEnCours.getEleves();
         }
 
