@@ -410,7 +410,15 @@ namespace Obvolix.ViewModels
         { 
             // The affected-row count from ExecuteAsync is discarded; the only output is what the
             // tracer reports.
-            await App.Database._database.ExecuteAsync(Query);
+            try
+            {
+                await App.Database._database.ExecuteAsync(Query);
+            }
+            catch (Exception ex)
+            {
+                QueryResult = ex.Message;
+                OnPropertyChanged(nameof(QueryResult));
+            }
         }     
 
         void trace(string txt)
@@ -752,8 +760,11 @@ namespace Obvolix.ViewModels
                          // Mark UI as downloading
                          try { res.isDownloading = true; } catch { }
 
-                         // Stream download with the application's HTTP client
-                         using var resp = await App.Client.GetAsync(remoteUrl, HttpCompletionOption.ResponseHeadersRead);
+                         // Stream download with the application's HTTP client, whose token goes only to
+                         // the API's own scheme and host
+                         var uri = new Uri(App.Client.BaseAddress, remoteUrl);
+                         using var plain = Uri.Compare(uri, App.Client.BaseAddress, UriComponents.SchemeAndServer, UriFormat.SafeUnescaped, StringComparison.OrdinalIgnoreCase) == 0 ? null : new HttpClient();
+                         using var resp = await (plain ?? App.Client).GetAsync(uri, HttpCompletionOption.ResponseHeadersRead);
                          if (!resp.IsSuccessStatusCode)
                          {
                              await Shell.Current.DisplayAlert("خطأ", $"حدث خطأ أثناء التنزيل: {resp.ReasonPhrase}", "حسناً");
