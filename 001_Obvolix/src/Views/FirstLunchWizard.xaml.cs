@@ -31,7 +31,7 @@ public partial class FirstLunchWizard : ContentPage
 
 	/// <summary>
 	/// This can be called repeatedly: each view is built at most once, and the login handler is
-	/// attached only when the login view is created.
+	/// attached here when the login view is created, and again on each appearance.
 	/// </summary>
 	private void EnsurePostDownloadControlsCreated()
 	{
@@ -61,6 +61,12 @@ public partial class FirstLunchWizard : ContentPage
 	protected override void OnAppearing()
 	{
 		base.OnAppearing();
+		// Re-attach the login handler removed in OnDisappearing
+		if (_loginView?.BindingContext is LoginViewModel loginVm)
+		{
+			loginVm.PropertyChanged -= OnLoginViewModelPropertyChanged;
+			loginVm.PropertyChanged += OnLoginViewModelPropertyChanged;
+		}
 		// Auto-start download when user reaches welcome step
 		if (ViewModel is { IsDownloadCompleted: false, IsDownloading: false, CurrentStep: WizardStep.WelcomeDownload })
 		{
