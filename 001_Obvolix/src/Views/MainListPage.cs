@@ -147,19 +147,21 @@ public partial class SaveRestoreDataPave : ContentPage
 			var databasePath = data.DatabasePath;
 			// The connection is closed before the file is streamed out, so SQLite is not holding
 			// the database while it is copied. App.Connect reopens it once the save has finished.
-			data.Close();
+			// CloseAsync also takes it out of the shared pool, which would hand it back closed.
+			await App.Database._database.CloseAsync();
 			using (FileStream fileStream = File.OpenRead(sourceFilePath))
 			{
 				var filAsync = await FileSaver.Default.SaveAsync("obvolix.save",fileStream);
-				if (filAsync !=null)
+				if (filAsync.IsSuccessful)
 				{
 					await Application.Current.MainPage.DisplayAlert("حفظ المعلومات", "تم حفظ المعلومات بنجاح", "موافق");
 				}
 			}
-				  App.Connect();
+				  await App.Connect();
 		}
 		catch (Exception)
 		{
+			await App.Connect();
 			await Application.Current.MainPage.DisplayAlert("حفظ المعلومات", "حدث خطأ عند حفظ المعلومات", "موافق");
 		}
        
@@ -179,9 +181,17 @@ public partial class SaveRestoreDataPave : ContentPage
 			{
 			
 				string destinationFilePath = App.Database._database.DatabasePath;
+				await App.Database._database.CloseAsync();
 				// Overwrite is enabled, so the chosen file replaces the existing database file in
 				// place.
-				File.Copy(result.FullPath, destinationFilePath, true);
+				try
+				{
+					File.Copy(result.FullPath, destinationFilePath, true);
+				}
+				finally
+				{
+					await App.Connect();
+				}
 				await Application.Current.MainPage.DisplayAlert("استرجاع المعلومات", "تم استرجاع المعلومات بنجاح", "موافق");
 			}
 		}
