@@ -52,6 +52,13 @@ public partial class NewAnneePage : ContentPage
 
     private async void Button_Clicked_2(object sender, EventArgs e)
     {
-        await Shell.Current.Navigation.PopModalAsync();
+        if (Shell.Current is null)
+        {
+            await Application.Current.MainPage.Navigation.PopModalAsync();
+        }
+        else
+        {
+            await Shell.Current.Navigation.PopModalAsync();
+        }
     }
 }
