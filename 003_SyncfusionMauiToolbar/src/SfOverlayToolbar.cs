@@ -176,7 +176,7 @@ namespace Syncfusion.Maui.Toolbar
             // A tap on the back button is recognised as a Pressed inside the icon, followed later
             // by Exited while the point is still inside it. isPressed is cleared only when that
             // tap fires.
-            if (e.Action == PointerActions.Hover || e.Action == PointerActions.Cancelled || e.Action == PointerActions.Exited)
+            if (e.Action == PointerActions.Cancelled || e.Action == PointerActions.Exited)
             {
                 if ((e.Action == PointerActions.Exited && this.isPressed) && canShowTooltip)
                 {
@@ -304,9 +304,11 @@ namespace Syncfusion.Maui.Toolbar
 
             base.OnHandlerChanged();
 
-            // This runs on both attach and detach. For the built-in icon it returns early once an
-            // icon exists.
-            this.CreateBackIcon();
+            // This runs on both attach and detach. An icon is created only when none exists yet.
+            if (this.BackIcon == null)
+            {
+                this.CreateBackIcon();
+            }
 
             // A null handler means the control is being detached. The tooltip pieces are released
             // and the fields are set to null, so the null checks in UpdatePopup skip them
