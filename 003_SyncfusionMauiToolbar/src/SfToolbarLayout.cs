@@ -79,6 +79,11 @@ namespace Syncfusion.Maui.Toolbar
 
         private double groupedSeparatorWidth;
 
+        /// <summary>
+        /// Set while UpdateLayout syncs the grouping state, so that UpdateLayout alone re-adds the children.
+        /// </summary>
+        private bool isLayoutUpdating;
+
         #endregion
 
         #region Constructor
@@ -181,9 +186,9 @@ namespace Syncfusion.Maui.Toolbar
             }
             else if (this.hoverToolbarItem != null && toolbarItem == null)
             {
-                this.hoverToolbarItem = toolbarItem;
+                var exitedItem = this.hoverToolbarItem;
                 action = ToolbarItemPointerActions.Exited;
-                this.toolbar?.InvokeTouchEvent(this.hoverToolbarItem, action);
+                this.toolbar?.InvokeTouchEvent(exitedItem, action);
                 this.hoverToolbarItem = null;
             }
             else if (toolbarItem != null && this.hoverToolbarItem != null)
@@ -351,8 +356,11 @@ namespace Syncfusion.Maui.Toolbar
             }
 
             // Children are rebuilt under the new state, so views go into groups or directly into
-            // Children accordingly.
-            this.AddChildren();
+            // Children accordingly. During UpdateLayout the caller rebuilds them instead.
+            if (!this.isLayoutUpdating)
+            {
+                this.AddChildren();
+            }
         }
 
         internal void OnItemSpacingChanged()
@@ -373,7 +381,9 @@ namespace Syncfusion.Maui.Toolbar
 
             if (this.toolbar != null)
             {
+                this.isLayoutUpdating = true;
                 this.UpdateGroupingState(this.toolbar.EnableLiquidGlassEffect);
+                this.isLayoutUpdating = false;
             }
 
             // For multi-row use the children are not re-added here.
@@ -1203,10 +1213,10 @@ namespace Syncfusion.Maui.Toolbar
             if (rtlHorizontal)
             {
                 var leadingCursor = end;
-                ArrangeGroups(leadingGroups, spacing, ref leadingCursor, bounds, isHorizontal, false);
+                ArrangeGroups(leadingGroups.AsEnumerable().Reverse().ToList(), spacing, ref leadingCursor, bounds, isHorizontal, false);
 
                 var trailingCursor = start;
-                ArrangeGroups(trailingGroups, spacing, ref trailingCursor, bounds, isHorizontal, true);
+                ArrangeGroups(trailingGroups.AsEnumerable().Reverse().ToList(), spacing, ref trailingCursor, bounds, isHorizontal, true);
 
                 var centerStart = end - leadingSpan;
                 var centerEnd = start + trailingSpan;

@@ -216,7 +216,7 @@ public class ToolbarTests
         Assert.Equal(new (string?, ToolbarItemPointerActions)[]
         {
             ("a", ToolbarItemPointerActions.Entered), ("a", ToolbarItemPointerActions.Pressed), ("a", ToolbarItemPointerActions.Released),
-            ("b", ToolbarItemPointerActions.Entered), (null, ToolbarItemPointerActions.Exited),
+            ("b", ToolbarItemPointerActions.Entered), ("b", ToolbarItemPointerActions.Exited),
             (null, ToolbarItemPointerActions.Pressed), (null, ToolbarItemPointerActions.Released),
         }, actions);
         Assert.Equal(new[] { "c" }, longPressed);
