@@ -891,6 +891,9 @@ namespace Syncfusion.Maui.Toolbar
             if (bindable is not ToolBarBase toolbar || toolbar.SelectionMode != ToolbarSelectionMode.Multiple)
                 return;
 
+            if (oldValue is ObservableCollection<SfToolbarItem> oldCollection)
+                oldCollection.CollectionChanged -= toolbar.OnSelectedItemsCollectionChanged;
+
             if (toolbar.SelectedItems == null)
             {
                 var oldItems = new List<SfToolbarItem>(toolbar.InternalSelectedItems);
