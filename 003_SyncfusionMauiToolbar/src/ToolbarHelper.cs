@@ -794,9 +794,13 @@ namespace Syncfusion.Maui.Toolbar
                     }
                     else
                     {
+                        if (toolbarItem.DefaultView != null && IsContains(toolbarItem.DefaultView, multirowLayout, toolbarLayout))
+                        {
+                            continue;
+                        }
+
                         // The old view's IsSelected is copied, so a rebuilt item keeps its
-                        // selection even though a new DefaultToolbarItemView is always created
-                        // here.
+                        // selection when a new DefaultToolbarItemView is created here.
                         DefaultToolbarItemView? previousItemView = toolbarItem.DefaultView as DefaultToolbarItemView;
 
                         DefaultToolbarItemView defaultItemView = new DefaultToolbarItemView(toolbarItem, toolbar)
