@@ -657,9 +657,9 @@ namespace Syncfusion.Maui.PdfViewer
                     redactionMark.ZOrder = Children.Count;
                 }
 
-                // A stored ZOrder is used as the insert index, so it must not exceed the number of
-                // children at this point.
-                Children.Insert(redactionMark.ZOrder, redactionMarkView);
+                // A stored ZOrder is used as the insert index. One beyond the number of children
+                // at this point appends the mark on top.
+                Children.Insert(Math.Min(redactionMark.ZOrder, Children.Count), redactionMarkView);
                 AbsoluteLayout.SetLayoutBounds(redactionMarkView, uiBounds);
                 ViewUtils.PreserveQualityOnZoom(redactionMarkView, ZoomFactor);
             });
@@ -1507,10 +1507,10 @@ namespace Syncfusion.Maui.PdfViewer
                     var scaledPoints = new List<PointF>();
                     if (annotationView is ShapeDrawableView shapeView && shapeView.PolylinePoints != null)
                     {
-                        for (int i = 0; i < shapeView.PolylinePoints.Count; i++)
+                        for (int i = 0; i < polyline.Points.Count; i++)
                         {
-                            // Only as many points are rescaled as the view already holds. Points
-                            // must have at least that many entries.
+                            // Every point is rescaled, so the view follows any change in the
+                            // number of vertices.
                             scaledPoints.Add(new PointF(polyline.Points[i].X * factor, polyline.Points[i].Y * factor));
                         }
 
@@ -1530,7 +1530,7 @@ namespace Syncfusion.Maui.PdfViewer
                         var scaledPoints = new List<PointF>();
                         if (annotationView is ShapeDrawableView shapeView && shapeView.PolylinePoints != null)
                         {
-                            for (int i = 0; i < shapeView.PolylinePoints.Count; i++)
+                            for (int i = 0; i < polygon.Points.Count; i++)
                             {
                                 scaledPoints.Add(new PointF(polygon.Points[i].X * factor, polygon.Points[i].Y * factor));
                             }
