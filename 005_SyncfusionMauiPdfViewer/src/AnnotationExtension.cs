@@ -861,7 +861,7 @@ namespace Syncfusion.Maui.PdfViewer
                                 stampPdfAnnotation.Appearance.Normal.Graphics.DrawImage(imageStampBitmap, new RectangleF(0, 0, annotation.BoundingBox.Width, annotation.BoundingBox.Height));
                             }
 
-                            if (annotation.FlattenOnSave || (isPrinting && !annotation.Hidden))
+                            if ((annotation.FlattenOnSave || isPrinting) && !annotation.Hidden)
                             {
                                 if (stampPdfAnnotation != null)
                                 {
