@@ -57,6 +57,14 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 isTypeLocked = Squiggly.IsLocked;
             }
+            else if (annotation is PolylineAnnotation)
+            {
+                isTypeLocked = this.Polyline.IsLocked;
+            }
+            else if (annotation is PolygonAnnotation)
+            {
+                isTypeLocked = this.Polygon.IsLocked;
+            }
             else if (annotation is StickyNoteAnnotation)
             {
                 isTypeLocked = this.StickyNote.IsLocked;
