@@ -275,6 +275,7 @@ namespace Syncfusion.Maui.PdfViewer
             if (cert == null)
             {
                 this.SetUnavailableValues();
+                this.UpdateValueLabelAccessibility();
                 return;
             }
 
