@@ -188,12 +188,12 @@ namespace Syncfusion.Maui.PdfViewer
                 }
             }
             // The slider bar is created on the first tap of any item. Copying the flags and
-            // opening the bar run only on taps after it exists.
+            // opening the bar also run on that same tap.
             if (pdfViewer != null && pdfViewer.SliderToolbarViewMobile == null)
             {
                 pdfViewer.SliderToolbarViewMobile = new SliderToolbarView(pdfViewer);
             }
-            else if (pdfViewer?.SliderToolbarViewMobile?.FixedToolbarView != null)
+            if (pdfViewer?.SliderToolbarViewMobile?.FixedToolbarView != null)
             {
                 // Passes the palette's mode to the slider bar so its slider edits the matching
                 // opacity. Thickness editing is always switched off from here.
