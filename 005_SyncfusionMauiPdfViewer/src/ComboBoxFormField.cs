@@ -115,8 +115,8 @@ namespace Syncfusion.Maui.PdfViewer
         internal override void Reset()
         {
             base.Reset();
-            // Requires at least one item; with an empty Items list this indexing throws.
-            this.SelectedItem = Items[0];
+            // Resets to the first item, or to an empty selection when there are no items.
+            this.SelectedItem = Items.Count > 0 ? Items[0] : string.Empty;
         }
 
         internal override void Save()
@@ -136,9 +136,9 @@ namespace Syncfusion.Maui.PdfViewer
                 foreach (var widget in Widgets)
                 {
                     loadedComboBox.BorderWidth = widget.BorderWidth;
-                    // The document's back colour is written only when all four channels are
-                    // non-zero; otherwise it keeps its loaded value.
-                    if (widget.BackgroundColor.Red != 0f && widget.BackgroundColor.Green != 0f && widget.BackgroundColor.Blue != 0f && widget.BackgroundColor.Alpha != 0f)
+                    // The document's back colour is written only when its alpha is non-zero;
+                    // otherwise it keeps its loaded value.
+                    if (widget.BackgroundColor.Alpha != 0f)
                     {
                         loadedComboBox.BackColor = new PdfColor(widget.BackgroundColor.Red, widget.BackgroundColor.Green, widget.BackgroundColor.Blue);
                     }
