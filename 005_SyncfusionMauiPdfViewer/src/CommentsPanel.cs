@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 #nullable disable
@@ -44,6 +45,7 @@ namespace Syncfusion.Maui.PdfViewer
         private SortedDictionary<int, List<Annotation>> pageAnnotations;
         private AnnotationItem selectedAnnotationItem;
         private List<CommentPageSection> preparedPageSections = new List<CommentPageSection>();
+        private readonly SemaphoreSlim updateLock = new SemaphoreSlim(1, 1);
 
         // Edit menu (Edit/Delete) persistent overlay
         internal Border _activeEditMenu;
@@ -815,16 +817,25 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal async Task UpdateAnnotationsAsync(SortedDictionary<int, List<Annotation>> annotations)
         {
-            // Stores the caller's dictionary itself, not a copy. Unload later clears it, which
-            // empties the caller's dictionary too.
-            pageAnnotations = annotations; // Store the received dictionary
+            // Updates run one at a time so the shared prepared list is not rebuilt mid-update.
+            await updateLock.WaitAsync();
+            try
+            {
+                // Stores the caller's dictionary itself, not a copy. Unload later clears it, which
+                // empties the caller's dictionary too.
+                pageAnnotations = annotations; // Store the received dictionary
 
-            // Step 1: Prepare the data in the background to avoid blocking the UI thread
-            await Task.Run(() => PrepareAnnotationData(annotations));
+                // Step 1: Prepare the data in the background to avoid blocking the UI thread
+                await Task.Run(() => PrepareAnnotationData(annotations));
 
-            // Apply UI changes on the main thread in batches
-            await ApplyAnnotationChangesToUI(annotations);
-            UpdateCommentsPanelCountString();
+                // Apply UI changes on the main thread in batches
+                await ApplyAnnotationChangesToUI(annotations);
+                UpdateCommentsPanelCountString();
+            }
+            finally
+            {
+                updateLock.Release();
+            }
         }
 
         private void PrepareAnnotationData(SortedDictionary<int, List<Annotation>> annotations)
