@@ -129,7 +129,7 @@ namespace Syncfusion.Maui.PdfViewer
             // current page's top replaces the scroll offset.
             if (viewportManager.CurrentPageNumber is var pageNumber && pagesBoundInfo is not null && pagesBoundInfo.TryGetValue(pageNumber - 1, out var bounds) && pageLayoutMode == PageLayoutMode.Single)
             {
-                viewPortOffset = bounds.Y / viewportManager.ZoomFactor;
+                viewPortOffset = bounds.Y;
             }
 
             // dy is the point's vertical position in document space, found by adding the offset to
