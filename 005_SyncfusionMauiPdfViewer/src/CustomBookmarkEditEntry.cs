@@ -12,6 +12,7 @@ namespace Syncfusion.Maui.PdfViewer
     /// </remarks>
     internal class CustomBookmarkEditEntry : Entry
     {
+        private CustomBookmarkBindingContext? subscribedContext;
         /// <summary>
         /// Subscribes once per entry; each later binding context gets its own PropertyChanged
         /// handler when it is assigned.
@@ -30,9 +31,15 @@ namespace Syncfusion.Maui.PdfViewer
         {
             // Contexts of any other type are ignored, so the entry then never reacts to edit
             // toggles.
+            if (this.subscribedContext != null)
+            {
+                this.subscribedContext.PropertyChanged -= CustomBookmarkEditEntry_PropertyChanged;
+                this.subscribedContext = null;
+            }
             if (this.BindingContext is CustomBookmarkBindingContext context)
             {
                 context.PropertyChanged += CustomBookmarkEditEntry_PropertyChanged;
+                this.subscribedContext = context;
             }
         }
 
