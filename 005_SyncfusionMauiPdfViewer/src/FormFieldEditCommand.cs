@@ -72,12 +72,12 @@ namespace Syncfusion.Maui.PdfViewer
 
                 if (change.FormField is CheckboxFormField checkBox)
                 {
-                    if (valueToSet is bool checkedValue && change.PropertyName != "IsHidden")
+                    if (valueToSet is bool checkedValue && change.PropertyName != "IsHidden" && change.PropertyName != "ReadOnly")
                     {
                         checkBox.IsChecked = checkedValue;
                         continue;
                     }
-                    else if (Information.IsNumeric(valueToSet))
+                    else if (valueToSet is not bool && Information.IsNumeric(valueToSet))
                     {
                         // A numeric value sets CheckedIndex. Convert.ToInt32 rounds a fractional
                         // number to the nearest even integer, e.g. 2.5 becomes 2.
