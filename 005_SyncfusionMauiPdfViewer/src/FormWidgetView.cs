@@ -158,6 +158,7 @@ namespace Syncfusion.Maui.PdfViewer
             viewportManager = null;
             semanticsNodes.Clear();
             Widget.Field.PropertyChanged -= Field_PropertyChanged;
+            Widget.PropertyChanged -= Widget_PropertyChanged;
         }
     }
 }
