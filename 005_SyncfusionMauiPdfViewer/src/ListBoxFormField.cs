@@ -46,11 +46,13 @@ namespace Syncfusion.Maui.PdfViewer
 
             set
             {
+                // A null list is no selection, so the field never holds null.
+                value ??= new ObservableCollection<string>();
                 if (selectedItems != value && !ReadOnly)
                 {
                     oldSelectedItems = new ObservableCollection<string>(this.selectedItems!);
                     this.selectedItems = value;
-                    this.selectedItems!.CollectionChanged += SelectedItems_CollectionChanged;
+                    this.selectedItems.CollectionChanged += SelectedItems_CollectionChanged;
                     this.OnPropertyChanged(nameof(SelectedItems), this.oldSelectedItems, this.selectedItems);
                 }
             }
@@ -142,7 +144,7 @@ namespace Syncfusion.Maui.PdfViewer
         internal override void Reset()
         {
             base.Reset();
-            this.SelectedItems = new ObservableCollection<string> { Items[0] };
+            this.SelectedItems = Items.Count > 0 ? new ObservableCollection<string> { Items[0] } : new ObservableCollection<string>();
         }
 
         internal override void Save()
@@ -159,7 +161,7 @@ namespace Syncfusion.Maui.PdfViewer
                 foreach (var widget in Widgets)
                 {
                     loadedListBox.BorderWidth = widget.BorderWidth;
-                    if (widget.BackgroundColor.Red != 0f && widget.BackgroundColor.Green != 0f && widget.BackgroundColor.Blue != 0f && widget.BackgroundColor.Alpha != 0f)
+                    if (widget.BackgroundColor.Alpha != 0f)
                     {
                         loadedListBox.BackColor = new PdfColor(widget.BackgroundColor.Red, widget.BackgroundColor.Green, widget.BackgroundColor.Blue);
                     }
