@@ -72,7 +72,9 @@ namespace Syncfusion.Maui.PdfViewer
         {
             scrollView.InputTransparent = true;
             float borderWidth = (float)(Widget.BorderWidth * Widget.Field.PageSizeMultiplier);
+            Widget.PropertyChanged -= Widget_PropertyChanged;
             Widget.PropertyChanged += Widget_PropertyChanged;
+            stackLayout.Clear();
             // Padding by the scaled border width keeps rows inside the border drawn by the base
             // view.
             stackLayout.Padding = new Thickness(borderWidth);
@@ -81,6 +83,7 @@ namespace Syncfusion.Maui.PdfViewer
             ListBoxFormField listBoxField = GetListBoxField();
             if (listBoxField != null)
             {
+                listBoxField.SelectedItems.CollectionChanged -= SelectedItems_CollectionChanged;
                 listBoxField.SelectedItems.CollectionChanged += SelectedItems_CollectionChanged;
                 for (int index = 0; index < listBoxField.Items.Count; index++)
                 {
@@ -106,7 +109,8 @@ namespace Syncfusion.Maui.PdfViewer
             }
 
             scrollView.Content = stackLayout;
-            Children.Add(scrollView);
+            if (!Children.Contains(scrollView))
+                Children.Add(scrollView);
         }
 
         private void Widget_PropertyChanged(object sender, PropertyChangedEventArgs e)
