@@ -79,6 +79,7 @@ namespace Syncfusion.Maui.PdfViewer
                 VerticalTextAlignment = TextAlignment.Center
             };
             
+            double appliedMatchCaseWidth = 0;
             matchCaseLabel.SizeChanged += (sender, e) =>
             {
                 var matchCaseWidth = matchCaseLabel.Width + (matchCaseLabel.Margin.Left + matchCaseLabel.Margin.Right) + matchCaseCheckBox.Width + (matchCaseCheckBox.Margin.Left + matchCaseCheckBox.Margin.Right);
@@ -86,7 +87,8 @@ namespace Syncfusion.Maui.PdfViewer
                 if (pdfviewer.MatchCaseToolbarLayoutMobile != null)
                 {
                     var count = pdfviewer.MatchCaseToolbarLayoutMobile.Margin;
-                    pdfviewer.MatchCaseToolbarLayoutMobile.Margin = new Thickness(count.Left - matchCaseWidth, count.Top, count.Right, count.Bottom);
+                    pdfviewer.MatchCaseToolbarLayoutMobile.Margin = new Thickness(count.Left - (matchCaseWidth - appliedMatchCaseWidth), count.Top, count.Right, count.Bottom);
+                    appliedMatchCaseWidth = matchCaseWidth;
                 }
             };
 
