@@ -1763,7 +1763,7 @@ namespace Syncfusion.Maui.PdfViewer
                 // the text is committed, and committing an empty text stores "Untitled".
                 customEntry.Text = string.Empty;
             };
-            customEntry.SetBinding(Entry.TextProperty, BindingHelper.CreateBinding<CustomBookmarkBindingContext, string>("Bookmark.Name", item => item.Bookmark?.Name, mode: BindingMode.OneWay, source: this));
+            customEntry.SetBinding(Entry.TextProperty, BindingHelper.CreateBinding<CustomBookmarkBindingContext, string>("Bookmark.Name", item => item.Bookmark?.Name, mode: BindingMode.OneWay));
             // The edit box is shown only for the row whose IsAllowEdit is set. It spans both
             // columns, see below, so it covers the title and the More button while visible.
             textInputLayout.SetBinding(VisualElement.IsVisibleProperty, BindingHelper.CreateBinding<CustomBookmarkBindingContext, bool>("IsAllowEdit", item => item.IsAllowEdit));
@@ -2213,10 +2213,10 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     var currentChild = currentListElements[currentParentIndex];
                     // Collapsing removes the rows that follow the item until it meets the first
-                    // row whose LeftMargin equals the item's. For instance, for an item at 0 with
+                    // row whose LeftMargin is not greater than the item's. For instance, for an item at 0 with
                     // children at 12 and a grandchild at 24, all three deeper rows go, and removal
                     // stops at the next row at 0.
-                    while (currentChild.LeftMargin != viewModel.LeftMargin && currentParentIndex < currentListElements.Count)
+                    while (currentChild.LeftMargin > viewModel.LeftMargin && currentParentIndex < currentListElements.Count)
                     {
                         currentListElements.Remove(currentChild);
                         if (currentParentIndex < currentListElements.Count)
