@@ -782,8 +782,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 foreach (int i in m_renderedPages)
                 {
-                    // A per-iteration copy that the dispatched lambda captures. It is adjusted in
-                    // the single-overscan branch.
+                    // A per-iteration copy that the dispatched lambda captures.
                     int renderPage = i;
                     if (OverscanCount > 1)
                     {
@@ -806,7 +805,7 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                     else
                     {
-                        renderPage = i - 1;
+                        renderPage = i;
                         DispatcherUtils.Dispatch(this, () =>
                         {
                             PdfPageView? page = GetPage(renderPage);
@@ -1396,7 +1395,7 @@ namespace Syncfusion.Maui.PdfViewer
 
                 DispatcherUtils.Dispatch(this, () =>
                 {
-                    if (m_renderedPages != null && m_renderedPages.Contains(pageIndex) && m_textSearchManager.MatchCollection[pageIndex] != null)
+                    if (m_renderedPages != null && m_renderedPages.Contains(pageIndex) && m_textSearchManager.MatchCollection.TryGetValue(pageIndex, out var pageMatches) && pageMatches != null)
                     {
                         PdfPageView? page = GetPage(pageIndex);
                         // Only pages whose content has already rendered are highlighted here. The
