@@ -442,6 +442,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal void Dispose()
         {
+            _workerCancellationSource.Cancel();
             _warmupCancellationSource.Cancel();
             _warmupCancellationSource.Dispose();
 
