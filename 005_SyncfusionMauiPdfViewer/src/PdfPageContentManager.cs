@@ -54,6 +54,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal void LoadPdfStreamForAndroid(Stream stream, PdfDocumentManager pdfDocumentManager)
         {
+            m_isDisposed = false;
             m_pageContentProvider = new PdfToImageConverter.PdfToImageConverter(stream);
             try
             {
