@@ -10,7 +10,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal void SetSource(Stream source)
         {
-            // A stream that cannot both read and write is ignored, and the current image stays.
+            // A stream that cannot be read is ignored, and the current image stays.
             if (source!=null && !IsStreamClosed(source))
             {
                 // The image reads from a copy, because this view takes ownership of the caller's
@@ -31,7 +31,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         bool IsStreamClosed(Stream stream)
         {
-            return (!stream.CanRead || !stream.CanWrite);
+            return !stream.CanRead;
         }
 
         internal void DisposeSource()
