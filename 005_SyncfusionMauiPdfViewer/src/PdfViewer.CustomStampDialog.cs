@@ -410,7 +410,10 @@ namespace Syncfusion.Maui.PdfViewer
             if (createButtonGrid != null)
             {
                 // Index 0 puts Cancel to the left of Apply in the horizontal row.
-                createButtonGrid.Children.Insert(0, cancelButton);
+                if (!createButtonGrid.Children.Contains(cancelButton))
+                {
+                    createButtonGrid.Children.Insert(0, cancelButton);
+                }
                 createButtonGrid.HorizontalOptions = LayoutOptions.Center;
             }
             if (cancelButton != null)
