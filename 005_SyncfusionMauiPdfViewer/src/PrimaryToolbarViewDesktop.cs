@@ -1436,10 +1436,12 @@ namespace Syncfusion.Maui.PdfViewer
             #region Annotations
             else if (pdfViewer != null && item.Equals(annotationsText))
             {
-                if (pdfViewer.SecondaryToolbarGridViewDesktop == null && pdfViewer.AnnotationsToolbarViewDesktop == null)
+                if (pdfViewer.AnnotationsToolbarViewDesktop == null)
                 {
+                    bool isNewGrid = pdfViewer.SecondaryToolbarGridViewDesktop == null;
+
                     // Create a secondary toolbar grid
-                    pdfViewer.SecondaryToolbarGridViewDesktop = new Grid()
+                    pdfViewer.SecondaryToolbarGridViewDesktop ??= new Grid()
                     {
                         ZIndex = 1,
                     };
@@ -1464,8 +1466,11 @@ namespace Syncfusion.Maui.PdfViewer
                     };
                     pdfViewer.SecondaryToolbarGridViewDesktop.Children.Add(pdfViewer.AnnotationsToolbarViewDesktop.ScrollableToolbar);
                     pdfViewer.SecondaryToolbarGridViewDesktop.Children.Add(boxView);
-                    Grid.SetRow(pdfViewer.SecondaryToolbarGridViewDesktop, 1);
-                    pdfViewer.ToolbarGridView?.Children.Add(pdfViewer.SecondaryToolbarGridViewDesktop);
+                    if (isNewGrid)
+                    {
+                        Grid.SetRow(pdfViewer.SecondaryToolbarGridViewDesktop, 1);
+                        pdfViewer.ToolbarGridView?.Children.Add(pdfViewer.SecondaryToolbarGridViewDesktop);
+                    }
                     pdfViewer.SecondaryToolbarGridViewDesktop.IsVisible = false;
                     if (pdfViewer.AnnotationsToolbarViewDesktop.ScrollableToolbar != null)
                     {
