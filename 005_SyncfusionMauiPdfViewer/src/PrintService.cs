@@ -142,17 +142,35 @@ namespace Syncfusion.Maui.PdfViewer
             // invoking its callback.
             if (!isPrintStarted)
             {
-                m_scaleFactor = scaleFactor;
-                m_onPrintTaskcompleted = onPrintTaskCompleted;
-                // Every preview and printed page is rendered from the caller's stream, so that
-                // stream must stay readable until PrintTask_Completed disposes the converter.
-                m_pageContentProvider = new PdfToImageConverter(inputDocumentStream);
-                activeWindow = WindowNative.GetWindowHandle(window);
-                pageCount = totalPageCount;
-                // The handlers must be attached before the print UI opens, because opening it
-                // raises PrintTaskRequested on the print manager.
-                RegisterForPrint();
-                await PrintManagerInterop.ShowPrintUIForWindowAsync(activeWindow);
+                try
+                {
+                    m_scaleFactor = scaleFactor;
+                    m_onPrintTaskcompleted = onPrintTaskCompleted;
+                    // Every preview and printed page is rendered from the caller's stream, so that
+                    // stream must stay readable until PrintTask_Completed disposes the converter.
+                    m_pageContentProvider = new PdfToImageConverter(inputDocumentStream);
+                    activeWindow = WindowNative.GetWindowHandle(window);
+                    pageCount = totalPageCount;
+                    // The handlers must be attached before the print UI opens, because opening it
+                    // raises PrintTaskRequested on the print manager.
+                    RegisterForPrint();
+                    await PrintManagerInterop.ShowPrintUIForWindowAsync(activeWindow);
+                }
+                catch
+                {
+                    if (printManager != null)
+                    {
+                        printManager.PrintTaskRequested -= new Windows.Foundation.TypedEventHandler<PrintManager, PrintTaskRequestedEventArgs>(PrintTaskRequested);
+                        printManager = null;
+                    }
+
+                    m_pageContentProvider?.Dispose();
+                    m_pageContentProvider = null;
+                    printDocument = null;
+                    printDocumentSource = null;
+                    isPrintStarted = false;
+                    onPrintTaskCompleted?.Invoke(PrintStatus.Cancelled);
+                }
             }
         }
 
