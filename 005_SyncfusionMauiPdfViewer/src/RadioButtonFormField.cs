@@ -115,7 +115,7 @@ namespace Syncfusion.Maui.PdfViewer
         internal override void Reset()
         {
             base.Reset();
-            this.SelectedItem = this.Items[0];
+            this.SelectedItem = this.Items.Count > 0 ? this.Items[0] : string.Empty;
         }
 
         internal override void Save()
@@ -136,7 +136,7 @@ namespace Syncfusion.Maui.PdfViewer
                         radioButtonList.BorderColor = new PdfColor(widget.BorderColor.Red, widget.BorderColor.Green, widget.BorderColor.Blue);
                     }
 
-                    if (widget.BackgroundColor.Red != 0 && widget.BackgroundColor.Green != 0 && widget.BackgroundColor.Blue != 0 && widget.BackgroundColor.Alpha != 0)
+                    if (widget.BackgroundColor.Red != 0 || widget.BackgroundColor.Green != 0 || widget.BackgroundColor.Blue != 0 || widget.BackgroundColor.Alpha != 0)
                     {
                         radioButtonList.BackBrush = new PdfSolidBrush(new PdfColor(widget.BackgroundColor.Red, widget.BackgroundColor.Green, widget.BackgroundColor.Blue));
                     }
