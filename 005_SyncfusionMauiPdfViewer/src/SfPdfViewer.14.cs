@@ -86,6 +86,8 @@ namespace Syncfusion.Maui.PdfViewer
                             if (m_viewportManager != null)
                             {
                                 int pageNumber = ConversionUtil.GetPageNumberFromClientPoint(point, m_viewportManager, PageLayoutMode);
+                                // The release finalizes the page whose inks are backed up here.
+                                LastTouchPoint = point;
 
                                 List<Annotation> annotation = Annotations!.Where(x => x is InkAnnotation && x.PageNumber == pageNumber).ToList();
 
