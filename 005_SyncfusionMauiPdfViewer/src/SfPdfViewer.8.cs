@@ -243,7 +243,7 @@ namespace Syncfusion.Maui.PdfViewer
                                     if (DocumentView != null && ScrollView != null && DocumentView.Height * ZoomFactor < ScrollView.Height)
                                     {
                                         double offSet = ((double)(ScrollView.Height - DocumentView.Height * ZoomFactor)) / 2;
-                                        pageBounds.Y += offSet;
+                                        pageBounds.Y = pageBounds.Y * ZoomFactor + offSet;
                                     }
                                     else
                                     {
