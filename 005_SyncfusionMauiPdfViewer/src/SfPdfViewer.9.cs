@@ -1004,6 +1004,10 @@ namespace Syncfusion.Maui.PdfViewer
                     this.TopToolbarDesktop.RedoView.View.IsEnabled = false;
                 }
             }
+            if (this.TopToolbarDesktop?.UndoView?.View != null)
+            {
+                this.TopToolbarDesktop.UndoView.View.IsEnabled = this.changeTracker != null && this.changeTracker.UndoStack.Count > 0;
+            }
         }
     }
 }
