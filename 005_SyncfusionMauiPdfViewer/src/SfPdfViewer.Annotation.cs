@@ -33,11 +33,19 @@ namespace Syncfusion.Maui.PdfViewer
         private void AnnotationsLoader_AnnotationDeselected(object? sender, AnnotationEventArgs e)
         {
             // Double-tap zoom is turned back on here, which pairs with the sticky-note and
-            // free-text selection path. Only the main ScrollView listener is re-enabled by this
-            // handler.
+            // free-text selection path. The main ScrollView listener and every single-page scroll
+            // view listener are re-enabled by this handler.
             if (this.ScrollView != null && this.ScrollView.m_panZoomListener != null && !this.ScrollView.m_panZoomListener.AllowDoubleTapZoom)
             {
                 this.ScrollView.m_panZoomListener.AllowDoubleTapZoom = true;
+            }
+            for (int i = 0; i < this.SinglePageViewContainer?.Pages.Length; i++)
+            {
+                SinglePageScrollView? singlePageScrollView = this.SinglePageViewContainer?.Pages[i];
+                if (singlePageScrollView != null && singlePageScrollView.m_panZoomListener != null)
+                {
+                    singlePageScrollView.m_panZoomListener.AllowDoubleTapZoom = this.AllowDoubleTapZoom;
+                }
             }
             this.DisableOrEnableSinglePagePanMode(true);
             this.SelectedAnnotation = null;
