@@ -695,7 +695,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (this.SelectedAnnotation != null)
                 {
-                    DocumentView?.DeselectAnnotation(this.SelectedAnnotation);
+                    this.DeselectAnnotation(this.SelectedAnnotation);
                 }
 
                 // The page must be shown first, because the scroll below is applied relative to
