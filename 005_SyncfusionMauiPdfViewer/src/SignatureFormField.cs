@@ -309,7 +309,13 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                 }
 
-                var boundsA = new Rect(0, 0, maxX - minX, maxY - minY);
+                float extentX = maxX - minX;
+                float extentY = maxY - minY;
+                // A zero extent takes the other extent (or 1 for a single dot) and is centred on
+                // the ink, so the aspect and scale factors stay finite.
+                float sizeX = extentX > 0 ? extentX : (extentY > 0 ? extentY : 1);
+                float sizeY = extentY > 0 ? extentY : sizeX;
+                var boundsA = new Rect((extentX - sizeX) / 2, (extentY - sizeY) / 2, sizeX, sizeY);
                 // Only the first widget is the target, so a field with several widgets is fitted
                 // to the first.
                 var boundsB = (Rect)this.Widgets[0].Bounds;
