@@ -480,7 +480,7 @@ namespace Syncfusion.Maui.PdfViewer
         {
             // This holds zero-based indexes for the previous, current and next pages. For page 5
             // that is 3, 4, 5. Pages 1 and 2 keep the list built by Intialize.
-            if (this.m_currentPagesInLayout != null && pageNumber > 2 && pageNumber - 1 < this.m_viewportManager?.PageCount)
+            if (this.m_currentPagesInLayout != null && pageNumber > 2 && pageNumber < this.m_viewportManager?.PageCount)
             {
                 m_currentPagesInLayout.Clear();
                 m_currentPagesInLayout.Add(pageNumber - 2);
@@ -970,7 +970,7 @@ namespace Syncfusion.Maui.PdfViewer
                     // now. Others get their highlights from OnContentRendered.
                     if (m_currentPagesInLayout != null && m_currentPagesInLayout.Contains(pageIndex))
                     {
-                        if (instance.MatchCollection[pageIndex] != null)
+                        if (instance.MatchCollection.TryGetValue(pageIndex, out var pageMatches) && pageMatches != null)
                         {
                             PdfPageView? child = GetPage(pageIndex + 1);
                             if (child != null && child.IsContentRendered)
