@@ -26,6 +26,9 @@ namespace Syncfusion.Maui.PdfViewer
         private ViewportManager? viewportManager;
         private int rotationAngle;
 
+        // The custom view whose changes are listened to, so that it alone is unhooked when replaced.
+        private View? listenedView;
+
         #endregion
 
         #region Properties
@@ -94,7 +97,8 @@ namespace Syncfusion.Maui.PdfViewer
 
             if (stampAnnotation.CustomStampView is not null)
             {
-                stampAnnotation.CustomStampView.PropertyChanged += CustomStampView_PropertyChanged;
+                listenedView = stampAnnotation.CustomStampView;
+                listenedView.PropertyChanged += CustomStampView_PropertyChanged;
             }
         }
 
@@ -146,6 +150,12 @@ namespace Syncfusion.Maui.PdfViewer
                 }
 
                 newView.Opacity = stampAnnotation.Opacity;
+                if (listenedView is not null)
+                {
+                    listenedView.PropertyChanged -= CustomStampView_PropertyChanged;
+                }
+                listenedView = newView;
+                newView.PropertyChanged += CustomStampView_PropertyChanged;
                 stampAnnotation.CustomStampView = newView;
                 this.InvalidateMeasure();
                 base.Dispatcher.Dispatch(CaptureImages);
