@@ -65,7 +65,10 @@ namespace Syncfusion.Maui.PdfViewer
             // Padding keeps the entry inside the field border and scales with the page. For
             // example, a border width of 1 at multiplier 1.5 gives padding 1.5 on each side.
             this.Padding = this.Widget.BorderWidth * this.Widget.Field.PageSizeMultiplier;
-            Initialize();
+            if (this.textInputView is null)
+                Initialize();
+            else
+                this.textInputView.HeightRequest = this.Height;
 
             // Runs after Initialize so that textInputView is set. The method returns early when it
             // is not set.
