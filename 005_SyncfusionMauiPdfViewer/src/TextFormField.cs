@@ -156,7 +156,7 @@ namespace Syncfusion.Maui.PdfViewer
                 foreach (Widget widget in this.Widgets)
                 {
                     textBox.BorderWidth = widget.BorderWidth;
-                    if (widget.BackgroundColor.Red != 0 && widget.BackgroundColor.Green != 0 && widget.BackgroundColor.Blue != 0 && widget.BackgroundColor.Alpha != 0)
+                    if (widget.BackgroundColor.Alpha != 0)
                     {
                         textBox.BackColor = new PdfColor(widget.BackgroundColor.Red, widget.BackgroundColor.Green, widget.BackgroundColor.Blue);
                     }
