@@ -238,7 +238,10 @@ namespace Syncfusion.Maui.PdfViewer
             SelectedTextLineBoundsInPixels.Clear();
             SelectionBounds.Clear();
             TextMarkupRequested = null!;
-            pageText.Clear();
+            lock (pageText)
+            {
+                pageText.Clear();
+            }
             if (Settings != null)
             {
                 Settings = null!;
@@ -306,12 +309,12 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal void SelectWord(int pageNumber, Point positionInPixels)
         {
-            if (documentManager == null || documentManager.LoadedDocument == null || !pageText.ContainsKey(pageNumber))
+            if (documentManager == null || documentManager.LoadedDocument == null || !IsPageTextStored(pageNumber))
             {
                 return;
             }
 
-            TextLineCollection textLineCollection = pageText[pageNumber];
+            TextLineCollection? textLineCollection = GetCachedText(pageNumber);
             if (textLineCollection == null)
             {
                 return;
@@ -375,7 +378,11 @@ namespace Syncfusion.Maui.PdfViewer
             SelectedText.Clear();
 
             // Throws KeyNotFoundException unless CurrentSelectionPageNumber is cached.
-            var textLineCollection = pageText[CurrentSelectionPageNumber];
+            TextLineCollection textLineCollection;
+            lock (pageText)
+            {
+                textLineCollection = pageText[CurrentSelectionPageNumber];
+            }
 
             if (textLineCollection == null)
             {
@@ -505,6 +512,23 @@ namespace Syncfusion.Maui.PdfViewer
             isSelectionChanged = selectionChanged;
         }
 
+        private bool IsPageTextStored(int pageNumber)
+        {
+            lock (pageText)
+            {
+                return pageText.ContainsKey(pageNumber);
+            }
+        }
+
+        private TextLineCollection? GetCachedText(int pageNumber)
+        {
+            lock (pageText)
+            {
+                pageText.TryGetValue(pageNumber, out var value);
+                return value;
+            }
+        }
+
         internal void AssignDocumentManager(PdfDocumentManager pdfDocumentManager)
         {
             // Links back so the document manager can reach this instance.
@@ -526,7 +550,7 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
             }
 
-            if (pageText.ContainsKey(pageNumber) || documentManager?.LoadedDocument == null)
+            if (IsPageTextStored(pageNumber) || documentManager?.LoadedDocument == null)
             {
                 return;
             }
@@ -534,7 +558,7 @@ namespace Syncfusion.Maui.PdfViewer
             var cancellationTokenSource = new CancellationTokenSource();
             var task = Task.Run(() =>
             {
-                if (documentManager != null && !pageText.ContainsKey(pageNumber))
+                if (documentManager != null && !IsPageTextStored(pageNumber))
                 {
                     TextLineCollection? textLineCollection = null;
 
@@ -549,7 +573,13 @@ namespace Syncfusion.Maui.PdfViewer
                     // The null placeholder is stored before the slow ExtractText call so that
                     // repeated calls for the page return early. If cancellation is seen after this
                     // line, the null entry stays until ClearTextCache or ClearTextInfo removes it.
-                    pageText.Add(pageNumber, textLineCollection!);
+                    lock (pageText)
+                    {
+                        if (!pageText.TryAdd(pageNumber, textLineCollection!))
+                        {
+                            return;
+                        }
+                    }
                     if (cancellationTokenSource.IsCancellationRequested)
                     {
                         cancellationTokenSource.Dispose();
@@ -565,7 +595,10 @@ namespace Syncfusion.Maui.PdfViewer
                     }
 
                     // Replaces the placeholder with the result.
-                    pageText[pageNumber] = textLineCollection!;
+                    lock (pageText)
+                    {
+                        pageText[pageNumber] = textLineCollection!;
+                    }
                 }
             }, cancellationTokenSource.Token);
             // A later task for the same page is not recorded, so CancelExtractTextProcess can only
@@ -617,12 +650,12 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal void SelectText(int pageNumber, Point positionInPixels, SelectionEnd selectionEnd)
         {
-            if (documentManager == null || documentManager.LoadedDocument == null || !pageText.ContainsKey(pageNumber))
+            if (documentManager == null || documentManager.LoadedDocument == null || !IsPageTextStored(pageNumber))
             {
                 return;
             }
 
-            TextLineCollection textLineCollection = pageText[pageNumber];
+            TextLineCollection? textLineCollection = GetCachedText(pageNumber);
             if (textLineCollection == null)
             {
                 return;
@@ -720,12 +753,12 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal void AsssignPageColumnsInfo(Point positionInPixels, int pageNumber)
         {
-            if (documentManager == null || documentManager.LoadedDocument == null || !pageText.ContainsKey(pageNumber))
+            if (documentManager == null || documentManager.LoadedDocument == null || !IsPageTextStored(pageNumber))
             {
                 return;
             }
 
-            TextLineCollection textLineCollection = pageText[pageNumber];
+            TextLineCollection? textLineCollection = GetCachedText(pageNumber);
             if (textLineCollection == null)
             {
                 return;
@@ -1053,7 +1086,11 @@ namespace Syncfusion.Maui.PdfViewer
             SelectedTextLineBoundsInPixels.Clear();
             SelectionBounds.Clear();
             // Throws KeyNotFoundException unless CurrentSelectionPageNumber is cached.
-            TextLineCollection textLineCollection = pageText[CurrentSelectionPageNumber];
+            TextLineCollection textLineCollection;
+            lock (pageText)
+            {
+                textLineCollection = pageText[CurrentSelectionPageNumber];
+            }
             if (textLineCollection == null)
             {
                 return;
@@ -1176,18 +1213,21 @@ namespace Syncfusion.Maui.PdfViewer
         {
             // The cached collections are emptied in place before the cache is dropped, so any
             // other holder of them sees them empty. Recorded extraction tasks are not touched.
-            foreach (var value in pageText.Values)
+            lock (pageText)
             {
-                if (value != null)
+                foreach (var value in pageText.Values)
                 {
-                    foreach (var textLine in value.TextLine)
+                    if (value != null)
                     {
-                        textLine.WordCollection.Clear();
+                        foreach (var textLine in value.TextLine)
+                        {
+                            textLine.WordCollection.Clear();
+                        }
+                        value.TextLine.Clear();
                     }
-                    value.TextLine.Clear();
                 }
+                pageText.Clear(); // Clear the outer list
             }
-            pageText.Clear(); // Clear the outer list
         }
 
         /// <summary>
@@ -1201,10 +1241,13 @@ namespace Syncfusion.Maui.PdfViewer
         /// </remarks>
         internal void ClearTextCache(int pageNumber)
         {
-            if (pageText.ContainsKey(pageNumber))
+            lock (pageText)
             {
-                // After removal, StoreTextAsync can extract this page again.
-                pageText.Remove(pageNumber);
+                if (pageText.ContainsKey(pageNumber))
+                {
+                    // After removal, StoreTextAsync can extract this page again.
+                    pageText.Remove(pageNumber);
+                }
             }
         }
 
