@@ -64,15 +64,15 @@ namespace Syncfusion.Maui.PdfViewer
             // Unless this is the last item on its page, only the item index advances.
             if (currentInstanceItems != null && CurrentInstanceItemIndex == currentInstanceItems.Count -1)
             {
-                // MatchCollection.Count is used as the page count, and the loop skips null
+                // The document page count is used as the page count, and the loop skips null
                 // (no-hit) pages. Example with 6 pages and hits only on pages 1 and 4: from the
                 // last hit on page 4 it visits 5, wraps to 0, then stops at 1.
-                CurrentInstancePageIndex = CurrentInstancePageIndex < MatchCollection.Count - 1 ? CurrentInstancePageIndex + 1 : 0;
+                CurrentInstancePageIndex = CurrentInstancePageIndex < m_documentManager.PageCount - 1 ? CurrentInstancePageIndex + 1 : 0;
 
                 while (!MatchCollection.ContainsKey(CurrentInstancePageIndex) || MatchCollection[CurrentInstancePageIndex] == null)
                 {
                     //When CurrentInstancePageIndex is at the end, reset it to the first element
-                    if (CurrentInstancePageIndex == MatchCollection.Count - 1)
+                    if (CurrentInstancePageIndex == m_documentManager.PageCount - 1)
                     {
                         CurrentInstancePageIndex = 0;
                     }
@@ -105,14 +105,14 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 // Mirror of the forward case: steps back one page and wraps from page 0 to the
                 // last page, skipping null pages.
-                CurrentInstancePageIndex = CurrentInstancePageIndex > 0 ? CurrentInstancePageIndex - 1 : MatchCollection.Count - 1;
+                CurrentInstancePageIndex = CurrentInstancePageIndex > 0 ? CurrentInstancePageIndex - 1 : m_documentManager.PageCount - 1;
 
                 while (!MatchCollection.ContainsKey(CurrentInstancePageIndex) || MatchCollection[CurrentInstancePageIndex] == null)
                 {
                     //When CurrentInstancePageIndex is at the start, reset it to the last element
                     if (CurrentInstancePageIndex == 0)
                     {
-                        CurrentInstancePageIndex = MatchCollection.Count - 1;
+                        CurrentInstancePageIndex = m_documentManager.PageCount - 1;
                     }
                     else
                     {
@@ -185,6 +185,8 @@ namespace Syncfusion.Maui.PdfViewer
                 // Handle search from from first page to StartingPageIndex.
                 if (StartingPageIndex != 0 && !m_cancellationTokenSource.IsCancellationRequested)
                     UpdateSearchInfo(searchText, searchOption, document, 0, StartingPageIndex - 1);
+                else if (StartingPageIndex != 0)
+                    Reset();
 
                 m_cancellationTokenSource = null;
             }
@@ -224,7 +226,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (m_cancellationTokenSource != null && m_cancellationTokenSource.IsCancellationRequested)
                 {
-                    ClearMatchCollection();
+                    Reset();
                     return;
                 }
 
@@ -240,7 +242,7 @@ namespace Syncfusion.Maui.PdfViewer
 
                 if (m_cancellationTokenSource != null && m_cancellationTokenSource.IsCancellationRequested)
                 {
-                    ClearMatchCollection();
+                    Reset();
                     return;
                 }
 
