@@ -82,6 +82,10 @@ namespace Syncfusion.Maui.PdfViewer
         {
             // The manager moves first and does nothing when there are fewer than two matches.
             // Wraps around: with 5 matches, index 4 goes to 0.
+            if (TotalMatchesCount == 0)
+            {
+                return;
+            }
             m_textSearchManager.GoToNextMatch();
             if (CurrentMatchIndex < TotalMatchesCount - 1)
             {
