@@ -23,6 +23,7 @@ namespace Obvolix.ViewModels
 
         private async Task LoadVacancesAsync()
         {
+            if (Tools.AnneeEnCours == null) { IsBusy = false; return; }
             // Only holidays of the current school year are loaded, ordered by start date.
             var vacances = await BaseModel<Vacance>.WhereAsync(v => v.idannee == Tools.AnneeEnCours.Id);
 
