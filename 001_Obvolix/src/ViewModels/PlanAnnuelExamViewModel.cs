@@ -31,6 +31,7 @@ namespace Obvolix.ViewModels
 
         private async Task LoadPlansAsync()
         {
+            if (Tools.AnneeEnCours == null) { IsBusy = false; return; }
 
             // Only plans of the current school year are shown.
             var plans = await PlanAnnuelExam.WhereAsync(p => p.idannee == Tools.AnneeEnCours.Id);
