@@ -513,6 +513,14 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 this.ScrollView.m_panZoomListener.AllowDoubleTapZoom = true;
             }
+            for (int i = 0; i < this.SinglePageViewContainer?.Pages.Length; i++)
+            {
+                SinglePageScrollView? singlePageScrollView = this.SinglePageViewContainer?.Pages[i];
+                if (singlePageScrollView != null && singlePageScrollView.m_panZoomListener != null)
+                {
+                    singlePageScrollView.m_panZoomListener.AllowDoubleTapZoom = this.AllowDoubleTapZoom;
+                }
+            }
 
             DisableOrEnableSinglePagePanMode(true);
 
