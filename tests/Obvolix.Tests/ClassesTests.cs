@@ -86,7 +86,13 @@ public class ClassesTests : AppTestHost
     [Fact]
     public void ClassesAreAddedEditedAndOpenTheirPupilsAndGroups()
     {
-        Start();
+        // The wizard's choice of a primary school, as it stores it.
+        Start(async () =>
+        {
+            await App.Database.SeedEducationDataAsync();
+            var school = await Etablissement.FindAsync(e => e.cycle_code == 1);
+            await Settings.SetInfoAsync(Settings.InfoType.Etablissement, school.Id.ToString());
+        });
         Do("tap الأقسام", "ClassesPage");
         Do("tap Ajouter", "NewClassePage");
         Do("fill إختر المستوى=الأولى", "= السنة الأولى");
@@ -116,6 +122,9 @@ public class ClassesTests : AppTestHost
         Do("fill رقم القسم=4");
         Do("tap حفظ", "2م4");
         Assert.Equal(["1م1", "2م4"], Run(BaseModel<Classe>.GetDataAsync).Select(c => c.Text).Order());
+        // A primary school teaches five levels.
+        Do("tap Ajouter", "NewClassePage");
+        Do("fill إختر المستوى=الخامسة", "= السنة الخامسة");
     }
 
     [Fact]
@@ -281,6 +290,7 @@ public class ClassesTests : AppTestHost
             await NewClasse(1, 1, ("أمين", Sexe.Male, 1), ("بشرى", Sexe.Femelle, 1), ("جمال", Sexe.Male, 2));
             await NewClasse(1, 2, ("دليلة", Sexe.Femelle, 1));
             await ImportElevesServices.UpdateStudentDisplayPositions();
+            await NewClasse(1, 3, ("كمال", Sexe.Male, 1), ("ليلى", Sexe.Femelle, 1), ("مراد", Sexe.Male, 2));
         });
         Do("tap مخطط القسم", "SiteElevesPage");
         Do("fill القسم=1م1", "جمال");
@@ -302,5 +312,9 @@ public class ClassesTests : AppTestHost
         Do("tap — #1");
         Assert.True(host.WaitFor(() => Seat("بشرى") == (1, 0, 1)));
         Assert.Equal([(0, 1, 0), (0, 0, 0)], new[] { "أمين", "جمال" }.Select(Seat));
+
+        // Pupils with no seat yet all share the first one: each gets a free seat, and the plan shows them all.
+        Do("fill القسم=1م3", "كمال", "ليلى", "مراد");
+        Assert.Equal([(0, 0, 0), (0, 0, 1), (1, 0, 0)], new[] { "كمال", "ليلى", "مراد" }.Select(Seat));
     }
 }

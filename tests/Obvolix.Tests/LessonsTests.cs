@@ -258,6 +258,7 @@ public class LessonsTests : AppTestHost
         Run(new CoursFini { idcours = school.Second.Id, idclasse = school.Classe.Id, date = Tools.AnneeEnCours.ActualStartTrim.AddDays(-1) }.InsertAsync);
         Do("tap التقويمات");
         Do("tap إضافة تقويم");
+        Do("fill الموضوع=احسب 2+3");
         Do("tap توليد بالذكاء الاصطناعي");
         Assert.True(host.WaitFor(() => host.CurrentPage is GenerateExamPage && host.Dump().Contains("الكسور")));
         var screen = host.Dump();
@@ -266,6 +267,10 @@ public class LessonsTests : AppTestHost
         Do("tap الأعداد الطبيعية");
         Do("tap توليد");
         Shows("الرجاء اختيار درس واحد على الأقل");
+        // Back from the generation page, the exam being written is kept.
+        Do("answer موافق");
+        Do("back");
+        Assert.True(host.WaitFor(() => host.CurrentPage is EditExamPage && host.Dump().Contains("احسب 2+3")));
         Assert.Empty(host.Errors);
     }
 }

@@ -23,6 +23,10 @@ public class StartupTests : AppTestHost
         Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage));
         Assert.IsType<AppShell>(host.Invoke(() => Application.Current!.Windows[0].Page));
         Assert.NotEmpty(Directory.GetFiles(Path.Combine(host.DataDir, "Documents", "ObvolixSaves")));
+        // A navigation to the page shown goes nowhere, and the next one still goes.
+        Do("go //AboutPage");
+        Do("tap الدروس");
+        Assert.True(host.WaitFor(() => host.CurrentPage is not AboutPage));
         Assert.Empty(host.Errors);
     }
 

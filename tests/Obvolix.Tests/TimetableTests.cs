@@ -14,6 +14,7 @@ public class TimetableTests : AppTestHost
     {
         await new Classe { Niveau = 1, Num = 1 }.InsertAsync();
         await new Classe { Niveau = 2, Num = 2 }.InsertAsync();
+        await Settings.SetInfoAsync(Settings.InfoType.Matiere, "الرياضيات,الفيزياء");
     }));
 
     /// <summary>The app started on a copy of the set-up folder, at its home page.</summary>
@@ -35,7 +36,9 @@ public class TimetableTests : AppTestHost
 
         Do("tap 1م1", "Entry \"B12\"", "= 1م1 {");
         Do("fill الحجرة=C7", "C7");
+        Do("fill المادة=الفيزياء");
         Do("tap حفظ", "الحجرة C7", "!B12");
+        Assert.Equal("الفيزياء", Run(Emploie.GetDataAsync).Single(e => e.salle == "C7").matiere);
 
         Do("tap طباعة", "طباعة جدول التوقيت");
         var html = host.Invoke(() => ((HtmlWebViewSource)((Grid)((PrintPage)host.CurrentPage!).Content).Children.OfType<WebView>().Single().Source).Html);
