@@ -151,6 +151,7 @@ namespace OBVOLIX.Tests
                         var box = Get<CheckBox>(form, "chk" + seg.ToLower());
                         box.Checked = true;
                         Call(form, Start[seg]);
+                        Call(form, "GetEnabledanddisabled");
                         var reader = (ObvolixApiReader)typeof(Form1).GetField(seg.ToLower()).GetValue(null);
                         Assert.True(reader.IsLogin);
                         ObvolixApiReader.timereq = 15000;
@@ -162,8 +163,10 @@ namespace OBVOLIX.Tests
                         Assert.Equal(Row(2, (15, "27")), Lines(Dump(seg))[1]);
                         box.Checked = false;
                         Call(form, Start[seg]);
+                        Call(form, "GetEnabledanddisabled");
                         Assert.False(reader.IsLogin);
-                        ResetTimer();
+                        // Once it is stopped, every segment can be started, and the next one polls with its own reader.
+                        Assert.All(Segments, s => Assert.True(Get<CheckBox>(form, "chk" + s.ToLower()).Enabled, s));
                     }
                     form.Dispose();
                 });

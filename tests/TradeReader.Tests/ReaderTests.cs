@@ -55,10 +55,14 @@ namespace OBVOLIX.Tests
         [Fact]
         public void CdAndComRowsConvertAndFilter()
         {
-            var t = new Tradescd(Row(1, (6, "12345000000"))).Trade.Split(',');
-            Assert.Equal(new[] { "        220", "  1234.5000", "12345", "01 JAN 1980 03:25:45" }, new[] { t[5], t[15], t[24].Trim(), t[25] });
+            // A machine whose culture writes a decimal comma writes the same columns.
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            var t = new Tradescd(Row(1, (6, "12345000000"), (27, "2215000"))).Trade.Split(',');
+            Assert.Equal(new[] { "      221.5", "  1234.5000", "12345", "01 JAN 1980 03:25:45" }, new[] { t[5], t[15], t[24].Trim(), t[25] });
             Assert.Null(new Tradescd(Row(2, (22, "99999"))).Trade);
             Assert.NotNull(new Tradescd(Row(3, (22, "99999"), (15, "27"))).Trade);
+            System.Globalization.CultureInfo.CurrentCulture = culture;
             t = new Tradescom(Row(1, (6, "12345000"), (28, "XX"))).Trade.Split(',');
             Assert.Equal(new[] { "GOLD      ", "  ", "  1234.5000", "NIl  ", "12 MAY 2024 16:53:20" }, new[] { t[3], t[6], t[15], t[24], t[25] });
             Assert.Null(new Tradescom(Row(2, (17, "99999"))).Trade);
