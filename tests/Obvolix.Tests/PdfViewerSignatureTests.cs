@@ -123,6 +123,13 @@ public class PdfViewerSignatureTests : AppTestHost
         Run(async () => { await Viewer.LoadDocumentAsync(new MemoryStream(bytes)); return 0; });
         result = Assert.Single(Validate());
         Assert.Equal((SignatureStatus.Invalid, true), (result.SignatureStatus, result.IsDocumentModified));
+
+        // One straight stroke is drawn into the other field too.
+        Do("touch 1 450 350", "Draw Signature");
+        Do("drag DrawSignaturePadContainer 20 100 220 100");
+        Do("tap DrawSignatureApplyButton", "!Draw Signature");
+        var line = Assert.IsType<InkAnnotation>(Field("witness").Signature);
+        Assert.All(line.PointsCollection.SelectMany(stroke => stroke), value => Assert.True(float.IsFinite(value)));
     }
 
     /// <summary>A wrong password, a signed field and no certificate are refused with their errors; the field stays unsigned.</summary>
