@@ -98,7 +98,7 @@ public partial class LoadingPage : ContentPage
                 {
                     await Tools.EnsureAnneeAsync();
                     // التطبيق جاهز: الذهاب إلى التطبيق الرئيسي مع تحميل البيانات الكاملة
-                    if (Preferences.Get("AppLockEnabled", false) && !string.IsNullOrEmpty(Preferences.Get("AppLockPin", "")))
+                    if (Preferences.Get(AppLockPage.KeyLockEnabled, false) && !string.IsNullOrEmpty(Preferences.Get(AppLockPage.KeyLockPin, "")))
                     {
                         Application.Current.MainPage = new Obvolix.Views.PinCodePage(() =>
                         {

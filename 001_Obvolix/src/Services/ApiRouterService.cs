@@ -787,7 +787,7 @@ namespace Obvolix.Services
         {
             try
             {
-                var token = await SecureStorage.GetAsync("auth_token");
+                var token = await SecureStorage.GetAsync(App.TokenKey);
                 AuthToken = token ?? string.Empty;
 
                 if (!string.IsNullOrEmpty(AuthToken) && App.Client != null)
@@ -834,7 +834,7 @@ namespace Obvolix.Services
                     {
                         AuthToken = tk.GetString();
                         
-                        await SecureStorage.SetAsync("auth_token", AuthToken);
+                        await SecureStorage.SetAsync(App.TokenKey, AuthToken);
                         if (root.TryGetProperty("user", out var user))
                         {
                             var userJson = user.GetRawText();
@@ -883,7 +883,7 @@ namespace Obvolix.Services
         /// </summary>
         public async void Logout()
         {
-            SecureStorage.Remove("auth_token");
+            SecureStorage.Remove(App.TokenKey);
             AuthToken = string.Empty;
             if (CurrentUser != null)
                 await CurrentUser.DeleteItemAsync();

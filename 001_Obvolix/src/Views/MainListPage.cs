@@ -22,7 +22,7 @@ public partial class PinCodePage : ContentPage
     {
         base.OnAppearing();
 
-        bool isFingerprintEnabled = Preferences.Get("AppLockFingerprintEnabled", false);
+        bool isFingerprintEnabled = Preferences.Get(AppLockPage.KeyFingerprintEnabled, false);
         bool isAvailable = await _biometricService.IsFingerprintAvailableAsync();
 
         // The button and the automatic prompt both need the preference switched on and the device
@@ -65,7 +65,7 @@ public partial class PinCodePage : ContentPage
             UpdateDots();
 
             // With no PIN saved, the stored value defaults to an empty string.
-            string savedPin = Preferences.Get("AppLockPin", "");
+            string savedPin = Preferences.Get(AppLockPage.KeyLockPin, "");
 
             // Check if entered matches saved PIN
             if (_enteredPin.Length == savedPin.Length || _enteredPin.Length >= 4)
