@@ -121,8 +121,7 @@ public class Eleve : BaseModel<Eleve>
             var endTrim = Tools.AnneeEnCours.ActualEndTrim;
             // Sums observation points dated inside the current term, with both bounds inclusive.
             // The lookup blocks until all observations are loaded.
-            int lastTrim = ObsNote.GetDataAsync().Result.Where(o => o.idEleve == Id && o.Date >= startTrim && o.Date <= endTrim).Sum(o => o.Note);
-            return lastTrim;
+            return ObsNote.GetDataAsync().Result.Where(o => o.idEleve == Id && o.Date >= startTrim && o.Date <= endTrim).Sum(o => o.Note);
         }
     }
 

@@ -95,9 +95,9 @@ public class Emploie : BaseModel<Emploie>
     {
         get
         {
-            var dig = heure <= 4 ? heure + 7 : heure + 8;
+            var startHour = heure <= 4 ? heure + 7 : heure + 8;
             // Example: slot 4 gives "11:00 - 12:00" and slot 5 gives "13:00 - 14:00".
-            return dig.ToString("00") + ":00" + " - " + (dig + 1).ToString("00") + ":00";
+            return startHour.ToString("00") + ":00" + " - " + (startHour + 1).ToString("00") + ":00";
         }
     }
 

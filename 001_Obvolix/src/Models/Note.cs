@@ -348,8 +348,7 @@ public class Note : BaseModel<Note>
         {
             var startTrim = Tools.AnneeEnCours.ActualStartTrim;
             var endTrim = Tools.AnneeEnCours.ActualEndTrim;
-            int lastTrim = ObsNote.GetDataAsync().Result.Where(o => o.idEleve == ideleve && o.matiere == matiere && o.Date >= startTrim && o.Date <= endTrim).Sum(o => o.Note);
-            return lastTrim;
+            return ObsNote.GetDataAsync().Result.Where(o => o.idEleve == ideleve && o.matiere == matiere && o.Date >= startTrim && o.Date <= endTrim).Sum(o => o.Note);
         }
     }
 

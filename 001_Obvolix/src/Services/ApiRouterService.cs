@@ -515,13 +515,13 @@ namespace Obvolix.Services
                             // The first character becomes Niveau and the last becomes Num. For
                             // example "3 م 2" gives Niveau 3 and Num 2. If either character is not
                             // a digit, the row is skipped after the user already said yes.
-                            var s = it.classroom.Substring(0, 1);
-                            var n = it.classroom.Substring(it.classroom.Length - 1, 1);
+                            var niveauText = it.classroom.Substring(0, 1);
+                            var numText = it.classroom.Substring(it.classroom.Length - 1, 1);
                             
-                            if (!int.TryParse(s, out int ss) || !int.TryParse(n, out int nn))
+                            if (!int.TryParse(niveauText, out int niveau) || !int.TryParse(numText, out int num))
                                 continue;
-                            newClasse.Niveau = ss;
-                            newClasse.Num = nn;
+                            newClasse.Niveau = niveau;
+                            newClasse.Num = num;
 
                             await newClasse.InsertAsync();
                             // refresh classes list so subsequent matching can find it

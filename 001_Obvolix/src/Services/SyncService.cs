@@ -331,7 +331,7 @@ namespace Obvolix.Services
 
                 foreach (var dto in group)
                 {
-                    object dummy = null;
+                    object item = null;
                     try
                     {
                         // Fetch the actual item so its data is kept when it is marked as synced
@@ -341,31 +341,31 @@ namespace Obvolix.Services
                             var task = (Task)method.Invoke(null, new object[] { dto.Id });
                             await task.ConfigureAwait(false);
                             var resultProp = task.GetType().GetProperty("Result");
-                            dummy = resultProp?.GetValue(task);
+                            item = resultProp?.GetValue(task);
                         }
                     }
                     catch
                     {
-                        dummy = null;
+                        item = null;
                     }
 
                     // A row changed while its batch was sent stays to be pushed: the server has not seen the change.
-                    if (dummy != null && dto.Data is System.Text.Json.JsonElement pushed
-                        && System.Text.Json.JsonSerializer.Serialize(dummy, type, jsonOptions) != pushed.GetRawText())
+                    if (item != null && dto.Data is System.Text.Json.JsonElement pushed
+                        && System.Text.Json.JsonSerializer.Serialize(item, type, jsonOptions) != pushed.GetRawText())
                         continue;
 
-                    if (dummy == null)
+                    if (item == null)
                     {
-                        dummy = Activator.CreateInstance(type);
-                        type.GetProperty("Id").SetValue(dummy, dto.Id);
+                        item = Activator.CreateInstance(type);
+                        type.GetProperty("Id").SetValue(item, dto.Id);
                     }
 
                     // Just update status properties
                     var syncStatusProp = type.GetProperty("SyncStatus");
                     if (syncStatusProp != null)
-                        syncStatusProp.SetValue(dummy, dto.IsDeleted ? Obvolix.Models.SyncStatus.Deleted : Obvolix.Models.SyncStatus.Synced);
+                        syncStatusProp.SetValue(item, dto.IsDeleted ? Obvolix.Models.SyncStatus.Deleted : Obvolix.Models.SyncStatus.Synced);
 
-                    list.Add(dummy);
+                    list.Add(item);
                 }
 
                 // Call generic MarkSynced

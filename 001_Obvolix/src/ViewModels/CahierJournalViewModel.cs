@@ -94,23 +94,22 @@ namespace Obvolix.ViewModels
                 var vacances = await (annee?.GetVacancesAsync() ?? Task.FromResult(new List<Vacance>()));
                 var finishedCourses = await CoursFini.GetDataAsync();
                 var finishedIdsByClassGroup = new HashSet<string>();
-                foreach (var elv in finishedCourses)
+                foreach (var finished in finishedCourses)
                 {
                     // Keys have the form "class_group_course". A lesson finished with group 0
                     // counted for the whole class, so it is also marked done for groups 1 and 2.
                     // Otherwise a split group would be offered a lesson the whole class already
                     // covered.
-                    finishedIdsByClassGroup.Add($"{elv.idclasse}_{elv.groupe}_{elv.idcours}");
-                    if (elv.groupe == 0)
+                    finishedIdsByClassGroup.Add($"{finished.idclasse}_{finished.groupe}_{finished.idcours}");
+                    if (finished.groupe == 0)
                     {
-                        finishedIdsByClassGroup.Add($"{elv.idclasse}_1_{elv.idcours}");
-                        finishedIdsByClassGroup.Add($"{elv.idclasse}_2_{elv.idcours}");
+                        finishedIdsByClassGroup.Add($"{finished.idclasse}_1_{finished.idcours}");
+                        finishedIdsByClassGroup.Add($"{finished.idclasse}_2_{finished.idcours}");
                     }
                 }
 
                 // جلب دروس السنة (لاستخدامها في ملء الحصص الفارغة بمحتوى منهجي)
                 var allCourses = await Cours.WhereAsync(c => c.idannee == annee.Id);
-                var h = allCourses;
 
                 // تجميع الجلسات المنتقاة للطباعة
                 var sessionsList = new List<(DateTime Date, string NomClasse, string Groupe, string CONTENU, string REMARQUE)>();
@@ -185,7 +184,7 @@ namespace Obvolix.ViewModels
                                     // the slot's subject that is neither finished nor already
                                     // proposed. An unknown class matches nothing and falls back to
                                     // the generic title.
-                                    var cours = h
+                                    var cours = allCourses
                                         .Where(c => cls != null && c.niveau == cls.Niveau && c.matiere == emp.matiere)
                                         .Where(c => !finishedIdsByClassGroup.Contains($"{emp.idclace}_{emp.groupe}_{c.Id}")
                                                  && !assignedInRun.Contains($"{emp.idclace}_{emp.groupe}_{c.Id}"))
@@ -198,10 +197,9 @@ namespace Obvolix.ViewModels
                                         assignedInRun.Add($"{emp.idclace}_{emp.groupe}_{cours.Id}");
                                     }
 
-                                    int nbHoursSess = emp.HeureJour;
                                     // The session start is the day plus HeureJour hours. The
                                     // printed range later always spans one hour.
-                                    DateTime opStart = date.Date.AddHours(nbHoursSess);
+                                    DateTime opStart = date.Date.AddHours(emp.HeureJour);
                                     sessionsList.Add((opStart, clsName, groupText, coursTitle, ""));
                                 }
                             }

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using UraniumUI.Dialogs;
-using ClasseTools = Obvolix.Services.Tools;
 
 namespace Obvolix.ViewModels
 {
@@ -82,7 +81,7 @@ namespace Obvolix.ViewModels
             {
                 var (resultItems, sTotal, sTotalM, sTotalF) = await Task.Run(async () =>
                 {
-                    var classes = await ClasseTools.AnneeEnCours.getClasses();
+                    var classes = await Tools.AnneeEnCours.getClasses();
 
                     var resultItems = new List<ClassesItem>(classes.Count);
                     int sTotal = 0;

@@ -91,9 +91,8 @@ namespace Obvolix.ViewModels
                 }
             }
             // Fill it in from List
-            var tes = await Emploie.WhereAsync(e => e.idannee == Tools.AnneeEnCours.Id);
-            var temp = tes.ToList();
-            foreach (var item in temp)
+            var emplois = await Emploie.WhereAsync(e => e.idannee == Tools.AnneeEnCours.Id);
+            foreach (var item in emplois)
             {
                 // Both indices are one-based. heure 5 maps to "13:00 - 14:00" because the slot
                 // labels skip the 12:00 to 13:00 hour.
@@ -124,7 +123,7 @@ namespace Obvolix.ViewModels
             }
             // This counts distinct (jour, heure) pairs, so sessions sharing a slot count as one
             // hour. For example, two sessions at (1,2) and one at (3,5) give 2.
-            int heure_fait = (temp.GroupBy(e => (e.jour, e.heure)).Count());
+            int heure_fait = emplois.GroupBy(e => (e.jour, e.heure)).Count();
             int official_heures = 20;
 
             var classes = string.Join("، ", (await Tools.AnneeEnCours.getClasses()).Select(c => c.Text).ToArray());
@@ -226,7 +225,7 @@ namespace Obvolix.ViewModels
 
         private async Task TakeImageAIAsync()
         {
-            var t = await Permissions.RequestAsync<Permissions.Camera>();
+            await Permissions.RequestAsync<Permissions.Camera>();
             string filename = string.Empty;
             if (MediaPicker.Default.IsCaptureSupported)
             {
@@ -296,8 +295,8 @@ namespace Obvolix.ViewModels
 
         private async Task DeleteEmploieAsync(Emploie emploie)
         {
-            var t = await Application.Current.MainPage.DisplayAlert("حذف حصة", "هل تؤكدون حذف الحصة؟", "حذف", "إلغاء", FlowDirection.RightToLeft);
-            if (t) { await emploie.DeleteItemAsync(); await RefreshAsync(); }
+            var confirmed = await Application.Current.MainPage.DisplayAlert("حذف حصة", "هل تؤكدون حذف الحصة؟", "حذف", "إلغاء", FlowDirection.RightToLeft);
+            if (confirmed) { await emploie.DeleteItemAsync(); await RefreshAsync(); }
         }
         /// <summary>
         /// this function for manual add only. ai has diffrent flow

@@ -333,10 +333,10 @@ namespace Obvolix.ViewModels
             // seats read IsAbsent only when they are built.
             var todayStart = DateTime.Today;
             var todayEnd = DateTime.Today.AddDays(1);
-            var extras = await AbsenceEleve.WhereAsync(a => a.Date >= todayStart && a.Date < todayEnd);
-            foreach (var extra in extras)
+            var todayAbsences = await AbsenceEleve.WhereAsync(a => a.Date >= todayStart && a.Date < todayEnd);
+            foreach (var absence in todayAbsences)
             {
-                AbsentStudentIds.Add(extra.idEleve);
+                AbsentStudentIds.Add(absence.idEleve);
             }
             BuildSeatingGrid(eleves);
             
@@ -619,14 +619,14 @@ namespace Obvolix.ViewModels
                 }
                 try
                 {
-                    var extra = new AbsenceEleve
+                    var absence = new AbsenceEleve
                     {
                         idEleve = elv.Id,
                         idCoursFini = Guid.Empty,
                         Date = DateTime.Now,
                         observations = $"غياب في حصة {Cours?.titre ?? "الدرس"} بتاريخ {Date:yyyy/MM/dd}"
                     };
-                    await extra.InsertAsync();
+                    await absence.InsertAsync();
                     
                     // Track the absence in the local set and refresh seat grid bindings
                     AbsentStudentIds.Add(elv.Id);

@@ -286,12 +286,12 @@ namespace Obvolix.ViewModels
         private void refreshCours(Guid idclasse)
         {
             // Loads every record and filters in memory, blocking on .Result; the first match wins.
-            CoursFini emfounded = Models.BaseModel<CoursFini>.GetDataAsync().Result.Where((cf) => { return cf.idcours == idcours && cf.idclasse == idclasse && cf.groupe == model.groupe; }).FirstOrDefault();
-            if (emfounded != null)
+            CoursFini existing = Models.BaseModel<CoursFini>.GetDataAsync().Result.Where((cf) => { return cf.idcours == idcours && cf.idclasse == idclasse && cf.groupe == model.groupe; }).FirstOrDefault();
+            if (existing != null)
             {
-                if (model.Id != emfounded.Id)
+                if (model.Id != existing.Id)
                 {
-                    model = emfounded;
+                    model = existing;
                     _time = model.date.TimeOfDay;
                     _date = model.date;
 
@@ -352,9 +352,9 @@ namespace Obvolix.ViewModels
         }
         private async Task delete()
         {
-            bool v = await Application.Current.MainPage.DisplayAlert("حذف اتمام الدرس", "هل تؤكدون حذف اتمام الدرس؟", "حذف", "إلغاء",FlowDirection.RightToLeft);
+            bool confirmed = await Application.Current.MainPage.DisplayAlert("حذف اتمام الدرس", "هل تؤكدون حذف اتمام الدرس؟", "حذف", "إلغاء",FlowDirection.RightToLeft);
             // Deletes only after the user confirms.
-            if (v)
+            if (confirmed)
             {
                 await Model.DeleteItemAsync();
                 await Shell.Current.GoToAsync("..");

@@ -111,8 +111,8 @@ namespace Obvolix.ViewModels
             var dlg = new Views.NewVacancedialog();
             // A non-null result means the dialog was confirmed. The holiday itself is read from
             // the dialog, not from the result.
-            var vac = await Shell.Current.ShowPopupAsync(dlg);
-            if (vac is not null)
+            var result = await Shell.Current.ShowPopupAsync(dlg);
+            if (result is not null)
             {
                 vacances.Add(dlg.vacance);
                 OnPropertyChanged(nameof(vacances));

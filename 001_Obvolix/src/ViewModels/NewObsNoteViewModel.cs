@@ -59,12 +59,12 @@ namespace Obvolix.ViewModels
             DeleteObsNoteCommand = new Command<ObsNote>(deleteObsNote);
         }
 
-        private async void deleteObsNote(ObsNote Note)
+        private async void deleteObsNote(ObsNote obsNote)
         {
             bool answer = await Application.Current.MainPage.DisplayAlert("حذف ملاحظة", "هل تؤكدون حذف الملاحظة؟", "حذف", "إلغاء", FlowDirection.RightToLeft);
             if (answer)
             {
-                await Note.DeleteItemAsync();
+                await obsNote.DeleteItemAsync();
                 // Reloading refreshes the notes list and also resets the observation text to
                 // lastObs.
                 await OnApear();
@@ -117,17 +117,17 @@ namespace Obvolix.ViewModels
             {
                 // With groupe 0 every pupil of the class matches. Otherwise only pupils whose
                 // Groupe equals it match; for example groupe 2 selects only group 2.
-                var L = await BaseModel<Eleve>.WhereAsync(e => e.idClasse == idclace && (groupe == 0 || e.Groupe == groupe));
+                var eleves = await BaseModel<Eleve>.WhereAsync(e => e.idClasse == idclace && (groupe == 0 || e.Groupe == groupe));
                 // When no pupil matches, nothing is inserted, but the page still navigates back.
-                if (L.Count > 0)
+                if (eleves.Count > 0)
                 {
                     // Awaited one by one: a transaction's action cannot await, its inserts ran after the page closed.
                     {
-                        foreach (var e in L)
+                        foreach (var e in eleves)
                         {
                             // Each pupil gets a separate note copying the form's date,
                             // observation, mark and subject.
-                            var O = new ObsNote()
+                            var note = new ObsNote()
                             {
                                 Date = ObsNote.Date,
                                 idEleve = e.Id,
@@ -135,7 +135,7 @@ namespace Obvolix.ViewModels
                                 Note = ObsNote.Note,
                                 matiere = ObsNote.matiere
                             };
-                            await O.InsertAsync();
+                            await note.InsertAsync();
                             lastObs = ObsNote.Observation;
                         }
                     }
@@ -168,8 +168,8 @@ namespace Obvolix.ViewModels
             }
             else if (idclace != Guid.Empty)
             {
-                var C = await BaseModel<Classe>.GetAsync(idclace);
-                Title = "ملاحظة لتلاميذ القسم: " + C.Text;
+                var classe = await BaseModel<Classe>.GetAsync(idclace);
+                Title = "ملاحظة لتلاميذ القسم: " + classe.Text;
                 // The group suffix is added only when a single group is targeted.
                 if (groupe > 0)
                     Title += " ف" + groupe.ToString();

@@ -76,13 +76,13 @@ public class NoteViewModel : BaseViewModel
 
 	}
 
-    async Task deleteObsNote(ObsNote Note)
+    async Task deleteObsNote(ObsNote obsNote)
     {
         var delete = await Application.Current.MainPage.DisplayAlert("حذف ملاحظة", "هل تؤكدون حذف الملاحظة؟", "حذف", "إلغاء", FlowDirection.RightToLeft);
 
         if (delete)
         {
-            await Note.DeleteItemAsync();
+            await obsNote.DeleteItemAsync();
             await refresh();
         }
 	

@@ -30,12 +30,12 @@ public partial class EmploiePageTab : ContentPage
         // Only the visible tab's model refreshes; SelectedIndex must fall inside Items.
         SfTabItem sfTabItem = tabView.Items[(int)tabView.SelectedIndex];
         var contentView = sfTabItem.Content as ContentView;
-        var page = contentView?.BindingContext as BaseViewModel;
+        var viewModel = contentView?.BindingContext as BaseViewModel;
         // Content without a BaseViewModel binding context is skipped silently.
-        if (page is null)
+        if (viewModel is null)
             return;
 
         // Call the specific OnAppearing method for the selected ViewModel
-        page.OnAppearing();
+        viewModel.OnAppearing();
     }
 }

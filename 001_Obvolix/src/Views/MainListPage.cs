@@ -151,8 +151,8 @@ public partial class SaveRestoreDataPave : ContentPage
 			await App.Database._database.CloseAsync();
 			using (FileStream fileStream = File.OpenRead(sourceFilePath))
 			{
-				var filAsync = await FileSaver.Default.SaveAsync("obvolix.save",fileStream);
-				if (filAsync.IsSuccessful)
+				var result = await FileSaver.Default.SaveAsync("obvolix.save",fileStream);
+				if (result.IsSuccessful)
 				{
 					await Application.Current.MainPage.DisplayAlert("حفظ المعلومات", "تم حفظ المعلومات بنجاح", "موافق");
 				}
