@@ -671,7 +671,7 @@ namespace OBVOLIX.Obvolix
 
             // The payload is split into records on '^'. One record with exactly six comma fields
             // is the summary. The others are trades.
-            string[] sold = str.Split('^');
+            string[] records = str.Split('^');
 
             // The static per-segment lists are emptied for each packet, so WriteFile appends only
             // this packet's trades.
@@ -703,7 +703,7 @@ namespace OBVOLIX.Obvolix
                 Variables.TradesCom.Clear();
             }
 
-            foreach (var row in sold)
+            foreach (var row in records)
             {
                 if (row.Split(',').Length == 6)
                 {
@@ -719,7 +719,7 @@ namespace OBVOLIX.Obvolix
                 {
                     // Trade rows are parsed only when the payload has more than one record and the
                     // second is non-empty. A summary-only response therefore adds no trades.
-                    if (sold.Length > 1 && sold[1] != "")
+                    if (records.Length > 1 && records[1] != "")
                     {
                         if (seg == "NSEFO")
                         {
