@@ -24,8 +24,7 @@ namespace Obvolix.ViewModels
         /// False when no establishment is loaded. This decides whether the save step also stores
         /// suggestions.
         /// </summary>
-        public bool IsSecondaryCycle => 
-            Tools.Etablissement != null && Tools.Etablissement.cycle_code == 3;
+        public bool IsSecondaryCycle => Tools.IsSecondaryCycle;
 
         private Classe? _selectedClasse;
         public Classe? SelectedClasse

@@ -41,7 +41,7 @@ namespace Obvolix.ViewModels
         /// Streams apply only when the establishment's cycle_code is 3. Otherwise an empty filiere
         /// is stored.
         /// </summary>
-        public bool IsFiliereVisible => Tools.Etablissement != null && Tools.Etablissement.cycle_code == 3;
+        public bool IsFiliereVisible => Tools.IsSecondaryCycle;
 
         public ObservableCollection<string> FilieresList { get; } = new ObservableCollection<string>();
 
