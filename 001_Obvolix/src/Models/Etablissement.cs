@@ -13,8 +13,7 @@ public class Etablissement : BaseModel<Etablissement>
 
     public async Task<Commune> GetCommuneAsync()
     {
-        var r = await Commune.FindAsync(c => c.code == commune_id);
-        return r;
+        return await Commune.FindAsync(c => c.code == commune_id);
     }
 
     /// <summary>
@@ -25,8 +24,7 @@ public class Etablissement : BaseModel<Etablissement>
         var c = await GetCommuneAsync();
         if (c != null)
         {
-            var r = await Wilaya.FindAsync(w => w.code == c.wilaya_id);
-            return r;
+            return await Wilaya.FindAsync(w => w.code == c.wilaya_id);
         }
 
         return null;

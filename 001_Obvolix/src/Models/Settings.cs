@@ -54,12 +54,11 @@ namespace Obvolix.Models
             {
                 var etabJson = await GetInfoAsync(InfoType.Etablissement, "");
                 var etab = System.Text.Json.Nodes.JsonNode.Parse(etabJson);
-                var name = etab["name"].ToString();
-                return await Task.FromResult(name);
+                return etab["name"].ToString();
             }
             catch
             {
-                return await Task.FromResult(string.Empty);
+                return string.Empty;
             }
         }
         /// <summary>

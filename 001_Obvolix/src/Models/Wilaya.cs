@@ -11,8 +11,7 @@ namespace Obvolix.Models
         /// </summary>
         public async Task<List<Commune>> GetCommunesAsync()
         {
-            var list = await BaseModel<Commune>.WhereAsync(c=>c.wilaya_id==code);
-            return list;
+            return await BaseModel<Commune>.WhereAsync(c=>c.wilaya_id==code);
         }
 
     }

@@ -64,8 +64,6 @@ namespace Obvolix.Services
             // Without a leading slash this path resolves under the BaseAddress path. The endpoints
             // starting with "/" resolve from the host root.
             string path = "api/get-annee-data/";
-            if (string.IsNullOrEmpty(path))
-                return null;
             if (App.Client == null)
                 return null;
             try
@@ -1039,7 +1037,7 @@ namespace Obvolix.Services
                 var jsonPayload = JsonSerializer.Serialize(requestData);
                 var content = new StringContent(jsonPayload, Encoding.UTF8, "application/json");
 
-                var url = (string.IsNullOrEmpty("") ? "/api/plan-annuel/" : "/api/plan-annuel/");
+                var url = "/api/plan-annuel/";
                 var response = await App.Client.PostAsync(url, content);
 
                 if (response.IsSuccessStatusCode)
@@ -1098,8 +1096,7 @@ namespace Obvolix.Services
                 if (!string.IsNullOrWhiteSpace(filiere))
                     url += $"&filiere={Uri.EscapeDataString(filiere)}";
 
-                var requestPath = string.IsNullOrEmpty("") ? url : url;
-                var response = await App.Client.GetAsync(requestPath);
+                var response = await App.Client.GetAsync(url);
 
                 // 403 is checked before success and is the only case flagged as a subscription
                 // error. 401 gets its own message with the flag false.
@@ -1148,7 +1145,7 @@ namespace Obvolix.Services
                 if (!string.IsNullOrWhiteSpace(templateType))
                     queryParts.Add($"template_type={Uri.EscapeDataString(templateType)}");
 
-                var url = (string.IsNullOrEmpty("") ? "" : "") + "/api/html-templates/";
+                var url = "/api/html-templates/";
 
                 if (queryParts.Count > 0)
                     url += "?" + string.Join("&", queryParts);
@@ -1195,7 +1192,7 @@ namespace Obvolix.Services
                 var json = JsonSerializer.Serialize(requestPayload);
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-                var url = (string.IsNullOrEmpty("") ? "" : "") + "/api/ai/get-questions/";
+                var url = "/api/ai/get-questions/";
                 var response = await App.Client.PostAsync(url, content);
 
                 if (response.IsSuccessStatusCode)
@@ -1286,7 +1283,7 @@ namespace Obvolix.Services
                 var json = JsonSerializer.Serialize(payload);
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-                var url = (string.IsNullOrEmpty("") ? "" : "") + "/api/subscription/redeem/";
+                var url = "/api/subscription/redeem/";
                 var response = await App.Client.PostAsync(url, content);
                 // The body is read before the status check so both branches parse the same text. A
                 // non-JSON body, on success or failure, throws JsonException and ends in the

@@ -91,8 +91,7 @@ public class EditAbscenceViewModel : BaseViewModel
             // Only the day changes here and the stored time of day is kept, so 08:30:15 survives a
             // new date. Milliseconds are dropped.
             var time = TimeD;
-            var n = value;
-            Abscence.dated = new DateTime(n.Year, n.Month, n.Day, time.Hours, time.Minutes, time.Seconds);
+            Abscence.dated = new DateTime(value.Year, value.Month, value.Day, time.Hours, time.Minutes, time.Seconds);
         }
     }
 
@@ -107,8 +106,7 @@ public class EditAbscenceViewModel : BaseViewModel
             // Mirror of DateD: the day is kept and hours, minutes and seconds are replaced. The
             // Days part of the TimeSpan is ignored, so 1.02:00 sets 02:00.
             var date = DateD;
-            var n = value;
-            Abscence.dated = new DateTime(date.Year, date.Month, date.Day, n.Hours, n.Minutes, n.Seconds);
+            Abscence.dated = new DateTime(date.Year, date.Month, date.Day, value.Hours, value.Minutes, value.Seconds);
         }
     }
 
@@ -121,8 +119,7 @@ public class EditAbscenceViewModel : BaseViewModel
         set
         {
             var time = TimeF;
-            var n = value;
-            Abscence.datef = new DateTime(n.Year, n.Month, n.Day, time.Hours, time.Minutes, time.Seconds);
+            Abscence.datef = new DateTime(value.Year, value.Month, value.Day, time.Hours, time.Minutes, time.Seconds);
         }
     }
 
@@ -135,8 +132,7 @@ public class EditAbscenceViewModel : BaseViewModel
         set
         {
             var date = DateF;
-            var n = value;
-            Abscence.datef = new DateTime(date.Year, date.Month, date.Day, n.Hours, n.Minutes, n.Seconds);
+            Abscence.datef = new DateTime(date.Year, date.Month, date.Day, value.Hours, value.Minutes, value.Seconds);
         }
     }
 

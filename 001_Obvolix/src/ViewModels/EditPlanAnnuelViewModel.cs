@@ -151,8 +151,7 @@ namespace Obvolix.ViewModels
             {
                 // Nothing is proposed until both the subject and the level are set.
                 if (Matiere == string.Empty || NiveauPlan == 0) return;
-                var existingSemainesDb = await PlanAnnuel.WhereAsync(p => p.matiere == Matiere && p.niveau == NiveauPlan && p.idannee == Tools.AnneeEnCours.Id);
-                var existingSemaines = existingSemainesDb!;
+                var existingSemaines = await PlanAnnuel.WhereAsync(p => p.matiere == Matiere && p.niveau == NiveauPlan && p.idannee == Tools.AnneeEnCours.Id);
                 int nextSemaine = 1;
                 if (existingSemaines.Count > 0)
                 {

@@ -356,8 +356,7 @@ namespace Obvolix.ViewModels
             // Fallback: if strict matching yields 0 courses, retry lighter filter without matched subject
             if (courses.Count == 0)
             {
-                var allCourses2 = await Cours.GetDataAsync();
-                courses = allCourses2
+                courses = (await Cours.GetDataAsync())
                     .Where(c => c.niveau == currentClasse.Niveau && 
                                 (anneeId == Guid.Empty || c.idannee == anneeId || c.idannee == Guid.Empty))
                     .OrderBy(x => x.num).ToList();

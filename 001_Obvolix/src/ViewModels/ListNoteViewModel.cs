@@ -21,7 +21,7 @@ public class ListNoteViewModel : BaseViewModel
     private string _searchText;
     private Guid? _pendingIdClasse;
     public int groupe { get; set; }
-    public bool IsSecondaryCycle => Tools.Etablissement != null && Tools.Etablissement.cycle_code == 3;
+    public bool IsSecondaryCycle => Tools.IsSecondaryCycle;
     public bool IsNotSecondaryCycle => !IsSecondaryCycle;
 
     public float GreatestMoy
@@ -347,7 +347,7 @@ public class ListNoteViewModel : BaseViewModel
             .Select((n, index) => new { note = n, order = index + 1 })
             .ToDictionary(x => x.note.Id, x => x.order);
 
-        var result = data.OfType<Note>().Select(n =>
+        var result = data.Select(n =>
         {
             n.Order = noteOrderMap[n.Id];
             return n;

@@ -501,8 +501,7 @@ namespace Obvolix.ViewModels
                                 var noteModel = notes.FirstOrDefault();
                                 if (noteModel != null)
                                 {
-                                    var val = noteModel.GetType().GetProperty(propName)?.GetValue(noteModel) as float?;
-                                    OldNote = val;
+                                    OldNote = noteModel.GetType().GetProperty(propName)?.GetValue(noteModel) as float?;
                                 }
                                 else
                                 {

@@ -207,8 +207,7 @@ namespace Obvolix.ViewModels
                 }
 
                 // Load selected HTML Template from Preferences
-                string savedHtml = Microsoft.Maui.Storage.Preferences.Get("SelectedPlanAnnuelTemplateHtml", string.Empty);
-                string templateHtml = savedHtml;
+                string templateHtml = Microsoft.Maui.Storage.Preferences.Get("SelectedPlanAnnuelTemplateHtml", string.Empty);
                 if (string.IsNullOrEmpty(templateHtml))
                 {
                     templateHtml = @"<!DOCTYPE html>
@@ -567,8 +566,7 @@ namespace Obvolix.ViewModels
                         var payload = new MatiereNiveauQuery<string, string>(mat, n);
                         // System.Text.Json keeps property names as declared, so the body is
                         // {"matiere":"…","niveau":"…"} in lower case.
-                        string conts = JsonSerializer.Serialize(payload);
-                        using var stringContent = new StringContent(conts, Encoding.UTF8, "application/json");
+                        using var stringContent = new StringContent(JsonSerializer.Serialize(payload), Encoding.UTF8, "application/json");
                         string requestUri = "api/educ_ressources/by-matiere-niveau/";
                         var resp = await App.Client.PostAsync(requestUri, stringContent);
                         
