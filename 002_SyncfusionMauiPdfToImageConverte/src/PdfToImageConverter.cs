@@ -389,8 +389,7 @@ namespace Syncfusion.Maui.PdfToImageConverter
         /// </returns>
         internal async Task<Stream[]?> ConvertAsync(int startPageIndex, int endPageIndex, float scaleFactor = 1f, CancellationToken cancellationToken = default)
         {
-            var images = m_stream != null ? await ExportAsImageAsync(m_stream, startPageIndex, endPageIndex, null, null, scaleFactor, cancellationToken) : null;
-            return images != null ? images : null;
+            return m_stream != null ? await ExportAsImageAsync(m_stream, startPageIndex, endPageIndex, null, null, scaleFactor, cancellationToken) : null;
         }
 
         /// <summary>  
@@ -407,8 +406,7 @@ namespace Syncfusion.Maui.PdfToImageConverter
         /// </returns>
         internal async Task<Stream[]?> ConvertAsync(int startPageIndex, int endPageIndex, Microsoft.Maui.Graphics.Size size, float scaleFactor = 1f, CancellationToken cancellationToken = default)
         {
-            var images = m_stream != null ? await ExportAsImageAsync(m_stream, startPageIndex, endPageIndex, size, null, scaleFactor, cancellationToken) : null;
-            return images != null ? images : null;
+            return m_stream != null ? await ExportAsImageAsync(m_stream, startPageIndex, endPageIndex, size, null, scaleFactor, cancellationToken) : null;
         }
 
         /// <summary>  
@@ -425,8 +423,7 @@ namespace Syncfusion.Maui.PdfToImageConverter
         /// </returns>
         internal async Task<Stream[]?> ConvertAsync(int startPageIndex, int endPageIndex, Microsoft.Maui.Graphics.Rect bounds, float scaleFactor = 1f, CancellationToken cancellationToken = default)
         {
-            var images = m_stream != null ? await ExportAsImageAsync(m_stream, startPageIndex, endPageIndex, null, bounds, scaleFactor, cancellationToken) : null;
-            return images != null ? images : null;
+            return m_stream != null ? await ExportAsImageAsync(m_stream, startPageIndex, endPageIndex, null, bounds, scaleFactor, cancellationToken) : null;
         }
 
         /// <summary>
@@ -541,8 +538,7 @@ namespace Syncfusion.Maui.PdfToImageConverter
                                     imageStreamArray[i].Dispose();
                             }
                             Array.Clear(imageStreamArray, 0, imageStreamArray.Length);
-                            imageStreamArray = null;
-                            return imageStreamArray;
+                            return null;
                         }
                         using (var page = m_document.GetPage((uint)number))
                         {
@@ -556,8 +552,7 @@ namespace Syncfusion.Maui.PdfToImageConverter
                                         imageStreamArray[i].Dispose();
                                 }
                                 Array.Clear(imageStreamArray, 0, imageStreamArray.Length);
-                                imageStreamArray = null;
-                                return imageStreamArray;
+                                return null;
                             }
 
                             Windows.Data.Pdf.PdfPageRenderOptions options = new();
@@ -719,27 +714,26 @@ namespace Syncfusion.Maui.PdfToImageConverter
         private double ConvertPointToPixel(double value)
         {
             // 96 / 72 = 1.333..., so 72 points become 96 pixels and 36 points become 48 pixels.
-            double dd = 96d / 72;
-            return value * dd;
+            return value * (96d / 72);
         }
 
         /// <summary>
-        /// Converts a <see cref="MemoryStream"/> to an asynchronous random access stream suitable for WinRT.
+        /// Converts a <see cref="Stream"/> to an asynchronous random access stream suitable for WinRT.
         /// </summary>
-        /// <param name="memoryStream">The memory stream to convert.</param>
+        /// <param name="inputStream">The input stream to convert.</param>
         /// <returns>A task that represents the asynchronous conversion. The task result contains the converted <see cref="Windows.Storage.Streams.IRandomAccessStream"/>.</returns>
-        private async Task<Windows.Storage.Streams.IRandomAccessStream> ConvertToRandomAccessStream(Stream memoryStream)
+        private async Task<Windows.Storage.Streams.IRandomAccessStream> ConvertToRandomAccessStream(Stream inputStream)
         {
             // Create a new in-memory random access stream
             var randomAccessStream = new Windows.Storage.Streams.InMemoryRandomAccessStream();
-            // Reset the memory stream's position to the beginning
-            memoryStream.Position = 0;
+            // Reset the input stream's position to the beginning
+            inputStream.Position = 0;
 
             // Because of the rewind above, the whole document is copied no matter where the caller
             // left the position. The rewind needs a seekable stream, and the source is left at its
             // end afterwards.
             MemoryStream ms = new();
-            memoryStream.CopyTo(ms);
+            inputStream.CopyTo(ms);
             // Get the output stream at the specified position
             using (var outputStream = randomAccessStream.GetOutputStreamAt(0))
             {

@@ -84,25 +84,15 @@ namespace Syncfusion.Maui.ProgressBar
 
             View? view;
 
-            if (toolTipTemplate != null)
+            if (toolTipTemplate is DataTemplateSelector selector)
             {
-                var dataTemplate = toolTipTemplate;
-                DataTemplateSelector? selector = null;
-                if (dataTemplate is DataTemplateSelector template)
-                {
-                    selector = template;
-                }
-
-                if (selector != null)
-                {
-                    // A selector picks the template per item and gets this tooltip as its
-                    // container; the chosen template is then built for the same item.
-                    view = StepProgressBarHelper.CreateTemplateView(selector.SelectTemplate(stepProgressBarItem, this), stepProgressBarItem);
-                }
-                else
-                {
-                    view = StepProgressBarHelper.CreateTemplateView(dataTemplate, stepProgressBarItem);
-                }
+                // A selector picks the template per item and gets this tooltip as its
+                // container; the chosen template is then built for the same item.
+                view = StepProgressBarHelper.CreateTemplateView(selector.SelectTemplate(stepProgressBarItem, this), stepProgressBarItem);
+            }
+            else if (toolTipTemplate != null)
+            {
+                view = StepProgressBarHelper.CreateTemplateView(toolTipTemplate, stepProgressBarItem);
             }
             else
             {
