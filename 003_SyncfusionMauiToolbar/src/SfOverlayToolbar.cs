@@ -361,7 +361,7 @@ namespace Syncfusion.Maui.Toolbar
 
             foreach (var child in this.Children)
             {
-                if (child != null && ((View)child).IsVisible && child != this.BackIcon)
+                if (child != null && child.IsVisible && child != this.BackIcon)
                 {
                     if (child is SfInteractiveScrollView || child is SfToolbarLayout)
                     {
@@ -379,7 +379,7 @@ namespace Syncfusion.Maui.Toolbar
                         // Example: layout content 300 x 48 gives a desired size of 356 x 48. A
                         // vertical bar reports only the layout height, with nothing added for the
                         // button.
-                        var backIconSize = this.Parent as SfToolbar is SfToolbar toolbar && toolbar.Orientation == ToolbarOrientation.Horizontal ? BackButtonAreaSize : 0;
+                        var backIconSize = this.Parent is SfToolbar toolbar && toolbar.Orientation == ToolbarOrientation.Horizontal ? BackButtonAreaSize : 0;
                         widthConstraint = layoutSize.Width + backIconSize;
                         heightConstraint = layoutSize.Height;
                     }
@@ -396,11 +396,8 @@ namespace Syncfusion.Maui.Toolbar
         {
             double lineWidth = DividedLineStrokeThickness;
 
-            bool isHorizontal;
-            {
-                SfToolbar? parent = this.Parent as SfToolbar;
-                isHorizontal = parent != null && parent.Orientation == ToolbarOrientation.Horizontal;
-            }
+            SfToolbar? parentToolbar = this.Parent as SfToolbar;
+            var isHorizontal = parentToolbar != null && parentToolbar.Orientation == ToolbarOrientation.Horizontal;
 
             if (BackIcon != null && BackIcon.IsVisible)
             {
@@ -445,7 +442,7 @@ namespace Syncfusion.Maui.Toolbar
 
                 foreach (var child in this.Children)
                 {
-                    if (child != null && ((View)child).IsVisible && child != this.BackIcon)
+                    if (child != null && child.IsVisible && child != this.BackIcon)
                     {
                         if (child is SfInteractiveScrollView || child is SfToolbarLayout)
                         {
@@ -466,7 +463,7 @@ namespace Syncfusion.Maui.Toolbar
                 // bounds.
                 foreach (var child in this.Children)
                 {
-                    if (child != null && ((View)child).IsVisible)
+                    if (child != null && child.IsVisible)
                     {
                         child.Arrange(bounds);
                     }
@@ -485,7 +482,7 @@ namespace Syncfusion.Maui.Toolbar
             }
 
             // The color is applied only when the back icon is an SfIconButton.
-            if (toolbar.BackIcon is SfIconButton backIcon && backIcon is SfIconButton)
+            if (toolbar.BackIcon is SfIconButton backIcon)
             {
                 if (newValue is Color newColor)
                 {

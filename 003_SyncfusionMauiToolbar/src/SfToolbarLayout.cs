@@ -406,14 +406,10 @@ namespace Syncfusion.Maui.Toolbar
         {
             // For scenarios, in the LayoutTemplate mode if we have to scroll the SfToolbarLayout,
             // Then we need to reposition the SfToolbarLayout in this method.
-            if (this is not View toolbarLayout)
-            {
-                return;
-            }
 
             // Only a parent that is itself unparented is attached to the scroll view, so an
             // existing parent chain is left alone.
-            if (toolbarLayout.Parent is View view && view.Parent == null)
+            if (this.Parent is View view && view.Parent == null)
             {
                 if (this.toolbar?.ScrollView != null)
                 {
@@ -478,7 +474,7 @@ namespace Syncfusion.Maui.Toolbar
             var spacing = Math.Max(0, this.toolbar.ItemSpacing);
             bool isHorizontal = this.toolbar.Orientation == ToolbarOrientation.Horizontal;
 
-            var toolbarItems = this.toolbar.ToolbarItems?.Where(x => (x is SfToolbarItem toolbarItemView && (toolbarItemView.View?.IsVisible == true || toolbarItemView.DefaultView?.IsVisible == true)) || (x is SeparatorToolbarItem separatorToolbarItem && separatorToolbarItem.DefaultView?.IsVisible == true)).ToList();
+            var toolbarItems = this.toolbar.ToolbarItems?.Where(x => (x is SfToolbarItem toolbarItem && (toolbarItem.View?.IsVisible == true || toolbarItem.DefaultView?.IsVisible == true)) || (x is SeparatorToolbarItem separatorToolbarItem && separatorToolbarItem.DefaultView?.IsVisible == true)).ToList();
             if (toolbarItems == null)
             {
                 return false;
@@ -528,7 +524,7 @@ namespace Syncfusion.Maui.Toolbar
                     {
                         if (!this.ContainsToolbarView(view))
                         {
-                            // MAUI-998101-[Regression]-[ScrollingModes]: Elements added via children remain in the base layout. We have to remove the children in group layout to avoid multiple parenting.
+                            // Elements added via children remain in the base layout. We have to remove the children in group layout to avoid multiple parenting.
                             if (view.Parent is ToolbarGroupLayout toolbarGroupLayout)
                             {
                                 toolbarGroupLayout.RemoveChild(view);
@@ -755,11 +751,6 @@ namespace Syncfusion.Maui.Toolbar
             this.ArrangeContent(new Rect(0, 0, this.Width, this.Height));
         }
 
-        internal void TriggerInvalidateDrawable()
-        {
-            _ = this.groupLayouts;
-        }
-
         #endregion
 
         #region Override Methods
@@ -798,12 +789,11 @@ namespace Syncfusion.Maui.Toolbar
             IEnumerable<IView> childrenToMeasure;
             if (!this.IsGroupingEnabled)
             {
-                var children = this.Children;
-                childrenToMeasure = children;
+                childrenToMeasure = this.Children;
             }
             else
             {
-                childrenToMeasure = this.groupLayouts.Where(g => g.HasVisibleChildren).Cast<IView>();
+                childrenToMeasure = this.groupLayouts.Where(g => g.HasVisibleChildren);
             }
 
             foreach (var child in childrenToMeasure)
@@ -1252,8 +1242,8 @@ namespace Syncfusion.Maui.Toolbar
                 return;
             }
 
-            var radius = new Rect(0, 0, dirtyRect.Width, dirtyRect.Height);
-            var roundRect = new Microsoft.Maui.Controls.Shapes.RoundRectangleGeometry(this.toolbar.CornerRadius, radius);
+            var bounds = new Rect(0, 0, dirtyRect.Width, dirtyRect.Height);
+            var roundRect = new Microsoft.Maui.Controls.Shapes.RoundRectangleGeometry(this.toolbar.CornerRadius, bounds);
 
             Microsoft.Maui.Controls.Shapes.RoundRectangleGeometry? roundRectangle = null;
 
@@ -1415,7 +1405,6 @@ namespace Syncfusion.Maui.Toolbar
                         if (isHorizontal)
                         {
                             var childWidth = isEqualSpace ? itemSize : itemView.DesiredSize.Width;
-                            _ = itemView.DesiredSize.Height;
                             // In right-to-left, the cursor starts at the right edge and moves left
                             // before each item is placed.
                             if (this.IsRTL)
@@ -1445,7 +1434,6 @@ namespace Syncfusion.Maui.Toolbar
                         if (isHorizontal)
                         {
                             var childWidth = isEqualSpace ? itemSize : separatorToolbarItem.DefaultView.DesiredSize.Width;
-                            _ = separatorToolbarItem.DefaultView.DesiredSize.Height;
                             if (this.IsRTL)
                             {
                                 xPosition -= childWidth + spacing;
@@ -1745,8 +1733,7 @@ namespace Syncfusion.Maui.Toolbar
             else
             {
                 double availableSpace = bounds.Height - leadingItemsSize - trailingItemsSize;
-                double newYPosition = Math.Min(Math.Max(leadingItemsSize + (availableSpace - centerItemsSize) / 2, leadingItemsSize), bounds.Height - trailingItemsSize - centerItemsSize);
-                yPosition = newYPosition;
+                yPosition = Math.Min(Math.Max(leadingItemsSize + (availableSpace - centerItemsSize) / 2, leadingItemsSize), bounds.Height - trailingItemsSize - centerItemsSize);
             }
 
             if (isHorizontal && this.IsRTL)
@@ -1867,10 +1854,10 @@ namespace Syncfusion.Maui.Toolbar
                         sfToolbar.BackIcon = toolbarItem.OverlayToolbar.BackIcon;
                     }
 
-                    if (this.toolbar is SfToolbar toolbar1)
+                    if (this.toolbar is SfToolbar mainToolbar)
                     {
                         // The main content is hidden while the overlay toolbar is shown.
-                        toolbar1.SetMainContentVisible(false);
+                        mainToolbar.SetMainContentVisible(false);
                     }
                 }
             }

@@ -543,9 +543,7 @@ namespace Syncfusion.Maui.Toolbar
 
             if ((this as IToolbarView).OverflowMode == ToolbarItemOverflowMode.NavigationButtons)
             {
-                var sftoolbar = this as SfToolbar;
-
-                sftoolbar?.UpdateNavigationButtonsOnScroll(e.ScrollX, e.ScrollY, false);
+                (this as SfToolbar)?.UpdateNavigationButtonsOnScroll(e.ScrollX, e.ScrollY, false);
             }
         }
 
@@ -790,10 +788,9 @@ namespace Syncfusion.Maui.Toolbar
             {
                 if (item != null)
                 {
-                    var toolbarItem = item;
-                    if (Items.Contains(toolbarItem))
+                    if (Items.Contains(item))
                     {
-                        if ((toolbarItem.DefaultView as DefaultToolbarItemView) is DefaultToolbarItemView defaultToolbarItemView)
+                        if (item.DefaultView is DefaultToolbarItemView defaultToolbarItemView)
                         {
                             if (defaultToolbarItemView.IsSelected == true)
                                 defaultToolbarItemView?.ClearSelection();
@@ -940,7 +937,7 @@ namespace Syncfusion.Maui.Toolbar
             // reports its removal from SelectedToolbarItem.
             if (toolbar.PreviousSelectedItem != null)
             {
-                ((toolbar?.PreviousSelectedItem?.DefaultView as DefaultToolbarItemView) as DefaultToolbarItemView)?.ClearSelection();
+                (toolbar?.PreviousSelectedItem?.DefaultView as DefaultToolbarItemView)?.ClearSelection();
                 // The snapshot is taken before the removal so the old and new lists differ in the
                 // event.
                 var fromSelectedToolbarItems = toolbar?.SelectedToolbarItem?.ToList();
@@ -966,18 +963,18 @@ namespace Syncfusion.Maui.Toolbar
         private void InitializeToolbarLayout()
         {
             ToolbarLayout = new SfToolbarLayout(this);
-            var hOptions = ToolbarHelper.GetLayoutOptions(ToolbarItemAlignment.Center);
+            var centerOptions = ToolbarHelper.GetLayoutOptions(ToolbarItemAlignment.Center);
 
             var parentToolbar = Parent as SfToolbar;
 
             if (parentToolbar != null && parentToolbar.Orientation == ToolbarOrientation.Horizontal)
             {
-                ToolbarLayout.HorizontalOptions = hOptions;
+                ToolbarLayout.HorizontalOptions = centerOptions;
                 ToolbarLayout.VerticalOptions = LayoutOptions.Fill;
             }
             else
             {
-                ToolbarLayout.VerticalOptions = hOptions;
+                ToolbarLayout.VerticalOptions = centerOptions;
                 ToolbarLayout.HorizontalOptions = LayoutOptions.Fill;
             }
 
@@ -1121,11 +1118,9 @@ namespace Syncfusion.Maui.Toolbar
             {
                 if (item != null)
                 {
-                    var toolbarItem = item;
-
-                    if (Items.Contains(toolbarItem))
+                    if (Items.Contains(item))
                     {
-                        if ((toolbarItem.DefaultView as DefaultToolbarItemView) is DefaultToolbarItemView defaultToolbarItemView)
+                        if (item.DefaultView is DefaultToolbarItemView defaultToolbarItemView)
                         {
                             if (defaultToolbarItemView.IsSelected == true)
                                 defaultToolbarItemView?.ClearSelection();

@@ -425,10 +425,10 @@ namespace Syncfusion.Maui.Toolbar
             DefaultToolbarItemView? previousView = previousToolbarItem?.DefaultView as DefaultToolbarItemView;
 
             var selectedItems = toolbar?.SelectedItems;
-            var previousSelectedItem = toolbar?.SelectedToolbarItem;
+            var selectedToolbarItems = toolbar?.SelectedToolbarItem;
             // Snapshot of the selection before any change, so the event below can report old and
             // new collections separately.
-            List<SfToolbarItem>? previouslySelectedItems = previousSelectedItem != null ? new List<SfToolbarItem>(previousSelectedItem) : null;
+            List<SfToolbarItem>? previouslySelectedItems = selectedToolbarItems != null ? new List<SfToolbarItem>(selectedToolbarItems) : null;
             bool isSelected = selectedItems?.Contains(toolbarItem) ?? false;
 
             switch (toolbar?.SelectionMode)
@@ -462,10 +462,10 @@ namespace Syncfusion.Maui.Toolbar
                     {
                         if (previousToolbarItem != null)
                         {
-                            previousSelectedItem?.Remove(previousToolbarItem);
+                            selectedToolbarItems?.Remove(previousToolbarItem);
                         }
 
-                        previousSelectedItem?.Add(toolbarItem);
+                        selectedToolbarItems?.Add(toolbarItem);
                         previousToolbarItem = toolbarItem;
 
                         UpdateViewSelection(previousView, view);
@@ -477,14 +477,14 @@ namespace Syncfusion.Maui.Toolbar
                         // There is some selection exist. so clear the selection before set a selection for the current view.
                         if (previousToolbarItem != null)
                         {
-                            previousSelectedItem?.Remove(previousToolbarItem);
+                            selectedToolbarItems?.Remove(previousToolbarItem);
                         }
 
                         // Apply the selection when
                         // the selected item count is 0 and the current item is overlay toolbar item or the previously selected view and current view are the same but the previous is not selected.
-                        if (previousSelectedItem?.Count == 0 && (toolbarItem.OverlayToolbar != null || previousToolbarItem != toolbarItem || previousView?.IsSelected == false))
+                        if (selectedToolbarItems?.Count == 0 && (toolbarItem.OverlayToolbar != null || previousToolbarItem != toolbarItem || previousView?.IsSelected == false))
                         {
-                            previousSelectedItem?.Add(toolbarItem);
+                            selectedToolbarItems?.Add(toolbarItem);
                         }
 
                         // Is the previous item is selected then clear selection.
@@ -505,7 +505,7 @@ namespace Syncfusion.Maui.Toolbar
             // SelectedToolbarItem collection.
             if (toolbar?.SelectionMode != ToolbarSelectionMode.Multiple)
             {
-                toolbar?.InvokeSelectionChangedEvent(previousSelectedItem != null ? new List<SfToolbarItem>(previousSelectedItem) : null, previouslySelectedItems != null ? new List<SfToolbarItem>(previouslySelectedItems) : null);
+                toolbar?.InvokeSelectionChangedEvent(selectedToolbarItems != null ? new List<SfToolbarItem>(selectedToolbarItems) : null, previouslySelectedItems != null ? new List<SfToolbarItem>(previouslySelectedItems) : null);
             }
         }
 
@@ -670,11 +670,7 @@ namespace Syncfusion.Maui.Toolbar
         internal static void UpdateGroupItemHover(SfToolbarItem? toolbarItem, ToolbarGroupLayout toolbarLayout)
         {
             toolbarLayout.OfType<DefaultToolbarItemView>().FirstOrDefault(x => x.IsHovered)?.ClearHover();
-            if ((toolbarItem?.DefaultView as DefaultToolbarItemView)!= null)
-            {
-                DefaultToolbarItemView defaultView = (DefaultToolbarItemView)toolbarItem?.DefaultView;
-                defaultView?.UpdateHover();
-            }
+            (toolbarItem?.DefaultView as DefaultToolbarItemView)?.UpdateHover();
         }
 
         /// <summary>
@@ -695,21 +691,20 @@ namespace Syncfusion.Maui.Toolbar
             {
                 if (item != null)
                 {
-                    BaseToolbarItem currentItem = item;
-                    if (currentItem.Alignment == ToolbarItemAlignment.Start)
+                    if (item.Alignment == ToolbarItemAlignment.Start)
                     {
                         leadingItems ??= new ObservableCollection<BaseToolbarItem>();
-                        leadingItems.Add(currentItem);
+                        leadingItems.Add(item);
                     }
-                    else if (currentItem.Alignment == ToolbarItemAlignment.Center)
+                    else if (item.Alignment == ToolbarItemAlignment.Center)
                     {
                         centerItems ??= new ObservableCollection<BaseToolbarItem>();
-                        centerItems.Add(currentItem);
+                        centerItems.Add(item);
                     }
-                    else if (currentItem.Alignment == ToolbarItemAlignment.End)
+                    else if (item.Alignment == ToolbarItemAlignment.End)
                     {
                         trailingItems ??= new ObservableCollection<BaseToolbarItem>();
-                        trailingItems.Add(currentItem);
+                        trailingItems.Add(item);
                     }
                 }
             }
@@ -758,8 +753,7 @@ namespace Syncfusion.Maui.Toolbar
                                 }
                                 else
                                 {
-                                    CustomToolbarItemView defaultView = new CustomToolbarItemView(toolbarItem, toolbar);
-                                    toolbarItem.DefaultView = defaultView;
+                                    toolbarItem.DefaultView = new CustomToolbarItemView(toolbarItem, toolbar);
 
                                     if (multirowLayout != null)
                                     {
@@ -803,12 +797,10 @@ namespace Syncfusion.Maui.Toolbar
                         // selection when a new DefaultToolbarItemView is created here.
                         DefaultToolbarItemView? previousItemView = toolbarItem.DefaultView as DefaultToolbarItemView;
 
-                        DefaultToolbarItemView defaultItemView = new DefaultToolbarItemView(toolbarItem, toolbar)
+                        toolbarItem.DefaultView = new DefaultToolbarItemView(toolbarItem, toolbar)
                         {
                             IsSelected = previousItemView?.IsSelected ?? false
                         };
-
-                        toolbarItem.DefaultView = defaultItemView;
 
                         if (multirowLayout != null)
                         {
