@@ -67,7 +67,7 @@ namespace Syncfusion.Maui.PdfViewer
                         }
                         var borderEffect = squareAnnotation.BorderEffect;
                         borderEffect.Style = square.BorderStyle;
-                        borderEffect.Intensity = (float)2;
+                        borderEffect.Intensity = 2f;
                         squareAnnotation.BorderEffect = borderEffect;
                         if (!string.IsNullOrEmpty(annotation.Author))
                         {
@@ -102,7 +102,7 @@ namespace Syncfusion.Maui.PdfViewer
                             squareAnnotation.Border.BorderLineWidth = (float)(int)square.BorderWidth;
                             var borderEffect = squareAnnotation.BorderEffect;
                             borderEffect.Style = square.BorderStyle;
-                            borderEffect.Intensity = (float)2;
+                            borderEffect.Intensity = 2f;
                             squareAnnotation.BorderEffect = borderEffect;
                             // Existing replies are removed before the current comment list is
                             // written. Saving the same annotation twice therefore does not
@@ -143,7 +143,7 @@ namespace Syncfusion.Maui.PdfViewer
                             rectangleAnnotation.LineBorder.BorderLineWidth = (float)(int)square.BorderWidth;
                             var borderEffect = rectangleAnnotation.BorderEffect;
                             borderEffect.Style = square.BorderStyle;
-                            borderEffect.Intensity = (float)2;
+                            borderEffect.Intensity = 2f;
                             rectangleAnnotation.BorderEffect = borderEffect;
                             ClearAllComments(rectangleAnnotation.Comments);
                             if (!string.IsNullOrEmpty(annotation.Author))
@@ -560,7 +560,7 @@ namespace Syncfusion.Maui.PdfViewer
                             polygonAnnotation1.PolygonPoints = polygonPointsFloat;
                             var borderEffect = polygonAnnotation1.BorderEffect;
                             borderEffect.Style = polygon.BorderStyle;
-                            borderEffect.Intensity = (float)2;
+                            borderEffect.Intensity = 2f;
                             polygonAnnotation1.BorderEffect = borderEffect;
                         }
                     }

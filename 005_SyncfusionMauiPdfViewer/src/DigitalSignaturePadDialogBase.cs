@@ -1980,7 +1980,7 @@ internal abstract class DigitalSignaturePadDialogBase : Grid, IThemeElement
     /// </summary>
     private bool HasCurrentTabPreviewContent()
     {
-        var selected = m_tabView == null ? 1 : (int)m_tabView.SelectedIndex;
+        var selected = m_tabView == null ? TextTabIndex : (int)m_tabView.SelectedIndex;
         return selected switch
         {
             TextTabIndex => HasTextPreviewContent(),

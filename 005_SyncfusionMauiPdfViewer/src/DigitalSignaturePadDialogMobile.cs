@@ -202,7 +202,7 @@ namespace Syncfusion.Maui.PdfViewer
             m_tabView.Items.Add(CreateTab(SfPdfViewerResources.GetLocalizedString("Type") ?? "Type", "DigitalSignatureTextTab"));
             m_tabView.Items.Add(CreateTab(SfPdfViewerResources.GetLocalizedString("Upload") ?? "Upload", "DigitalSignatureImageTab"));
             m_tabView.Items.Add(CreateTab(SfPdfViewerResources.GetLocalizedString("None") ?? "None", "DigitalSignatureNoneTab"));
-            m_tabView.SelectedIndex = 0;
+            m_tabView.SelectedIndex = DrawTabIndex;
 
             contentArea.Add(m_tabView, 0, 0);
 

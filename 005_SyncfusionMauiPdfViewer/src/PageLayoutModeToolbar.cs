@@ -167,8 +167,7 @@ namespace Syncfusion.Maui.PdfViewer
         Brush GetPressedColor()
         {
             // The brush colour is null when there is no viewer.
-            SolidColorBrush solidColorBrush = new SolidColorBrush(pdfViewer?.PageLayoutModeSelectionColor);
-            return solidColorBrush;
+            return new SolidColorBrush(pdfViewer?.PageLayoutModeSelectionColor);
         }
 
         /// <summary>
@@ -203,7 +202,7 @@ namespace Syncfusion.Maui.PdfViewer
                         pdfViewer.PageLayoutMode == PageLayoutMode.Single && item.Key == "PageByPage")
                     {
                         selectedToolbarItem = pdfViewerToolbarItem;
-                        iconView = pdfViewerToolbarItem.View is Border ftiv ? ftiv : null;
+                        iconView = pdfViewerToolbarItem.View is Border border ? border : null;
                     }
                 }
                 this.Items?.AddExistingItem(pdfViewerToolbarItem);

@@ -2245,25 +2245,25 @@ namespace Syncfusion.Maui.PdfViewer
             if (this.m_viewportManager != null && this.TextSelectionContextMenu != null)
             {
 #if MACCATALYST
-                ((VisualElement)this.TextSelectionContextMenu).WidthRequest = 140;
+                this.TextSelectionContextMenu.WidthRequest = 140;
 #else
-                ((VisualElement)this.TextSelectionContextMenu).WidthRequest = 130;
+                this.TextSelectionContextMenu.WidthRequest = 130;
 #endif
-                if (((VisualElement)this.TextSelectionContextMenu).FlowDirection == FlowDirection.RightToLeft)
+                if (this.TextSelectionContextMenu.FlowDirection == FlowDirection.RightToLeft)
                 {
 #if MACCATALYST
-                    ((VisualElement)this.TextSelectionContextMenu).WidthRequest = 122;
+                    this.TextSelectionContextMenu.WidthRequest = 122;
 #else
-                    ((VisualElement)this.TextSelectionContextMenu).WidthRequest = 112;
+                    this.TextSelectionContextMenu.WidthRequest = 112;
 #endif
                 }
 
-                ((VisualElement)this.TextSelectionContextMenu).HeightRequest = 202;
+                this.TextSelectionContextMenu.HeightRequest = 202;
 
-                this.contextMenuWidth = ((VisualElement)this.TextSelectionContextMenu).WidthRequest / this.m_viewportManager.ZoomFactor;
-                this.contextMenuHeight = ((VisualElement)this.TextSelectionContextMenu).HeightRequest / this.m_viewportManager.ZoomFactor;
+                this.contextMenuWidth = this.TextSelectionContextMenu.WidthRequest / this.m_viewportManager.ZoomFactor;
+                this.contextMenuHeight = this.TextSelectionContextMenu.HeightRequest / this.m_viewportManager.ZoomFactor;
 
-                ((VisualElement)this.TextSelectionContextMenu).Scale = 1 / this.m_viewportManager.ZoomFactor;
+                this.TextSelectionContextMenu.Scale = 1 / this.m_viewportManager.ZoomFactor;
             }
 
             if (this.m_documentManager != null && this.m_textInfoManager != null)

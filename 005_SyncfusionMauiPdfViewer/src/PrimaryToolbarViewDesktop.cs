@@ -662,7 +662,7 @@ namespace Syncfusion.Maui.PdfViewer
                     if (zoomView != null && zoomView.X > 0 && zoomView.Width > 0)
                     {
                         double space = isRTL && ScrollableToolbar is not null ? ScrollableToolbar.Width - zoomView.X : zoomView.X + zoomView.Width;
-                        pdfViewer.PageSizeListViewLayout.Margin = new Thickness((space - 175), (ToolbarConstants.TopToolbarDesktopHeight - 8), 0, 0);
+                        pdfViewer.PageSizeListViewLayout.Margin = new Thickness((space - ToolbarConstants.ListViewWidthDesktop), (ToolbarConstants.TopToolbarDesktopHeight - 8), 0, 0);
                     }
                 }
             }
@@ -1005,7 +1005,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     if (e?.NewToolbarItem?.View != null)
                     {
-                        pdfViewer.PageSizeListViewLayout.Margin = new Thickness((space - 175), (ToolbarConstants.TopToolbarDesktopHeight - 8), 0, 0);
+                        pdfViewer.PageSizeListViewLayout.Margin = new Thickness((space - ToolbarConstants.ListViewWidthDesktop), (ToolbarConstants.TopToolbarDesktopHeight - 8), 0, 0);
                     }
 
                     if (pdfViewer.PageSizeListViewLayout.IsVisible)
@@ -1555,7 +1555,7 @@ namespace Syncfusion.Maui.PdfViewer
                 pdfViewer.IsOutlineViewVisible = false;
                 if (!iswheelTapped)
                 {
-                    // Fix for FLUT-37525 - when tap other items, the sidetoolbar hide.
+                    // Tapping another item closes the thumbnail side pane.
                     pdfViewer.CloseThumbnailPane();
                 }
             }
@@ -1629,7 +1629,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (isVisible)
                 {
-                    pdfViewer.ToolbarGridView.RowDefinitions[0].Height = new GridLength(56);
+                    pdfViewer.ToolbarGridView.RowDefinitions[0].Height = new GridLength(ToolbarConstants.TopToolbarDesktopHeight);
                 }
                 else
                 {

@@ -154,8 +154,8 @@ namespace Syncfusion.Maui.PdfViewer
                 this.ChildPlacedPageBounds.Add(bounds);
                 // A half-stroke inset keeps the outer edge of the border line on the outer
                 // rectangle.
-                x += (float)((this.StrokeThickness / 2) * zoomFactor);
-                y += (float)((this.StrokeThickness / 2) * zoomFactor);
+                x += (this.StrokeThickness / 2) * zoomFactor;
+                y += (this.StrokeThickness / 2) * zoomFactor;
                 width = (float)(this.Bounds.Width - 2f * x);
                 height = (float)(this.Bounds.Height - 2f * y);
 
@@ -312,8 +312,8 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 // Inset by the margin minus the border thickness, and scaled like the other
                 // margins only when zoom is 1 or above.
-                selectionX = ((float)(selectionBorderMargin - selectionBorderThickness) * OriginalScale);
-                selectionY = ((float)(selectionBorderMargin - selectionBorderThickness) * OriginalScale);
+                selectionX = (selectionBorderMargin - selectionBorderThickness) * OriginalScale;
+                selectionY = (selectionBorderMargin - selectionBorderThickness) * OriginalScale;
             }
             else
             {

@@ -1049,7 +1049,7 @@ namespace Syncfusion.Maui.PdfViewer
             // Matches the border's WidthRequest of 437. After 24 of padding on each side, 389
             // remains for the body row. That row holds TextBox 297, margin 4, and two 40-wide
             // buttons with spacing 4, which adds up to 385.
-            this.WidthRequest = 437;
+            this.WidthRequest = ToolbarConstants.SearchDialogWidth;
             // The border is created inside InitializeComponent, so this assignment has to follow
             // that call.
             this.Content = searchDialogBorder;
@@ -1417,7 +1417,7 @@ namespace Syncfusion.Maui.PdfViewer
                     Opacity = .3f,
                 },
                 HeightRequest = 188,
-                WidthRequest = 437,
+                WidthRequest = ToolbarConstants.SearchDialogWidth,
             };
             ApplyDialogStyle();
             this.searchDialogBorder.Content = searchGrid;

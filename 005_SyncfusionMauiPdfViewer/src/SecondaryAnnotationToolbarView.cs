@@ -27,7 +27,7 @@ namespace Syncfusion.Maui.PdfViewer
             leadingItems.Add("SecondaryAnnotationBackIcon", (ToolbarMaterialFontName.BackIcon, null!));
             leadingItems.Add("BackIconSeparator", ("Separator", null!));
             string? annotationIcon = GetAnnotationIcon();
-            string? faileyIcon = GetBorderStyleIcon();
+            string? borderStyleIcon = GetBorderStyleIcon();
 
             if (annotationIcon != null)
             {
@@ -36,9 +36,9 @@ namespace Syncfusion.Maui.PdfViewer
 
             leadingItems.Add("Signature", (ToolbarMaterialFontName.Signature, null!));
 
-            if (faileyIcon != null)
+            if (borderStyleIcon != null)
             {
-                leadingItems.Add("BorderStyle", (faileyIcon, null!));
+                leadingItems.Add("BorderStyle", (borderStyleIcon, null!));
             }
 
             leadingItems.Add("TextColor", (ToolbarMaterialFontName.TextColor, null!));

@@ -80,13 +80,13 @@ namespace Syncfusion.Maui.PdfViewer
                 (float)(localCoordinates.Y / m_documentManager.PageSizeMultiplier));
                 gestureEventArgs.PagePosition = pagePoint;
                 // Increment one to PageNumber while raising the event since the pageIndex is zero-based.
-                gestureEventArgs.PageNumber = (int)(pageIndex + 1);
+                gestureEventArgs.PageNumber = pageIndex + 1;
             }
             Tapped?.Invoke(this, gestureEventArgs);
             float pagePointX = gestureEventArgs.PagePosition.X;
-            if (FlowDirection == FlowDirection.RightToLeft && m_viewportManager != null && m_viewportManager.PagesBoundsInfo != null && m_viewportManager.PagesBoundsInfo.ContainsKey((int)(pageIndex)) && m_documentManager != null)
+            if (FlowDirection == FlowDirection.RightToLeft && m_viewportManager != null && m_viewportManager.PagesBoundsInfo != null && m_viewportManager.PagesBoundsInfo.ContainsKey(pageIndex) && m_documentManager != null)
             {
-                pagePointX = (float)(m_viewportManager.PagesBoundsInfo[(int)(pageIndex)].Width / m_documentManager.PageSizeMultiplier) - pagePointX;
+                pagePointX = (float)(m_viewportManager.PagesBoundsInfo[pageIndex].Width / m_documentManager.PageSizeMultiplier) - pagePointX;
             }
 
             if (this.AnnotationMode == AnnotationMode.FreeText)
@@ -222,8 +222,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     if (PageLayoutMode == PageLayoutMode.Single)
                     {
-                        var clientPoint = GetTappedPointForCurrentSinglePageView(scrollPoint, clientPagePoint);
-                        clientPagePoint = clientPoint;
+                        clientPagePoint = GetTappedPointForCurrentSinglePageView(scrollPoint, clientPagePoint);
                         return PageNumber - 1;
                     }
                     else
@@ -242,7 +241,7 @@ namespace Syncfusion.Maui.PdfViewer
                                     pageBounds.X = ((double)contentSize?.Width - pageBounds.Width) / 2;
                                     if (DocumentView != null && ScrollView != null && DocumentView.Height * ZoomFactor < ScrollView.Height)
                                     {
-                                        double offSet = ((double)(ScrollView.Height - DocumentView.Height * ZoomFactor)) / 2;
+                                        double offSet = (ScrollView.Height - DocumentView.Height * ZoomFactor) / 2;
                                         pageBounds.Y = pageBounds.Y * ZoomFactor + offSet;
                                     }
                                     else
@@ -253,7 +252,7 @@ namespace Syncfusion.Maui.PdfViewer
                                     {
                                         clientPagePoint.Y = (scrollPoint.Y - pageBounds.Y) / ZoomFactor;
                                         clientPagePoint.X = (scrollPoint.X - pageBounds.X) / ZoomFactor;
-                                        return (int)(i);
+                                        return i;
                                     }
                                 }
                             }

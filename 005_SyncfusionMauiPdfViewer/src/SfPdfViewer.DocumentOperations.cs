@@ -1357,7 +1357,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             if (ToolbarGridView?.RowDefinitions != null && PrimaryToolbarGridViewDesktop != null && SecondaryToolbarGridViewDesktop != null)
             {
-                ToolbarGridView.RowDefinitions[0].Height = 56.0;
+                ToolbarGridView.RowDefinitions[0].Height = ToolbarConstants.TopToolbarDesktopHeight;
                 ToolbarGridView.RowDefinitions[1].Height = 0.0;
                 PrimaryToolbarGridViewDesktop.IsVisible = true;
             }
@@ -1366,7 +1366,7 @@ namespace Syncfusion.Maui.PdfViewer
             // the block above.
             if (ToolbarGridView?.RowDefinitions != null && PrimaryToolbarGridViewDesktop != null && SecondaryToolbarGridViewDesktop == null)
             {
-                ToolbarGridView.RowDefinitions[0].Height = 56.0;
+                ToolbarGridView.RowDefinitions[0].Height = ToolbarConstants.TopToolbarDesktopHeight;
                 ToolbarGridView.RowDefinitions[1].Height = 0.0;
                 PrimaryToolbarGridViewDesktop.IsVisible = true;
             }

@@ -320,7 +320,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 // ToolbarGridView is created as a Grid in InitializeComponent. The Contains check
                 // ensures handlers are disconnected only for a grid that was actually attached.
-                if (ToolbarGridView != null && ((Grid)ToolbarGridView).Contains(TopToolbarGridViewMobile))
+                if (ToolbarGridView != null && ToolbarGridView.Contains(TopToolbarGridViewMobile))
                 {
                     ToolbarGridView.Remove(TopToolbarGridViewMobile);
                     TopToolbarGridViewMobile.DisconnectHandlers();
@@ -336,7 +336,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 // Same rule as for the top grid: remove it and disconnect it only if it is
                 // currently a child.
-                if (ToolbarGridView != null && ((Grid)ToolbarGridView).Contains(BottomToolbarGridViewMobile))
+                if (ToolbarGridView != null && ToolbarGridView.Contains(BottomToolbarGridViewMobile))
                 {
                     ToolbarGridView.Remove(BottomToolbarGridViewMobile);
                     BottomToolbarGridViewMobile.DisconnectHandlers();

@@ -423,8 +423,8 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     if (pageNumbers[i] > 0 && pageNumbers[i] <= PageCount)
                     {
-                        var plumPage = this.m_documentManager?.LoadedDocument?.Pages[pageNumbers[i] - 1];
-                        if (plumPage is not PdfLoadedPage loadedPage)
+                        var page = this.m_documentManager?.LoadedDocument?.Pages[pageNumbers[i] - 1];
+                        if (page is not PdfLoadedPage loadedPage)
                             continue;
 
                         if (loadedPage.Size.Width <= 0 || loadedPage.Size.Height <= 0)

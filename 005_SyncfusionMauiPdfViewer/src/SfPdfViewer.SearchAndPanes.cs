@@ -130,7 +130,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         void OnPasswordRequested(object? sender, PasswordRequestedEventArgs e)
         {
-            // CHR 725416 - Unload the existing document and hides any scrollview children if exists
+            // Unloads the existing document and hides any scroll view children.
             Unload();
             LoadingIndicator?.CanShowBusy(false);
             this.PasswordRequested?.Invoke(this, e);
@@ -213,14 +213,13 @@ namespace Syncfusion.Maui.PdfViewer
                     m_overscanCountRequest = null;
                 }              
             }
-            //// FB-46553- Adjust zoom according to zoom mode if viewing second doc with different page size and zoom mode is page width or zoom mode is fit page and content size and viewport size aspect ratio are different 
+            //// Adjust zoom according to zoom mode if viewing second doc with different page size and zoom mode is page width or zoom mode is fit page and content size and viewport size aspect ratio are different 
             this.AdjustZoomForZoomMode(ZoomMode);
             this.m_newDocumentLoad = false;
         }
 
         /// <summary>
         /// Fuction to focus the control if it's not currently focused 
-        /// Fix for 705512
         /// </summary>
         internal void FocusPDFViewer()
         {
@@ -412,7 +411,7 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
             }
 
-            // FB-56045 Initialize the change tracker if not initialized and register it on event
+            // Initializes the change tracker if needed and registers the change with it.
             CheckChangeTrackerReady();
             IChangeCommand change = new RedactionAddRemoveCommand(e.RedactionMark, RemoveRedactionMark, AddRedactionWithoutNotification);
             changeTracker?.RegisterChange(change);
@@ -621,7 +620,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         void CloseDialog(CertificateInformationDialogMobile dialog)
         {
-            // FB-65777 Thread Invalid Access Exception when calling 'ClosePassWordDialog' can be fixed by dispatching the method.
+            // Dispatched to the UI thread: closing a dialog from another thread throws an invalid-thread-access exception.
             DispatcherUtils.Dispatch(this, () =>
             {
                 if (dialog != null && this.Children.Contains(dialog))
@@ -669,7 +668,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal void CloseDialog(DialogBase? dialog)
         {
-            // FB-65777 Thread Invalid Access Exception when calling 'ClosePassWordDialog' can be fixed by dispatching the method.
+            // Dispatched to the UI thread: closing a dialog from another thread throws an invalid-thread-access exception.
             DispatcherUtils.Dispatch(this, () =>
             {
                 if (dialog is not null && dialog.IsOpen)
@@ -682,7 +681,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         void CloseDialog(ComboBoxFormFieldListDialog dialog)
         {
-            // FB-65777 Thread Invalid Access Exception when calling 'ClosePassWordDialog' can be fixed by dispatching the method.
+            // Dispatched to the UI thread: closing a dialog from another thread throws an invalid-thread-access exception.
             DispatcherUtils.Dispatch(this, () =>
             {
                 if (dialog is not null)
@@ -695,7 +694,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         void CloseDialog(ListBoxFormFieldListDialog dialog)
         {
-            // FB-65777 Thread Invalid Access Exception when calling 'ClosePassWordDialog' can be fixed by dispatching the method.
+            // Dispatched to the UI thread: closing a dialog from another thread throws an invalid-thread-access exception.
             DispatcherUtils.Dispatch(this, () =>
             {
                 if (dialog is not null)
@@ -708,7 +707,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         void CloseDialog(SignaturePadDialog dialog)
         {
-            // FB-65777 Thread Invalid Access Exception when calling 'ClosePassWordDialog' can be fixed by dispatching the method.
+            // Dispatched to the UI thread: closing a dialog from another thread throws an invalid-thread-access exception.
             DispatcherUtils.Dispatch(this, () =>
             {
                 if (dialog is not null)
@@ -745,7 +744,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 this.DeselectAnnotation(this.SelectedAnnotation);
             }
-            // FB-65777 Thread Invalid Access Exception when calling 'ClosePassWordDialog' can be fixed by dispatching the method.
+            // Dispatched to the UI thread: closing a dialog from another thread throws an invalid-thread-access exception.
             DispatcherUtils.Dispatch(this, () =>
             {
                 if (dialog is not null && dialog.IsOpen)

@@ -1210,8 +1210,7 @@ namespace Syncfusion.Maui.PdfViewer
         {
             if (m_currentPagesInLayout != null)
             {
-                int index = m_currentPagesInLayout.IndexOf(pageIndex);
-                return index;
+                return m_currentPagesInLayout.IndexOf(pageIndex);
             }
 
             return -1;

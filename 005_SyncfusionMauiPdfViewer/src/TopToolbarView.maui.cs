@@ -507,12 +507,12 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     pdfViewer.MoreOptionToolbarViewMobile = new MoreOptionToolbarView(pdfViewer);
                     MoreOptionToolbarView? moreOptionToolbarView = pdfViewer.MoreOptionToolbarViewMobile as MoreOptionToolbarView;
-                    if (moreOptionToolbarView != null && ((MoreOptionToolbarView)pdfViewer.MoreOptionToolbarViewMobile).ToolbarIcons != null)
+                    if (moreOptionToolbarView != null && moreOptionToolbarView.ToolbarIcons != null)
                     {
                         moreOptionToolbarView.AddItems(moreOptionToolbarView.ToolbarIcons!);
                         // Padding is set from the viewer's flow direction so that the items line
                         // up in right-to-left layouts.
-                        moreOptionToolbarView.ApplyFlowDirectionPadding(((VisualElement)pdfViewer).FlowDirection);
+                        moreOptionToolbarView.ApplyFlowDirectionPadding(pdfViewer.FlowDirection);
                     }
                     pdfViewer.Toolbars?.Add(pdfViewer.MoreOptionToolbarViewMobile);
                 }
@@ -746,10 +746,10 @@ namespace Syncfusion.Maui.PdfViewer
                     {
                         pdfViewer.MoreOptionToolbarViewMobile = new MoreOptionToolbarView(pdfViewer);
                         MoreOptionToolbarView? moreOptionToolbarView = pdfViewer.MoreOptionToolbarViewMobile as MoreOptionToolbarView;
-                        if (moreOptionToolbarView != null && ((MoreOptionToolbarView)pdfViewer.MoreOptionToolbarViewMobile).ToolbarIcons != null)
+                        if (moreOptionToolbarView != null && moreOptionToolbarView.ToolbarIcons != null)
                         {
                             moreOptionToolbarView.AddItems(moreOptionToolbarView.ToolbarIcons!);
-                            moreOptionToolbarView.ApplyFlowDirectionPadding(((VisualElement)pdfViewer).FlowDirection);
+                            moreOptionToolbarView.ApplyFlowDirectionPadding(pdfViewer.FlowDirection);
                         }
                         pdfViewer.Toolbars?.Add(pdfViewer.MoreOptionToolbarViewMobile);
                     }

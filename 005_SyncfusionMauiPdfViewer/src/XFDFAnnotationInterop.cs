@@ -34,7 +34,7 @@ namespace Syncfusion.Maui.PdfViewer
 
     /// <summary>
     /// Specifies the supported values for the <c>IC</c> field in sticky notes and square, circle, and free text annotations,
-    /// across both Syncfusion-authored and SFDF format annotation types.
+    /// across both Syncfusion-authored and XFDF format annotation types.
     /// </summary>
     internal enum ColorTarget
     {
