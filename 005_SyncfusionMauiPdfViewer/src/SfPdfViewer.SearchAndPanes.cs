@@ -512,14 +512,9 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 this.ScrollView.m_panZoomListener.AllowDoubleTapZoom = true;
             }
-            for (int i = 0; i < this.SinglePageViewContainer?.Pages.Length; i++)
-            {
-                SinglePageScrollView? singlePageScrollView = this.SinglePageViewContainer?.Pages[i];
-                if (singlePageScrollView != null && singlePageScrollView.m_panZoomListener != null)
-                {
-                    singlePageScrollView.m_panZoomListener.AllowDoubleTapZoom = this.AllowDoubleTapZoom;
-                }
-            }
+            // The single pages get the viewer's setting back, now or once they are made.
+            m_allowDoubleTapZoomRequest = this.AllowDoubleTapZoom;
+            this.ApplyDoubleTapZoomToSinglePages();
 
             DisableOrEnableSinglePagePanMode(true);
 

@@ -126,8 +126,6 @@ namespace Obvolix.ViewModels
             try
             {
                 var currentPath = App.Database._database.DatabasePath;
-                var connection = App.Database._database.GetConnection();
-                var targetPath = connection.DatabasePath;
                 // The connection is closed before the file is read, and App.Connect reopens it
                 // after the copy is saved.
                 // CloseAsync also takes it out of the shared pool, which would hand it back closed.

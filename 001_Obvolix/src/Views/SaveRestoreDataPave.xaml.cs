@@ -14,8 +14,6 @@ public partial class SaveRestoreDataPave : ContentPage
 		{
 			
 			string sourceFilePath = App.Database._database.DatabasePath;
-			var data =App.Database._database.GetConnection();
-			var databasePath = data.DatabasePath;
 			// The connection is closed before the file is streamed out, so SQLite is not holding
 			// the database while it is copied. App.Connect reopens it once the save has finished.
 			// CloseAsync also takes it out of the shared pool, which would hand it back closed.
