@@ -98,7 +98,13 @@ public partial class LoadingPage : ContentPage
                 {
                     await Tools.EnsureAnneeAsync();
                     // التطبيق جاهز: الذهاب إلى التطبيق الرئيسي مع تحميل البيانات الكاملة
-                    if (Preferences.Get(AppLockPage.KeyLockEnabled, false) && !string.IsNullOrEmpty(Preferences.Get(AppLockPage.KeyLockPin, "")))
+                    // A PIN kept in the preferences by an earlier version moves to the secure storage.
+                    if (Preferences.ContainsKey(AppLockPage.KeyLockPin))
+                    {
+                        await SecureStorage.SetAsync(AppLockPage.KeyLockPin, Preferences.Get(AppLockPage.KeyLockPin, ""));
+                        Preferences.Remove(AppLockPage.KeyLockPin);
+                    }
+                    if (Preferences.Get(AppLockPage.KeyLockEnabled, false) && !string.IsNullOrEmpty(await SecureStorage.GetAsync(AppLockPage.KeyLockPin)))
                     {
                         Application.Current.MainPage = new Obvolix.Views.PinCodePage(() =>
                         {

@@ -52,6 +52,21 @@ public class StartupTests : AppTestHost
         });
         host = Launch(dir);
         Assert.True(host.WaitFor(() => host.CurrentPage is PinCodePage));
+        // The PIN an earlier version kept in the preferences has moved to the secure storage, and opens the app.
+        Assert.False(Preferences.ContainsKey("AppLockPin"));
+        foreach (var digit in "9999") Do("tap " + digit);
+        Shows("الرمز السري غير صحيح");
+        foreach (var digit in "1234") Do("tap " + digit);
+        Assert.True(host.WaitFor(() => host.CurrentPage is AboutPage));
+        // A new PIN is saved in the secure storage too.
+        Do("tap ⚙");
+        Do("tap قفل التطبيق", "الرمز السري");
+        Do("fill الرمز السري (4 أرقام على الأقل)=5678");
+        Do("fill تأكيد الرمز السري=5678");
+        Do("tap حفظ");
+        Assert.True(host.WaitFor(() => host.CurrentPage is NewSettingsPage));
+        Assert.Equal("5678", Run(() => SecureStorage.GetAsync("AppLockPin")));
+        Assert.False(Preferences.ContainsKey("AppLockPin"));
         Assert.Empty(host.Errors);
     }
 }

@@ -44,7 +44,7 @@ public partial class AppLockPage : ContentPage
             string pin = PinEntry.Text?.Trim() ?? string.Empty;
             string confirmPin = ConfirmPinEntry.Text?.Trim() ?? string.Empty;
 
-            if (string.IsNullOrEmpty(pin) && Preferences.ContainsKey(KeyLockPin))
+            if (string.IsNullOrEmpty(pin) && await SecureStorage.GetAsync(KeyLockPin) != null)
             {
                 Preferences.Set(KeyLockEnabled, true);
                 if (FingerprintSection.IsVisible)
@@ -69,7 +69,7 @@ public partial class AppLockPage : ContentPage
             }
 
             Preferences.Set(KeyLockEnabled, true);
-            Preferences.Set(KeyLockPin, pin);
+            await SecureStorage.SetAsync(KeyLockPin, pin);
             if (FingerprintSection.IsVisible)
             {
                 Preferences.Set(KeyFingerprintEnabled, FingerprintSwitch.IsToggled);

@@ -55,7 +55,7 @@ public partial class PinCodePage : ContentPage
         }
     }
 
-    private void OnNumberClicked(object sender, EventArgs e)
+    private async void OnNumberClicked(object sender, EventArgs e)
     {
         // Input stops at six digits, and further taps are ignored.
         if (sender is Button btn && _enteredPin.Length < 6)
@@ -65,7 +65,7 @@ public partial class PinCodePage : ContentPage
             UpdateDots();
 
             // With no PIN saved, the stored value defaults to an empty string.
-            string savedPin = Preferences.Get(AppLockPage.KeyLockPin, "");
+            string savedPin = await SecureStorage.GetAsync(AppLockPage.KeyLockPin) ?? "";
 
             // Check if entered matches saved PIN
             if (_enteredPin.Length == savedPin.Length || _enteredPin.Length >= 4)
