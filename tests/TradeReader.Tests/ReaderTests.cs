@@ -47,7 +47,7 @@ namespace OBVOLIX.Tests
             Assert.Equal(new[] { "    12345.67", "N", "0   ", "1 " }, new[] { t[12], t[16], t[17], t[18] });
             Assert.Equal("150", t.Last());
             t = new Tradescm(Row(2, (15, "27"), (16, "5440"), (27, "T0"), (29, "BE"), (18, "7"), (7, "1"), (20, "M"))).Trade.Split(',');
-            Assert.Equal(new[] { "000000123X", "12", "1400000000", "BE" }, new[] { t[0].Trim(), t[1], t[2], t[3] });
+            Assert.Equal(new[] { "123X", "12", "1400000000", "BE" }, new[] { t[0].Trim(), t[1], t[2], t[3] });
             Assert.Equal(new[] { "4 ", "-50.00   ", "        0.00", "0", "1 " }, new[] { t[7], t[11], t[12], t[16], t[18] });
             Assert.Null(new Tradescm(Row(3, (2, "SHORT"))).Trade);
         }

@@ -254,7 +254,7 @@ namespace OBVOLIX.Obvolix
                         {
                             // Substring(8, 9) needs field 2 to be at least 17 characters long. A
                             // shorter value throws, and the row is logged and skipped.
-                            sb.Append(ss[2].Substring(8, 9) + "X".TrimStart('0').PadRight(16, ' ') + ",");
+                            sb.Append(ss[2].Substring(8, 9).TrimStart('0') + "X".PadRight(16, ' ') + ",");
                         }
                         else
                         {
