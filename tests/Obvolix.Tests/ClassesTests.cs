@@ -114,6 +114,9 @@ public class ClassesTests : AppTestHost
         Do("tap 1م1", "اختر إجراء");
         Do("answer تلاميذ الفوج 2", "ClasseElevePage [1م1 - الفوج 2]");
         Do("back", "ClassesPage");
+        Do("tap 1م1", "اختر إجراء");
+        Do("answer دفتر النصوص", "[دفتر النصوص]");
+        Do("back", "ClassesPage");
         Do("tap Élèves : 0 #2", "ClasseElevePage [2م3]");
         Do("back", "ClassesPage");
         Do("tap Groupe 1 : 0 #2", "ClasseElevePage [2م3 - الفوج 1]");

@@ -193,6 +193,7 @@ namespace Obvolix.Services
 					await openClasseGroupe([item.Id.ToString(), 2]);
 					break;
 				case "دفتر النصوص":
+					await openView<Obvolix.Views.CahierJournalPage>("دفتر النصوص");
 					break;
 				case "تفويج التلاميذ":
 					await Shell.Current.GoToAsync(nameof(Obvolix.Views.GrouperElevesPage));
