@@ -117,6 +117,26 @@ public class LessonsTests : AppTestHost
     }
 
     [Fact]
+    public void AClassPointGivenInASessionIsOfTheSessionsSubject()
+    {
+        Start();
+        var school = School();
+        var session = Run(Emploie.GetDataAsync).Single();
+        session.matiere = "العلوم";
+        Run(session.UpdateItemAsync);
+        Do("tap الدروس");
+        Do("back");
+        Do("tap " + school.Classe.LongText);
+        Assert.True(host.WaitFor(() => host.CurrentPage is EnClassePage));
+        Do("tap ملاحظة");
+        Assert.True(host.WaitFor(() => host.CurrentPage is NewObsNotePage));
+        Do("tap حفظ");
+        Assert.True(host.WaitFor(() => host.CurrentPage is EnClassePage && Run(ObsNote.GetDataAsync).Count == 2));
+        Assert.All(Run(ObsNote.GetDataAsync), note => Assert.Equal("العلوم", note.matiere));
+        Assert.Empty(host.Errors);
+    }
+
+    [Fact]
     public void PupilAbsencesAreListedAddedAndEdited()
     {
         Start();

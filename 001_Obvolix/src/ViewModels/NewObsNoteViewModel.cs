@@ -154,6 +154,7 @@ namespace Obvolix.ViewModels
             // Preselects the last saved observation, then the first predefined one, then "".
             ObsNote.Observation = string.IsNullOrEmpty(lastObs) ? Observations.Length > 0 ? Observations[0] : "" : lastObs;
             ObsNote.OnPropertyChanged(nameof(ObsNote.Observation));
+            ObsNote.matiere = matiere;
 
             if (ideleve != Guid.Empty)
             {
