@@ -100,7 +100,7 @@ namespace Obvolix.ViewModels
                 // are left as they are.
                 if (v.Id == Guid.Empty)
                 {
-                    v.Id = Annee.Id;
+                    v.idannee = Annee.Id;
                     await v.InsertAsync();
                 }
             }
