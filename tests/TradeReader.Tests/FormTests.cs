@@ -51,6 +51,7 @@ namespace OBVOLIX.Tests
                 foreach (var seg in Segments)
                 {
                     Get<TextBox>(form, Box("UserId", seg)).Text = "U" + seg;
+                    Get<TextBox>(form, Box("Password", seg)).Text = "P" + seg;
                     Get<TextBox>(form, Box("BaseAddress", seg)).Text = "http://" + seg;
                 }
                 Call(form, "SetRegistrySetting");
@@ -59,11 +60,14 @@ namespace OBVOLIX.Tests
                 foreach (var seg in Segments)
                 {
                     Assert.Equal("U" + seg, Get<TextBox>(again, Box("UserId", seg)).Text);
+                    Assert.Equal("P" + seg, Get<TextBox>(again, Box("Password", seg)).Text);
                     Assert.Equal("http://" + seg, Get<TextBox>(again, Box("BaseAddress", seg)).Text);
                 }
                 again.Dispose();
             });
             Assert.Equal("UNSECOM", Reg(Variables.baseRegistryKey + "\\NSECOM", "USERID"));
+            // The password is not kept in plain text.
+            Assert.DoesNotContain("PNSECOM", Reg(Variables.baseRegistryKey + "\\NSECOM", "PASSWORD"));
             Assert.Equal("Y", Reg(Variables.baseRegistryKey, "DUMP"));
             Assert.True(Variables.WriteFile);
         }

@@ -87,26 +87,26 @@ namespace OBVOLIX
         {           
             txtMemberIdNsefo.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSEFO", "MEMID".ToUpper());
             txtUserIdNsefo.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSEFO", "USERID");
-            txtPasswordNsefo.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSEFO", "PASSWORD");
+            txtPasswordNsefo.Text = Variables.UnprotectValue((string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSEFO", "PASSWORD"));
             txtBaseAddressNsefo.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSEFO", "BASEADD");
             txtTimeIntervalNsefo.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSEFO", "INTERVAL");
             Variables.newfoinquiry= (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSEFO", "NEWINQUERY");
 
             txtMemberIdNsecm.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECM", "MEMID".ToUpper());
             txtUserIdNsecm.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECM", "USERID");
-            txtPasswordNsecm.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECM", "PASSWORD");
+            txtPasswordNsecm.Text = Variables.UnprotectValue((string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECM", "PASSWORD"));
             txtBaseAddressNsecm.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECM", "BASEADD");
             txtTimeIntervalNsecm.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECM", "INTERVAL"); 
            
             txtMemberIdNsecd.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECD", "MEMID".ToUpper());
             txtUserIdNsecd.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECD", "USERID");
-            txtPasswordNsecd.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECD", "PASSWORD");
+            txtPasswordNsecd.Text = Variables.UnprotectValue((string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECD", "PASSWORD"));
             txtBaseAddressNsecd.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECD", "BASEADD");
             txtTimeIntervalNsecd.Text= (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECD", "INTERVAL");
 
             txtMemberIdNsecom.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECOM", "MEMID".ToUpper());
             txtUserIdNsecom.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECOM", "USERID");
-            txtPasswordNsecom.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECOM", "PASSWORD");
+            txtPasswordNsecom.Text = Variables.UnprotectValue((string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECOM", "PASSWORD"));
             txtBaseAddressNsecom.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECOM", "BASEADD");
             txtTimeIntervalNsecom.Text = (string)Variables.GetRegistryValue(Variables.baseRegistryKey + "\\NSECOM", "INTERVAL");
             // These flags are only ever switched on here, never off. A value other than "Y" leaves
@@ -130,7 +130,7 @@ namespace OBVOLIX
         {
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSEFO", "MEMID".ToUpper(), txtMemberIdNsefo.Text);
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSEFO", "USERID", txtUserIdNsefo.Text);
-            Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSEFO", "PASSWORD", txtPasswordNsefo.Text);
+            Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSEFO", "PASSWORD", Variables.ProtectValue(txtPasswordNsefo.Text));
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSEFO", "BASEADD", txtBaseAddressNsefo.Text);
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSEFO", "INTERVAL", txtTimeIntervalNsefo.Text);
             if(this.checkBox1.Checked)
@@ -144,19 +144,19 @@ namespace OBVOLIX
 
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECM", "MEMID".ToUpper(), txtMemberIdNsecm.Text);
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECM", "USERID", txtUserIdNsecm.Text);
-            Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECM", "PASSWORD", txtPasswordNsecm.Text);
+            Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECM", "PASSWORD", Variables.ProtectValue(txtPasswordNsecm.Text));
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECM", "BASEADD", txtBaseAddressNsecm.Text);
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECM", "INTERVAL", txtTimeIntervalNsecm.Text);
 
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECD", "MEMID".ToUpper(), txtMemberIdNsecd.Text);
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECD", "USERID", txtUserIdNsecd.Text);
-            Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECD", "PASSWORD", txtPasswordNsecd.Text);
+            Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECD", "PASSWORD", Variables.ProtectValue(txtPasswordNsecd.Text));
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECD", "BASEADD", txtBaseAddressNsecd.Text);
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECD", "INTERVAL", txtTimeIntervalNsecd.Text);
 
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECOM", "MEMID".ToUpper(), txtMemberIdNsecom.Text);
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECOM", "USERID", txtUserIdNsecom.Text);
-            Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECOM", "PASSWORD", txtPasswordNsecom.Text);
+            Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECOM", "PASSWORD", Variables.ProtectValue(txtPasswordNsecom.Text));
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECOM", "BASEADD", txtBaseAddressNsecom.Text);
             Variables.UpdateRegistry(Variables.baseRegistryKey + "\\NSECOM", "INTERVAL", txtTimeIntervalNsecom.Text);
             Variables.UpdateRegistry(Variables.baseRegistryKey, "FILE", "Y");

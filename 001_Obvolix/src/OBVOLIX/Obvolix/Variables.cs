@@ -172,6 +172,28 @@ namespace OBVOLIX.Obvolix
             }
             return value;
         }
+        /// <summary>
+        /// A password as the registry keeps it: protected for the current user, in Base64.
+        /// </summary>
+        public static string ProtectValue(string value)
+        {
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(value), null, DataProtectionScope.CurrentUser));
+        }
+        /// <summary>
+        /// The password that ProtectValue kept. A value that does not unprotect, as one kept in
+        /// plain text by an earlier version, is returned as it is.
+        /// </summary>
+        public static string UnprotectValue(string value)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+                return value;
+            }
+        }
         public static string jiffy(string jiff, string format)
         {
             var provider = CultureInfo.InvariantCulture;
