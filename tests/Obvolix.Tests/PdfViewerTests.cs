@@ -81,6 +81,13 @@ public class PdfViewerTests : AppTestHost
         Assert.Equal(1, unloaded);
         Assert.Equal(0, Get(() => viewer.PageCount));
         Assert.Empty(host.Errors);
+
+        // Its file deleted from the device, the library downloads it again and opens it.
+        File.Delete(Path.Combine(host.DataDir, "Documents", "ObvolixRessources", "Lesson.pdf"));
+        Do("back");
+        Do("back");
+        Open("Lesson");
+        Shows("SfPdfViewer {page 1 of 3}");
     }
 
     [Fact]

@@ -602,7 +602,7 @@ namespace Obvolix.ViewModels
                             if (!string.IsNullOrEmpty(filename))
                             {
                                 localByName = Path.Combine(baseFolder, filename);
-                                if (seen.Contains(localByName)) continue; // already recorded locally
+                                if (seen.Contains(localByName) && File.Exists(localByName)) continue; // already recorded locally
                             }
 
                             var model = new Obvolix.Models.EducRessources
@@ -648,6 +648,9 @@ namespace Obvolix.ViewModels
                                      existing = await Obvolix.Models.BaseModel<Obvolix.Models.EducRessources>.GetAsync(x => x.filepath == model.filepath);
                                  if (existing == null && !string.IsNullOrEmpty(fileUrl))
                                      existing = await Obvolix.Models.BaseModel<Obvolix.Models.EducRessources>.GetAsync(x => x.filepath == fileUrl);
+                                 // A listed record whose local file is gone takes the URL again.
+                                 if (existing == null && localByName != null)
+                                     existing = Ressources.FirstOrDefault(rm => rm.filepath == localByName);
 
                                  if (existing == null)
                                  {
