@@ -1059,14 +1059,14 @@ namespace Syncfusion.Maui.PdfViewer
             if (m_isDocumentLoaded)
             {
                 // Continuous mode scrolls to an absolute offset in the whole document. Single-page
-                // mode scrolls the current page view by the given amounts, relative to its current
-                // position. Neither call is awaited or animated.
+                // mode scrolls the current page view to the given offset within that page. Neither
+                // call is awaited or animated.
                 if (PageLayoutMode == PageLayoutMode.Continuous)
                     ScrollView?.ScrollToAsync(horizontalOffset, verticalOffset, false);
                 else
                 {
                     var singlPageView = GetCurrentSinglePageView(PageNumber);
-                    singlPageView?.ScrollByAsync(horizontalOffset, verticalOffset, false);
+                    singlPageView?.ScrollToAsync(horizontalOffset, verticalOffset, false);
                 }
             }
             else
@@ -1205,7 +1205,7 @@ namespace Syncfusion.Maui.PdfViewer
                 else
                 {
                     // Single-page mode shows one page at a time, so the page origin is left out.
-                    // The code moves to the page first and then scrolls by the in-page offset.
+                    // The code moves to the page first and then scrolls to the in-page offset.
                     GoToPage(pageIndex + 1);
                     ScrollToOffset(x, y);
                 }

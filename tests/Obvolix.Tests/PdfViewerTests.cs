@@ -167,6 +167,12 @@ public class PdfViewerTests : AppTestHost
         Assert.Equal(3, Get(() => viewer.PageNumber));
         host.Invoke(() => { viewer.GoToFirstPage(); return 0; });
         Assert.True(host.WaitFor(() => viewer.PageNumber == 1));
+
+        // One page at a time, an offset asked for twice is scrolled to, not scrolled by twice.
+        host.Invoke(() => { viewer.PageLayoutMode = PageLayoutMode.Single; viewer.ZoomFactor = 2; return 0; });
+        Shows("PdfPageView {page 1} = 1190x1684 at 45,56");
+        host.Invoke(() => { viewer.ScrollToOffset(0, 300); viewer.ScrollToOffset(0, 300); return 0; });
+        Shows("PdfPageView {page 1} = 1190x1684 at 45,-244", 5);
     }
 
     [Fact]
