@@ -469,13 +469,13 @@ namespace Syncfusion.Maui.PdfViewer
         public async Task RedactAsync(CancellationToken cancellationToken = default)
         {
             TelemetryManager.LogTelemetry("Redaction");
-            await Task.Run(() =>
+            await Task.Run(async () =>
             {
                 if (this.RedactionManager == null || RedactionMarks == null || RedactionMarks.Count == 0)
                 {
                     return;
                 }
-                DispatcherUtils.Dispatch(this, () => RemoveAnnotationsWithinRedactionBounds(cancellationToken));
+                await this.Dispatcher.DispatchAsync(() => RemoveAnnotationsWithinRedactionBounds(cancellationToken));
                 RedactionManager.ApplyRedactionAsync(cancellationToken);
             }, cancellationToken);
             

@@ -150,5 +150,10 @@ public class PdfViewerRedactionTests : AppTestHost
         using var pdf = PigDocument.Open(stream.ToArray());
         Assert.Single(pdf.GetPage(1).GetAnnotations());
         Assert.Equal("Public notes here", pdf.GetPage(1).Text.Replace(" ", " ").Trim());
+        // Awaited off the main thread while that is busy, redacting completes only once the annotation under its mark is gone.
+        var removed = false;
+        OnViewer(v => { v.AnnotationRemoved += (_, _) => removed = true; v.AddAnnotation(new FreeTextAnnotation("again", 1, new RectF(300, 80, 60, 20))); v.AddRedactionMark(new RedactionMark(new RectF(60, 70, 400, 30), 1)); });
+        OnViewer(v => v.Dispatcher.Dispatch(() => Thread.Sleep(1000)));
+        Assert.True(Task.Run(() => viewer.RedactAsync()).ContinueWith(_ => removed).Result);
     }
 }
