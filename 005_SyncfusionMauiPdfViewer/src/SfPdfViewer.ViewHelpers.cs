@@ -16,7 +16,7 @@ namespace Syncfusion.Maui.PdfViewer
         #region Properties
         private bool IsColorPickerItem(SfToolbarItem item)=> item.Name == AnnotationsToolbarViewDesktop.ColorPickerText;
         private bool IsDeleteItem(SfToolbarItem item) => item.Name == AnnotationsToolbarViewDesktop.DeleteText;
-        private bool IsCommentToolbarItem(SfToolbarItem item) => item.Name == AnnotationsToolbarViewDesktop.DeleteText;
+        private bool IsCommentToolbarItem(SfToolbarItem item) => item.Name == "Comments";
         #endregion
 
 #if WINDOWS
