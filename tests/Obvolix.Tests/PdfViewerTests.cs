@@ -80,14 +80,18 @@ public class PdfViewerTests : AppTestHost
         Assert.True(host.WaitFor(() => !host.Dump().Contains("PdfPageView")));
         Assert.Equal(1, unloaded);
         Assert.Equal(0, Get(() => viewer.PageCount));
-        Assert.Empty(host.Errors);
 
-        // Its file deleted from the device, the library downloads it again and opens it.
-        File.Delete(Path.Combine(host.DataDir, "Documents", "ObvolixRessources", "Lesson.pdf"));
+        // Its file deleted from the device, the library lists it from the server again, then downloads and opens it.
+        var lesson = Path.Combine(host.DataDir, "Documents", "ObvolixRessources", "Lesson.pdf");
+        File.Delete(lesson);
         Do("back");
+        Do("back");
+        Do("tap الموارد التعليمية");
+        Assert.True(host.WaitFor(() => Run(() => EducRessources.FindAsync(r => r.name == "Lesson")).filepath != lesson));
         Do("back");
         Open("Lesson");
         Shows("SfPdfViewer {page 1 of 3}");
+        Assert.Empty(host.Errors);
     }
 
     [Fact]
