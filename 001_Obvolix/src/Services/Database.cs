@@ -27,7 +27,9 @@ public class Database
 
     public Database(string dbPath)
     {
-        _database = new SQLiteAsyncConnection(dbPath);
+        // Opened without FullMutex, so that sqlite-net locks the connection for each call: a local write then never
+        // runs between a sync transaction's check of a row and its write (MarkItemsAsSyncedAsync, SaveServerDataAsync).
+        _database = new SQLiteAsyncConnection(dbPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create);
     }
 
     public async Task InitializeTables()
