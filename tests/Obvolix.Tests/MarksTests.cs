@@ -308,8 +308,10 @@ public class MarksTests : AppTestHost
         Do("tap الملاحظات البيداغوجية");
         Do("tap توليد الملاحظات");
         var generation = Screen<GenerateObservationsViewModel>();
-        Assert.True(host.WaitFor(() => generation.StudentItems.Count == 3));
         Shows("11");
+        // The page loads its pupils twice as it opens; the second load, queued when the first ends, is waited for, or it
+        // replaces what is typed.
+        Assert.True(host.WaitFor(() => generation.StudentItems.Count == 3 && !generation.IsBusy));
         Do("fill 11=تلميذة مجتهدة");
         Do("tap حفظ");
         Do("answer موافق");
