@@ -60,10 +60,15 @@ public class PdfViewerSignatureTests : AppTestHost
         File.WriteAllBytes(path, pdf.ToArray());
         Run(async () => { await new EducRessources { filepath = path }.OpenRessource(); return 0; });
         Shows("PdfPageContentView = image");
-        // The page takes touches once its fields' views and the layer that takes its touches are laid over it.
-        Assert.True(host.WaitFor(() => OnViewer(v => v.GetVisualTreeDescendants().OfType<VisualElement>().Where(view => view.Width > 0)
-            .Select(view => view.GetType().Name).ToList()) is var views && views.Count(name => name == "SignatureWidgetView") == 2 && views.Contains("AnnotationContainerExt")));
+        WaitForFields();
     }
+
+    /// <summary>
+    /// The page takes touches once its fields' views and the layer that takes its touches are laid over it, and no busy
+    /// indicator covers it (a loaded document's page shows one until it is drawn).
+    /// </summary>
+    void WaitForFields() => Assert.True(host.WaitFor(() => OnViewer(v => v.GetVisualTreeDescendants().OfType<VisualElement>().Where(view => view.Width > 0 && view.IsVisible)
+        .Select(view => view.GetType().Name).ToList()) is var views && views.Count(name => name == "SignatureWidgetView") == 2 && views.Contains("AnnotationContainerExt") && !views.Contains("BusyIndicator")));
 
     SfPdfViewer Viewer => host.Invoke(() => (SfPdfViewer)((PDFViewPage)host.CurrentPage!).Content);
 
@@ -121,6 +126,7 @@ public class PdfViewerSignatureTests : AppTestHost
         var bytes = saved.ToArray();
         bytes[Array.IndexOf(bytes, (byte)'\n') + 2] ^= 1;
         Run(async () => { await Viewer.LoadDocumentAsync(new MemoryStream(bytes)); return 0; });
+        WaitForFields();
         result = Assert.Single(Validate());
         Assert.Equal((SignatureStatus.Invalid, true), (result.SignatureStatus, result.IsDocumentModified));
 
